@@ -1,0 +1,42 @@
+using DG.Tweening;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using TbsFramework.Cells;
+using TbsFramework.Units;
+
+public class TheDualBlades : RitualCard
+{
+    public override void Start()
+    {
+        base.Start();
+    }
+
+    public override void cardAction()
+    {
+        base.cardAction();
+    }
+    public override void cardRitualAction()
+    {
+        ReferenceManager.instance.playerManager.addBmAnimated("thedualbladesofazathoth", transform.position);
+    }
+
+    public override void upgradeCard()
+    {
+        base.upgradeCard();
+    }
+    public override Card.CardType getCardType()
+    {
+        return Card.CardType.ATTACK;
+    }
+    
+    public override Card.CardRarity getCardRarity()
+    {
+        return Card.CardRarity.COMMON;
+    }
+    public override Card.CardFaction GetCardFaction()
+    {
+        return Card.CardFaction.RITUAL;
+    }
+    
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class BattleDirector : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

@@ -1,0 +1,50 @@
+using System;
+using DG.Tweening;
+
+
+public class LimitlessCapacitors : Card
+{
+    public override void Start()
+    {
+        base.Start();
+        if (gm != null)
+        {
+        }
+
+    }
+
+    public override void cardAction()
+    {
+        base.cardAction();
+
+        addHeatCost();
+        SoundEffectManager.instance.genericBuff();
+
+        ReferenceManager.instance.playerManager.addBmAnimated("limitlesscapacitors", transform.position);
+    }
+
+    public override void applyDamage(object sender, EventArgs e)
+    {
+    }
+
+    public override void upgradeCard()
+    {
+        base.upgradeCard();
+        initiativeCard = true;
+    }
+
+    public override CardType getCardType()
+    {
+        return CardType.STRATEGY;
+    }
+
+    public override CardRarity getCardRarity()
+    {
+        return CardRarity.RARE;    
+    }
+
+    public override CardFaction GetCardFaction()
+    {
+        return CardFaction.INDUSTRIALS;
+    }
+}

@@ -1,0 +1,14 @@
+using TbsFramework.Units;
+using UnityEngine;
+using Random = UnityEngine.Random;
+
+public class OccultistBM : BattleModifierBase
+{
+    public override void Initialize()
+    {
+    }
+    public override ModRarity getModRarity()
+    {
+        return ModRarity.Common;
+    }
+}

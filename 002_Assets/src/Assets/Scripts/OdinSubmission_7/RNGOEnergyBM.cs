@@ -1,0 +1,35 @@
+using TbsFramework.Units;
+using UnityEngine;
+using Random = UnityEngine.Random;
+
+public class RNGOEnergyBM : BattleModifierBase
+{
+    public override void Initialize()
+    {
+        gm.OnCardDrawn += CardDrawn;
+    }
+
+    public void CardDrawn(object sender, System.EventArgs e)
+    {
+        blink();
+        var c = (Card)sender;
+        foreach (var cc in gm.cardManager.cardsInHand)
+        {
+            if(cc.IsStatusOrCurseOrRitual())
+                return;
+            
+            var r = RandomManager.instance.battleRandom.Next(0, 4);
+            cc.changeEnergyCost(r);
+        }
+    }
+
+    public override bool conditionMet()
+    {
+        return navigationManager.IsBattleScene();
+    }
+
+    public override ModRarity getModRarity()
+    {
+        return ModRarity.Common;
+    }
+}

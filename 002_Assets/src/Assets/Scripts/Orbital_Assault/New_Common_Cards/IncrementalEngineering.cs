@@ -1,0 +1,99 @@
+using System;
+using Mirror;
+using TbsFramework.Cells;
+using TbsFramework.Grid;
+using TbsFramework.Players;
+using TbsFramework.UI;
+using TbsFramework.UI.Tooltips;
+using TbsFramework.Units;
+using UnityEngine;
+using UnityEngine.Serialization;
+using UnityEngine.UI;
+public class IncrementalEngineering : Card
+{
+    public GameObject plasmaPrefab;
+    public override void Start()
+    {
+        base.Start();
+
+        if (gm != null)
+        {
+        }
+
+        OnCardMalfunctioned += this.onCardMalfunctioned;
+    }
+
+    void onCardMalfunctioned(object sender, EventArgs e)
+    {
+        attackDamage += effectTimes;
+    }
+ 
+    public void fireAction(object sender, EventArgs e)
+    {
+        targeting.actorUnit.MarkAsAttacking(targeting.targetedUnit);
+        targeting.actorUnit.UnitTurningComplete -= fireAction;
+
+        int ctr = 0;
+        foreach (var turretPos in targeting.actorUnit.muzzles)
+        {
+            if (ctr == 0)
+            {
+                firePlasma(
+                    targeting.actorUnit, 
+                    plasmaPrefab, 
+                    true,
+                    targeting.targetedUnit,
+                    false);    
+            }
+            else
+            {
+                firePlasma(
+                    targeting.actorUnit, 
+                    plasmaPrefab, 
+                    false,
+                    targeting.targetedUnit,
+                    false);
+            }
+
+            ctr++;
+        }
+    }
+
+    public override void applyDamage(object sender, EventArgs e)
+    {
+        var plasma = (Canon)sender;
+        plasma.targetUnit.DefendHandler(targeting.actorUnit, getAttackDamage(), AttackType.PLASMA, false);
+        attackType = AttackType.PLASMA;
+    }
+
+    public override void cardAction()
+    {
+        base.cardAction();
+        addHeatCost();
+            targeting.actorUnit.MarkAsAttacking(targeting.targetedUnit);
+            targeting.actorUnit.UnitTurningComplete += fireAction;
+            targeting.actorUnit.lookAtTargetAnimation(targeting.targetedUnit.gameObject);
+    }
+
+
+    public override void upgradeCard()
+    {
+        base.upgradeCard();
+        effectTimes += 2;
+    }
+
+    public override CardType getCardType()
+    {
+        return CardType.ATTACK;
+    }
+
+    public override CardRarity getCardRarity()
+    {
+        return CardRarity.COMMON;
+    }
+
+    public override CardFaction GetCardFaction()
+    {
+        return CardFaction.COUNTER_HORROR;
+    }
+}

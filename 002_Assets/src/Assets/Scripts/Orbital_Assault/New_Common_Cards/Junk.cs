@@ -1,0 +1,51 @@
+using System;
+using Mirror;
+using TbsFramework.Cells;
+using TbsFramework.Grid;
+using TbsFramework.Players;
+using TbsFramework.UI;
+using TbsFramework.UI.Tooltips;
+using UnityEngine;
+using UnityEngine.Serialization;
+using UnityEngine.UI;
+public class Junk : Card
+{
+    public override void Start()
+    {
+        base.Start();
+
+        if (gm != null)
+        {
+        }
+    }
+
+    public override void cardAction()
+    {
+        base.cardAction();
+        addHeatCost();
+    }
+
+    public override void applyDamage(object sender, EventArgs e)
+    {
+    }
+
+    public override void upgradeCard()
+    {
+        base.upgradeCard();
+    }
+
+    public override CardType getCardType()
+    {
+        return CardType.STATUS;
+    }
+
+    public override CardRarity getCardRarity()
+    {
+        return CardRarity.COMMON;
+    }
+
+    public override CardFaction GetCardFaction()
+    {
+        return CardFaction.JINXED;
+    }
+}

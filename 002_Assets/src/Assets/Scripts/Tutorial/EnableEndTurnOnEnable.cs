@@ -1,0 +1,7 @@
+public class EnableEndTurnOnEnable : UnityEngine.MonoBehaviour
+{
+    public void OnEnable()
+    {
+        ReferenceManager.instance.gameManager.endButton.enableButton();
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class SpaceAmbienceSoundStop : StateMachineBehaviour
+{
+
+    // OnStateEnter is called when a transition starts and the state machine starts to evaluate this state
+    override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+        SoundEffectManager.instance.transitionWormholeSpaceAmbienceStop();
+
+    }
+
+
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class UIDiceSound : MonoBehaviour
+{
+
+    public void onClick() {
+
+    }
+
+    public void onHover()
+    {
+        SoundEffectManager.instance.diceHover();
+    }
+
+}

@@ -1,0 +1,110 @@
+using DG.Tweening;
+using System.Collections;
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.SceneManagement;
+using UnityEngine.Video;
+
+public class OutroVideo : MonoBehaviour
+{
+    public VideoPlayer videoPlayer;
+    public SubtitleDisplayer subtitleDisplayer;
+    public TextMeshPro skipText;
+
+    private bool vidActive = true;
+
+    protected Sequence seq;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+
+        seq = DOTween.Sequence();
+        StartCoroutine("startPlay");
+        if (GameInputManager.Instance.getActiveGameDevice() == GameInputManager.GameDevice.Gamepad)
+        {
+            skipText.gameObject.SetActive(false);
+        }
+    }
+
+    public void transition()
+    {
+        if (NavigationManager.instance.previousScene == NavigationManager.SceneEnums.Codex)
+        {
+            NavigationManager.instance.loadEncounter(NavigationManager.SceneEnums.Codex);
+        }
+        else
+        {
+            NavigationManager.instance.loadEncounter(NavigationManager.SceneEnums.Credits);
+        }
+    }
+
+    IEnumerator skipLevel()
+    {
+        yield return new WaitForSeconds(1f);
+        transition();
+    }
+
+    IEnumerator startPlay()
+    {
+        yield return new WaitForSeconds(1f);
+        if (!vidActive) yield break;
+        StartCoroutine(subtitleDisplayer.Begin());
+        yield return new WaitForSeconds(0.75f);
+        videoPlayer.Play();
+        yield return new WaitForSeconds(0.75f);
+        if (!vidActive) yield break;
+        AkSoundEngine.PostEvent("Play_Outro", gameObject);
+        if (!vidActive) yield break;
+        yield return new WaitForSeconds(1f);
+        if (skipText.gameObject.activeSelf) seq.Append(skipText.DOFade(0, 1f));
+        if (!vidActive) yield break;
+        seq.Play();
+        yield return new WaitForSeconds(107f);
+        if (!vidActive) yield break;
+        skipVideo();
+    }
+
+    public void videoFinished(VideoPlayer vp)
+    {
+        skipVideo();
+    }
+
+    public void skipVideo()
+    {
+        vidActive = false;
+        AkSoundEngine.PostEvent("Stop_Outro", gameObject);
+        transition();
+    }
+
+    public void SkipButtonClick()
+    {
+        skipVideo();
+    }
+
+    private void Update()
+    {
+        if (vidActive)
+        {
+            if (Keyboard.current.spaceKey.wasPressedThisFrame)
+            {
+                skipVideo();
+            }
+            if (Keyboard.current.escapeKey.wasPressedThisFrame)
+            {
+                skipVideo();
+            }
+            if (Keyboard.current.anyKey.wasPressedThisFrame)
+            {
+                seq.Kill();
+                seq = DOTween.Sequence();
+                seq.Append(skipText.DOFade(1, 1f));
+                seq.AppendInterval(1f);
+                seq.Append(skipText.DOFade(0, 1f));
+                seq.Play();
+            }
+        }
+    }
+}

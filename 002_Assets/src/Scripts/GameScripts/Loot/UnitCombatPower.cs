@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class UnitCombatPower : MonoBehaviour
+{
+    public float power;
+
+    public float getUnitPower()
+    {
+        return power;
+    }
+}

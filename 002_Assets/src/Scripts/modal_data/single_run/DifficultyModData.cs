@@ -1,0 +1,5 @@
+[System.Serializable]
+public class DifficultyModData
+{
+	public string name;
+}

@@ -1,0 +1,6 @@
+[System.Serializable]
+public class EnemiesSpawnedData
+{
+	public string enemyName;
+	public int enemyCount;
+}
