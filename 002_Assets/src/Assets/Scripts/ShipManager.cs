@@ -10,7 +10,7 @@ using static ShipManager;
 using TbsFramework.Grid;
 using TbsFramework.Cells;
 using TbsFramework.Units;
-using Card;
+using static Card;
 using TMPro;
 
 public class ShipManager : MonoBehaviour, IDataPersistence

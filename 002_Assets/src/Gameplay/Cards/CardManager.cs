@@ -4,10 +4,10 @@ using System.Collections.Generic;
 using System.Linq;
 using GalvoLia.CLog.Core;
 using GalvoLia.Common.Patterns;
-using TELNOLIN.ObjectGeneration;
+using static ObjectGeneration;
 using PixelCrushers;
 using RNGNeeds;
-using Unlock;
+using static Unlock;
 using UnityEngine;
 using UnityEngine.Rendering;
 
@@ -865,7 +865,7 @@ public class CardManager : MonoBehaviour, IDataPersistence
         foreach (GameObject prefab in cardPrefabs)
         {
             var args = new UnlockArgs(prefab.GetComponent<Card>().GetCardFaction().ToString()); 
-            if (prefab.GetComponent<Unlock.Unlock>().IsUnlocked(args))
+            if (prefab.GetComponent<Unlock>().IsUnlocked(args))
             {
                 availableCardPrefabs.Add(prefab);
                 if (!prefab.GetComponent<Card>().notRewardable)
@@ -878,7 +878,7 @@ public class CardManager : MonoBehaviour, IDataPersistence
         availableRitualCardPrefabs = new List<GameObject>();
         foreach (GameObject prefab in ritualCardPrefabs) // ritual cards
         {
-            if (prefab.GetComponent<Unlock.Unlock>().IsUnlocked(null))
+            if (prefab.GetComponent<Unlock>().IsUnlocked(null))
             {
                 availableRitualCardPrefabs.Add(prefab);
             }
@@ -887,7 +887,7 @@ public class CardManager : MonoBehaviour, IDataPersistence
         availableStatusCards = new ProbabilityList<Card>();
         for (int i = 0; i < statusCards.ItemCount; i++)
         {
-            if (statusCards.GetProbabilityItem(i).Value.GetComponent<Unlock.Unlock>().IsUnlocked(null))
+            if (statusCards.GetProbabilityItem(i).Value.GetComponent<Unlock>().IsUnlocked(null))
             {
                 availableStatusCards.AddItem(statusCards.GetProbabilityItem(i));
             }
@@ -896,7 +896,7 @@ public class CardManager : MonoBehaviour, IDataPersistence
         availableCurseCards = new ProbabilityList<Card>();
         for (int i = 0; i < curseCards.ItemCount; i++)
         {
-            if (curseCards.GetProbabilityItem(i).Value.GetComponent<Unlock.Unlock>().IsUnlocked(null))
+            if (curseCards.GetProbabilityItem(i).Value.GetComponent<Unlock>().IsUnlocked(null))
             {
                 availableCurseCards.AddItem(curseCards.GetProbabilityItem(i));
             }

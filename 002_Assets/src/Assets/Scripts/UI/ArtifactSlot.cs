@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using static ShipManager;
 
 
 public class ArtifactSlot : MonoBehaviour, IPointerEnterHandler , IPointerDownHandler, IPointerExitHandler, IPointerUpHandler

@@ -5,6 +5,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using static ShipManager;
 
 public class ShipContainerSelect : MonoBehaviour,
                             IPointerEnterHandler,

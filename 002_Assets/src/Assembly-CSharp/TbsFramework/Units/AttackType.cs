@@ -1,0 +1,23 @@
+namespace TbsFramework.Units
+{
+    // what dealt the damage: modifiers and defenses react to some kinds only
+    public enum AttackType
+    {
+        OTHER,
+        LASER,
+        PLASMA,
+        MISSILE,
+        CANON,
+        ELDRITCH,
+        MINE,
+        COLLISION,
+        ENVIRONMENTAL,
+        CHARGE,
+        EXPIRY,
+        MADNESS,
+        SPAWN_PORTAL,
+        OVERHEAT,
+        RADIOACTIVE,
+        ARTIFACT_PROJECTILE
+    }
+}

@@ -1,0 +1,4 @@
+public enum LevelUnlockType {
+    Account,
+    Faction
+}

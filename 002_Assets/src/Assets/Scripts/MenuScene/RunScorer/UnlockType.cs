@@ -1,0 +1,7 @@
+public enum UnlockType {
+    Card,
+    Artifact,
+    Ship,
+    BossReward,
+    Faction
+}

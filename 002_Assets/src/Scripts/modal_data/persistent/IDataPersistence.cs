@@ -1,0 +1,7 @@
+// implemented by every script that reads its state from the saved game and writes it back
+public interface IDataPersistence
+{
+    void LoadData(GameData data);
+
+    void SaveData(GameData data);
+}

@@ -1,0 +1,132 @@
+// Stand-in for Unity's engine API (UnityEngine): Application, PlayerPrefs, Screen, Cursor, SystemInfo, QualitySettings.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json;
+
+namespace UnityEngine {
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
+    public enum SystemLanguage { English = 10, French = 14, German = 15, Spanish = 34, Unknown = 42 }
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+    public static class Application {
+        static string dataDir;
+        static string DataDir {
+            get {
+                if (dataDir != null) return dataDir;
+                var d = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+                if (string.IsNullOrEmpty(d)) d = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "HexDeckBuilder");
+                Directory.CreateDirectory(d);
+                return dataDir = d;
+            }
+        }
+        internal static void ResetDataDir() => dataDir = null;
+        public static string persistentDataPath => DataDir;
+        public static string dataPath => DataDir;
+        public static string streamingAssetsPath => Path.Combine(DataDir, "StreamingAssets");
+        public static string temporaryCachePath => Path.Combine(Path.GetTempPath(), "HexDeckBuilder");
+        public static bool isPlaying => true;
+        public static bool isEditor => false;
+        public static bool isFocused { get; internal set; } = true;
+        public static bool isMobilePlatform => false;
+        public static bool isConsolePlatform => false;
+        public static bool runInBackground { get; set; }
+        public static int targetFrameRate { get; set; } = -1;
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static string version { get; set; } = "1.0";
+        public static string productName { get; set; } = "HexDeckBuilder";
+        public static string companyName { get; set; } = "";
+        public static string identifier { get; set; } = "";
+        public static string unityVersion => "2022.3";
+        public static SystemLanguage systemLanguage => SystemLanguage.English;
+        public static NetworkReachability internetReachability => NetworkReachability.NotReachable;
+        public static event Action<bool> focusChanged;
+        public static event Action quitting;
+        public static event Func<bool> wantsToQuit;
+        public static void Quit() => Quit(0);
+        public static void Quit(int exitCode) {
+            if (wantsToQuit != null) foreach (Func<bool> f in wantsToQuit.GetInvocationList()) if (!f()) return;
+            Engine.Quit();
+            quitting?.Invoke();
+        }
+        public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
+        internal static void SetFocus(bool focused) { isFocused = focused; focusChanged?.Invoke(focused); }
+    }
+
+    public static class PlayerPrefs {
+        class Store { public Dictionary<string, int> ints = new(); public Dictionary<string, float> floats = new(); public Dictionary<string, string> strings = new(); }
+        static Store store;
+        static string FilePath => Path.Combine(Application.persistentDataPath, "playerprefs.json");
+        static Store S {
+            get {
+                if (store != null) return store;
+                try { store = File.Exists(FilePath) ? JsonConvert.DeserializeObject<Store>(File.ReadAllText(FilePath)) : null; } catch (Exception ex) { Debug.LogWarning("PlayerPrefs: " + ex.Message); }
+                return store ??= new Store();
+            }
+        }
+        internal static void Unload() => store = null;
+        public static void SetInt(string key, int value) { Remove(key); S.ints[key] = value; Save(); }
+        public static void SetFloat(string key, float value) { Remove(key); S.floats[key] = value; Save(); }
+        public static void SetString(string key, string value) { Remove(key); S.strings[key] = value ?? ""; Save(); }
+        public static int GetInt(string key, int defaultValue = 0) => S.ints.TryGetValue(key, out var v) ? v : defaultValue;
+        public static float GetFloat(string key, float defaultValue = 0f) => S.floats.TryGetValue(key, out var v) ? v : defaultValue;
+        public static string GetString(string key, string defaultValue = "") => S.strings.TryGetValue(key, out var v) ? v : defaultValue;
+        public static bool HasKey(string key) => S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key);
+        static void Remove(string key) { S.ints.Remove(key); S.floats.Remove(key); S.strings.Remove(key); }
+        public static void DeleteKey(string key) { Remove(key); Save(); }
+        public static void DeleteAll() { store = new Store(); Save(); }
+        public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(S, Formatting.Indented));
+    }
+
+    public struct Resolution {
+        public int width { get; set; }
+        public int height { get; set; }
+        public int refreshRate { get; set; }
+        public override string ToString() => $"{width} x {height} @ {refreshRate}Hz";
+    }
+    public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
+    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
+
+    public static class Screen {
+        public static int width { get; private set; } = 1920;
+        public static int height { get; private set; } = 1080;
+        public static float dpi => 96f;
+        public static bool fullScreen { get; set; } = true;
+        public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
+        public static Resolution[] resolutions => new[] { new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1920, height = 1080, refreshRate = 60 } };
+        public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; fullScreen = fullscreen; }
+        public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; fullScreen = mode != FullScreenMode.Windowed; }
+        public static void SetResolution(int w, int h, bool fullscreen, int preferredRefreshRate) => SetResolution(w, h, fullscreen);
+    }
+
+    public enum CursorLockMode { None, Locked, Confined }
+    public enum CursorMode { Auto, ForceSoftware }
+    public static class Cursor {
+        public static bool visible { get; set; } = true;
+        public static CursorLockMode lockState { get; set; }
+        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
+    }
+
+    public static class SystemInfo {
+        public static string deviceUniqueIdentifier => Environment.MachineName;
+        public static string deviceName => Environment.MachineName;
+        public static string deviceModel => "PC";
+        public static string operatingSystem => Environment.OSVersion.ToString();
+        public static int systemMemorySize => 16384;
+        public static int processorCount => Environment.ProcessorCount;
+        public static string graphicsDeviceName => "None";
+        public static int graphicsMemorySize => 0;
+    }
+
+    public static class QualitySettings {
+        public static int vSyncCount { get; set; }
+        public static string[] names => new[] { "Low", "Medium", "High" };
+        static int level = 2;
+        public static int GetQualityLevel() => level;
+        public static void SetQualityLevel(int index) => level = index;
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) => level = index;
+        public static int antiAliasing { get; set; }
+    }
+}

@@ -1,0 +1,77 @@
+// Stand-in for Unity's engine API (UnityEngine): Resources (assets the host registers by path) and JsonUtility (through Newtonsoft.Json).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+#pragma warning disable SYSLIB0050
+
+namespace UnityEngine {
+    public static class Resources {
+        static readonly List<(string path, Object asset)> assets = new List<(string, Object)>();
+        static string Norm(string p) => (p ?? "").Replace('\\', '/').Trim('/');
+
+        public static void Register(string path, Object asset) => assets.Add((Norm(path), asset));
+        internal static void Clear() => assets.Clear();
+
+        public static Object Load(string path) => Load(path, typeof(Object));
+        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
+        public static Object Load(string path, Type systemTypeInstance) {
+            var p = Norm(path);
+            return assets.Where(a => a.path == p && a.asset && systemTypeInstance.IsInstanceOfType(a.asset)).Select(a => a.asset).FirstOrDefault();
+        }
+        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
+        public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
+        public static Object[] LoadAll(string path, Type systemTypeInstance) {
+            var p = Norm(path);
+            return assets.Where(a => (p.Length == 0 || a.path == p || a.path.StartsWith(p + "/")) && a.asset && systemTypeInstance.IsInstanceOfType(a.asset)).Select(a => a.asset).ToArray();
+        }
+        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
+        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
+        public static ResourceRequest LoadAsync(string path, Type type) {
+            var r = new ResourceRequest { loaded = Load(path, type) };
+            r.Complete();
+            return r;
+        }
+        public static void UnloadAsset(Object assetToUnload) { }
+        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
+    }
+
+    public static class JsonUtility {
+        class UnityContract : DefaultContractResolver {
+            protected override List<MemberInfo> GetSerializableMembers(Type objectType) {
+                var list = new List<MemberInfo>();
+                for (var t = objectType; t != null && t != typeof(object); t = t.BaseType) {
+                    int at = 0;
+                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+                        if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly) continue;
+                        if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                        var ft = f.FieldType;
+                        if (typeof(Object).IsAssignableFrom(ft) || typeof(Delegate).IsAssignableFrom(ft) || typeof(IDictionary).IsAssignableFrom(ft)) continue;
+                        list.Insert(at++, f);
+                    }
+                }
+                return list;
+            }
+            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization) {
+                var p = base.CreateProperty(member, memberSerialization);
+                p.Readable = p.Writable = true;
+                return p;
+            }
+        }
+        static readonly JsonSerializerSettings settings = new JsonSerializerSettings {
+            ContractResolver = new UnityContract(),
+            ObjectCreationHandling = ObjectCreationHandling.Replace,
+            ConstructorHandling = ConstructorHandling.AllowNonPublicDefaultConstructor,
+            ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
+            NullValueHandling = NullValueHandling.Include,
+        };
+        public static string ToJson(object obj) => ToJson(obj, false);
+        public static string ToJson(object obj, bool prettyPrint) => obj == null ? "" : JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, settings);
+        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
+        public static object FromJson(string json, Type type) => string.IsNullOrEmpty(json) ? null : JsonConvert.DeserializeObject(json, type, settings);
+        public static void FromJsonOverwrite(string json, object objectToOverwrite) { if (!string.IsNullOrEmpty(json)) JsonConvert.PopulateObject(json, objectToOverwrite, settings); }
+    }
+}

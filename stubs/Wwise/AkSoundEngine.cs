@@ -1,0 +1,125 @@
+// Stand-in for the Wwise sound engine's Unity API (AkSoundEngine, AK.Wwise): no sound; events get increasing
+// playing ids, states and RTPC values are kept (per name, globally and per game object) and read back.
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+public enum AKRESULT { AK_NotImplemented = 0, AK_Success = 1, AK_Fail = 2 }
+
+public enum AkCallbackType : uint {
+    AK_EndOfEvent = 0x1,
+    AK_EndOfDynamicSequenceItem = 0x2,
+    AK_Marker = 0x4,
+    AK_Duration = 0x8,
+    AK_MusicSyncBeat = 0x100,
+    AK_MusicSyncBar = 0x200,
+    AK_MusicSyncEntry = 0x400,
+    AK_MusicSyncExit = 0x800
+}
+
+public enum AkRTPCValue_type { RTPCValue_Default = 0, RTPCValue_Global = 1, RTPCValue_GameObject = 2, RTPCValue_PlayingID = 3, RTPCValue_Unavailable = 4 }
+
+public class AkCallbackInfo {
+    public object pCookie;
+    public ulong gameObjID;
+}
+
+public class AkEventCallbackInfo : AkCallbackInfo {
+    public uint playingID;
+    public uint eventID;
+}
+
+public static class AkCallbackManager {
+    public delegate void EventCallback(object in_cookie, AkCallbackType in_type, AkCallbackInfo in_info);
+
+    internal static readonly Dictionary<uint, (EventCallback callback, object cookie, uint flags, uint eventId, ulong gameObj)> pending =
+        new Dictionary<uint, (EventCallback, object, uint, uint, ulong)>();
+
+    public static void RemoveEventCallback(uint in_playingID) => pending.Remove(in_playingID);
+}
+
+public static class AkSoundEngine {
+    public const ulong AK_INVALID_GAME_OBJECT = ulong.MaxValue;
+
+    private static uint lastPlayingId;
+    private static ulong lastGameObjectId;
+    private static readonly ConditionalWeakTable<GameObject, object> gameObjectIds = new ConditionalWeakTable<GameObject, object>();
+    private static readonly Dictionary<(string, ulong), float> rtpcValues = new Dictionary<(string, ulong), float>();
+
+    // The current state of each state group, as set by code.
+    public static readonly Dictionary<string, string> States = new Dictionary<string, string>();
+
+    public static uint GetIDFromString(string name) {
+        uint hash = 2166136261;
+        foreach (char ch in (name ?? "").ToLowerInvariant()) {
+            hash *= 16777619;
+            hash ^= (byte)ch;
+        }
+        return hash;
+    }
+
+    public static ulong GetAkGameObjectID(GameObject gameObject) {
+        if (gameObject is null) return AK_INVALID_GAME_OBJECT;
+        return (ulong)gameObjectIds.GetValue(gameObject, _ => ++lastGameObjectId);
+    }
+
+    public static uint PostEvent(string in_pszEventName, GameObject in_gameObjectID) =>
+        PostEvent(in_pszEventName, GetAkGameObjectID(in_gameObjectID), 0, null, null);
+
+    public static uint PostEvent(string in_pszEventName, ulong in_gameObjectID, uint in_uFlags,
+                                 AkCallbackManager.EventCallback in_pfnCallback, object in_pCookie) {
+        uint playingId = ++lastPlayingId;
+        if (in_pfnCallback != null)
+            AkCallbackManager.pending[playingId] = (in_pfnCallback, in_pCookie, in_uFlags, GetIDFromString(in_pszEventName), in_gameObjectID);
+        return playingId;
+    }
+
+    // For the host: the sound of a posted event has ended; calls its end-of-event callback if one was asked for.
+    public static bool EndEvent(uint playingId) {
+        if (!AkCallbackManager.pending.TryGetValue(playingId, out var p)) return false;
+        AkCallbackManager.pending.Remove(playingId);
+        if ((p.flags & (uint)AkCallbackType.AK_EndOfEvent) == 0) return false;
+        var info = new AkEventCallbackInfo { pCookie = p.cookie, gameObjID = p.gameObj, playingID = playingId, eventID = p.eventId };
+        p.callback(p.cookie, AkCallbackType.AK_EndOfEvent, info);
+        return true;
+    }
+
+    public static AKRESULT SetState(string in_pszStateGroup, string in_pszState) {
+        States[in_pszStateGroup] = in_pszState;
+        return AKRESULT.AK_Success;
+    }
+
+    public static AKRESULT SetRTPCValue(string in_pszRtpcName, float in_value) {
+        rtpcValues[(in_pszRtpcName, AK_INVALID_GAME_OBJECT)] = in_value;
+        return AKRESULT.AK_Success;
+    }
+
+    public static AKRESULT SetRTPCValue(string in_pszRtpcName, float in_value, GameObject in_gameObjectID) {
+        rtpcValues[(in_pszRtpcName, GetAkGameObjectID(in_gameObjectID))] = in_value;
+        return AKRESULT.AK_Success;
+    }
+
+    // Reads the game object's own value, else the global one, else 0 (the project default is not known here).
+    public static AKRESULT GetRTPCValue(string in_pszRtpcName, GameObject in_gameObjectID, uint in_playingID,
+                                        out float out_rValue, ref int io_rValueType) {
+        if (in_gameObjectID is not null && rtpcValues.TryGetValue((in_pszRtpcName, GetAkGameObjectID(in_gameObjectID)), out out_rValue)) {
+            io_rValueType = (int)AkRTPCValue_type.RTPCValue_GameObject;
+        } else if (rtpcValues.TryGetValue((in_pszRtpcName, AK_INVALID_GAME_OBJECT), out out_rValue)) {
+            io_rValueType = (int)AkRTPCValue_type.RTPCValue_Global;
+        } else {
+            out_rValue = 0f;
+            io_rValueType = (int)AkRTPCValue_type.RTPCValue_Default;
+        }
+        return AKRESULT.AK_Success;
+    }
+}
+
+namespace AK.Wwise {
+    [System.Serializable]
+    public class Event {
+        public string Name { get; set; } = "";
+        public uint Id => AkSoundEngine.GetIDFromString(Name);
+
+        public uint Post(GameObject gameObject) => AkSoundEngine.PostEvent(Name, gameObject);
+    }
+}
