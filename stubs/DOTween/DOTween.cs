@@ -12,6 +12,8 @@ namespace DG.Tweening.Core {
         public void Update() => TweenManager.Update(UpdateType.Normal, Time.deltaTime * DOTween.timeScale, Time.unscaledDeltaTime * DOTween.unscaledTimeScale);
         public void LateUpdate() => TweenManager.Update(UpdateType.Late, Time.deltaTime * DOTween.timeScale, Time.unscaledDeltaTime * DOTween.unscaledTimeScale);
         public void FixedUpdate() => TweenManager.Update(UpdateType.Fixed, Time.fixedDeltaTime * DOTween.timeScale, Time.fixedDeltaTime * DOTween.unscaledTimeScale);
+        // Like DOTween, losing the driver (the engine was reset) drops every tween.
+        public void OnDestroy() { if (TweenManager.IsDriver(this)) DOTween.Clear(); }
     }
 }
 
@@ -19,6 +21,8 @@ namespace DG.Tweening {
     internal static class TweenManager {
         internal static readonly List<Tween> active = new List<Tween>();
         static DOTweenComponent driver;
+
+        internal static bool IsDriver(DOTweenComponent c) => ReferenceEquals(driver, c);
 
         static void EnsureDriver() {
             if (driver != null) return;
@@ -63,6 +67,7 @@ namespace DG.Tweening {
                     t.delayComplete = true;
                     if (t.playedOnce && (!t.Fire(t.onPlay) || !t.active)) continue;
                 }
+                if (!t.startupDone && !t.SafeStartup()) { Despawn(t); continue; }
                 float toPos = t.position;
                 int toLoops = t.completedLoops;
                 if (t.duration <= 0) {

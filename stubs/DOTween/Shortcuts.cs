@@ -286,3 +286,14 @@ namespace DG.Tweening {
             ShortcutExtensions.TextTo(target, () => target.text, s => target.text = s, endValue, duration, richTextEnabled, scrambleMode, scrambleChars);
     }
 }
+
+namespace DG.Tweening {
+    // DOTween Pro's per-character TMP animator: the game only creates one around a text.
+    public class DOTweenTMPAnimator : IDisposable {
+        public TMP_Text target { get; private set; }
+        public DOTweenTMPAnimator(TMP_Text target) { this.target = target; }
+        public void Refresh() { }
+        public void Reset() { }
+        public void Dispose() { target = null; }
+    }
+}

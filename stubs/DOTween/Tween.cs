@@ -38,7 +38,7 @@ namespace DG.Tweening {
 
         public float fullPosition {
             get => FullElapsed();
-            set => TweenManager.Goto(this, value, isPlaying);
+            set => this.Goto(value, isPlaying);
         }
 
         internal Tween Root { get { Tween t = this; while (t.sequenceParent != null) t = t.sequenceParent; return t; } }
@@ -98,7 +98,7 @@ namespace DG.Tweening {
             return t.autoKill && t.isComplete;
         }
 
-        bool SafeStartup() {
+        internal bool SafeStartup() {
             creationLocked = true;
             try {
                 return Startup();
@@ -253,14 +253,15 @@ namespace DG.Tweening {
             bool inc = !appliedOnce;
             appliedOnce = true;
             int c = CycleOf(from);
-            float local = from - c * duration;
+            float local = Math.Clamp(from - c * duration, 0, duration);
             if (to >= from) {
                 while (true) {
                     float segEnd = Math.Min(to, (c + 1) * duration);
                     if (Segment(c, local, segEnd - c * duration, inc, mode)) return true;
                     if (to <= (c + 1) * duration) break;
-                    c++; local = 0; inc = true;
-                    if (loopType != LoopType.Yoyo) RewindNested();
+                    c++; local = 0;
+                    inc = loopType != LoopType.Yoyo; // a yoyo turns back where it stands: its turning point was already passed
+                    if (inc) RewindNested();
                 }
             } else {
                 while (true) {
@@ -276,6 +277,7 @@ namespace DG.Tweening {
         }
 
         bool Segment(int cycle, float a, float b, bool inc, UpdateMode mode) {
+            b = Math.Clamp(b, 0, duration);
             if (loopType == LoopType.Yoyo && cycle % 2 == 1) return ApplyRange(duration - a, duration - b, inc, mode);
             return ApplyRange(a, b, inc, mode);
         }

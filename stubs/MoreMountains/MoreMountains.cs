@@ -119,9 +119,16 @@ namespace MoreMountains.Tools
         public Transform Target;
         public Vector3 Offset;
         public bool FollowPosition = true;
+        public bool InterpolatePosition = true;
+        public float FollowPositionSpeed = 10f;
 
+        // Moves toward the target each frame (eased by FollowPositionSpeed, or at once without interpolation).
         protected virtual void LateUpdate() {
-            if (FollowPosition && Target != null) transform.position = Target.position + Offset;
+            if (!FollowPosition || Target == null) return;
+            Vector3 goal = Target.position + Offset;
+            transform.position = InterpolatePosition
+                ? Vector3.Lerp(transform.position, goal, Mathf.Clamp01(Time.deltaTime * FollowPositionSpeed))
+                : goal;
         }
 
         public virtual void ChangeFollowTarget(Transform newTarget) => Target = newTarget;

@@ -108,7 +108,7 @@ namespace TbsFramework.Units.Abilities {
                     yield return new WaitForSeconds(0.1f);
                 }
                 yield return new WaitForSeconds(0.4f); //tiempo entre el attack y el daño
-                target.GetComponent<Unit>().DefendHandler(this.unit, this.getAttackDamage(target.GetComponent<Unit>()), TbsFramework.AttackType.OTHER, false);
+                target.GetComponent<Unit>().DefendHandler(this.unit, this.getAttackDamage(target.GetComponent<Unit>()), TbsFramework.Units.AttackType.OTHER, false);
                 
                 yield return new WaitForSeconds(0.5f);
             }

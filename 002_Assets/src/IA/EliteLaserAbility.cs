@@ -13,7 +13,7 @@ namespace TbsFramework.Units.Abilities {
             if(target == null) return;
             m_Animator.ResetTrigger("Attack");
             m_Animator.SetTrigger("Attack");
-            this.UnitToAttack.DefendHandler(this.unit, this.getAttackDamage(this.UnitToAttack), TbsFramework.AttackType.OTHER, false);
+            this.UnitToAttack.DefendHandler(this.unit, this.getAttackDamage(this.UnitToAttack), TbsFramework.Units.AttackType.OTHER, false);
             
             if(attackSound != null)
                 attackSound.Post(SoundEffectManager.instance.gameObject);

@@ -8,7 +8,7 @@ namespace UnityEngine {
     public static class Debug {
         public static bool isDebugBuild => true;
         public static bool developerConsoleVisible { get; set; }
-        static void Write(string kind, object message) => Console.Out.WriteLine($"[{kind}] {message}");
+        static void Write(string kind, object message) => Console.Out.WriteLine($"[{kind}] {message ?? "Null"}");
 
         public static void Log(object message) => Write("Debug", message);
         public static void Log(object message, Object context) => Write("Debug", message);

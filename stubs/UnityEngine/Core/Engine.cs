@@ -28,7 +28,12 @@ namespace UnityEngine {
             g.tr.parentTr = parent; parent.children.Add(g.tr);
             return g;
         }
-        public static void MakePrefab(GameObject go) { var r = go.RootGo; if (r != go) go.transform.SetParent(null, false); go.isPrefabAsset = true; }
+        public static void MakePrefab(GameObject go) {
+            if (go.tr.parentTr != null) go.transform.SetParent(null, false);
+            bool was = IsLiveActive(go);
+            go.isPrefabAsset = true;
+            HierarchyActiveChanged(go, was);
+        }
         public static bool IsPrefab(GameObject go) => IsPrefabPart(go);
 
         public static void Step(float deltaTime) {

@@ -85,7 +85,7 @@ namespace UnityEngine.SceneManagement {
         public static bool SetActiveScene(Scene scene) {
             if (scene.data == null || !scene.data.loaded) return false;
             var old = Active; active = scene.data;
-            if (old != active) activeSceneChanged?.Invoke(new Scene(old), scene);
+            if (old != active) Raise(activeSceneChanged, new Scene(old), scene);
             return true;
         }
         public static Scene GetSceneAt(int index) => new Scene(loaded[index]);
@@ -127,9 +127,15 @@ namespace UnityEngine.SceneManagement {
             d.loaded = false;
             loaded.Remove(d);
             if (active == d) active = loaded.FirstOrDefault();
-            sceneUnloaded?.Invoke(new Scene(d));
+            Raise(sceneUnloaded, new Scene(d));
             var op = new AsyncOperation(); op.Complete();
             return op;
+        }
+
+        static void Raise(Delegate handlers, params object[] args) {
+            if (handlers == null) return;
+            foreach (var h in handlers.GetInvocationList())
+                try { h.DynamicInvoke(args); } catch (System.Reflection.TargetInvocationException ex) { Debug.LogException(ex.InnerException ?? ex); }
         }
 
         internal static void RunPendingLoads() {
@@ -143,7 +149,7 @@ namespace UnityEngine.SceneManagement {
                     foreach (var s in loaded.ToArray()) {
                         foreach (var g in new Scene(s).GetRootGameObjects()) Engine.DestroyNow(g);
                         s.loaded = false;
-                        sceneUnloaded?.Invoke(new Scene(s));
+                        Raise(sceneUnloaded, new Scene(s));
                     }
                     loaded.Clear();
                 }
@@ -154,8 +160,8 @@ namespace UnityEngine.SceneManagement {
                 try { registered[d.buildIndex].build?.Invoke(); }
                 catch (Exception ex) { Debug.LogException(ex); }
                 finally { building = null; }
-                if (mode == LoadSceneMode.Single) { Time.LevelLoaded(); if (old != d) activeSceneChanged?.Invoke(new Scene(old), new Scene(d)); }
-                sceneLoaded?.Invoke(new Scene(d), mode);
+                if (mode == LoadSceneMode.Single) { Time.LevelLoaded(); if (old != d) Raise(activeSceneChanged, new Scene(old), new Scene(d)); }
+                Raise(sceneLoaded, new Scene(d), mode);
                 op.Complete();
             }
         }

@@ -34,6 +34,24 @@ public class BaseShip : BaseUnit
         replenishArmor(Mathf.Min(amount, maxArmor - currentArmor));
     }
 
+    // shows the ship's name over it when it becomes the selected ship
+    public void displayName()
+    {
+        string shipName = UnitName;
+        if (shipDetails != null && shipDetails.shipData != null && !string.IsNullOrEmpty(shipDetails.shipData.shipDisplayName))
+        {
+            shipName = shipDetails.shipData.shipDisplayName;
+        }
+        else if (shipDetails != null && !string.IsNullOrEmpty(shipDetails.name))
+        {
+            shipName = shipDetails.name;
+        }
+        if (popupTextManager != null && !string.IsNullOrEmpty(shipName))
+        {
+            popupTextManager.spawnText(shipName, transform, "string");
+        }
+    }
+
     [Serializable]
     public class TierData
     {

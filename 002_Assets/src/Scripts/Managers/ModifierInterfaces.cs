@@ -102,6 +102,18 @@ public interface DisablePortalDamageInterface
     bool disablePortalDamageMod();
 }
 
+// battle mods that show the enemies about to spawn
+public interface ShowSpawningEnemies
+{
+    bool shouldShowSpawningEnemies();
+}
+
+// battle mods that put asteroids in every encounter
+public interface ForceAsteroids
+{
+    bool ShouldAsteroidsShow();
+}
+
 public interface EnemiesAttackAfterSpawnInterface
 {
     bool attackAfterSpawn();
@@ -156,6 +168,18 @@ public interface CardUpgradeModifier
     int cardUpgradeModifier(int cost);
 
     bool setCardUpgradeToZero();
+}
+
+// battle mods that decide whether the card store offers its services (removal, upgrade)
+public interface CardServicesOffering
+{
+    bool CardServicesOfferingAllowed();
+}
+
+// battle mods that decide whether the stores may give discounts
+public interface DiscountsAvailability
+{
+    bool discountsAllowed();
 }
 
 public interface BattleModAddedModifier

@@ -122,6 +122,10 @@ public class ReferenceManager : MonoBehaviour
     public List<CreditAdditionModifier> CreditAdditionModifiers = new List<CreditAdditionModifier>();
     public List<ShipUpgradeModifier> ShipUpgradeModifiers = new List<ShipUpgradeModifier>();
     public List<BattleModAddedModifier> BattleModAddedModifiers = new List<BattleModAddedModifier>();
+    public List<CardRemovalModifier> CardRemovalModifiers = new List<CardRemovalModifier>();
+    public List<CardUpgradeModifier> CardUpgradeModifiers = new List<CardUpgradeModifier>();
+    public List<CardServicesOffering> CardServicesOfferings = new List<CardServicesOffering>();
+    public List<DiscountsAvailability> DiscountsAvailabilities = new List<DiscountsAvailability>();
     public List<ShowSpawningEnemies> ShowSpawningEnemies = new List<ShowSpawningEnemies>();
     public List<ForceAsteroids> ForceAsteroidsList = new List<ForceAsteroids>();
     // the game objects that hold a random encounter

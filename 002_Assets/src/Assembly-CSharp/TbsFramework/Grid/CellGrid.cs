@@ -226,7 +226,10 @@ namespace TbsFramework.Grid
             {
                 GameFinished = true;
                 CellGridState = new CellGridStateGameOver(this);
-                GameEnded?.Invoke(this, EventArgs.Empty);
+                // the human is player 0, the enemies player 1
+                var winners = new List<int> { shipsGone ? 1 : 0 };
+                var losers = new List<int> { shipsGone ? 0 : 1 };
+                GameEnded?.Invoke(this, new GameEndedArgs(new GameResult(true, winners, losers)));
             }
             return GameFinished;
         }

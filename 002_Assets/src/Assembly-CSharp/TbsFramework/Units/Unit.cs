@@ -238,6 +238,25 @@ namespace TbsFramework.Units
 
         public UnitState UnitState { get; set; }
 
+        // BaseUnit's stats, read by the game through a Unit reference: every unit of the game is a BaseUnit, whose
+        // fields (hiding these) hold the values
+        private BaseUnit AsBaseUnit => this as BaseUnit;
+        public string UnitName => AsBaseUnit != null ? AsBaseUnit.UnitName : name;
+        public List<GameObject> muzzles => AsBaseUnit != null ? AsBaseUnit.muzzles : new List<GameObject>();
+        public bool isBoss => AsBaseUnit != null && AsBaseUnit.isBoss;
+        public GameObject canvas_s => AsBaseUnit != null ? AsBaseUnit.canvas_s : null;
+        public int maxArtifactSlots
+        {
+            get { return AsBaseUnit != null ? AsBaseUnit.maxArtifactSlots : 0; }
+            set { if (AsBaseUnit != null) AsBaseUnit.maxArtifactSlots = value; }
+        }
+        public int heatCooldownRate
+        {
+            get { return AsBaseUnit != null ? AsBaseUnit.heatCooldownRate : 0; }
+            set { if (AsBaseUnit != null) AsBaseUnit.heatCooldownRate = value; }
+        }
+        public string getInternalID() => AsBaseUnit != null ? AsBaseUnit.getInternalID() : transform.name.Replace("(Clone)", "").ToLower();
+
         private IPathfinding _pathfinder = new AStarPathfinding();
         private Dictionary<Cell, List<Cell>> cachedPaths;
 
@@ -1089,6 +1108,10 @@ namespace TbsFramework.Units
         }
 
         public virtual void MarkAsNotOverheated()
+        {
+        }
+
+        public virtual void MarkAsOverheated()
         {
         }
 

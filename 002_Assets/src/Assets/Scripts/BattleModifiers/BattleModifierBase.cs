@@ -7,6 +7,7 @@ using GalvoLia.Common.Patterns;
 using DG.Tweening;
 using FeedbacksForThirdParty.MoreMountains.NiceVibrations;
 using PixelCrushers.DialogueSystem;
+using TbsFramework.Units;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Serialization;

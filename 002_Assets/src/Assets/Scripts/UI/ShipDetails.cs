@@ -5,7 +5,6 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using static ShipManager;
 
 public class ShipContainerSelect : MonoBehaviour,
                             IPointerEnterHandler,

@@ -1372,6 +1372,12 @@ public class Card : MonoBehaviour, InternalName, IProbabilityInfluenceProvider, 
         this.heatCostModified = heatCostTotal;
         return Mathf.Clamp(heatCostTotal, 0, 100);
     }
+    // the heat the card would cost its actor unit (board and hex targeting)
+    public void setHetCostProjected()
+    {
+        setHetCostProjected(targeting != null ? targeting.actorUnit : null);
+    }
+
     public virtual void setHetCostProjected(BaseUnit selectedShip)
     {
         if (selectedShip == null)

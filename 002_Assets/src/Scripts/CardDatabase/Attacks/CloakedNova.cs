@@ -33,10 +33,10 @@ public class CloakedNova : Card
             {
                 if(unit != targeting.actorUnit && targeting.actorUnit.Cell.GetDistance(unit.Cell) <= 1)
                 {
-                    unit.DefendHandler(targeting.actorUnit, getAttackDamage(), Unit.AttackType.OTHER, false);
+                    unit.DefendHandler(targeting.actorUnit, getAttackDamage(), AttackType.OTHER, false);
                 }
             }
-            targeting.actorUnit.unitFiredThisTurn(Unit.AttackType.OTHER, this);
+            targeting.actorUnit.unitFiredThisTurn(AttackType.OTHER, this);
         }
         else
         {

@@ -34,7 +34,7 @@ public class ClusterMines : Card
             cellGrid.AddMineUnit(mine);
             muzzleCounter++;
             muzzleCounter %= targeting.actorUnit.muzzles.Count;
-            targeting.actorUnit.unitFiredThisTurn(Unit.AttackType.MINE, this);
+            targeting.actorUnit.unitFiredThisTurn(AttackType.MINE, this);
             yield return null;
         }
     }

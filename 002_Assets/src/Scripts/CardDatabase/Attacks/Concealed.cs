@@ -27,7 +27,7 @@ public class Concealed : Card
     {
         targeting.actorUnit.UnitTurningComplete -= applyDamage;
         addHeatCost();
-        targeting.targetedUnit.DefendHandler(targeting.actorUnit, getAttackDamage(), Unit.AttackType.LASER, false);
+        targeting.targetedUnit.DefendHandler(targeting.actorUnit, getAttackDamage(), AttackType.LASER, false);
         attackType = AttackType.LASER;
         fireLaser(targeting.actorUnit, laserPrefab, null, true);
     }

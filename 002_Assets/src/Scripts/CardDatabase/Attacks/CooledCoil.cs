@@ -94,7 +94,7 @@ public class CooledCoil : Card
     public override void applyDamage(object sender, System.EventArgs e)
     {
         Canon script = (Canon)sender;
-        script.targetUnit.DefendHandler(targeting.actorUnit, getAttackDamage(), Unit.AttackType.PLASMA, false);
+        script.targetUnit.DefendHandler(targeting.actorUnit, getAttackDamage(), AttackType.PLASMA, false);
         attackType = AttackType.PLASMA;
     }
 

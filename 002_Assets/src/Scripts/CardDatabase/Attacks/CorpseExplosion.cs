@@ -41,12 +41,12 @@ public class CorpseExplosion : Card
                     {
                         if (otherUnit != null)
                         {
-                            otherUnit.DefendHandler(targeting.actorUnit, getAttackDamage(), Unit.AttackType.OTHER, false);
+                            otherUnit.DefendHandler(targeting.actorUnit, getAttackDamage(), AttackType.OTHER, false);
                         }
                     }
                 }
 
-                unit.DefendHandler(targeting.actorUnit, 1, Unit.AttackType.OTHER, false);
+                unit.DefendHandler(targeting.actorUnit, 1, AttackType.OTHER, false);
             }
         }
     }

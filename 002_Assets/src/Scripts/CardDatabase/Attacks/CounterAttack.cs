@@ -38,7 +38,7 @@ public class CounterAttack : Card
 
     public override void applyDamage(object sender, System.EventArgs e)
     {
-        targeting.targetedUnit.DefendHandler(targeting.actorUnit, getAttackDamage(), Unit.AttackType.MISSILE, false);
+        targeting.targetedUnit.DefendHandler(targeting.actorUnit, getAttackDamage(), AttackType.MISSILE, false);
         attackType = AttackType.MISSILE;
 
     }

@@ -24,12 +24,12 @@ public class CovertAnnihilator : Card
         addHeatCost();
         if (isStealth)
         {
-            targeting.targetedUnit.DefendHandler(targeting.actorUnit, Mathf.Max(getAttackDamage(attackDamage*2),0), Unit.AttackType.LASER, false);
+            targeting.targetedUnit.DefendHandler(targeting.actorUnit, Mathf.Max(getAttackDamage(attackDamage*2),0), AttackType.LASER, false);
             fireLaser(targeting.actorUnit, laserPrefab, null, false);
         }
         else
         {
-            targeting.targetedUnit.DefendHandler(targeting.actorUnit, getAttackDamage(), Unit.AttackType.OTHER, false);
+            targeting.targetedUnit.DefendHandler(targeting.actorUnit, getAttackDamage(), AttackType.OTHER, false);
             fireLaser(targeting.actorUnit, laserPrefab, null, false);
             targeting.actorUnit.enterStealth();
         }

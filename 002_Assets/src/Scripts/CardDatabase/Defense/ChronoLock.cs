@@ -27,7 +27,7 @@ public class ChronoLock : Card
             laser.startObject = targeting.actorUnit.gameObject;
             laser.endObject = other.gameObject;
             laser.Fire(1);
-            other.DefendHandler(targeting.actorUnit, getAttackDamage(), Unit.AttackType.OTHER, false);
+            other.DefendHandler(targeting.actorUnit, getAttackDamage(), AttackType.OTHER, false);
         }
         gm.cellGridManager.SetTargetingToFalse();
         addHeatCost();

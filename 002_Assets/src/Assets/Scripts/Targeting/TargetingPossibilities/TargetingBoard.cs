@@ -134,7 +134,7 @@ public class TargetingBoard : Targeting
 
 	public void StartProjectionBoard()
 	{
-		ProjectionStats[] boardDryRun = card.GetBoardDryRun();
+		ProjectionStats[] boardDryRun = card.GetBoardDryRun().ToArray();
 		foreach (ProjectionStats projectionStats in boardDryRun)
 		{
 			if (projectionStats.Damage != 0)

@@ -27,10 +27,10 @@ namespace TbsFramework.Units.Abilities
          if(!abilityActive)
             return;
 
-         var psychicDamageStatus = unit.gameObject.GetComponentInChildren<Units.PsychicDamageTick>();
+         var psychicDamageStatus = unit.gameObject.GetComponentInChildren<PsychicDamageTick>();
          if (psychicDamageStatus == null)
          {
-            psychicDamageStatus =  (Units.PsychicDamageTick)tickManager.addStatus(unit,"psychicdamagetick");
+            psychicDamageStatus =  (PsychicDamageTick)tickManager.addStatus(unit,"psychicdamagetick");
          }
          psychicDamageStatus.addStack(20);
       } 
@@ -38,7 +38,7 @@ namespace TbsFramework.Units.Abilities
       protected override void fireAttack()
       {
          
-         var psychicDamageStatus = unit.gameObject.GetComponentInChildren<Units.PsychicDamageTick>();
+         var psychicDamageStatus = unit.gameObject.GetComponentInChildren<PsychicDamageTick>();
          if (psychicDamageStatus == null)
          {
             AttackDamage = 0;
@@ -67,7 +67,7 @@ namespace TbsFramework.Units.Abilities
       }
       public override string getAttackDamageText(Unit target)
       {
-         var psychicDamageStatus = unit.gameObject.GetComponentInChildren<Units.PsychicDamageTick>();
+         var psychicDamageStatus = unit.gameObject.GetComponentInChildren<PsychicDamageTick>();
          if (psychicDamageStatus == null)
          {
             AttackDamage = 0;

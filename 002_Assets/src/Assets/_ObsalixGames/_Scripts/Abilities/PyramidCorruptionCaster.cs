@@ -67,10 +67,10 @@ namespace TbsFramework.Units.Abilities
             if (canAttack(playerUnit, unit.Cell))
             {
                var addedCorruption = RandomManager.instance.battleRandom.Next(corruptionStackMin, corruptionStackMax);
-               var corruptionTick = playerUnit.gameObject.GetComponentInChildren<Units.CorruptionTick>();
+               var corruptionTick = playerUnit.gameObject.GetComponentInChildren<CorruptionTick>();
                if (corruptionTick == null)
                {
-                  corruptionTick =  (Units.CorruptionTick)tickManager.addStatus(playerUnit,"corruptiontick");
+                  corruptionTick =  (CorruptionTick)tickManager.addStatus(playerUnit,"corruptiontick");
                }
                corruptionTick.addStack(addedCorruption);
                corruptionStackMin = corruptionMinMadnessStacks;

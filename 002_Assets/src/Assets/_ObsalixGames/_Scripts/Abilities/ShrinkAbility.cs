@@ -28,10 +28,10 @@ namespace TbsFramework.Units.Abilities
             foreach (var playerUnit in cellGridManager.GetPlayerShipUnitsWithPayload())
             {
                 
-                var shrinkStatus = playerUnit.gameObject.GetComponentInChildren<Units.ShrinkCurse>();
+                var shrinkStatus = playerUnit.gameObject.GetComponentInChildren<ShrinkCurse>();
                 if (shrinkStatus == null)
                 {
-                    shrinkStatus =  (Units.ShrinkCurse)tickManager.addStatus(playerUnit,"shrinkcurse");
+                    shrinkStatus =  (ShrinkCurse)tickManager.addStatus(playerUnit,"shrinkcurse");
                 }
                 shrinkStatus.addStack(1);
             }

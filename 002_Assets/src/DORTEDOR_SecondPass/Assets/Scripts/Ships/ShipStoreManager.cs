@@ -9,7 +9,6 @@ using PixelCrushers.DialogueSystem;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using static ShipManager;
 
 public class ShipStoreManager : MonoBehaviour {
     [Header("Managers")]

@@ -1152,7 +1152,8 @@ public class Targeting : MonoBehaviour
         self,
         board,
         AOE,
-        hex
+        hex,
+        ACTORUNIT = self // the card acts on its actor unit
     }
 
     public void StartProjection(List<Cell> highlightCells)

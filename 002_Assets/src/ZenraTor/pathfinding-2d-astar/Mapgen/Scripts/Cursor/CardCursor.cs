@@ -72,6 +72,10 @@ public class CardCursor : MonoBehaviour
         cellHighlighted = cell;
     }
 
+    public void setActionPossibile() {
+        setActionPossibile(null);
+    }
+
     public void setActionNotPossibile() {
         actionPossible = false;
         cellHighlighted = null;
