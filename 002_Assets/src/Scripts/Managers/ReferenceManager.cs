@@ -71,8 +71,8 @@ public class ReferenceManager : MonoBehaviour
     public CRTEffectController crtEffectController;
     public AsteroidsArena asteroidsArena;
     public EnemySpawnerConsole EnemySpawnerConsole;
-    public UnlockAllToggle UnlockAllToggle;
-    public UnlockAllAbandonPanel UnlockAllAbandonPanel;
+    public GameObject UnlockAllToggle;
+    public GameObject UnlockAllAbandonPanel;
     public RunScorerManager RunScorerManager;
     public RunInfoTracker RunInfoTracker;
     public MovementFreedomUnitSelection unitSelection;

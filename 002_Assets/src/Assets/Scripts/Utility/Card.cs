@@ -100,7 +100,9 @@ public class Card : MonoBehaviour, InternalName, IProbabilityInfluenceProvider, 
         JINXED,
         VANGUARD,
         RITUAL,
-        EXPEDITIONARIES
+        EXPEDITIONARIES,
+        NONE,
+        STARTER
     }
 
     public enum CardType
