@@ -5,7 +5,7 @@ public class ProjectionStats
     public readonly BaseUnit Unit;
     public readonly bool TrueDamage;
 
-    public ProjectionStats(int damage, BaseUnit unit, int shield, bool trueDamage=false)
+    public ProjectionStats(int damage, BaseUnit unit, int shield=0, bool trueDamage=false)
     {
         Damage = damage;
         Shield = shield;

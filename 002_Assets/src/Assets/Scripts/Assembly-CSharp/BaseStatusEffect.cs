@@ -391,7 +391,8 @@ public class BaseStatusEffect : MonoBehaviour, InternalName
     {
         Negative,
         Positive,
-        Passive 
+        Passive,
+        DEBUFF = Negative
         
     }
     

@@ -105,6 +105,11 @@ public class RandomManager : MonoBehaviour, IDataPersistence
         // NavigationManager writes the streams into the saved game
     }
 
+    public int LoadPriority()
+    {
+        return 0;
+    }
+
     // the state of a stream as a string for the saved game
     public static string Serialize(System.Random random)
     {

@@ -114,7 +114,18 @@ public class Card : MonoBehaviour, InternalName, IProbabilityInfluenceProvider, 
         STRATEGY,
         STATUS,
         CURSE,
-        MALFUNCTION
+        MALFUNCTION,
+        MOVEMENT,
+        Skill = ATTACK,
+        Weapon = ATTACK
+    }
+
+    public static class CardTypesBasedOnColours
+    {
+        public const CardType RED = CardType.ATTACK;
+        public const CardType BLUE = CardType.DEFENSE;
+        public const CardType MAGENTA = CardType.MAGIC;
+        public const CardType YELLOW = CardType.TECH;
     }
 
     public Targeting targeting;

@@ -16,6 +16,8 @@ public class Missile : MonoBehaviour
     public Unit targetUnit;
     // the unit that fired
     public Unit actorUnit;
+    // damage, already computed by whoever fired, that the missile deals to targetUnit on impact (0: its listeners deal it)
+    public int directFlatDamage;
 
     public bool bulletTraveling = true;
     public GameObject explosionPrefab;
@@ -55,6 +57,10 @@ public class Missile : MonoBehaviour
         if (explosionPrefab != null)
         {
             Instantiate(explosionPrefab, transform.position, Quaternion.identity);
+        }
+        if (directFlatDamage > 0 && targetUnit != null)
+        {
+            targetUnit.DefendHandler(actorUnit, directFlatDamage, AttackType.MISSILE, false);
         }
         ProjectileHitTarget?.Invoke(this, EventArgs.Empty);
         Destroy(gameObject);

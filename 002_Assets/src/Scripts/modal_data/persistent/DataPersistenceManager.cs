@@ -100,6 +100,7 @@ public class DataPersistenceManager : MonoBehaviour
 
     private List<IDataPersistence> FindAllDataPersistenceObjects()
     {
-        return FindObjectsOfType<MonoBehaviour>().OfType<IDataPersistence>().ToList();
+        return FindObjectsOfType<MonoBehaviour>().OfType<IDataPersistence>()
+            .OrderByDescending(dataPersistenceObject => dataPersistenceObject.LoadPriority()).ToList();
     }
 }

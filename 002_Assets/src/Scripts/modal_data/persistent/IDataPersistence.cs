@@ -4,4 +4,7 @@ public interface IDataPersistence
     void LoadData(GameData data);
 
     void SaveData(GameData data);
+
+    // scripts with a higher priority load their data first
+    int LoadPriority();
 }

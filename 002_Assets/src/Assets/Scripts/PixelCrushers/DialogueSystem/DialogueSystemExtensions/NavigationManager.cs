@@ -121,12 +121,13 @@ public class NavigationManager : MonoBehaviour, IDataPersistence
    }
    
 
-   public void loadEncounter(SceneEnums sceneID, bool save = true)
+   public void loadEncounter(SceneEnums sceneID, bool condition = true, bool measureTimePlayed = true)
    {
       previousScene = currentScene;
       currentScene = sceneID;
+      TimeElapsedManager.instance.counting = measureTimePlayed;
       
-      if(save){
+      if(condition){
          dataPersistenceManager.SaveGame();
          SaveSystem.SaveToSlot(1);
       }
