@@ -100,6 +100,16 @@ public class LocalHelper
         return current.ToString() + "/" + max.ToString();
     }
 
+    public static string wrap(string text, string style)
+    {
+        return "<style=" + style + ">" + text + "</style>";
+    }
+
+    public static string wrapSprite(string spriteName)
+    {
+        return "<sprite name=\"" + spriteName + "\">";
+    }
+
     public static string GetArenaLocalizedTextDetected(string arenaName)
     {
         LocalizedString localString = new LocalizedString("UILocal", "arena_bearer_detected");

@@ -76,7 +76,7 @@ public class RecallAttack : Card {
                 laser.startObject = payload.gameObject;
                 laser.endObject =unit.gameObject;
                 laser.Fire(1f);
-                unit.DefendHandler(payload,getAttackDamage(payload,unit),AttackType.ELDRITCH);
+                unit.DefendHandler(payload,getAttackDamage((BaseUnit)payload,(BaseUnit)unit),AttackType.ELDRITCH);
                 attackType =AttackType.ELDRITCH;
                 if (unit.gameObject.GetComponent<BaseUnit>().UnitName != "asteroids" &&
                     unit.currentArmor <=0 && unit.PlayerNumber == 1)
@@ -123,7 +123,7 @@ public class RecallAttack : Card {
         if (units.Count == 0)
             return new List<ProjectionStats>();
         Unit payload = units[0];
-        int baseDamage = getAttackDamage(payload, targetUnit);
+        int baseDamage = getAttackDamage((BaseUnit)payload, (BaseUnit)targetUnit);
         
         List<ProjectionStats> projections = new List<ProjectionStats>();
         foreach (var unit in cellGrid.GetAllAttackableUnitsWithPayload(false).ToArray())
@@ -134,7 +134,7 @@ public class RecallAttack : Card {
             if (highlightCells[0].GetDistance(unit.Cell) <= 1 && unit.currentArmor>0)
             {
               
-                projections.Add(new ProjectionStats(baseDamage, unit, 0));
+                projections.Add(new ProjectionStats(baseDamage, (BaseUnit)unit, 0));
               
             }
         }

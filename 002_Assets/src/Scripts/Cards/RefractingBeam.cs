@@ -100,7 +100,7 @@ public class RefractingBeam : Card {
         List<ProjectionStats> stats = new List<ProjectionStats>();
         int attackDamage = getAttackDamage();
 
-        stats.Add(new ProjectionStats(attackDamage,targetUnit,0));
+        stats.Add(new ProjectionStats(attackDamage,(BaseUnit)targetUnit,0));
         attackDamage = attackDamage / 2;
         Unit targeted = targeting.targetedUnit;
         List<Unit> attacked = new List<Unit>();
@@ -129,7 +129,7 @@ public class RefractingBeam : Card {
             attacked.Add(targeted);
             if (targeted != null)
             {
-                stats.Add(new ProjectionStats(attackDamage,targeted,0));
+                stats.Add(new ProjectionStats(attackDamage,(BaseUnit)targeted,0));
             }
 
             attackDamage = attackDamage / 2;

@@ -593,8 +593,12 @@ namespace TbsFramework.Units
             }
         }
 
+        // set once the unit is destroyed (read by the enrage scripts)
+        public bool destroyed;
+
         public virtual void OnDestroyed(AttackEventArgs args = null)
         {
+            destroyed = true;
             if (args == null)
             {
                 args = new AttackEventArgs(null, this, 0);

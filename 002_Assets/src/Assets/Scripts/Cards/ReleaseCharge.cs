@@ -31,7 +31,7 @@ public class ReleaseCharge : Card
             {
                 Instantiate(explosionEffect, new Vector3(cell.gameObject.transform.position.x, cell.gameObject.transform.position.y, cell.gameObject.transform.position.z), Quaternion.identity);
             }
-            BaseUnit[] enemyUnits = cellGrid.GetAllAttackableUnitsWithPayload().ToArray();
+            BaseUnit[] enemyUnits = cellGrid.GetAllAttackableUnitsWithPayload().ConvertAll(u => (BaseUnit)u).ToArray();
             foreach (BaseUnit unit in enemyUnits)
             {
                 if (cells.Contains(unit.Cell))

@@ -44,7 +44,7 @@ public class CleanBuildBMBoss : BattleModifierBase
     void ShipUpgraded(object sender, ShipUpgradedEventArgs e)
     {
         var ship = e.Ship.shipData;
-        var statRepair = Math.Min(ship.maxArmor,ship.currentArmor + repairValue);
+        var statRepair = (int)Math.Min(ship.maxArmor,ship.currentArmor + repairValue);
         e.Ship.updateArmorDetails(statRepair);
         ReferenceManager.instance.shipManager.repairShipSaveFile(e.Ship.shipSaveID, statRepair);
 

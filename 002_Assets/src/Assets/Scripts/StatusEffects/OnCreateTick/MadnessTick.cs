@@ -50,11 +50,11 @@ public class MadnessTick : BaseStatusEffect
 
                     break;
                 case 1:
-                    var s = unit.gameObject.GetComponentInChildren<SuppressTick>();
-                    if (s == null){
-                        s = (SuppressTick)tickManager.addStatus(unit, "suppresstick");
+                    var su = unit.gameObject.GetComponentInChildren<SuppressTick>();
+                    if (su == null){
+                        su = (SuppressTick)tickManager.addStatus(unit, "suppresstick");
                     }
-                    s.addStack(2);
+                    su.addStack(2);
                     break;
                 case 2:
                     var sl = unit.gameObject.GetComponentInChildren<SlowTick>();

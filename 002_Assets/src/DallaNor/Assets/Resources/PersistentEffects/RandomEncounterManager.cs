@@ -305,7 +305,7 @@ public class RandomEncounterManager : MonoBehaviour, IDataPersistence {
     }
 
     public void addIceShip(double damage = 0) {
-        BaseShip details = ObjectGeneration.findInList(shipManager.shipPrefabs, "endurance").GetComponent<BaseShip>();
+        BaseShip details = ObjectGeneration.findInList<BaseShip>(shipManager.shipPrefabs, "endurance").GetComponent<BaseShip>();
         ShipManager.ShipDetails sd = shipManager.shipDetailsByPrefab(details);
         shipManager.ApplyTierStacking(sd, details, true);
         int pos = 0;

@@ -1064,7 +1064,7 @@ public class Targeting : MonoBehaviour
         return filteredUnits;
     }
 
-    public virtual void targetShipFromShip(BaseUnit unit, GameManager.TargetType targetType)
+    public virtual void targetShipFromShip(BaseUnit unit, GameManager.TargetType targetType = GameManager.TargetType.All)
     {
         
         activateTargetLineColor();

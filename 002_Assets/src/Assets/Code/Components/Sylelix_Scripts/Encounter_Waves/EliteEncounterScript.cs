@@ -56,7 +56,7 @@ public class EliteEncounterScript : EncounterScript
             foreach (GameObject e in enemiesOnWave)
             {
                 // start generating a new enemy on the next turn 
-                StartCoroutine(SpawnEnemyAsync(e,setDirectionTowardsShip:false));
+                StartCoroutine(SpawnEnemyAsync(e, false));
                 enemyCount++;
                 if (enemyCount == maxNumOfAdds)
                 {

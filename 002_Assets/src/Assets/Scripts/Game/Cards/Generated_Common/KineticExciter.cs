@@ -48,7 +48,7 @@ public class KineticExciter : Card
             return;
         }
 
-        target = units.OrderBy(u => unit.Cell.GetDistance(u.Cell)).Take(1).ToList()[0];
+        target = (BaseUnit)units.OrderBy(u => unit.Cell.GetDistance(u.Cell)).Take(1).ToList()[0];
         Cell unitFinishCell = target.Cell;
         Cell targetStartCell = target.Cell;
         List<Cell> neighbours = target.GetComponent<Unit>().Cell.GetNeighbours(cellGrid.Cells);
