@@ -15,7 +15,7 @@ public class RadioactiveTick : BaseStatusEffect
             return;
         }
 
-        if (skipTurn)
+        if (skipTurn && stack > 0)
         {
             skipTurn = false;
             return;
