@@ -165,7 +165,7 @@ public class PoisonMist : MonoBehaviour, IPointerDownHandler, IPointerEnterHandl
 		appliedPoisonDuringIntermediate = null;
 	}
 
-	void addPoison(GameObject target)
+	protected virtual void addPoison(GameObject target)
 	{
 		RadioactiveTick stat = target.GetComponentInChildren<RadioactiveTick>();
 		tickManager = ReferenceManager.instance.tickManager;
