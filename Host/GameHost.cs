@@ -1,0 +1,85 @@
+// The host: registers the scene builders, loads the first scene, runs the frame loop and plays the input lines.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.InputSystem;
+using UnityEngine.SceneManagement;
+
+namespace Host {
+    public class GameHost {
+        public const float FrameTime = 1f / 30f;
+        public float SettleSeconds = 1f;
+        public readonly PrefabData Data;
+        readonly TextWriter output;
+
+        public GameHost(TextWriter output = null, string dataFile = null) {
+            this.output = output ?? Console.Out;
+            Data = new PrefabData(dataFile);
+            if (Environment.GetEnvironmentVariable("HOST_TRACE") == "1")
+                AppDomain.CurrentDomain.FirstChanceException += (s, e) => {
+                    if (e.Exception is NullReferenceException || e.Exception is ArgumentException || e.Exception is InvalidCastException)
+                        this.output.WriteLine("host trace: " + e.Exception.GetType().Name + "\n" + new System.Diagnostics.StackTrace(1, true).ToString().Split('\n').Take(6).Aggregate((a, b) => a + "\n" + b));
+                };
+        }
+
+        // Registers the builders (build index = the order of NavigationManager.SceneEnums) and loads the first scene.
+        public void Start() {
+            Scenes.Register(this);
+            SceneManager.LoadScene(0);
+            Step();
+            Settle();
+        }
+
+        public void Step() => Engine.Step(FrameTime);
+        public void Wait(float seconds) { for (float t = 0; t < seconds - 1e-4f && !Engine.QuitRequested; t += FrameTime) Step(); }
+        public void Settle() => Wait(SettleSeconds);
+
+        public static GameObject Find(string path) => GameObject.Find(path);
+
+        // One input line; returns false once the host should stop. Unreadable lines are reported and skipped.
+        public bool Execute(string line) {
+            line = line?.Trim();
+            if (string.IsNullOrEmpty(line) || line.StartsWith("#")) return true;
+            int sp = line.IndexOf(' ');
+            string cmd = (sp < 0 ? line : line.Substring(0, sp)).ToLowerInvariant();
+            string arg = sp < 0 ? "" : line.Substring(sp + 1).Trim();
+            output.WriteLine("> " + line);
+            switch (cmd) {
+                case "quit":
+                    Engine.Quit();
+                    return false;
+                case "wait":
+                    if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out var secs) || secs < 0) { Report(line, "wait needs a number of seconds"); return true; }
+                    Wait(secs);
+                    return !Engine.QuitRequested;
+                case "action":
+                    if (arg.Length == 0) { Report(line, "action needs a name"); return true; }
+                    InputSystem.Trigger(arg);
+                    break;
+                case "click": case "enter": case "exit": case "down": case "up": {
+                    var go = Find(arg);
+                    if (go == null) { Report(line, "no active object at '" + arg + "'"); return true; }
+                    EventSystem.Deliver(go, cmd);
+                    break;
+                }
+                default:
+                    Report(line, "unknown command '" + cmd + "'");
+                    return true;
+            }
+            Settle();
+            return !Engine.QuitRequested;
+        }
+
+        void Report(string line, string why) => output.WriteLine($"host: skipped '{line}': {why}");
+
+        public void Run(TextReader input) {
+            Start();
+            string line;
+            while (!Engine.QuitRequested && (line = input.ReadLine()) != null)
+                if (!Execute(line)) break;
+        }
+    }
+}
