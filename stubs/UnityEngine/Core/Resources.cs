@@ -58,8 +58,23 @@ namespace UnityEngine {
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization) {
                 var p = base.CreateProperty(member, memberSerialization);
                 p.Readable = p.Writable = true;
+                if (NeverNull(p.PropertyType)) p.ValueProvider = new NeverNullValue(p.ValueProvider, p.PropertyType);
                 return p;
             }
+        }
+
+        // Unity's serializer has no null for lists, arrays and serializable classes: it writes and reads them empty
+        static bool NeverNull(Type t) => t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            || (t.IsClass && t != typeof(string) && t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null);
+
+        class NeverNullValue : IValueProvider {
+            readonly IValueProvider inner;
+            readonly Type type;
+            public NeverNullValue(IValueProvider inner, Type type) { this.inner = inner; this.type = type; }
+            object Empty() => type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Activator.CreateInstance(type);
+            // written as empty lists; a null serializable class is written null (no endless nesting) and read back empty
+            public object GetValue(object target) => inner.GetValue(target) ?? (type.IsArray || type.IsGenericType ? Empty() : null);
+            public void SetValue(object target, object value) => inner.SetValue(target, value ?? Empty());
         }
         static readonly JsonSerializerSettings settings = new JsonSerializerSettings {
             ContractResolver = new UnityContract(),
