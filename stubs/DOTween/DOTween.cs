@@ -176,7 +176,6 @@ namespace DG.Tweening {
             if (logBehaviour.HasValue) DOTween.logBehaviour = logBehaviour.Value;
             return new DOTweenInit();
         }
-        public static void SetTweensCapacity(int tweenersCapacity, int sequencesCapacity) { }
 
         // Kills every tween without callbacks and forgets them (for a host that restarts the game).
         public static void Clear(bool destroy = false) {
@@ -225,22 +224,17 @@ namespace DG.Tweening {
 
         public static int Kill(object targetOrId, bool complete = false) =>
             targetOrId == null ? 0 : TweenManager.Filtered(targetOrId, t => { t.Kill(complete); return true; });
-        public static int KillAll(bool complete = false) => TweenManager.Filtered(null, t => { t.Kill(complete); return true; });
         public static int Complete(object targetOrId, bool withCallbacks = false) =>
             targetOrId == null ? 0 : TweenManager.Filtered(targetOrId, t => TweenManager.Complete(t, withCallbacks ? UpdateMode.Update : UpdateMode.Goto));
         public static int CompleteAll(bool withCallbacks = false) =>
             TweenManager.Filtered(null, t => TweenManager.Complete(t, withCallbacks ? UpdateMode.Update : UpdateMode.Goto));
         public static int Play(object targetOrId) => targetOrId == null ? 0 : TweenManager.Filtered(targetOrId, PlayOne);
-        public static int PlayAll() => TweenManager.Filtered(null, PlayOne);
         public static int Pause(object targetOrId) => targetOrId == null ? 0 : TweenManager.Filtered(targetOrId, PauseOne);
-        public static int PauseAll() => TweenManager.Filtered(null, PauseOne);
         public static int TogglePause(object targetOrId) => TweenManager.Filtered(targetOrId, t => t.isPlaying ? PauseOne(t) : PlayOne(t));
         public static int Restart(object targetOrId, bool includeDelay = true, float changeDelayTo = -1) =>
             targetOrId == null ? 0 : TweenManager.Filtered(targetOrId, t => { t.Restart(includeDelay, changeDelayTo); return true; });
-        public static int RestartAll(bool includeDelay = true) => TweenManager.Filtered(null, t => { t.Restart(includeDelay); return true; });
         public static int Rewind(object targetOrId, bool includeDelay = true) =>
             targetOrId == null ? 0 : TweenManager.Filtered(targetOrId, t => { t.Rewind(includeDelay); return true; });
-        public static int RewindAll(bool includeDelay = true) => TweenManager.Filtered(null, t => { t.Rewind(includeDelay); return true; });
         public static int Goto(object targetOrId, float to, bool andPlay = false) =>
             targetOrId == null ? 0 : TweenManager.Filtered(targetOrId, t => { t.Goto(to, andPlay); return true; });
 
@@ -249,10 +243,6 @@ namespace DG.Tweening {
                 if (t.active && TweenManager.Matches(t, targetOrId) && (!alsoCheckIfIsPlaying || t.isPlaying) && (!t.isComplete || !t.autoKill)) return true;
             return false;
         }
-        public static int TotalActiveTweens() => TweenManager.active.Count;
-        public static int TotalPlayingTweens() { int n = 0; foreach (var t in TweenManager.active) if (t.isPlaying) n++; return n; }
-        public static List<Tween> TweensById(object id, bool playingOnly = false) => Collect(id, playingOnly);
-        public static List<Tween> TweensByTarget(object target, bool playingOnly = false) => Collect(target, playingOnly);
 
         static List<Tween> Collect(object o, bool playingOnly) {
             var l = new List<Tween>();

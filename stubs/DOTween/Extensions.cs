@@ -114,9 +114,6 @@ namespace DG.Tweening {
             return DoInsert(s, t, 0);
         }
         public static Sequence AppendInterval(this Sequence s, float interval) { if (Open(s)) s.duration += interval; return s; }
-        public static Sequence PrependInterval(this Sequence s, float interval) { if (Open(s)) s.Shift(interval); return s; }
-        public static Sequence AppendCallback(this Sequence s, TweenCallback callback) => s.InsertCallback(s.duration, callback);
-        public static Sequence PrependCallback(this Sequence s, TweenCallback callback) => s.InsertCallback(0, callback);
         public static Sequence InsertCallback(this Sequence s, float atPosition, TweenCallback callback) {
             if (!Open(s) || callback == null) return s;
             s.Insert(atPosition, new SequenceCallback { sequencedCallback = callback }, 0);
@@ -142,7 +139,6 @@ namespace DG.Tweening {
             if (t.playedOnce && t.delayComplete) t.Fire(t.onPlay);
             return t;
         }
-        public static void PlayForward(this Tween t) => t.Play();
         public static T Pause<T>(this T t) where T : Tween {
             if (!Ok(t) || !t.isPlaying) return t;
             t.isPlaying = false;
@@ -179,26 +175,17 @@ namespace DG.Tweening {
 
         public static bool IsActive(this Tween t) => t != null && t.active;
         public static bool IsPlaying(this Tween t) => t != null && t.active && t.isPlaying;
-        public static bool IsComplete(this Tween t) => t != null && t.active && t.isComplete;
-        public static bool IsInitialized(this Tween t) => t != null && t.active && t.startupDone;
-        public static bool IsBackwards(this Tween t) => false;
         public static float Duration(this Tween t, bool includeLoops = true) =>
             t == null ? 0 : !includeLoops ? t.duration : t.loops == -1 ? float.PositiveInfinity : t.duration * t.loops;
-        public static float Elapsed(this Tween t, bool includeLoops = true) => t == null ? 0 : includeLoops ? t.FullElapsed() : t.position;
         public static float ElapsedPercentage(this Tween t, bool includeLoops = true) {
             if (t == null) return 0;
             if (!includeLoops || t.loops == -1) return t.duration > 0 ? t.position / t.duration : 1;
             float full = t.duration * t.loops;
             return full > 0 ? t.FullElapsed() / full : 1;
         }
-        public static int CompletedLoops(this Tween t) => t == null ? 0 : t.completedLoops;
-        public static int Loops(this Tween t) => t == null ? 0 : t.loops;
-        public static float Delay(this Tween t) => t == null ? 0 : t.delay;
-        public static float ElapsedDelay(this Tween t) => t == null ? 0 : t.elapsedDelay;
 
         // Yield instructions for coroutines: wait until the tween completes (or dies) / is killed.
         public static CustomYieldInstruction WaitForCompletion(this Tween t) => new TweenWait(t, false);
-        public static CustomYieldInstruction WaitForKill(this Tween t) => new TweenWait(t, true);
 
         sealed class TweenWait : CustomYieldInstruction {
             readonly Tween t;

@@ -169,7 +169,6 @@ namespace DG.Tweening {
         public static int DOPlay(this Component target) => DOTween.Play(target);
         public static int DORestart(this Component target, bool includeDelay = true) => DOTween.Restart(target, includeDelay);
         public static int DORewind(this Component target, bool includeDelay = true) => DOTween.Rewind(target, includeDelay);
-        public static int DOTogglePause(this Component target) => DOTween.TogglePause(target);
         public static int DOKill(this Material target, bool complete = false) => DOTween.Kill(target, complete);
         public static int DOComplete(this Material target, bool withCallbacks = false) => DOTween.Complete(target, withCallbacks);
         public static int DOPause(this Material target) => DOTween.Pause(target);
@@ -292,7 +291,6 @@ namespace DG.Tweening {
     public class DOTweenTMPAnimator : IDisposable {
         public TMP_Text target { get; private set; }
         public DOTweenTMPAnimator(TMP_Text target) { this.target = target; }
-        public void Refresh() { }
         public void Reset() { }
         public void Dispose() { target = null; }
     }

@@ -20,7 +20,6 @@ namespace MoreMountains.Feedbacks
     {
         public string Label = "";
         public bool Active = true;
-        public float FeedbackDuration;
         public MMFeedbacks Owner;
         public virtual void Play(Vector3 position, float intensity = 1f) { }
         public virtual void Stop(Vector3 position, float intensity = 1f) { }
@@ -70,8 +69,6 @@ namespace MoreMountains.Tools
     // Keeps the bar's values; no animation, so the target is reached at once and the movement events fire back to back.
     public class MMProgressBar : MonoBehaviour
     {
-        public Transform ForegroundBar;
-        public float TextValueMultiplier = 1f;
         public bool BumpScaleOnChange = true;
         public float BarProgress;
         public float BarTarget;
@@ -95,7 +92,6 @@ namespace MoreMountains.Tools
             BarProgress = BarTarget = Normalized(currentValue, minValue, maxValue);
         }
 
-        public virtual void SetBar01(float newPercent) => SetBar(Mathf.Clamp01(newPercent), 0f, 1f);
 
         public virtual void UpdateBar(float currentValue, float minValue, float maxValue) {
             Store(currentValue, minValue, maxValue);
@@ -109,7 +105,6 @@ namespace MoreMountains.Tools
             if (BumpScaleOnChange && BarTarget != previous) Bump();
         }
 
-        public virtual void UpdateBar01(float newPercent) => UpdateBar(Mathf.Clamp01(newPercent), 0f, 1f);
 
         public virtual void Bump() => OnBump?.Invoke();
     }
@@ -131,7 +126,6 @@ namespace MoreMountains.Tools
                 : goal;
         }
 
-        public virtual void ChangeFollowTarget(Transform newTarget) => Target = newTarget;
     }
 }
 

@@ -57,7 +57,6 @@ namespace RNGNeeds
 
         public int ItemCount => items.Count;
         public int EnabledItemsCount { get { int n = 0; foreach (var i in items) if (i.Enabled) n++; return n; } }
-        public IReadOnlyList<ProbabilityItem<T>> Items => items;
 
         public ProbabilityItem<T> AddItem(T value, float probability = 1f) {
             var item = new ProbabilityItem<T>(value, probability);
@@ -79,7 +78,6 @@ namespace RNGNeeds
             RemoveItem(i);
             return true;
         }
-        public void ClearList() { items.Clear(); LastPickedIndex = -1; }
 
         public ProbabilityItem<T> GetProbabilityItem(int index) => items[index];
         public void SetItemEnabled(int index, bool enabled) => items[index].Enabled = enabled;
@@ -89,7 +87,6 @@ namespace RNGNeeds
         // Weighted pick over the available (enabled, not depleted) items; default(T) when none can be picked.
         public T PickValue() => TryPickValueWithIndex(out var value, out _) ? value : default(T);
 
-        public bool TryPickValue(out T value) => TryPickValueWithIndex(out value, out _);
 
         public List<T> PickValues(int count) {
             var result = new List<T>();

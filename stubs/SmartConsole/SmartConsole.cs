@@ -27,7 +27,6 @@ namespace SmartConsole
         class Entry { public object Target; public MethodInfo Method; }
         static readonly Dictionary<string, Entry> commands = new Dictionary<string, Entry>(StringComparer.OrdinalIgnoreCase);
 
-        public static IEnumerable<string> CommandNames => commands.Keys;
 
         public static void Register(object target) {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;

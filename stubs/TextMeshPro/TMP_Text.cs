@@ -28,7 +28,6 @@ namespace TMPro {
         public float fontSize { get; set; } = 36f;
         public float fontSizeMin { get; set; } = 18f;
         public float fontSizeMax { get; set; } = 72f;
-        public bool enableAutoSizing { get; set; }
         public FontStyles fontStyle { get; set; }
         public float lineSpacing { get; set; }
         public float wordSpacing { get; set; }
@@ -60,55 +59,7 @@ namespace TMPro {
 
     public class TextMeshProUGUI : TMP_Text { }
 
+    // the game only switches the dropdown on and off
     public class TMP_Dropdown : Selectable {
-        public class OptionData {
-            public string text;
-            public Sprite image;
-            public OptionData() { }
-            public OptionData(string text) { this.text = text; }
-            public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
-        }
-
-        public class DropdownEvent : UnityEngine.Events.UnityEvent<int> { }
-
-        private int m_Value;
-        public TMP_Text captionText;
-        public List<OptionData> options { get; set; } = new List<OptionData>();
-        public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
-
-        public int value {
-            get => m_Value;
-            set => Set(value, true);
-        }
-
-        public void SetValueWithoutNotify(int input) => Set(input, false);
-
-        private void Set(int input, bool notify) {
-            int v = options.Count == 0 ? 0 : Mathf.Clamp(input, 0, options.Count - 1);
-            if (v == m_Value) return;
-            m_Value = v;
-            RefreshShownValue();
-            if (notify) onValueChanged.Invoke(m_Value);
-        }
-
-        public void AddOptions(List<string> texts) {
-            foreach (string t in texts) options.Add(new OptionData(t));
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<OptionData> data) {
-            options.AddRange(data);
-            RefreshShownValue();
-        }
-
-        public void ClearOptions() {
-            options.Clear();
-            m_Value = 0;
-            RefreshShownValue();
-        }
-
-        public void RefreshShownValue() {
-            if (captionText != null) captionText.text = m_Value < options.Count ? options[m_Value].text : "";
-        }
     }
 }

@@ -91,8 +91,6 @@ namespace csDelaunay
         }
 
         public Site Site(LR lr) => lr == LR.LEFT ? LeftSite : RightSite;
-        public bool Visible() => ClippedEnds != null;
-        public float SitesDistance() => (float)Math.Sqrt(Vector2f.DistanceSquare(LeftSite.Coord, RightSite.Coord));
         public override string ToString() => $"Edge {EdgeIndex}: sites {LeftSite.SiteIndex}-{RightSite.SiteIndex}";
     }
 

@@ -60,7 +60,6 @@ namespace PixelCrushers.DialogueSystem {
         public int conversationID;
         public List<Field> fields = new List<Field>();
         public List<Link> outgoingLinks = new List<Link>();
-        public bool isGroup;
         public string conditionsString { get => Field.LookupValue(fields, "Conditions") ?? string.Empty; set => Field.SetValue(fields, "Conditions", value); }
         public string userScript { get => Field.LookupValue(fields, "Script") ?? string.Empty; set => Field.SetValue(fields, "Script", value); }
         public string Title { get => Field.LookupValue(fields, "Title"); set => Field.SetValue(fields, "Title", value); }
@@ -68,7 +67,6 @@ namespace PixelCrushers.DialogueSystem {
         public string MenuText { get => Field.LookupValue(fields, "Menu Text") ?? string.Empty; set => Field.SetValue(fields, "Menu Text", value); }
         public string Sequence { get => Field.LookupValue(fields, "Sequence") ?? string.Empty; set => Field.SetValue(fields, "Sequence", value); }
         public int ActorID { get => Field.LookupInt(fields, "Actor"); set => Field.SetValue(fields, "Actor", value.ToString(CultureInfo.InvariantCulture), FieldType.Actor); }
-        public int ConversantID { get => Field.LookupInt(fields, "Conversant"); set => Field.SetValue(fields, "Conversant", value.ToString(CultureInfo.InvariantCulture), FieldType.Actor); }
     }
 
     public class Conversation : Asset {

@@ -42,7 +42,6 @@ namespace PixelCrushers.DialogueSystem {
         }
         public bool hasNPCResponse => npcResponses.Length > 0;
         public bool hasPCResponses => pcResponses.Length > 0;
-        public bool hasAnyResponses => hasNPCResponse || hasPCResponses;
     }
 
     public enum BarkOrder { Random, Sequential, FirstValid }

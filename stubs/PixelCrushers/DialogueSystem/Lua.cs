@@ -28,21 +28,14 @@ namespace PixelCrushers {
         public struct Result {
             public readonly object luaValue;
             public Result(object value) { luaValue = value; }
-            public bool hasReturnValue => luaValue != null;
             public bool isNull => luaValue == null;
-            public bool isString => luaValue is string;
-            public bool isNumber => luaValue is double;
-            public bool isBool => luaValue is bool;
-            public bool isTable => luaValue is LuaTable;
             public string asString => ToStr(luaValue);
-            public float asFloat => (float)asDouble;
             public double asDouble => luaValue is double d ? d
                 : luaValue is string s && double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out var p) ? p : 0;
             public int asInt => (int)Math.Truncate(asDouble);
             public bool asBool => luaValue is bool b ? b
                 : luaValue is string s ? string.Equals(s, "true", StringComparison.OrdinalIgnoreCase)
                 : luaValue is double d && d != 0;
-            public LuaTable asTable => luaValue as LuaTable;
             public override string ToString() => asString;
         }
 
@@ -421,7 +414,6 @@ namespace PixelCrushers.DialogueSystem {
             return sb.ToString();
         }
 
-        public static bool DoesVariableExist(string variable) => variables.ContainsKey(StringToTableIndex(variable));
 
         public static PixelCrushers.Lua.Result GetVariable(string variable) =>
             new PixelCrushers.Lua.Result(variables.TryGetValue(StringToTableIndex(variable), out var v) ? v : null);

@@ -33,7 +33,6 @@ namespace PixelCrushers {
             else { r.sceneIndex = sceneIndex; r.data = data; }
         }
 
-        public void DeleteData(string key) => list.RemoveAll(r => r.key == key);
     }
 
     public abstract class Saver : MonoBehaviour {
@@ -51,7 +50,6 @@ namespace PixelCrushers {
         public abstract string RecordData();
         public abstract void ApplyData(string s);
         public virtual void OnBeforeSceneChange() { }
-        public virtual void OnRestartGame() { }
 
         public virtual void OnEnable() => SaveSystem.RegisterSaver(this);
         public virtual void OnDisable() => SaveSystem.UnregisterSaver(this);
@@ -119,7 +117,6 @@ namespace PixelCrushers {
             set => m_savedGameData = value ?? new SavedGameData();
         }
 
-        public static IList<Saver> savers => m_savers;
 
         protected virtual void Awake() {
             if (m_instance != null && m_instance != this) { Destroy(gameObject); return; }
@@ -137,7 +134,6 @@ namespace PixelCrushers {
         public static T Deserialize<T>(string s, T data = default) => serializer.Deserialize(s, data);
 
         public static bool HasSavedGameInSlot(int slotNumber) => storer.HasDataInSlot(slotNumber);
-        public static void DeleteSavedGameInSlot(int slotNumber) => storer.DeleteSavedGameData(slotNumber);
 
         public static SavedGameData RecordSavedGameData() {
             var data = m_savedGameData;

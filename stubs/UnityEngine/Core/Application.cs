@@ -22,24 +22,12 @@ namespace UnityEngine {
         }
         internal static void ResetDataDir() => dataDir = null;
         public static string persistentDataPath => DataDir;
-        public static string dataPath => DataDir;
-        public static string streamingAssetsPath => Path.Combine(DataDir, "StreamingAssets");
-        public static string temporaryCachePath => Path.Combine(Path.GetTempPath(), "HexDeckBuilder");
         public static bool isPlaying => true;
         public static bool isEditor => false;
         public static bool isFocused { get; internal set; } = true;
-        public static bool isMobilePlatform => false;
-        public static bool isConsolePlatform => false;
         public static bool runInBackground { get; set; }
-        public static int targetFrameRate { get; set; } = -1;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static string version { get; set; } = "1.0";
-        public static string productName { get; set; } = "HexDeckBuilder";
-        public static string companyName { get; set; } = "";
         public static string identifier { get; set; } = "";
-        public static string unityVersion => "2022.3";
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static NetworkReachability internetReachability => NetworkReachability.NotReachable;
         public static event Action<bool> focusChanged;
         public static event Action quitting;
         public static event Func<bool> wantsToQuit;
@@ -71,10 +59,7 @@ namespace UnityEngine {
         public static int GetInt(string key, int defaultValue = 0) => S.ints.TryGetValue(key, out var v) ? v : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) => S.floats.TryGetValue(key, out var v) ? v : defaultValue;
         public static string GetString(string key, string defaultValue = "") => S.strings.TryGetValue(key, out var v) ? v : defaultValue;
-        public static bool HasKey(string key) => S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key);
         static void Remove(string key) { S.ints.Remove(key); S.floats.Remove(key); S.strings.Remove(key); }
-        public static void DeleteKey(string key) { Remove(key); Save(); }
-        public static void DeleteAll() { store = new Store(); Save(); }
         public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(S, Formatting.Indented));
     }
 
@@ -90,12 +75,8 @@ namespace UnityEngine {
     public static class Screen {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
-        public static float dpi => 96f;
         public static bool fullScreen { get; set; } = true;
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
-        public static Resolution[] resolutions => new[] { new Resolution { width = 1280, height = 720, refreshRate = 60 }, new Resolution { width = 1920, height = 1080, refreshRate = 60 } };
         public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; fullScreen = fullscreen; }
         public static void SetResolution(int w, int h, FullScreenMode mode) { width = w; height = h; fullScreenMode = mode; fullScreen = mode != FullScreenMode.Windowed; }
         public static void SetResolution(int w, int h, bool fullscreen, int preferredRefreshRate) => SetResolution(w, h, fullscreen);
@@ -105,28 +86,16 @@ namespace UnityEngine {
     public enum CursorMode { Auto, ForceSoftware }
     public static class Cursor {
         public static bool visible { get; set; } = true;
-        public static CursorLockMode lockState { get; set; }
-        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
     }
 
     public static class SystemInfo {
-        public static string deviceUniqueIdentifier => Environment.MachineName;
         public static string deviceName => Environment.MachineName;
-        public static string deviceModel => "PC";
-        public static string operatingSystem => Environment.OSVersion.ToString();
-        public static int systemMemorySize => 16384;
-        public static int processorCount => Environment.ProcessorCount;
-        public static string graphicsDeviceName => "None";
-        public static int graphicsMemorySize => 0;
     }
 
     public static class QualitySettings {
-        public static int vSyncCount { get; set; }
         public static string[] names => new[] { "Low", "Medium", "High" };
         static int level = 2;
-        public static int GetQualityLevel() => level;
         public static void SetQualityLevel(int index) => level = index;
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) => level = index;
-        public static int antiAliasing { get; set; }
     }
 }

@@ -6,8 +6,6 @@ namespace UnityEngine {
     public enum LogType { Error, Assert, Warning, Log, Exception }
 
     public static class Debug {
-        public static bool isDebugBuild => true;
-        public static bool developerConsoleVisible { get; set; }
         static void Write(string kind, object message) => Console.Out.WriteLine($"[{kind}] {message ?? "Null"}");
 
         public static void Log(object message) => Write("Debug", message);
@@ -32,12 +30,10 @@ namespace UnityEngine {
         public static void Assert(bool condition) { if (!condition) Write("Error", "Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) Write("Error", "Assertion failed: " + message); }
         public static void Assert(bool condition, object message, Object context) => Assert(condition, message);
-        public static void AssertFormat(bool condition, string format, params object[] args) { if (!condition) Write("Error", "Assertion failed: " + string.Format(format, args)); }
         public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) { }
         public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) { }
         public static void Break() => Write("Debug", "Debug.Break()");
-        public static void ClearDeveloperConsole() { }
     }
 }

@@ -34,7 +34,6 @@ namespace UnityEngine {
             go.isPrefabAsset = true;
             HierarchyActiveChanged(go, was);
         }
-        public static bool IsPrefab(GameObject go) => IsPrefabPart(go);
 
         public static void Step(float deltaTime) {
             InStep = true;

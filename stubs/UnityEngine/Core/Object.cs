@@ -21,7 +21,6 @@ namespace UnityEngine {
         internal virtual string GetName() => objName;
         internal virtual void SetName(string value) => objName = value ?? "";
         public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() => instanceId;
         public override int GetHashCode() => instanceId;
         public override bool Equals(object other) => other is Object o ? this == o : other == null && destroyed;
         public override string ToString() => $"{name} ({GetType().FullName})";

@@ -18,9 +18,7 @@ namespace UnityEngine.SceneManagement {
         public string name => data?.name;
         public int buildIndex => data?.buildIndex ?? -1;
         public int handle => data?.handle ?? 0;
-        public bool isLoaded => data != null && data.loaded;
         public string path => data == null ? null : "Assets/Scenes/" + data.name + ".unity";
-        public int rootCount => GetRootGameObjects().Length;
         public bool IsValid() => data != null;
         public GameObject[] GetRootGameObjects() {
             var d = data;
@@ -79,7 +77,6 @@ namespace UnityEngine.SceneManagement {
             sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null;
         }
 
-        public static int sceneCount => loaded.Count;
         public static int sceneCountInBuildSettings => registered.Count;
         public static Scene GetActiveScene() => new Scene(Active);
         public static bool SetActiveScene(Scene scene) {
@@ -88,11 +85,6 @@ namespace UnityEngine.SceneManagement {
             if (old != active) Raise(activeSceneChanged, new Scene(old), scene);
             return true;
         }
-        public static Scene GetSceneAt(int index) => new Scene(loaded[index]);
-        public static Scene GetSceneByName(string name) => new Scene(loaded.FirstOrDefault(s => s.name == name));
-        public static Scene GetSceneByBuildIndex(int buildIndex) => new Scene(loaded.FirstOrDefault(s => s.buildIndex == buildIndex));
-        public static Scene CreateScene(string sceneName) { var d = new SceneData { name = sceneName, handle = ++lastHandle, loaded = true }; loaded.Add(d); return new Scene(d); }
-        public static void MoveGameObjectToScene(GameObject go, Scene scene) { if (go.transform.parent == null && scene.data != null) go.sceneData = scene.data; }
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);

@@ -8,20 +8,12 @@ namespace UnityEngine {
         static float levelLoadTime;
         public static float deltaTime => inFixedTimeStep ? fixedDeltaTime : scaledDelta;
         public static float unscaledDeltaTime => unscaledDelta;
-        public static float smoothDeltaTime => scaledDelta;
         public static float time { get; private set; }
-        public static double timeAsDouble => time;
         public static float unscaledTime { get; private set; }
-        public static double unscaledTimeAsDouble => unscaledTime;
         public static float realtimeSinceStartup { get; private set; }
-        public static double realtimeSinceStartupAsDouble => realtimeSinceStartup;
         public static float fixedTime => time;
-        public static float fixedUnscaledTime => unscaledTime;
-        public static float timeSinceLevelLoad => time - levelLoadTime;
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedUnscaledDeltaTime => fixedDeltaTime;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static int frameCount { get; private set; }
 
         internal static void Advance(float dt) {

@@ -34,12 +34,10 @@ namespace UnityEngine.InputSystem {
         public InputActionPhase phase { get; private set; } = InputActionPhase.Disabled;
         public InputControl activeControl { get; private set; }
         public bool triggered => m_PerformedFrame == Time.frameCount;
-        public IReadOnlyList<string> bindingPaths => m_Bindings;
         public event Action<CallbackContext> started;
         public event Action<CallbackContext> performed;
         public event Action<CallbackContext> canceled;
 
-        public void AddBinding(string path) => m_Bindings.Add(path);
         public void Enable() {
             if (enabled) return;
             enabled = true; phase = InputActionPhase.Waiting;
@@ -53,10 +51,6 @@ namespace UnityEngine.InputSystem {
         public TValue ReadValue<TValue>() where TValue : struct => CallbackContext.Convert<TValue>(enabled ? (m_Value ?? m_HeldValue) : null);
         public object ReadValueAsObject() => m_Value ?? m_HeldValue;
         public bool IsPressed() => enabled && CallbackContext.Convert<float>(m_Value ?? m_HeldValue) >= 0.5f;
-        public bool WasPressedThisFrame() => m_PerformedFrame == Time.frameCount;
-        public bool WasPerformedThisFrame() => m_PerformedFrame == Time.frameCount;
-        public bool WasReleasedThisFrame() => m_CanceledFrame == Time.frameCount;
-        public bool WasCompletedThisFrame() => m_CanceledFrame == Time.frameCount;
         public override string ToString() => actionMap != null ? actionMap.name + "/" + name : name;
 
         internal bool Matches(string fullOrPlainName) =>
@@ -101,7 +95,6 @@ namespace UnityEngine.InputSystem {
             public double duration => 0;
             public TValue ReadValue<TValue>() where TValue : struct => Convert<TValue>(m_Value);
             public object ReadValueAsObject() => m_Value;
-            public bool ReadValueAsButton() => Convert<float>(m_Value) >= 0.5f;
             public override string ToString() => "{ action=" + m_Action + " phase=" + m_Phase + " }";
             internal static T Convert<T>(object v) where T : struct {
                 if (v is T t) return t;
@@ -189,7 +182,6 @@ namespace UnityEngine.InputSystem {
             r.Set(action);
             return r;
         }
-        public InputAction ToInputAction() => action;
         public static implicit operator InputAction(InputActionReference reference) => reference?.action;
         public override string ToString() => m_Action != null ? m_Action.ToString() : name;
     }
@@ -245,9 +237,6 @@ namespace UnityEngine.InputSystem {
             for (int i = s_Devices.Count - 1; i >= 0; i--) if (s_Devices[i] is TDevice d) return d;
             return null;
         }
-        public static InputDevice GetDeviceById(int deviceId) => s_Devices.Find(d => d.deviceId == deviceId);
-        public static void EnableDevice(InputDevice device) { device.enabled = true; onDeviceChange?.Invoke(device, InputDeviceChange.Enabled); }
-        public static void DisableDevice(InputDevice device, bool keepSendingEvents = false) { device.enabled = false; onDeviceChange?.Invoke(device, InputDeviceChange.Disabled); }
 
         // ---- Stand-in only (host) ----
         // The host's frame loop may call this once per frame: it raises onBeforeUpdate and onAfterUpdate.
@@ -275,7 +264,6 @@ namespace UnityEngine.InputSystem {
             return n;
         }
         // Every action created so far, for the host's listing.
-        public static IReadOnlyList<InputAction> allActions => InputAction.s_All;
     }
 
     public enum PlayerNotifications { SendMessages, BroadcastMessages, InvokeUnityEvents, InvokeCSharpEvents }
@@ -293,20 +281,12 @@ namespace UnityEngine.InputSystem {
             set { m_CurrentMap?.Disable(); m_CurrentMap = value; m_CurrentMap?.Enable(); }
         }
         public string defaultActionMap { get; set; }
-        public string defaultControlScheme { get; set; }
-        public bool neverAutoSwitchControlSchemes { get; set; }
-        public PlayerNotifications notificationBehavior { get; set; } = PlayerNotifications.InvokeCSharpEvents;
         public string currentControlScheme => m_ControlScheme;
-        public int playerIndex => s_All.IndexOf(this);
         public Camera camera { get; set; }
-        public UI.InputSystemUIInputModule uiInputModule { get; set; }
-        public bool inputIsActive => m_CurrentMap != null && m_CurrentMap.enabled;
         public InputUser user { get { if (!m_User.valid) m_User = InputUser.CreateUserWithoutPairedDevices(); return m_User; } }
         public IReadOnlyList<InputDevice> devices => user.pairedDevices;
         public event Action<PlayerInput> onControlsChanged;
         public event Action<InputAction.CallbackContext> onActionTriggered;
-        public event Action<PlayerInput> onDeviceLost;
-        public event Action<PlayerInput> onDeviceRegained;
 
         private void OnEnable() {
             if (!s_All.Contains(this)) s_All.Add(this);
@@ -325,8 +305,6 @@ namespace UnityEngine.InputSystem {
             map.actionTriggered += RaiseActionTriggered;
         }
         private void RaiseActionTriggered(InputAction.CallbackContext ctx) => onActionTriggered?.Invoke(ctx);
-        public void ActivateInput() => m_CurrentMap?.Enable();
-        public void DeactivateInput() => m_CurrentMap?.Disable();
         public bool SwitchCurrentControlScheme(params InputDevice[] devices) =>
             SwitchCurrentControlScheme(devices.Length > 0 && devices[0] is Gamepad ? "Gamepad" : "Keyboard&Mouse", devices);
         // Stand-in host entry as well: switching the scheme raises onControlsChanged, as a device change would in Unity.
@@ -360,7 +338,6 @@ namespace UnityEngine.InputSystem.Users {
             if (device != null && !list.Contains(device)) list.Add(device);
             return user;
         }
-        public void UnpairDevices() { if (valid) s_Devices[m_Id].Clear(); }
         public bool Equals(InputUser other) => m_Id == other.m_Id;
         public override bool Equals(object obj) => obj is InputUser u && Equals(u);
         public override int GetHashCode() => (int)m_Id;
@@ -371,16 +348,10 @@ namespace UnityEngine.InputSystem.Users {
 
 namespace UnityEngine.InputSystem.UI {
     public class InputSystemUIInputModule : BaseInputModule {
-        public InputActionAsset actionsAsset { get; set; }
         public InputActionReference point { get; set; }
-        public InputActionReference leftClick { get; set; }
-        public InputActionReference rightClick { get; set; }
-        public InputActionReference middleClick { get; set; }
-        public InputActionReference scrollWheel { get; set; }
         public InputActionReference move { get; set; }
         public InputActionReference submit { get; set; }
         public InputActionReference cancel { get; set; }
-        public bool deselectOnBackgroundClick { get; set; } = true;
         public override void Process() { }
     }
 
@@ -392,7 +363,6 @@ namespace UnityEngine.InputSystem.UI {
         public RectTransform cursorTransform { get; set; }
         public CursorMode cursorMode { get; set; }
         public float cursorSpeed { get; set; } = 400;
-        public float scrollSpeed { get; set; } = 45;
         private void OnEnable() {
             if (m_VirtualMouse == null) m_VirtualMouse = (Mouse)InputSystem.AddDevice("VirtualMouse");
             else if (!m_VirtualMouse.added) InputSystem.AddDevice(m_VirtualMouse);

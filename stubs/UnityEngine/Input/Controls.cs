@@ -9,7 +9,6 @@ namespace UnityEngine.InputSystem {
     public abstract class InputControl {
         public string name { get; internal set; }
         public string displayName { get; internal set; }
-        public string shortDisplayName => displayName;
         public InputControl parent { get; internal set; }
         public InputDevice device { get; internal set; }
         public string layout { get; internal set; }
@@ -27,7 +26,6 @@ namespace UnityEngine.InputSystem {
         protected TValue m_Value;
         public TValue value => ReadValue();
         public virtual TValue ReadValue() => m_Value;
-        public TValue ReadDefaultValue() => default;
         internal virtual void SetValue(TValue v) => m_Value = v;
         public override object ReadValueAsObject() => ReadValue();
     }
@@ -73,18 +71,7 @@ namespace UnityEngine.InputSystem {
         }
         public KeyControl this[Key key] => m_Keys[key];
         public KeyControl spaceKey => m_Keys[Key.Space];
-        public KeyControl enterKey => m_Keys[Key.Enter];
-        public KeyControl tabKey => m_Keys[Key.Tab];
         public KeyControl escapeKey => m_Keys[Key.Escape];
-        public KeyControl backspaceKey => m_Keys[Key.Backspace];
-        public KeyControl deleteKey => m_Keys[Key.Delete];
-        public KeyControl leftArrowKey => m_Keys[Key.LeftArrow];
-        public KeyControl rightArrowKey => m_Keys[Key.RightArrow];
-        public KeyControl upArrowKey => m_Keys[Key.UpArrow];
-        public KeyControl downArrowKey => m_Keys[Key.DownArrow];
-        public KeyControl leftShiftKey => m_Keys[Key.LeftShift];
-        public KeyControl leftCtrlKey => m_Keys[Key.LeftCtrl];
-        public KeyControl leftAltKey => m_Keys[Key.LeftAlt];
         public override void MakeCurrent() => s_Current = this;
         internal override void OnRemoved() => s_Current = Current(s_Current, this, () => InputSystem.GetDevice<Keyboard>());
     }
@@ -158,13 +145,6 @@ namespace UnityEngine.InputSystem {
         public ButtonControl leftStickButton { get; }
         public ButtonControl rightStickButton { get; }
         public ButtonControl aButton => buttonSouth;
-        public ButtonControl bButton => buttonEast;
-        public ButtonControl xButton => buttonWest;
-        public ButtonControl yButton => buttonNorth;
-        public ButtonControl crossButton => buttonSouth;
-        public ButtonControl circleButton => buttonEast;
-        public ButtonControl squareButton => buttonWest;
-        public ButtonControl triangleButton => buttonNorth;
         public Gamepad() {
             leftStick = Child(new StickControl(), "leftStick");
             rightStick = Child(new StickControl(), "rightStick");
@@ -185,9 +165,6 @@ namespace UnityEngine.InputSystem {
         public float lowFrequencyMotorSpeed { get; private set; }
         public float highFrequencyMotorSpeed { get; private set; }
         public virtual void SetMotorSpeeds(float lowFrequency, float highFrequency) { lowFrequencyMotorSpeed = lowFrequency; highFrequencyMotorSpeed = highFrequency; }
-        public virtual void PauseHaptics() { }
-        public virtual void ResumeHaptics() { }
-        public virtual void ResetHaptics() => SetMotorSpeeds(0f, 0f);
         public override void MakeCurrent() => s_Current = this;
         internal void OnAdded() { if (!s_All.Contains(this)) s_All.Add(this); }
         internal override void OnRemoved() {
@@ -206,7 +183,6 @@ namespace UnityEngine.InputSystem.Controls {
     public class ButtonControl : InputControl<float> {
         private int m_PressFrame = -1, m_ReleaseFrame = -1;
         internal ButtonControl any;
-        public float pressPoint { get; set; } = -1f;
         public bool isPressed => ReadValue() >= 0.5f;
         public bool wasPressedThisFrame => m_PressFrame == Time.frameCount;
         public bool wasReleasedThisFrame => m_ReleaseFrame == Time.frameCount;
@@ -223,7 +199,6 @@ namespace UnityEngine.InputSystem.Controls {
     public class AxisControl : InputControl<float> { }
     public class KeyControl : ButtonControl {
         public Key keyCode { get; internal set; }
-        public int scanCode => (int)keyCode;
     }
     public class AnyKeyControl : ButtonControl { }
     public class IntegerControl : InputControl<int> { }

@@ -15,12 +15,10 @@ namespace UnityEngine {
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public enum TouchType { Direct, Indirect, Stylus }
     public struct Touch {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 rawPosition { get; set; }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
         public TouchType type { get; set; }
     }
@@ -36,15 +34,8 @@ namespace UnityEngine {
 
         public static Vector3 mousePosition { get; set; }
         public static Vector2 mouseScrollDelta { get; set; }
-        public static bool mousePresent => true;
-        public static bool touchSupported => false;
-        public static bool multiTouchEnabled { get; set; }
-        public static string inputString { get; set; } = "";
         public static bool anyKey => s_Held.Count > 0;
-        public static bool anyKeyDown { get { foreach (var f in s_DownFrame.Values) if (f == Time.frameCount) return true; return false; } }
-        public static int touchCount => s_Touches.Length;
         public static Touch[] touches => (Touch[])s_Touches.Clone();
-        public static Touch GetTouch(int index) => s_Touches[index];
 
         public static bool GetKey(KeyCode key) => s_Held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_DownFrame.TryGetValue(key, out int f) && f == Time.frameCount;
@@ -57,10 +48,7 @@ namespace UnityEngine {
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
         public static float GetAxis(string axisName) => s_Axes.TryGetValue(axisName, out float v) ? v : 0f;
         public static float GetAxisRaw(string axisName) => GetAxis(axisName);
-        public static bool GetButton(string buttonName) => GetAxis(buttonName) != 0f;
         public static bool GetButtonDown(string buttonName) => false;
-        public static bool GetButtonUp(string buttonName) => false;
-        public static void ResetInputAxes() { s_Axes.Clear(); s_Held.Clear(); }
 
         private static KeyCode Parse(string name) {
             if (string.IsNullOrEmpty(name)) return KeyCode.None;
@@ -74,8 +62,5 @@ namespace UnityEngine {
             if (pressed) { if (s_Held.Add(key)) s_DownFrame[key] = Time.frameCount; }
             else if (s_Held.Remove(key)) s_UpFrame[key] = Time.frameCount;
         }
-        public static void SetMouseButton(int button, bool pressed) => SetKey(KeyCode.Mouse0 + button, pressed);
-        public static void SetAxis(string axisName, float value) => s_Axes[axisName] = value;
-        public static void SetTouches(params Touch[] touches) => s_Touches = touches ?? new Touch[0];
     }
 }

@@ -8,7 +8,6 @@ namespace UnityEngine.Rendering {
         public string sortingLayerName { get; set; } = "Default";
         public int sortingLayerID { get; set; }
         public int sortingOrder { get; set; }
-        public bool sortAtRoot { get; set; }
     }
 
     public class DebugUI { }
@@ -24,7 +23,6 @@ namespace UnityEngine.Rendering {
         public VolumeParameter(T value, bool overrideState = false) { m_Value = value; this.overrideState = overrideState; }
         public virtual T value { get => m_Value; set => m_Value = value; }
         public override object boxedValue => m_Value;
-        public void Override(T x) { overrideState = true; value = x; }
         public static implicit operator T(VolumeParameter<T> prop) => prop.m_Value;
     }
     [Serializable] public class BoolParameter : VolumeParameter<bool> { public BoolParameter(bool value, bool overrideState = false) : base(value, overrideState) { } }
@@ -65,9 +63,7 @@ namespace UnityEngine.Rendering {
     }
 
     public class Volume : MonoBehaviour {
-        public bool isGlobal = true;
         public float priority;
-        public float blendDistance;
         public float weight = 1f;
         public VolumeProfile sharedProfile;
         private VolumeProfile m_Profile;
@@ -81,7 +77,6 @@ namespace UnityEngine.Rendering {
             }
             set => m_Profile = value;
         }
-        public bool HasInstantiatedProfile() => m_Profile != null;
     }
 }
 
@@ -89,21 +84,13 @@ namespace UnityEngine.Rendering.Universal {
     public sealed class Bloom : VolumeComponent {
         public MinFloatParameter threshold = new MinFloatParameter(0.9f, 0f);
         public MinFloatParameter intensity = new MinFloatParameter(0f, 0f);
-        public ClampedFloatParameter scatter = new ClampedFloatParameter(0.7f, 0f, 1f);
-        public ColorParameter tint = new ColorParameter(Color.white);
     }
     public sealed class Vignette : VolumeComponent {
         public ColorParameter color = new ColorParameter(Color.black);
         public ClampedFloatParameter intensity = new ClampedFloatParameter(0f, 0f, 1f);
-        public ClampedFloatParameter smoothness = new ClampedFloatParameter(0.2f, 0.01f, 1f);
         public BoolParameter rounded = new BoolParameter(false);
     }
     public sealed class ColorAdjustments : VolumeComponent {
-        public FloatParameter postExposure = new FloatParameter(0f);
-        public ClampedFloatParameter contrast = new ClampedFloatParameter(0f, -100f, 100f);
-        public ColorParameter colorFilter = new ColorParameter(Color.white);
-        public ClampedFloatParameter hueShift = new ClampedFloatParameter(0f, -180f, 180f);
-        public ClampedFloatParameter saturation = new ClampedFloatParameter(0f, -100f, 100f);
     }
     public sealed class ChromaticAberration : VolumeComponent {
         public ClampedFloatParameter intensity = new ClampedFloatParameter(0f, 0f, 1f);
@@ -136,13 +123,7 @@ namespace UnityEngine.Video {
         public string url { get; set; }
         public VideoSource source { get; set; }
         public VideoRenderMode renderMode { get; set; }
-        public VideoAudioOutputMode audioOutputMode { get; set; }
-        public Camera targetCamera { get; set; }
-        public bool playOnAwake { get; set; } = true;
-        public bool waitForFirstFrame { get; set; } = true;
         public bool isLooping { get; set; }
-        public bool skipOnDrop { get; set; } = true;
-        public float playbackSpeed { get; set; } = 1f;
         public bool isPlaying { get; private set; }
         public bool isPaused { get; private set; }
         public bool isPrepared { get; private set; }
@@ -153,7 +134,6 @@ namespace UnityEngine.Video {
         public event EventHandler prepareCompleted;
         public event EventHandler started;
         public event EventHandler loopPointReached;
-        public event ErrorEventHandler errorReceived;
         private readonly Dictionary<ushort, float> m_Volume = new Dictionary<ushort, float>();
         private readonly Dictionary<ushort, bool> m_Mute = new Dictionary<ushort, bool>();
         public void Prepare() { if (isPrepared) return; isPrepared = true; prepareCompleted?.Invoke(this); }
@@ -165,10 +145,6 @@ namespace UnityEngine.Video {
         }
         public void Pause() { if (isPlaying) { isPlaying = false; isPaused = true; } }
         public void Stop() { isPlaying = false; isPaused = false; isPrepared = false; time = 0; frame = 0; }
-        public void SetDirectAudioVolume(ushort trackIndex, float volume) => m_Volume[trackIndex] = volume;
-        public float GetDirectAudioVolume(ushort trackIndex) => m_Volume.TryGetValue(trackIndex, out var v) ? v : 1f;
-        public void SetDirectAudioMute(ushort trackIndex, bool mute) => m_Mute[trackIndex] = mute;
-        public bool GetDirectAudioMute(ushort trackIndex) => m_Mute.TryGetValue(trackIndex, out var m) && m;
         public void ReachLoopPoint() {
             loopPointReached?.Invoke(this);
             if (!isLooping) { isPlaying = false; time = length; }
@@ -212,9 +188,7 @@ namespace UnityEngine.Assertions {
             Debug.LogError(userMessage == null ? message : message + "\n" + userMessage);
         }
         public static void IsTrue(bool condition, string message = null) { if (!condition) Fail("Value was False", message); }
-        public static void IsFalse(bool condition, string message = null) { if (condition) Fail("Value was True", message); }
         public static void IsNull(object value, string message = null) { if (value is Object o ? o != null : value != null) Fail("Value was not Null", message); }
-        public static void IsNotNull(object value, string message = null) { if (value is Object o ? o == null : value == null) Fail("Value was Null", message); }
         public static void AreEqual<T>(T expected, T actual, string message = null) { if (!EqualityComparer<T>.Default.Equals(expected, actual)) Fail("Values are not equal. Expected: " + expected + " Actual: " + actual, message); }
         public static void AreNotEqual<T>(T expected, T actual, string message = null) { if (EqualityComparer<T>.Default.Equals(expected, actual)) Fail("Values are equal: " + actual, message); }
     }

@@ -16,12 +16,9 @@ namespace UnityEngine.ResourceManagement.AsyncOperations {
         private readonly TObject m_Result;
         public AsyncOperationHandle(TObject result) { m_Result = result; }
         public TObject Result => m_Result;
-        public bool IsDone => true;
         public bool IsValid() => true;
-        public float PercentComplete => 1f;
         public AsyncOperationStatus Status => AsyncOperationStatus.Succeeded;
         public TObject WaitForCompletion() => m_Result;
-        public event Action<AsyncOperationHandle<TObject>> Completed { add { value?.Invoke(this); } remove { } }
         object IEnumerator.Current => null;
         bool IEnumerator.MoveNext() => false;
         void IEnumerator.Reset() { }
@@ -50,7 +47,6 @@ namespace UnityEngine.Localization {
         public LocaleIdentifier Identifier { get; set; }
         public string LocaleName { get; set; }
         public ushort SortOrder { get; set; }
-        public string Formatter => Identifier.Code;
         public static Locale CreateLocale(string code) => CreateLocale(new LocaleIdentifier(code));
         public static Locale CreateLocale(LocaleIdentifier identifier) {
             var l = new Locale();
@@ -69,7 +65,6 @@ namespace UnityEngine.Localization {
         public Locale LocaleOverride { get; set; }
         public bool WaitForCompletion { get; set; }
         public bool IsEmpty => TableReference.IsEmpty || TableEntryReference.IsEmpty;
-        public void SetReference(TableReference table, TableEntryReference entry) { TableReference = table; TableEntryReference = entry; }
         public override string ToString() => "[" + TableReference + "]" + TableEntryReference;
     }
 
@@ -87,7 +82,6 @@ namespace UnityEngine.Localization {
             LocalizationSettings.StringDatabase.GetLocalizedString(TableReference, TableEntryReference, arguments, LocaleOverride);
         public AsyncOperationHandle<string> GetLocalizedStringAsync() => new AsyncOperationHandle<string>(GetLocalizedString());
         public object GetSourceValue() => GetLocalizedString();
-        public bool HasChangeHandler => m_Handlers.Count > 0;
 
         // As in Unity, a new handler is called at once with the current text, then again when the locale changes or on RefreshString.
         public event ChangeHandler StringChanged {
@@ -151,7 +145,6 @@ namespace UnityEngine.Localization.Settings {
         public Locale GetLocale(LocaleIdentifier id) => m_Locales.Find(l => l.Identifier == id);
         public Locale GetLocale(string code) => GetLocale(new LocaleIdentifier(code));
         public void AddLocale(Locale locale) { if (locale != null && !m_Locales.Contains(locale)) m_Locales.Add(locale); }
-        public bool RemoveLocale(Locale locale) => m_Locales.Remove(locale);
     }
 
     // Stand-in only (host): SetEntry/ClearEntries fill the string tables; an entry set for a locale code wins over one set for all.
@@ -161,7 +154,6 @@ namespace UnityEngine.Localization.Settings {
         public TableReference DefaultTable { get; set; }
         private static string Id(string locale, string table, string key) => (locale ?? "*") + "\u0001" + table + "\u0001" + key;
         public void SetEntry(string table, string key, string value, string localeCode = null) => m_Entries[Id(localeCode, table, key)] = value;
-        public void ClearEntries() => m_Entries.Clear();
         public bool TryGetEntry(TableReference table, TableEntryReference entry, out string value, Locale locale = null) {
             locale ??= LocalizationSettings.SelectedLocale;
             string t = table.IsEmpty ? DefaultTable.TableCollectionName : table.TableCollectionName;
@@ -193,13 +185,11 @@ namespace UnityEngine.Localization.Settings {
         public static LocalesProvider AvailableLocales => s_Locales;
         public static LocalizedStringDatabase StringDatabase => s_Strings;
         public static AsyncOperationHandle<LocalizationSettings> InitializationOperation => new AsyncOperationHandle<LocalizationSettings>(s_Instance);
-        public static Locale ProjectLocale => s_Locales.Locales.Count > 0 ? s_Locales.Locales[0] : null;
         public static event Action<Locale> SelectedLocaleChanged;
         public static Locale SelectedLocale {
             get => s_Selected;
             set { if (s_Selected == value) return; s_Selected = value; SelectedLocaleChanged?.Invoke(value); }
         }
-        public static AsyncOperationHandle<Locale> SelectedLocaleAsync => new AsyncOperationHandle<Locale>(s_Selected);
     }
 }
 
@@ -215,9 +205,7 @@ namespace UnityEngine.Localization.Components {
             get => m_StringReference;
             set { Unlisten(); m_StringReference = value; if (isActiveAndEnabled) Listen(); }
         }
-        public UnityEventString OnUpdateString { get => m_UpdateString; set => m_UpdateString = value; }
         public void RefreshString() { if (m_StringReference != null) UpdateString(m_StringReference.GetLocalizedString()); }
-        public void SetTable(string tableReference) { m_StringReference.TableReference = tableReference; RefreshString(); }
         public void SetEntry(string entryName) { m_StringReference.TableEntryReference = entryName; RefreshString(); }
         protected virtual void UpdateString(string value) => m_UpdateString.Invoke(value);
         private void Listen() { if (m_Listening || m_StringReference == null) return; m_StringReference.StringChanged += UpdateString; m_Listening = true; }
@@ -233,7 +221,6 @@ namespace UnityEngine.Localization.Pseudo {
     // Applies its methods in order (none by default, so the text comes back as given).
     public class PseudoLocale : Locale {
         public List<IPseudoLocalizationMethod> Methods { get; } = new List<IPseudoLocalizationMethod>();
-        public static PseudoLocale CreatePseudoLocale() => new PseudoLocale { Identifier = "en", LocaleName = "Pseudo-Locale(en)" };
         public string GetPseudoString(string input) {
             foreach (var m in Methods) input = m.Transform(input);
             return input;
@@ -295,7 +282,6 @@ namespace UnityEngine.Localization.SmartFormat {
         public List<IFormatter> FormatterExtensions { get; } = new List<IFormatter>();
         public T GetSourceExtension<T>() where T : class, ISource { foreach (var s in SourceExtensions) if (s is T t) return t; return null; }
         public T GetFormatterExtension<T>() where T : class, IFormatter { foreach (var f in FormatterExtensions) if (f is T t) return t; return null; }
-        public void AddExtensions(params ISource[] sourceExtensions) => SourceExtensions.AddRange(sourceExtensions);
 
         public string Format(string format, IList<object> args) {
             if (string.IsNullOrEmpty(format) || format.IndexOf('{') < 0) return format ?? "";

@@ -38,7 +38,6 @@ namespace UnityEngine.EventSystems {
         protected virtual void OnDisable() { }
         protected virtual void OnDestroy() { }
         public virtual bool IsActive() => isActiveAndEnabled;
-        public bool IsDestroyed() => this == null;
         protected virtual void OnRectTransformDimensionsChange() { }
         protected virtual void OnBeforeTransformParentChanged() { }
         protected virtual void OnTransformParentChanged() { }
@@ -100,10 +99,6 @@ namespace UnityEngine.EventSystems {
         public bool useDragThreshold { get; set; } = true;
         public bool dragging { get; set; }
         public InputButton button { get; set; }
-        public Camera enterEventCamera => pointerCurrentRaycast.module == null ? null : pointerCurrentRaycast.module.eventCamera;
-        public Camera pressEventCamera => pointerPressRaycast.module == null ? null : pointerPressRaycast.module.eventCamera;
-        public bool IsPointerMoving() => delta.sqrMagnitude > 0f;
-        public bool IsScrolling() => scrollDelta.sqrMagnitude > 0f;
         public override string ToString() => "<b>Position</b>: " + position + " <b>button</b>: " + button + " <b>pointerEnter</b>: " + pointerEnter + " <b>pointerPress</b>: " + pointerPress;
     }
 
@@ -120,7 +115,6 @@ namespace UnityEngine.EventSystems {
         public Vector3 worldNormal;
         public Vector2 screenPosition;
         public int displayIndex;
-        public bool isValid => module != null && gameObject != null;
         public void Clear() { this = default; }
         public override string ToString() => gameObject == null ? "" : "Name: " + gameObject.name;
     }
@@ -131,7 +125,6 @@ namespace UnityEngine.EventSystems {
             if (data is T t) return t;
             throw new ArgumentException("Invalid type: " + (data == null ? "null" : data.GetType().Name) + " passed to event expecting " + typeof(T).Name);
         }
-        public static EventFunction<IPointerMoveHandler> pointerMoveHandler { get; } = (h, d) => h.OnPointerMove(ValidateEventData<PointerEventData>(d));
         public static EventFunction<IPointerEnterHandler> pointerEnterHandler { get; } = (h, d) => h.OnPointerEnter(ValidateEventData<PointerEventData>(d));
         public static EventFunction<IPointerExitHandler> pointerExitHandler { get; } = (h, d) => h.OnPointerExit(ValidateEventData<PointerEventData>(d));
         public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, d) => h.OnPointerDown(ValidateEventData<PointerEventData>(d));
@@ -142,11 +135,8 @@ namespace UnityEngine.EventSystems {
         public static EventFunction<IDragHandler> dragHandler { get; } = (h, d) => h.OnDrag(ValidateEventData<PointerEventData>(d));
         public static EventFunction<IEndDragHandler> endDragHandler { get; } = (h, d) => h.OnEndDrag(ValidateEventData<PointerEventData>(d));
         public static EventFunction<IDropHandler> dropHandler { get; } = (h, d) => h.OnDrop(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IScrollHandler> scrollHandler { get; } = (h, d) => h.OnScroll(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IUpdateSelectedHandler> updateSelectedHandler { get; } = (h, d) => h.OnUpdateSelected(d);
         public static EventFunction<ISelectHandler> selectHandler { get; } = (h, d) => h.OnSelect(d);
         public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, d) => h.OnDeselect(d);
-        public static EventFunction<IMoveHandler> moveHandler { get; } = (h, d) => h.OnMove(ValidateEventData<AxisEventData>(d));
         public static EventFunction<ISubmitHandler> submitHandler { get; } = (h, d) => h.OnSubmit(d);
         public static EventFunction<ICancelHandler> cancelHandler { get; } = (h, d) => h.OnCancel(d);
 
@@ -200,8 +190,6 @@ namespace UnityEngine.EventSystems {
         public GameObject currentSelectedGameObject => m_CurrentSelected;
         public GameObject lastSelectedGameObject { get; private set; }
         public bool alreadySelecting => m_SelectionGuard;
-        public bool sendNavigationEvents { get; set; } = true;
-        public int pixelDragThreshold { get; set; } = 10;
         public bool isFocused => true;
         public BaseInputModule currentInputModule => GetComponent<BaseInputModule>();
 
@@ -230,12 +218,10 @@ namespace UnityEngine.EventSystems {
             raycastResults.Clear();
             if (IsPointerOverGameObject()) raycastResults.Add(new RaycastResult { gameObject = s_Hovered, screenPosition = eventData.position });
         }
-        public void UpdateModules() { }
         public override string ToString() => "EventSystem, selected: " + m_CurrentSelected;
 
         // ---- Stand-in only: the host's pointer. Deliver does what Unity's input module does for one pointer event. ----
         private static GameObject s_Hovered, s_Pressed, s_ClickHandler, s_Dragged;
-        public static GameObject hoveredObject => s_Hovered;
 
         // kind: click, down, up, enter, exit, select, deselect, begindrag, drag, enddrag, drop, submit, cancel.
         // Returns whether some component handled the event.
@@ -346,13 +332,7 @@ namespace UnityEngine.EventSystems {
         protected EventSystem eventSystem => GetComponent<EventSystem>();
         public BaseInput input => m_Input ??= new BaseInput();
         private BaseInput m_Input;
-        public BaseInput inputOverride { get => m_Input; set => m_Input = value; }
         public abstract void Process();
-        public virtual bool ShouldActivateModule() => enabled && gameObject.activeInHierarchy;
-        public virtual void ActivateModule() { }
-        public virtual void DeactivateModule() { }
-        public virtual void UpdateModule() { }
-        public virtual bool IsModuleSupported() => true;
         public virtual bool IsPointerOverGameObject(int pointerId) => EventSystem.current != null && EventSystem.current.IsPointerOverGameObject(pointerId);
     }
     public class BaseInput : UIBehaviour {
@@ -364,31 +344,19 @@ namespace UnityEngine.EventSystems {
         public virtual bool GetButtonDown(string buttonName) => Input.GetButtonDown(buttonName);
     }
     public abstract class PointerInputModule : BaseInputModule {
-        public const int kMouseLeftId = -1, kMouseRightId = -2, kMouseMiddleId = -3, kFakeTouchesId = -4;
     }
     public class StandaloneInputModule : PointerInputModule {
-        public string horizontalAxis { get; set; } = "Horizontal";
-        public string verticalAxis { get; set; } = "Vertical";
-        public string submitButton { get; set; } = "Submit";
-        public string cancelButton { get; set; } = "Cancel";
-        public float inputActionsPerSecond { get; set; } = 10;
-        public float repeatDelay { get; set; } = 0.5f;
-        public bool forceModuleActive { get; set; }
         public override void Process() { }
     }
 
     public abstract class BaseRaycaster : UIBehaviour {
         public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
         public abstract Camera eventCamera { get; }
-        public virtual int sortOrderPriority => int.MinValue;
-        public virtual int renderOrderPriority => int.MinValue;
-        public BaseRaycaster rootRaycaster => this;
     }
     // Raycasts are the host's business (it names the object under the pointer); these keep their settings only.
     public class PhysicsRaycaster : BaseRaycaster {
         public override Camera eventCamera { get { var c = GetComponent<Camera>(); return c != null ? c : Camera.main; } }
         public int depth => 0;
-        public int maxRayIntersections { get; set; }
         public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList) { }
     }
     public class Physics2DRaycaster : PhysicsRaycaster { }

@@ -19,12 +19,6 @@ namespace UnityEngine.Events {
         protected void Add(Delegate d) { if (d != null) m_Calls.Add(d); }
         protected void Remove(Delegate d) { if (d != null) m_Calls.RemoveAll(x => x.Equals(d)); }
         protected Delegate[] Snapshot() => m_Calls.ToArray();
-        public void RemoveAllListeners() => m_Calls.Clear();
-        public int GetPersistentEventCount() => 0;
-        public int listenerCount => m_Calls.Count;
-        public string GetPersistentMethodName(int index) => null;
-        public Object GetPersistentTarget(int index) => null;
-        public void SetPersistentListenerState(int index, UnityEventCallState state) { }
         public override string ToString() => base.ToString() + " " + GetType().FullName;
     }
 

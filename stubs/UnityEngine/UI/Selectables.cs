@@ -47,11 +47,6 @@ namespace UnityEngine.UI {
 
     [Serializable]
     public class AnimationTriggers {
-        public string normalTrigger { get; set; } = "Normal";
-        public string highlightedTrigger { get; set; } = "Highlighted";
-        public string pressedTrigger { get; set; } = "Pressed";
-        public string selectedTrigger { get; set; } = "Selected";
-        public string disabledTrigger { get; set; } = "Disabled";
     }
 
     // Keeps Unity's selection state (pointer inside/down, selected, interactable with the parents' CanvasGroups) and calls
@@ -61,8 +56,6 @@ namespace UnityEngine.UI {
         protected enum SelectionState { Normal, Highlighted, Pressed, Selected, Disabled }
 
         private static readonly List<Selectable> s_Selectables = new List<Selectable>();
-        public static Selectable[] allSelectablesArray => s_Selectables.ToArray();
-        public static int allSelectableCount => s_Selectables.Count;
 
         [SerializeField] private Navigation m_Navigation = Navigation.defaultNavigation;
         [SerializeField] private Transition m_Transition = Transition.ColorTint;
@@ -73,12 +66,8 @@ namespace UnityEngine.UI {
         [SerializeField] private Graphic m_TargetGraphic;
         private bool isPointerInside, isPointerDown, hasSelection;
 
-        public Navigation navigation { get => m_Navigation; set { m_Navigation = value; OnSetProperty(); } }
         public Transition transition { get => m_Transition; set { m_Transition = value; OnSetProperty(); } }
         public ColorBlock colors { get => m_Colors; set { m_Colors = value; OnSetProperty(); } }
-        public SpriteState spriteState { get => m_SpriteState; set { m_SpriteState = value; OnSetProperty(); } }
-        public AnimationTriggers animationTriggers { get => m_AnimationTriggers; set { m_AnimationTriggers = value; OnSetProperty(); } }
-        public Graphic targetGraphic { get => m_TargetGraphic; set { m_TargetGraphic = value; OnSetProperty(); } }
         public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
         public Animator animator => GetComponent<Animator>();
         public bool interactable {
@@ -201,7 +190,6 @@ namespace UnityEngine.UI {
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler {
         public enum ToggleTransition { None, Fade }
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
-        public ToggleTransition toggleTransition = ToggleTransition.Fade;
         public Graphic graphic;
         public ToggleEvent onValueChanged = new ToggleEvent();
         [SerializeField] private ToggleGroup m_Group;
@@ -253,8 +241,6 @@ namespace UnityEngine.UI {
             }
         }
         public bool AnyTogglesOn() => m_Toggles.Find(x => x.isOn) != null;
-        public IEnumerable<Toggle> ActiveToggles() => m_Toggles.FindAll(x => x.isOn);
-        public Toggle GetFirstActiveToggle() => m_Toggles.Find(x => x.isOn);
         public void SetAllTogglesOff(bool sendCallback = true) {
             bool old = m_AllowSwitchOff;
             m_AllowSwitchOff = true;
@@ -273,12 +259,10 @@ namespace UnityEngine.UI {
         [SerializeField] private float m_MinValue, m_MaxValue = 1f, m_Value;
         [SerializeField] private bool m_WholeNumbers;
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-        public RectTransform fillRect { get; set; }
         public RectTransform handleRect { get; set; }
         public Direction direction { get; set; }
         public float minValue { get => m_MinValue; set { if (m_MinValue == value) return; m_MinValue = value; Set(m_Value); } }
         public float maxValue { get => m_MaxValue; set { if (m_MaxValue == value) return; m_MaxValue = value; Set(m_Value); } }
-        public bool wholeNumbers { get => m_WholeNumbers; set { if (m_WholeNumbers == value) return; m_WholeNumbers = value; Set(m_Value); } }
         public virtual float value { get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; set => Set(value); }
         public float normalizedValue {
             get => Mathf.Approximately(minValue, maxValue) ? 0f : Mathf.InverseLerp(minValue, maxValue, value);
@@ -306,7 +290,6 @@ namespace UnityEngine.UI {
         public RectTransform handleRect { get; set; }
         public Direction direction { get; set; }
         public float size { get => m_Size; set => m_Size = Mathf.Clamp01(value); }
-        public int numberOfSteps { get => m_NumberOfSteps; set { m_NumberOfSteps = value; Set(m_Value); } }
         public float value {
             get => m_NumberOfSteps > 1 ? Mathf.Round(m_Value * (m_NumberOfSteps - 1)) / (m_NumberOfSteps - 1) : m_Value;
             set => Set(value);
@@ -326,25 +309,16 @@ namespace UnityEngine.UI {
         public enum ScrollbarVisibility { Permanent, AutoHide, AutoHideAndExpandViewport }
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
         private Vector2 m_Normalized = new Vector2(0f, 1f);
-        public RectTransform content { get; set; }
-        public RectTransform viewport { get; set; }
         public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;
         public MovementType movementType { get; set; } = MovementType.Elastic;
         public float elasticity { get; set; } = 0.1f;
-        public bool inertia { get; set; } = true;
-        public float decelerationRate { get; set; } = 0.135f;
-        public float scrollSensitivity { get; set; } = 1f;
         public Scrollbar horizontalScrollbar { get; set; }
         public Scrollbar verticalScrollbar { get; set; }
-        public ScrollbarVisibility horizontalScrollbarVisibility { get; set; }
-        public ScrollbarVisibility verticalScrollbarVisibility { get; set; }
         public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
         public Vector2 velocity { get; set; }
         public Vector2 normalizedPosition { get => m_Normalized; set { SetNormalized(value.x, 0); SetNormalized(value.y, 1); } }
-        public float horizontalNormalizedPosition { get => m_Normalized.x; set => SetNormalized(value, 0); }
         public float verticalNormalizedPosition { get => m_Normalized.y; set => SetNormalized(value, 1); }
-        public void StopMovement() => velocity = Vector2.zero;
         protected virtual void SetNormalizedPosition(float value, int axis) => SetNormalized(value, axis);
         private void SetNormalized(float value, int axis) {
             if (movementType == MovementType.Clamped) value = Mathf.Clamp01(value);
@@ -369,12 +343,8 @@ namespace UnityEngine.UI {
         [Serializable] public class DropdownEvent : UnityEvent<int> { }
         [SerializeField] private List<OptionData> m_Options = new List<OptionData>();
         [SerializeField] private int m_Value;
-        public RectTransform template { get; set; }
         public Text captionText { get; set; }
         public Image captionImage { get; set; }
-        public Text itemText { get; set; }
-        public Image itemImage { get; set; }
-        public float alphaFadeSpeed { get; set; } = 0.15f;
         public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
         public List<OptionData> options { get => m_Options; set { m_Options = value; RefreshShownValue(); } }
         public bool IsExpanded { get; private set; }
@@ -395,7 +365,6 @@ namespace UnityEngine.UI {
         public void AddOptions(List<OptionData> options) { m_Options.AddRange(options); RefreshShownValue(); }
         public void AddOptions(List<string> options) { foreach (var s in options) m_Options.Add(new OptionData(s)); RefreshShownValue(); }
         public void AddOptions(List<Sprite> options) { foreach (var s in options) m_Options.Add(new OptionData(s)); RefreshShownValue(); }
-        public void ClearOptions() { m_Options.Clear(); m_Value = 0; RefreshShownValue(); }
         public void Show() { if (IsActive() && IsInteractable()) IsExpanded = true; }
         public void Hide() => IsExpanded = false;
         public virtual void OnPointerClick(PointerEventData eventData) => Show();
@@ -416,17 +385,9 @@ namespace UnityEngine.UI {
         public EndEditEvent onEndEdit { get; set; } = new EndEditEvent();
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
         public Text textComponent { get; set; }
-        public Graphic placeholder { get; set; }
         public int characterLimit { get; set; }
-        public ContentType contentType { get; set; }
-        public InputType inputType { get; set; }
-        public CharacterValidation characterValidation { get; set; }
-        public LineType lineType { get; set; }
-        public bool readOnly { get; set; }
         public bool isFocused { get; private set; }
-        public int caretPosition { get; set; }
         public string text { get => m_Text; set => SetText(value, true); }
-        public void SetTextWithoutNotify(string input) => SetText(input, false);
         private void SetText(string value, bool sendCallback) {
             value ??= "";
             if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);

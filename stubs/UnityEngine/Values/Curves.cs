@@ -39,8 +39,6 @@ namespace UnityEngine
             keyList.Insert(i, k);
             return i;
         }
-        public int MoveKey(int index, Keyframe k) { keyList.RemoveAt(index); return AddKey(k); }
-        public void RemoveKey(int index) => keyList.RemoveAt(index);
 
         public float Evaluate(float t)
         {
@@ -70,7 +68,6 @@ namespace UnityEngine
             return t;
         }
 
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) => Linear(timeStart, value, timeEnd, value);
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
             if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
@@ -109,7 +106,6 @@ namespace UnityEngine
 
         public GradientColorKey[] colorKeys { get => (GradientColorKey[])ck.Clone(); set { ck = Sorted(value, k => k.time); } }
         public GradientAlphaKey[] alphaKeys { get => (GradientAlphaKey[])ak.Clone(); set { ak = Sorted(value, k => k.time); } }
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys) { this.colorKeys = colorKeys; this.alphaKeys = alphaKeys; }
 
         static T[] Sorted<T>(T[] a, Func<T, float> time)
         {

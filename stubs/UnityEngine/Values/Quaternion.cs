@@ -120,7 +120,6 @@ namespace UnityEngine
 
         public void SetLookRotation(Vector3 view, Vector3 up) { this = LookRotation(view, up); }
         public void SetLookRotation(Vector3 view) { this = LookRotation(view); }
-        public void SetFromToRotation(Vector3 from, Vector3 to) { this = FromToRotation(from, to); }
         public void ToAngleAxis(out float angle, out Vector3 axis)
         {
             var q = Normalize(this);

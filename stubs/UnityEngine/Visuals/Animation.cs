@@ -11,14 +11,12 @@ namespace UnityEngine
         public float length { get; set; } = 1f;
         public float frameRate { get; set; } = 60f;
         public bool isLooping { get; set; }
-        public bool legacy { get; set; }
         public WrapMode wrapMode { get; set; }
     }
 
     public class RuntimeAnimatorController : Object
     {
         public List<AnimationClip> clips = new List<AnimationClip>();
-        public AnimationClip[] animationClips => clips.ToArray();
     }
 
     public class AnimatorOverrideController : RuntimeAnimatorController
@@ -27,7 +25,6 @@ namespace UnityEngine
         public AnimatorOverrideController() { }
         public AnimatorOverrideController(RuntimeAnimatorController controller) { runtimeAnimatorController = controller; }
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public int overridesCount => overrides.Count;
         public AnimationClip this[string name] {
             get => overrides.TryGetValue(name, out var c) ? c : null;
             set => overrides[name] = value;
@@ -44,14 +41,11 @@ namespace UnityEngine
         internal float m_Length, m_Speed;
         internal bool m_Loop;
         public int fullPathHash => m_Hash;
-        public int shortNameHash => m_Hash;
         public float normalizedTime => 1f;
         public float length => m_Length;
         public float speed => m_Speed;
-        public float speedMultiplier => 1f;
         public bool loop => m_Loop;
         public bool IsName(string name) => Animator.StringToHash(Animator.ShortName(name)) == m_Hash;
-        public bool IsTag(string tag) => false;
     }
 
     public struct AnimatorClipInfo
@@ -87,13 +81,6 @@ namespace UnityEngine
 
         public RuntimeAnimatorController runtimeAnimatorController;
         public float speed = 1f;
-        public bool applyRootMotion;
-        public AnimatorCullingMode cullingMode;
-        public AnimatorUpdateMode updateMode;
-        public bool keepAnimatorStateOnDisable;
-        public bool isInitialized => true;
-        public bool hasBoundPlayables => runtimeAnimatorController != null;
-        public int layerCount => 1;
 
         public void SetTrigger(string name) => SetTrigger(StringToHash(name));
         public void SetTrigger(int id) => bools[id] = true;
@@ -120,15 +107,9 @@ namespace UnityEngine
             Play(h, layer, normalizedTime);
         }
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) => stateByLayer[layer < 0 ? 0 : layer] = stateNameHash;
-        public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = float.NegativeInfinity) => Play(stateName, layer);
         public void CrossFade(string stateName, float duration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity) => Play(stateName, layer);
         public void CrossFade(int stateHash, float duration, int layer = -1, float normalizedTimeOffset = float.NegativeInfinity) => Play(stateHash, layer);
-        public void CrossFadeInFixedTime(string stateName, float duration, int layer = -1) => Play(stateName, layer);
-        public void Rebind() { floats.Clear(); ints.Clear(); bools.Clear(); stateByLayer.Clear(); }
         public void Update(float deltaTime) { }
-        public void StopPlayback() { }
-        public bool HasState(int layer, int stateId) => true;
-        public string GetCurrentStateName(int layer) => stateByLayer.TryGetValue(layer, out var h) && stateNames.TryGetValue(h, out var n) ? n : null;
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
         {
@@ -136,8 +117,6 @@ namespace UnityEngine
             AnimationClip clip = FindClip(h);
             return new AnimatorStateInfo { m_Hash = h, m_Length = clip != null ? clip.length : 1f, m_Speed = speed, m_Loop = clip != null && clip.isLooping };
         }
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layer) => default;
-        public bool IsInTransition(int layer) => false;
 
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layer)
         {
@@ -160,7 +139,6 @@ namespace UnityEngine
         readonly List<AnimationClip> clipList = new List<AnimationClip>();
         string playing;
         public AnimationClip clip;
-        public bool playAutomatically = true;
         public WrapMode wrapMode;
         public bool isPlaying => playing != null;
         public bool Play() { playing = clip != null ? clip.name : ""; return true; }
@@ -168,19 +146,12 @@ namespace UnityEngine
         public bool IsPlaying(string name) => playing == name;
         public void Stop() => playing = null;
         public void Stop(string name) { if (playing == name) playing = null; }
-        public void AddClip(AnimationClip c, string newName) { if (c != null) { c.name = newName; clipList.Add(c); } }
-        public AnimationClip GetClip(string name) => clipList.Find(c => c.name == name);
         public System.Collections.IEnumerator GetEnumerator() => clipList.GetEnumerator();
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash) { }
-        public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash) { }
     }
 }

@@ -12,10 +12,6 @@ namespace UnityEngine
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f, farClipPlane = 1000f;
         public float depth;
-        public int cullingMask = -1;
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public CameraClearFlags clearFlags = CameraClearFlags.SolidColor;
-        public RenderTexture targetTexture;
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
 
         public static Camera main {
@@ -31,12 +27,10 @@ namespace UnityEngine
         }
         public static Camera current => main;
         public static Camera[] allCameras => Array.FindAll(FindObjectsOfType<Camera>(), c => c.enabled);
-        public static int allCamerasCount => allCameras.Length;
 
         public int pixelWidth => Math.Max(1, (int)(Screen.width * rect.width));
         public int pixelHeight => Math.Max(1, (int)(Screen.height * rect.height));
         public Rect pixelRect => new Rect(rect.x * Screen.width, rect.y * Screen.height, pixelWidth, pixelHeight);
-        public float aspect => pixelWidth / (float)pixelHeight;
 
         Vector3 Pos => transform != null ? transform.position : Vector3.zero;
         Quaternion Rot => transform != null ? transform.rotation : Quaternion.identity;
@@ -68,8 +62,5 @@ namespace UnityEngine
             Vector3 dir = orthographic ? Rot * Vector3.forward : near - Pos;
             return new Ray(near, dir);
         }
-        public Ray ViewportPointToRay(Vector3 v) => ScreenPointToRay(ViewportToScreenPoint(v));
-        public void Render() { }
-        public void ResetAspect() { }
     }
 }

@@ -6,9 +6,6 @@ namespace UnityEngine
         bool playing, paused;
         public bool isPlaying => playing;
         public bool isPaused => paused;
-        public bool isStopped => !playing && !paused;
-        public bool isEmitting => playing;
-        public int particleCount => 0;
         public float time;
 
         public void Play() => Play(true);
@@ -18,8 +15,6 @@ namespace UnityEngine
         public void Pause() => Pause(true);
         public void Pause(bool withChildren) { if (playing) { playing = false; paused = true; } ForChildren(withChildren, p => p.Pause(false)); }
         public void Clear(bool withChildren = true) { }
-        public void Emit(int count) { }
-        public bool IsAlive(bool withChildren = true) => playing;
         void ForChildren(bool on, System.Action<ParticleSystem> f)
         {
             if (!on || gameObject == null) return;
@@ -33,11 +28,7 @@ namespace UnityEngine
         {
             readonly System.Collections.Generic.List<Sprite> sprites = new System.Collections.Generic.List<Sprite>();
             public bool enabled { get; set; }
-            public int spriteCount => sprites.Count;
-            public void AddSprite(Sprite s) => sprites.Add(s);
             public void SetSprite(int index, Sprite s) { while (sprites.Count <= index) sprites.Add(null); sprites[index] = s; }
-            public Sprite GetSprite(int index) => sprites[index];
-            public void RemoveSprite(int index) => sprites.RemoveAt(index);
         }
     }
 
@@ -46,6 +37,5 @@ namespace UnityEngine
     public class ParticleSystemRenderer : Renderer
     {
         public ParticleSystemRenderMode renderMode;
-        public Material trailMaterial;
     }
 }

@@ -7,8 +7,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public Vector2 offset;
-        public bool isTrigger;
-        public bool usedByEffector;
         protected Vector2 Center => transform != null ? (Vector2)transform.TransformPoint(offset) : offset;
         protected Vector2 Scale => transform != null ? (Vector2)transform.lossyScale : Vector2.one;
         protected virtual Vector2 HalfSize => Vector2.zero;
@@ -22,7 +20,6 @@ namespace UnityEngine
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size = Vector2.one;
-        public float edgeRadius;
         protected override Vector2 HalfSize { get { Vector2 s = Scale; return new Vector2(MathF.Abs(size.x * s.x), MathF.Abs(size.y * s.y)) * 0.5f; } }
     }
 
@@ -38,9 +35,7 @@ namespace UnityEngine
     {
         Vector2[] pts = { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) };
         public Vector2[] points { get => (Vector2[])pts.Clone(); set => pts = (Vector2[])(value ?? Array.Empty<Vector2>()).Clone(); }
-        public int pathCount => 1;
         public Vector2[] GetPath(int index) => points;
-        public void SetPath(int index, Vector2[] path) => points = path;
         Vector2 World(Vector2 p) => transform != null ? (Vector2)transform.TransformPoint(p + offset) : p + offset;
         protected override Vector2 HalfSize {
             get {

@@ -25,7 +25,6 @@ namespace UnityEngine
         public static void EnableKeyword(string k) => globalKeywords.Add(k);
         public static void DisableKeyword(string k) => globalKeywords.Remove(k);
         public static bool IsKeywordEnabled(string k) => globalKeywords.Contains(k);
-        public bool isSupported => true;
     }
 
     public class Material : Object
@@ -54,7 +53,6 @@ namespace UnityEngine
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
         public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
         public Vector2 mainTextureScale { get => GetTextureScale("_MainTex"); set => SetTextureScale("_MainTex", value); }
-        public string[] shaderKeywords { get => new List<string>(keywords).ToArray(); set => keywords = new HashSet<string>(value ?? Array.Empty<string>()); }
 
         public void SetColor(string n, Color c) => colors[Id(n)] = c;
         public void SetColor(int id, Color c) => colors[id] = c;
@@ -99,7 +97,6 @@ namespace UnityEngine
     public class MaterialPropertyBlock
     {
         readonly Material m = new Material((Shader)null);
-        public bool isEmpty => !(m.colors.Count > 0 || m.floats.Count > 0 || m.vectors.Count > 0 || m.textures.Count > 0);
         public void Clear() { m.colors.Clear(); m.floats.Clear(); m.vectors.Clear(); m.textures.Clear(); }
         public void SetColor(string n, Color c) => m.SetColor(n, c);
         public void SetColor(int id, Color c) => m.SetColor(id, c);
@@ -124,7 +121,6 @@ namespace UnityEngine
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; }
         public TextureWrapMode wrapMode { get; set; }
     }
 
@@ -136,13 +132,8 @@ namespace UnityEngine
         public static Texture2D whiteTexture => Fill(Color.white);
         public static Texture2D blackTexture => Fill(Color.black);
         static Texture2D Fill(Color c) { var t = new Texture2D(4, 4); Array.Fill(t.pixels, c); return t; }
-        public Color GetPixel(int x, int y) => pixels[Math.Clamp(y, 0, height - 1) * width + Math.Clamp(x, 0, width - 1)];
-        public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
-        public Color[] GetPixels() => (Color[])pixels.Clone();
-        public void SetPixels(Color[] c) => Array.Copy(c, pixels, Math.Min(c.Length, pixels.Length));
         public void Apply() { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
-        public bool Reinitialize(int w, int h) { width = w; height = h; pixels = new Color[w * h]; return true; }
     }
 
     public class RenderTexture : Texture
@@ -151,14 +142,12 @@ namespace UnityEngine
         public int depth { get; set; }
         public static RenderTexture active { get; set; }
         public bool Create() => true;
-        public void Release() { }
     }
 
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect => rect;
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
         public Vector4 border { get; private set; }
@@ -185,7 +174,6 @@ namespace UnityEngine
         public int id => m_Id;
         public string name => IDToName(m_Id);
         public int value => m_Id;
-        public static SortingLayer[] layers { get { var a = new SortingLayer[names.Count]; for (int i = 0; i < a.Length; i++) a[i].m_Id = i; return a; } }
         public static int NameToID(string name)
         {
             if (string.IsNullOrEmpty(name)) return 0;
@@ -194,8 +182,6 @@ namespace UnityEngine
             return i;
         }
         public static string IDToName(int id) => id >= 0 && id < names.Count ? names[id] : "";
-        public static int GetLayerValueFromName(string name) => NameToID(name);
-        public static int GetLayerValueFromID(int id) => id;
         public static bool IsValid(int id) => id >= 0 && id < names.Count;
     }
 
@@ -210,13 +196,7 @@ namespace UnityEngine
         public int sortingOrder;
         public int sortingLayerID;
         public string sortingLayerName { get => SortingLayer.IDToName(sortingLayerID); set => sortingLayerID = SortingLayer.NameToID(value); }
-        public bool isVisible => enabled && gameObject != null && gameObject.activeInHierarchy;
-        public int rendererPriority;
-        public uint renderingLayerMask = 1;
-        public bool receiveShadows;
-        public bool forceRenderingOff;
 
-        public Material sharedMaterial { get => shared.Length > 0 ? shared[0] : null; set { EnsureOne(); shared[0] = value; owned[0] = false; } }
         public Material[] sharedMaterials { get => (Material[])shared.Clone(); set { shared = (Material[])(value ?? Array.Empty<Material>()).Clone(); owned = new bool[shared.Length]; } }
         public Material material {
             get { EnsureOne(); return Own(0); }
@@ -238,10 +218,8 @@ namespace UnityEngine
         public void SetPropertyBlock(MaterialPropertyBlock p, int materialIndex) => SetPropertyBlock(p);
         public void GetPropertyBlock(MaterialPropertyBlock dest) { if (block != null) block.CopyTo(dest); else dest.Clear(); }
         public void GetPropertyBlock(MaterialPropertyBlock dest, int materialIndex) => GetPropertyBlock(dest);
-        public bool HasPropertyBlock() => block != null;
 
         protected virtual Bounds LocalBounds() => localBoundsValue;
-        public Bounds localBounds { get => LocalBounds(); set => localBoundsValue = value; }
         public Bounds bounds {
             get {
                 Bounds lb = LocalBounds();
@@ -259,10 +237,7 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
         public SpriteDrawMode drawMode;
-        public SpriteMaskInteraction maskInteraction;
-        public SpriteTileMode tileMode;
         Vector2 sizeValue;
         bool sizeSet;
         public Vector2 size {
@@ -286,29 +261,19 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         Vector3[] points = new Vector3[2];
-        public bool useWorldSpace = true;
         public bool loop;
         public float startWidth = 1f, endWidth = 1f, widthMultiplier = 1f;
         public Color startColor = Color.white, endColor = Color.white;
-        public AnimationCurve widthCurve = new AnimationCurve(new Keyframe(0f, 1f));
-        public Gradient colorGradient = new Gradient();
-        public LineTextureMode textureMode;
         public LineAlignment alignment;
-        public int numCapVertices, numCornerVertices;
         public int positionCount { get => points.Length; set => Array.Resize(ref points, Math.Max(0, value)); }
         public void SetPosition(int index, Vector3 p) => points[index] = p;
         public Vector3 GetPosition(int index) => points[index];
-        public void SetPositions(Vector3[] ps) { int n = Math.Min(ps.Length, points.Length); Array.Copy(ps, points, n); }
-        public int GetPositions(Vector3[] ps) { int n = Math.Min(ps.Length, points.Length); Array.Copy(points, ps, n); return n; }
-        public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-        public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
     }
 
     public class Font : Object
     {
         public int fontSize { get; set; }
         public Material material { get; set; }
-        public bool dynamic => true;
         public Font() { }
         public Font(string name) { this.name = name; }
     }
@@ -318,11 +283,6 @@ namespace UnityEngine
         public static Color color { get; set; } = Color.white;
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawRay(Vector3 from, Vector3 direction) { }
-        public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawCube(Vector3 center, Vector3 size) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawIcon(Vector3 center, string name, bool allowScaling = true) { }
     }
 
     public static class Graphics
