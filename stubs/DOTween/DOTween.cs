@@ -171,11 +171,6 @@ namespace DG.Tweening {
         public static UpdateType defaultUpdateType = UpdateType.Normal;
         public static AutoPlay defaultAutoPlay = AutoPlay.All;
 
-        public static IDOTweenInit Init(bool? recycleAllByDefault = null, bool? useSafeMode = null, LogBehaviour? logBehaviour = null) {
-            if (useSafeMode.HasValue) DOTween.useSafeMode = useSafeMode.Value;
-            if (logBehaviour.HasValue) DOTween.logBehaviour = logBehaviour.Value;
-            return new DOTweenInit();
-        }
 
         // Kills every tween without callbacks and forgets them (for a host that restarts the game).
         public static void Clear(bool destroy = false) {
@@ -238,11 +233,6 @@ namespace DG.Tweening {
         public static int Goto(object targetOrId, float to, bool andPlay = false) =>
             targetOrId == null ? 0 : TweenManager.Filtered(targetOrId, t => { t.Goto(to, andPlay); return true; });
 
-        public static bool IsTweening(object targetOrId, bool alsoCheckIfIsPlaying = false) {
-            foreach (var t in TweenManager.active)
-                if (t.active && TweenManager.Matches(t, targetOrId) && (!alsoCheckIfIsPlaying || t.isPlaying) && (!t.isComplete || !t.autoKill)) return true;
-            return false;
-        }
 
         static List<Tween> Collect(object o, bool playingOnly) {
             var l = new List<Tween>();
@@ -253,27 +243,4 @@ namespace DG.Tweening {
         static bool PauseOne(Tween t) { bool was = t.isPlaying; t.Pause(); return was; }
     }
 
-    public static class DOVirtual {
-        public static Tween DelayedCall(float delay, TweenCallback callback, bool ignoreTimeScale = true) =>
-            DOTween.Sequence().AppendInterval(delay).OnStepComplete(callback).SetUpdate(UpdateType.Normal, ignoreTimeScale).SetAutoKill(true);
-
-        public static Tweener Float(float from, float to, float duration, TweenCallback<float> onVirtualUpdate) {
-            float v = from;
-            return DOTween.To(() => v, x => v = x, to, duration).OnUpdate(() => onVirtualUpdate(v));
-        }
-        public static Tweener Int(int from, int to, float duration, TweenCallback<int> onVirtualUpdate) {
-            int v = from;
-            return DOTween.To(() => v, x => v = x, to, duration).OnUpdate(() => onVirtualUpdate(v));
-        }
-        public static Tweener Vector3(Vector3 from, Vector3 to, float duration, TweenCallback<Vector3> onVirtualUpdate) {
-            Vector3 v = from;
-            return DOTween.To(() => v, x => v = x, to, duration).OnUpdate(() => onVirtualUpdate(v));
-        }
-        public static Tweener Color(Color from, Color to, float duration, TweenCallback<Color> onVirtualUpdate) {
-            Color v = from;
-            return DOTween.To(() => v, x => v = x, to, duration).OnUpdate(() => onVirtualUpdate(v));
-        }
-        public static float EasedValue(float from, float to, float lifetimePercentage, Ease easeType) =>
-            from + (to - from) * Core.Easing.EaseManager.Evaluate(easeType, lifetimePercentage, 1, DOTween.defaultEaseOvershootOrAmplitude, DOTween.defaultEasePeriod);
-    }
 }

@@ -108,17 +108,7 @@ namespace DG.Tweening {
         public static Sequence Append(this Sequence s, Tween t) => CanAdd(s, t) ? DoInsert(s, t, s.duration) : s;
         public static Sequence Join(this Sequence s, Tween t) => CanAdd(s, t) ? DoInsert(s, t, s.lastTweenInsertTime) : s;
         public static Sequence Insert(this Sequence s, float atPosition, Tween t) => CanAdd(s, t) ? DoInsert(s, t, atPosition) : s;
-        public static Sequence Prepend(this Sequence s, Tween t) {
-            if (!CanAdd(s, t)) return s;
-            s.Shift(t.delay + t.duration * (t.loops == -1 ? 1 : t.loops));
-            return DoInsert(s, t, 0);
-        }
         public static Sequence AppendInterval(this Sequence s, float interval) { if (Open(s)) s.duration += interval; return s; }
-        public static Sequence InsertCallback(this Sequence s, float atPosition, TweenCallback callback) {
-            if (!Open(s) || callback == null) return s;
-            s.Insert(atPosition, new SequenceCallback { sequencedCallback = callback }, 0);
-            return s;
-        }
     }
 
     public static class TweenExtensions {
@@ -177,12 +167,6 @@ namespace DG.Tweening {
         public static bool IsPlaying(this Tween t) => t != null && t.active && t.isPlaying;
         public static float Duration(this Tween t, bool includeLoops = true) =>
             t == null ? 0 : !includeLoops ? t.duration : t.loops == -1 ? float.PositiveInfinity : t.duration * t.loops;
-        public static float ElapsedPercentage(this Tween t, bool includeLoops = true) {
-            if (t == null) return 0;
-            if (!includeLoops || t.loops == -1) return t.duration > 0 ? t.position / t.duration : 1;
-            float full = t.duration * t.loops;
-            return full > 0 ? t.FullElapsed() / full : 1;
-        }
 
         // Yield instructions for coroutines: wait until the tween completes (or dies) / is killed.
         public static CustomYieldInstruction WaitForCompletion(this Tween t) => new TweenWait(t, false);

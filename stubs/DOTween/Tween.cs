@@ -36,10 +36,6 @@ namespace DG.Tweening {
         internal LinkBehaviour linkBehaviour;
         internal bool linkWasActive = true;
 
-        public float fullPosition {
-            get => FullElapsed();
-            set => this.Goto(value, isPlaying);
-        }
 
         internal Tween Root { get { Tween t = this; while (t.sequenceParent != null) t = t.sequenceParent; return t; } }
         internal bool HasLoops => loops == -1 || loops > 1;

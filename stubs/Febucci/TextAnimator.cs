@@ -17,11 +17,6 @@ namespace Febucci.UI.Core {
         // The typewriter starts by itself when its object is enabled, as set up in the game's scenes.
         private void OnEnable() => StartShowingText();
 
-        public void ShowText(string text) {
-            TMP_Text target = GetComponent<TMP_Text>();
-            if (target != null) target.text = text;
-            StartShowingText();
-        }
 
         public void StartShowingText(bool restart = false) {
             onTypewriterStart.Invoke();

@@ -49,11 +49,6 @@ namespace MoreMountains.Feedbacks
             if (Events.TriggerUnityEvents) Events.OnComplete?.Invoke();
         }
 
-        public virtual void StopFeedbacks() {
-            foreach (var f in FeedbacksList) if (f != null && f.Active) f.Stop(transform.position, FeedbacksIntensity);
-            IsPlaying = false;
-            if (Events.TriggerUnityEvents) Events.OnStop?.Invoke();
-        }
 
         public T GetFeedbackOfType<T>() where T : MMFeedback {
             foreach (var f in FeedbacksList) if (f is T t) return t;

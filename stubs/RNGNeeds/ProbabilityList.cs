@@ -88,11 +88,6 @@ namespace RNGNeeds
         public T PickValue() => TryPickValueWithIndex(out var value, out _) ? value : default(T);
 
 
-        public List<T> PickValues(int count) {
-            var result = new List<T>();
-            for (int n = 0; n < count; n++) if (TryPickValueWithIndex(out var v, out _)) result.Add(v);
-            return result;
-        }
 
         public bool TryPickValueWithIndex(out T value, out int index) {
             index = PickIndex();

@@ -37,11 +37,6 @@ namespace SmartConsole
             }
         }
 
-        public static void Unregister(object target) {
-            var gone = new List<string>();
-            foreach (var kv in commands) if (ReferenceEquals(kv.Value.Target, target)) gone.Add(kv.Key);
-            foreach (var k in gone) commands.Remove(k);
-        }
 
         // Splits the line (double quotes group words), finds the command by name (case-insensitive),
         // converts the arguments to the parameter types and invokes it. Returns the method's result, if any.

@@ -75,14 +75,6 @@ public static class AkSoundEngine {
     }
 
     // For the host: the sound of a posted event has ended; calls its end-of-event callback if one was asked for.
-    public static bool EndEvent(uint playingId) {
-        if (!AkCallbackManager.pending.TryGetValue(playingId, out var p)) return false;
-        AkCallbackManager.pending.Remove(playingId);
-        if ((p.flags & (uint)AkCallbackType.AK_EndOfEvent) == 0) return false;
-        var info = new AkEventCallbackInfo { pCookie = p.cookie, gameObjID = p.gameObj, playingID = playingId, eventID = p.eventId };
-        p.callback(p.cookie, AkCallbackType.AK_EndOfEvent, info);
-        return true;
-    }
 
     public static AKRESULT SetState(string in_pszStateGroup, string in_pszState) {
         States[in_pszStateGroup] = in_pszState;

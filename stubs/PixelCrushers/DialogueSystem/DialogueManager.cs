@@ -217,10 +217,6 @@ namespace PixelCrushers.DialogueSystem {
             barked?.Invoke(speaker, text);
         }
 
-        public static void BarkString(string barkText, Transform speaker, Transform listener = null, string sequence = null) {
-            Debug.Log("Dialogue System: Bark " + (speaker != null ? speaker.name : "?") + ": " + barkText);
-            barked?.Invoke(speaker, barkText);
-        }
 
         public static void ShowAlert(string message) => ShowAlert(message, 0);
 

@@ -112,10 +112,6 @@ namespace PixelCrushers {
             set { m_serializer = value; }
         }
 
-        public static SavedGameData currentSavedGameData {
-            get => m_savedGameData;
-            set => m_savedGameData = value ?? new SavedGameData();
-        }
 
 
         protected virtual void Awake() {
@@ -211,9 +207,5 @@ namespace PixelCrushers {
             ApplySavedGameData(m_savedGameData);
         }
 
-        public static void ResetGameState() {
-            m_savedGameData = new SavedGameData();
-            DialogueLua.ApplyData("{}");
-        }
     }
 }

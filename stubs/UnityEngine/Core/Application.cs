@@ -5,9 +5,6 @@ using System.IO;
 using Newtonsoft.Json;
 
 namespace UnityEngine {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
-    public enum SystemLanguage { English = 10, French = 14, German = 15, Spanish = 34, Unknown = 42 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public static class Application {
         static string dataDir;
@@ -63,14 +60,7 @@ namespace UnityEngine {
         public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(S, Formatting.Indented));
     }
 
-    public struct Resolution {
-        public int width { get; set; }
-        public int height { get; set; }
-        public int refreshRate { get; set; }
-        public override string ToString() => $"{width} x {height} @ {refreshRate}Hz";
-    }
     public enum FullScreenMode { ExclusiveFullScreen, FullScreenWindow, MaximizedWindow, Windowed }
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
 
     public static class Screen {
         public static int width { get; private set; } = 1920;
@@ -82,20 +72,10 @@ namespace UnityEngine {
         public static void SetResolution(int w, int h, bool fullscreen, int preferredRefreshRate) => SetResolution(w, h, fullscreen);
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
     public enum CursorMode { Auto, ForceSoftware }
     public static class Cursor {
         public static bool visible { get; set; } = true;
     }
 
-    public static class SystemInfo {
-        public static string deviceName => Environment.MachineName;
-    }
 
-    public static class QualitySettings {
-        public static string[] names => new[] { "Low", "Medium", "High" };
-        static int level = 2;
-        public static void SetQualityLevel(int index) => level = index;
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) => level = index;
-    }
 }

@@ -65,10 +65,6 @@ namespace UnityEngine {
         public float progress => done ? 1f : prog;
         public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
-        public event Action<AsyncOperation> completed {
-            add { if (done) value?.Invoke(this); else completedHandlers += value; }
-            remove { completedHandlers -= value; }
-        }
         internal void Complete() {
             if (done) return;
             done = true;

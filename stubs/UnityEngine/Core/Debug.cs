@@ -3,7 +3,6 @@ using System;
 using System.Diagnostics;
 
 namespace UnityEngine {
-    public enum LogType { Error, Assert, Warning, Log, Exception }
 
     public static class Debug {
         static void Write(string kind, object message) => Console.Out.WriteLine($"[{kind}] {message ?? "Null"}");

@@ -28,12 +28,6 @@ namespace UnityEngine {
             g.tr.parentTr = parent; parent.children.Add(g.tr);
             return g;
         }
-        public static void MakePrefab(GameObject go) {
-            if (go.tr.parentTr != null) go.transform.SetParent(null, false);
-            bool was = IsLiveActive(go);
-            go.isPrefabAsset = true;
-            HierarchyActiveChanged(go, was);
-        }
 
         public static void Step(float deltaTime) {
             InStep = true;

@@ -39,20 +39,6 @@ namespace UnityEngine {
 
     public static class JsonUtility {
         class UnityContract : DefaultContractResolver {
-            protected override List<MemberInfo> GetSerializableMembers(Type objectType) {
-                var list = new List<MemberInfo>();
-                for (var t = objectType; t != null && t != typeof(object); t = t.BaseType) {
-                    int at = 0;
-                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-                        if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly) continue;
-                        if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-                        var ft = f.FieldType;
-                        if (typeof(Object).IsAssignableFrom(ft) || typeof(Delegate).IsAssignableFrom(ft) || typeof(IDictionary).IsAssignableFrom(ft)) continue;
-                        list.Insert(at++, f);
-                    }
-                }
-                return list;
-            }
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization) {
                 var p = base.CreateProperty(member, memberSerialization);
                 p.Readable = p.Writable = true;

@@ -37,14 +37,6 @@ namespace UnityEngine.SceneManagement {
         public LoadSceneParameters(LoadSceneMode mode) { loadSceneMode = mode; }
     }
 
-    public static class SceneUtility {
-        public static int GetBuildIndexByScenePath(string scenePath) {
-            var n = System.IO.Path.GetFileNameWithoutExtension(scenePath ?? "");
-            return SceneManager.BuildIndexOf(n);
-        }
-        public static string GetScenePathByBuildIndex(int buildIndex) =>
-            buildIndex >= 0 && buildIndex < SceneManager.sceneCountInBuildSettings ? "Assets/Scenes/" + SceneManager.NameOf(buildIndex) + ".unity" : "";
-    }
 
     public static class SceneManager {
         static readonly List<(string name, Action build)> registered = new List<(string, Action)>();
@@ -79,12 +71,6 @@ namespace UnityEngine.SceneManagement {
 
         public static int sceneCountInBuildSettings => registered.Count;
         public static Scene GetActiveScene() => new Scene(Active);
-        public static bool SetActiveScene(Scene scene) {
-            if (scene.data == null || !scene.data.loaded) return false;
-            var old = Active; active = scene.data;
-            if (old != active) Raise(activeSceneChanged, new Scene(old), scene);
-            return true;
-        }
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
         public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);

@@ -92,11 +92,6 @@ namespace UnityEngine {
             var q = Quaternion.AngleAxis(angle, relativeTo == Space.Self ? TransformDirection(axis) : axis);
             rotation = q * rotation;
         }
-        public void RotateAround(Vector3 point, Vector3 axis, float angle) {
-            var q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
         public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
         public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
@@ -147,30 +142,6 @@ namespace UnityEngine {
         internal override void CopyLocal(Transform src) {
             base.CopyLocal(src);
             if (src is RectTransform r) { anchorMin = r.anchorMin; anchorMax = r.anchorMax; pivot = r.pivot; sizeDelta = r.sizeDelta; }
-        }
-        public void SetSizeWithCurrentAnchors(Axis axis, float size) {
-            var r = rect; var s = sizeDelta;
-            if (axis == Axis.Horizontal) s.x += size - r.width; else s.y += size - r.height;
-            sizeDelta = s;
-        }
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size) {
-            bool h = edge == Edge.Left || edge == Edge.Right; bool far = edge == Edge.Right || edge == Edge.Top;
-            var amin = anchorMin; var amax = anchorMax; var sd = sizeDelta; var ap = anchoredPosition;
-            if (h) { amin.x = amax.x = far ? 1 : 0; sd.x = size; ap.x = far ? -inset - size * (1 - pivot.x) : inset + size * pivot.x; }
-            else { amin.y = amax.y = far ? 1 : 0; sd.y = size; ap.y = far ? -inset - size * (1 - pivot.y) : inset + size * pivot.y; }
-            anchorMin = amin; anchorMax = amax; sizeDelta = sd; anchoredPosition = ap;
-        }
-        public void GetWorldCorners(Vector3[] fourCornersArray) {
-            var r = rect;
-            fourCornersArray[0] = TransformPoint(new Vector3(r.xMin, r.yMin, 0));
-            fourCornersArray[1] = TransformPoint(new Vector3(r.xMin, r.yMax, 0));
-            fourCornersArray[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0));
-            fourCornersArray[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0));
-        }
-        public void GetLocalCorners(Vector3[] fourCornersArray) {
-            var r = rect;
-            fourCornersArray[0] = new Vector3(r.xMin, r.yMin, 0); fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0);
-            fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0); fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0);
         }
     }
 }

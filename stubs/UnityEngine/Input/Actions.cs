@@ -123,7 +123,6 @@ namespace UnityEngine.InputSystem {
             m_Actions.Add(a);
             return a;
         }
-        internal void Adopt(InputAction a) { a.actionMap = this; m_Actions.Add(a); }
         public InputAction FindAction(string actionNameOrId, bool throwIfNotFound = false) {
             var a = m_Actions.Find(x => x.Matches(actionNameOrId) || x.id.ToString() == actionNameOrId);
             if (a == null && throwIfNotFound) throw new ArgumentException("No action '" + actionNameOrId + "' in map '" + name + "'");
@@ -258,15 +257,9 @@ namespace UnityEngine.InputSystem {
             return n;
         }
         // Sets the value that ReadValue returns on the named actions until changed again (null clears it), e.g. a held stick.
-        public static int SetActionValue(string actionName, object value) {
-            int n = 0;
-            foreach (var a in InputAction.s_All) if (a.Matches(actionName)) { a.Hold(value); n++; }
-            return n;
-        }
         // Every action created so far, for the host's listing.
     }
 
-    public enum PlayerNotifications { SendMessages, BroadcastMessages, InvokeUnityEvents, InvokeCSharpEvents }
 
     public class PlayerInput : MonoBehaviour {
         private static readonly List<PlayerInput> s_All = new List<PlayerInput>();
@@ -361,7 +354,6 @@ namespace UnityEngine.InputSystem.UI {
         private Mouse m_VirtualMouse;
         public Mouse virtualMouse { get { if (m_VirtualMouse == null || !m_VirtualMouse.added) OnEnable(); return m_VirtualMouse; } }
         public RectTransform cursorTransform { get; set; }
-        public CursorMode cursorMode { get; set; }
         public float cursorSpeed { get; set; } = 400;
         private void OnEnable() {
             if (m_VirtualMouse == null) m_VirtualMouse = (Mouse)InputSystem.AddDevice("VirtualMouse");

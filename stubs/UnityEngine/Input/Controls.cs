@@ -36,7 +36,6 @@ namespace UnityEngine.InputSystem {
         public int deviceId { get; internal set; }
         public bool added { get; internal set; }
         public bool enabled { get; internal set; } = true;
-        public bool native => false;
         public double lastUpdateTime { get; internal set; }
         public InputDevice() { name = displayName = layout = GetType().Name; }
         public virtual void MakeCurrent() { }
@@ -164,7 +163,6 @@ namespace UnityEngine.InputSystem {
         }
         public float lowFrequencyMotorSpeed { get; private set; }
         public float highFrequencyMotorSpeed { get; private set; }
-        public virtual void SetMotorSpeeds(float lowFrequency, float highFrequency) { lowFrequencyMotorSpeed = lowFrequency; highFrequencyMotorSpeed = highFrequency; }
         public override void MakeCurrent() => s_Current = this;
         internal void OnAdded() { if (!s_All.Contains(this)) s_All.Add(this); }
         internal override void OnRemoved() {

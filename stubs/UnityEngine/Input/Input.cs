@@ -35,7 +35,6 @@ namespace UnityEngine {
         public static Vector3 mousePosition { get; set; }
         public static Vector2 mouseScrollDelta { get; set; }
         public static bool anyKey => s_Held.Count > 0;
-        public static Touch[] touches => (Touch[])s_Touches.Clone();
 
         public static bool GetKey(KeyCode key) => s_Held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_DownFrame.TryGetValue(key, out int f) && f == Time.frameCount;
@@ -58,9 +57,5 @@ namespace UnityEngine {
         }
 
         // ---- Stand-in only (host) ----
-        public static void SetKey(KeyCode key, bool pressed) {
-            if (pressed) { if (s_Held.Add(key)) s_DownFrame[key] = Time.frameCount; }
-            else if (s_Held.Remove(key)) s_UpFrame[key] = Time.frameCount;
-        }
     }
 }

@@ -67,16 +67,6 @@ namespace UnityEngine.Rendering {
         public float weight = 1f;
         public VolumeProfile sharedProfile;
         private VolumeProfile m_Profile;
-        public VolumeProfile profile {
-            get {
-                if (m_Profile == null) {
-                    m_Profile = new VolumeProfile();
-                    if (sharedProfile != null) m_Profile.components.AddRange(sharedProfile.components);
-                }
-                return m_Profile;
-            }
-            set => m_Profile = value;
-        }
     }
 }
 
@@ -88,7 +78,6 @@ namespace UnityEngine.Rendering.Universal {
     public sealed class Vignette : VolumeComponent {
         public ColorParameter color = new ColorParameter(Color.black);
         public ClampedFloatParameter intensity = new ClampedFloatParameter(0f, 0f, 1f);
-        public BoolParameter rounded = new BoolParameter(false);
     }
     public sealed class ColorAdjustments : VolumeComponent {
     }
@@ -106,7 +95,6 @@ namespace UnityEngine.Rendering.Universal {
 namespace UnityEngine.Video {
     public enum VideoSource { VideoClip, Url }
     public enum VideoRenderMode { CameraFarPlane, CameraNearPlane, RenderTexture, MaterialOverride, APIOnly }
-    public enum VideoAudioOutputMode { None, AudioSource, Direct, APIOnly }
 
     public class VideoClip : Object {
         public double length { get; set; }
@@ -118,7 +106,6 @@ namespace UnityEngine.Video {
     // ReachLoopPoint() to raise loopPointReached (and stop it unless looping).
     public class VideoPlayer : Behaviour {
         public delegate void EventHandler(VideoPlayer source);
-        public delegate void ErrorEventHandler(VideoPlayer source, string message);
         public VideoClip clip { get; set; }
         public string url { get; set; }
         public VideoSource source { get; set; }
@@ -134,8 +121,6 @@ namespace UnityEngine.Video {
         public event EventHandler prepareCompleted;
         public event EventHandler started;
         public event EventHandler loopPointReached;
-        private readonly Dictionary<ushort, float> m_Volume = new Dictionary<ushort, float>();
-        private readonly Dictionary<ushort, bool> m_Mute = new Dictionary<ushort, bool>();
         public void Prepare() { if (isPrepared) return; isPrepared = true; prepareCompleted?.Invoke(this); }
         public void Play() {
             Prepare();
@@ -145,10 +130,6 @@ namespace UnityEngine.Video {
         }
         public void Pause() { if (isPlaying) { isPlaying = false; isPaused = true; } }
         public void Stop() { isPlaying = false; isPaused = false; isPrepared = false; time = 0; frame = 0; }
-        public void ReachLoopPoint() {
-            loopPointReached?.Invoke(this);
-            if (!isLooping) { isPlaying = false; time = length; }
-        }
     }
 }
 

@@ -141,7 +141,6 @@ namespace UnityEngine.Localization.Tables {
 namespace UnityEngine.Localization.Settings {
     public class LocalesProvider {
         private readonly List<Locale> m_Locales = new List<Locale>();
-        public List<Locale> Locales => m_Locales;
         public Locale GetLocale(LocaleIdentifier id) => m_Locales.Find(l => l.Identifier == id);
         public Locale GetLocale(string code) => GetLocale(new LocaleIdentifier(code));
         public void AddLocale(Locale locale) { if (locale != null && !m_Locales.Contains(locale)) m_Locales.Add(locale); }
@@ -201,10 +200,6 @@ namespace UnityEngine.Localization.Components {
         [SerializeField] private LocalizedString m_StringReference = new LocalizedString();
         [SerializeField] private UnityEventString m_UpdateString = new UnityEventString();
         private bool m_Listening;
-        public LocalizedString StringReference {
-            get => m_StringReference;
-            set { Unlisten(); m_StringReference = value; if (isActiveAndEnabled) Listen(); }
-        }
         public void RefreshString() { if (m_StringReference != null) UpdateString(m_StringReference.GetLocalizedString()); }
         public void SetEntry(string entryName) { m_StringReference.TableEntryReference = entryName; RefreshString(); }
         protected virtual void UpdateString(string value) => m_UpdateString.Invoke(value);

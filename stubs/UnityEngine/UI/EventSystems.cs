@@ -38,18 +38,12 @@ namespace UnityEngine.EventSystems {
         protected virtual void OnDisable() { }
         protected virtual void OnDestroy() { }
         public virtual bool IsActive() => isActiveAndEnabled;
-        protected virtual void OnRectTransformDimensionsChange() { }
-        protected virtual void OnBeforeTransformParentChanged() { }
-        protected virtual void OnTransformParentChanged() { }
-        protected virtual void OnDidApplyAnimationProperties() { }
         protected virtual void OnCanvasGroupChanged() { }
-        protected virtual void OnCanvasHierarchyChanged() { }
     }
 
     public abstract class AbstractEventData {
         protected bool m_Used;
         public virtual void Reset() => m_Used = false;
-        public virtual void Use() => m_Used = true;
         public virtual bool used => m_Used;
     }
 
@@ -71,7 +65,6 @@ namespace UnityEngine.EventSystems {
 
     public class PointerEventData : BaseEventData {
         public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-        public enum FramePressState { Pressed, Released, PressedAndReleased, NotChanged }
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public GameObject pointerEnter { get; set; }
         public GameObject lastPress { get; private set; }
@@ -105,7 +98,6 @@ namespace UnityEngine.EventSystems {
     public struct RaycastResult {
         private GameObject m_GameObject;
         public GameObject gameObject { get => m_GameObject; set => m_GameObject = value; }
-        public BaseRaycaster module;
         public float distance;
         public float index;
         public int depth;
@@ -214,10 +206,6 @@ namespace UnityEngine.EventSystems {
 
         public bool IsPointerOverGameObject() => s_Hovered != null && s_Hovered.activeInHierarchy;
         public bool IsPointerOverGameObject(int pointerId) => IsPointerOverGameObject();
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) {
-            raycastResults.Clear();
-            if (IsPointerOverGameObject()) raycastResults.Add(new RaycastResult { gameObject = s_Hovered, screenPosition = eventData.position });
-        }
         public override string ToString() => "EventSystem, selected: " + m_CurrentSelected;
 
         // ---- Stand-in only: the host's pointer. Deliver does what Unity's input module does for one pointer event. ----

@@ -25,13 +25,6 @@ namespace UnityEngine {
         public Camera worldCamera { get; set; }
         public float scaleFactor { get; set; } = 1f;
         public float referencePixelsPerUnit { get; set; } = 100f;
-        public Canvas rootCanvas {
-            get {
-                Canvas root = this;
-                for (Transform t = transform.parent; t != null; t = t.parent) { var c = t.GetComponent<Canvas>(); if (c != null) root = c; }
-                return root;
-            }
-        }
     }
 
     public class CanvasGroup : Behaviour {
@@ -45,7 +38,6 @@ namespace UnityEngine {
         private Color m_Color = Color.white;
         public void SetColor(Color color) => m_Color = color;
         public Color GetColor() => m_Color;
-        public void SetAlpha(float alpha) { var c = m_Color; c.a = alpha; m_Color = c; }
         public void Clear() { }
     }
 
@@ -65,7 +57,6 @@ namespace UnityEngine {
 }
 
 namespace UnityEngine.UI {
-    public enum CanvasUpdate { Prelayout = 0, Layout = 1, PostLayout = 2, PreRender = 3, LatePreRender = 4, MaxUpdateValue = 5 }
 
     // Drawing is not rebuilt: a Graphic keeps its color, material and flags; cross-fades land on their end value at once.
     public abstract class Graphic : UIBehaviour {
@@ -92,9 +83,6 @@ namespace UnityEngine.UI {
                 return m_CanvasRenderer;
             }
         }
-        public virtual void SetLayoutDirty() { }
-        public virtual void SetVerticesDirty() { }
-        public virtual void SetMaterialDirty() { }
         public virtual void SetNativeSize() { }
         public virtual bool Raycast(Vector2 sp, Camera eventCamera) => isActiveAndEnabled;
         public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) => CrossFadeColor(targetColor, duration, ignoreTimeScale, useAlpha, true);
@@ -113,12 +101,6 @@ namespace UnityEngine.UI {
 
     public class Image : MaskableGraphic {
         public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-        public enum OriginHorizontal { Left, Right }
-        public enum OriginVertical { Bottom, Top }
-        public enum Origin90 { BottomLeft, TopLeft, TopRight, BottomRight }
-        public enum Origin180 { Bottom, Left, Top, Right }
-        public enum Origin360 { Bottom, Right, Top, Left }
         [SerializeField] private Sprite m_Sprite;
         [SerializeField] private float m_FillAmount = 1f;
         private Sprite m_OverrideSprite;
@@ -176,7 +158,6 @@ namespace UnityEngine.UI {
     public class GridLayoutGroup : LayoutGroup {
         public enum Corner { UpperLeft = 0, UpperRight = 1, LowerLeft = 2, LowerRight = 3 }
         public enum Axis { Horizontal = 0, Vertical = 1 }
-        public enum Constraint { Flexible = 0, FixedColumnCount = 1, FixedRowCount = 2 }
         public Corner startCorner { get; set; }
         public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
         public Vector2 spacing { get; set; }
@@ -186,26 +167,19 @@ namespace UnityEngine.UI {
         public float preferredHeight { get; set; } = -1;
     }
     public class ContentSizeFitter : UIBehaviour {
-        public enum FitMode { Unconstrained, MinSize, PreferredSize }
         public virtual void SetLayoutHorizontal() { }
         public virtual void SetLayoutVertical() { }
     }
     public class AspectRatioFitter : UIBehaviour {
-        public enum AspectMode { None, WidthControlsHeight, HeightControlsWidth, FitInParent, EnvelopeParent }
-    }
-    public static class LayoutRebuilder {
     }
 
     public class GraphicRaycaster : BaseRaycaster {
-        public enum BlockingObjects { None = 0, TwoD = 1, ThreeD = 2, All = 3 }
         public override Camera eventCamera {
             get { var c = GetComponent<Canvas>(); return c == null || c.renderMode == RenderMode.ScreenSpaceOverlay ? null : c.worldCamera; }
         }
         public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList) { }
     }
     public class CanvasScaler : UIBehaviour {
-        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
-        public enum ScreenMatchMode { MatchWidthOrHeight = 0, Expand = 1, Shrink = 2 }
         public float scaleFactor { get; set; } = 1f;
         public float referencePixelsPerUnit { get; set; } = 100f;
         public Vector2 referenceResolution { get; set; } = new Vector2(800, 600);

@@ -90,7 +90,6 @@ namespace UnityEngine.UI {
                 return SelectionState.Normal;
             }
         }
-        protected bool IsHighlighted() => IsActive() && IsInteractable() && isPointerInside && !isPointerDown && !hasSelection;
         protected bool IsPressed() => IsActive() && IsInteractable() && isPointerDown;
 
         public virtual bool IsInteractable() {
@@ -188,7 +187,6 @@ namespace UnityEngine.UI {
     }
 
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler {
-        public enum ToggleTransition { None, Fade }
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         public Graphic graphic;
         public ToggleEvent onValueChanged = new ToggleEvent();
@@ -241,12 +239,6 @@ namespace UnityEngine.UI {
             }
         }
         public bool AnyTogglesOn() => m_Toggles.Find(x => x.isOn) != null;
-        public void SetAllTogglesOff(bool sendCallback = true) {
-            bool old = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (var t in m_Toggles.ToArray()) { if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false); }
-            m_AllowSwitchOff = old;
-        }
         public void EnsureValidState() {
             if (!m_AllowSwitchOff && !AnyTogglesOn() && m_Toggles.Count != 0) m_Toggles[0].isOn = true;
         }
@@ -264,10 +256,6 @@ namespace UnityEngine.UI {
         public float minValue { get => m_MinValue; set { if (m_MinValue == value) return; m_MinValue = value; Set(m_Value); } }
         public float maxValue { get => m_MaxValue; set { if (m_MaxValue == value) return; m_MaxValue = value; Set(m_Value); } }
         public virtual float value { get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; set => Set(value); }
-        public float normalizedValue {
-            get => Mathf.Approximately(minValue, maxValue) ? 0f : Mathf.InverseLerp(minValue, maxValue, value);
-            set => this.value = Mathf.Lerp(minValue, maxValue, value);
-        }
         public virtual void SetValueWithoutNotify(float input) => Set(input, false);
         private float ClampValue(float input) {
             float v = Mathf.Clamp(input, minValue, maxValue);
@@ -306,7 +294,6 @@ namespace UnityEngine.UI {
     // No layout here: the normalized scroll positions are kept (and mirrored to the scrollbars) and onValueChanged is raised on change.
     public class ScrollRect : UIBehaviour {
         public enum MovementType { Unrestricted, Elastic, Clamped }
-        public enum ScrollbarVisibility { Permanent, AutoHide, AutoHideAndExpandViewport }
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
         private Vector2 m_Normalized = new Vector2(0f, 1f);
         public bool horizontal { get; set; } = true;
@@ -319,7 +306,6 @@ namespace UnityEngine.UI {
         public Vector2 velocity { get; set; }
         public Vector2 normalizedPosition { get => m_Normalized; set { SetNormalized(value.x, 0); SetNormalized(value.y, 1); } }
         public float verticalNormalizedPosition { get => m_Normalized.y; set => SetNormalized(value, 1); }
-        protected virtual void SetNormalizedPosition(float value, int axis) => SetNormalized(value, axis);
         private void SetNormalized(float value, int axis) {
             if (movementType == MovementType.Clamped) value = Mathf.Clamp01(value);
             Vector2 n = m_Normalized;
@@ -373,10 +359,6 @@ namespace UnityEngine.UI {
     }
 
     public class InputField : Selectable, IPointerClickHandler, ISubmitHandler {
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-        public enum InputType { Standard, AutoCorrect, Password }
-        public enum CharacterValidation { None, Integer, Decimal, Alphanumeric, Name, EmailAddress }
-        public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
         [Serializable] public class EndEditEvent : UnityEvent<string> { }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }

@@ -74,11 +74,6 @@ namespace UnityEngine
             float tan = (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tan), new Keyframe(timeEnd, valueEnd, tan, 0f));
         }
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
     }
 
     [Serializable]
@@ -104,8 +99,6 @@ namespace UnityEngine
         GradientAlphaKey[] ak = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
         public GradientMode mode = GradientMode.Blend;
 
-        public GradientColorKey[] colorKeys { get => (GradientColorKey[])ck.Clone(); set { ck = Sorted(value, k => k.time); } }
-        public GradientAlphaKey[] alphaKeys { get => (GradientAlphaKey[])ak.Clone(); set { ak = Sorted(value, k => k.time); } }
 
         static T[] Sorted<T>(T[] a, Func<T, float> time)
         {

@@ -120,13 +120,6 @@ namespace UnityEngine
 
         public void SetLookRotation(Vector3 view, Vector3 up) { this = LookRotation(view, up); }
         public void SetLookRotation(Vector3 view) { this = LookRotation(view); }
-        public void ToAngleAxis(out float angle, out Vector3 axis)
-        {
-            var q = Normalize(this);
-            angle = 2f * MathF.Acos(Mathf.Clamp(q.w, -1f, 1f)) * Mathf.Rad2Deg;
-            float s = MathF.Sqrt(MathF.Max(0f, 1f - q.w * q.w));
-            axis = s < 1e-6f ? Vector3.right : new Vector3(q.x / s, q.y / s, q.z / s);
-        }
 
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
         public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
@@ -143,11 +136,6 @@ namespace UnityEngine
             float th = MathF.Acos(d), s = MathF.Sin(th);
             float wa = MathF.Sin((1f - t) * th) / s, wb = MathF.Sin(t * th) / s;
             return Normalize(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
-        }
-        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-        {
-            float ang = Angle(from, to);
-            return ang == 0f ? to : SlerpUnclamped(from, to, MathF.Min(1f, maxDegreesDelta / ang));
         }
 
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(

@@ -56,8 +56,6 @@ namespace UnityEngine
         public float weight => w;
     }
 
-    public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
-    public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
 
     public class Animator : Behaviour
     {
@@ -118,12 +116,6 @@ namespace UnityEngine
             return new AnimatorStateInfo { m_Hash = h, m_Length = clip != null ? clip.length : 1f, m_Speed = speed, m_Loop = clip != null && clip.isLooping };
         }
 
-        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layer)
-        {
-            stateByLayer.TryGetValue(layer, out int h);
-            AnimationClip clip = FindClip(h);
-            return clip == null ? Array.Empty<AnimatorClipInfo>() : new[] { new AnimatorClipInfo { c = clip, w = 1f } };
-        }
 
         AnimationClip FindClip(int stateHash)
         {

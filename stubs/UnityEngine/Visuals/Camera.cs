@@ -3,7 +3,6 @@ using System;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     public class Camera : Behaviour
     {
@@ -26,7 +25,6 @@ namespace UnityEngine
             }
         }
         public static Camera current => main;
-        public static Camera[] allCameras => Array.FindAll(FindObjectsOfType<Camera>(), c => c.enabled);
 
         public int pixelWidth => Math.Max(1, (int)(Screen.width * rect.width));
         public int pixelHeight => Math.Max(1, (int)(Screen.height * rect.height));
@@ -56,11 +54,5 @@ namespace UnityEngine
         public Vector3 ScreenToViewportPoint(Vector3 s) { Rect pr = pixelRect; return new Vector3((s.x - pr.x) / pr.width, (s.y - pr.y) / pr.height, s.z); }
         public Vector3 ViewportToWorldPoint(Vector3 v) => ScreenToWorldPoint(ViewportToScreenPoint(v));
         public Vector3 WorldToViewportPoint(Vector3 w) => ScreenToViewportPoint(WorldToScreenPoint(w));
-        public Ray ScreenPointToRay(Vector3 p)
-        {
-            Vector3 near = ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane));
-            Vector3 dir = orthographic ? Rot * Vector3.forward : near - Pos;
-            return new Ray(near, dir);
-        }
     }
 }

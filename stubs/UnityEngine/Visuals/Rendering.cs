@@ -113,7 +113,6 @@ namespace UnityEngine
         internal void CopyTo(MaterialPropertyBlock o) { o.Clear(); o.m.CopyPropertiesFromMaterial(m); }
     }
 
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
     public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
@@ -164,8 +163,6 @@ namespace UnityEngine
 
     public enum SpriteMeshType { FullRect = 0, Tight = 1 }
     public enum SpriteDrawMode { Simple = 0, Sliced = 1, Tiled = 2 }
-    public enum SpriteMaskInteraction { None = 0, VisibleInsideMask = 1, VisibleOutsideMask = 2 }
-    public enum SpriteTileMode { Continuous = 0, Adaptive = 1 }
 
     public struct SortingLayer
     {
@@ -201,10 +198,6 @@ namespace UnityEngine
         public Material material {
             get { EnsureOne(); return Own(0); }
             set { EnsureOne(); shared[0] = value; owned[0] = true; }
-        }
-        public Material[] materials {
-            get { var r = new Material[shared.Length]; for (int i = 0; i < r.Length; i++) r[i] = Own(i); return r; }
-            set { sharedMaterials = value; for (int i = 0; i < owned.Length; i++) owned[i] = true; }
         }
         void EnsureOne() { if (shared.Length == 0) { shared = new Material[1]; owned = new bool[1]; } }
         Material Own(int i)
@@ -255,14 +248,12 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
-    public enum LineTextureMode { Stretch = 0, Tile = 1, DistributePerSegment = 2, RepeatPerSegment = 3 }
     public enum LineAlignment { View = 0, TransformZ = 1 }
 
     public class LineRenderer : Renderer
     {
         Vector3[] points = new Vector3[2];
         public bool loop;
-        public float startWidth = 1f, endWidth = 1f, widthMultiplier = 1f;
         public Color startColor = Color.white, endColor = Color.white;
         public LineAlignment alignment;
         public int positionCount { get => points.Length; set => Array.Resize(ref points, Math.Max(0, value)); }
