@@ -52,7 +52,9 @@ namespace UnityEngine {
         }
 
         public static void Reset() {
-            foreach (var g in objects.ToArray()) if (!g.destroyed && g.tr.parentTr == null) DestroyNow(g);
+            // objects made while others are destroyed (a script that reaches for a singleton in OnDisable) go too
+            while (objects.Any(g => !g.destroyed && g.tr.parentTr == null))
+                foreach (var g in objects.ToArray()) if (!g.destroyed && g.tr.parentTr == null) DestroyNow(g);
             objects.Clear(); behaviours.Clear(); destroyQueue.Clear(); invokes.Clear();
             Coroutines.Clear();
             SceneManager.ResetAll();

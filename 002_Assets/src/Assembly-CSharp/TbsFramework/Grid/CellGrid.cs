@@ -208,6 +208,8 @@ namespace TbsFramework.Grid
                 var next = Players.FirstOrDefault(p => p.PlayerNumber > CurrentPlayerNumber) ?? Players[0];
                 CurrentPlayerNumber = next.PlayerNumber;
             }
+            // the game's turn bookkeeping: at the human's turn its energy is refilled and a new hand dealt
+            ReferenceManager.instance.gameManager.turnEnded();
             StartPlayerTurn();
         }
 

@@ -61,6 +61,8 @@ namespace TbsFramework.Units.Abilities
         {
             if (availableDestinations.Contains(cell))
             {
+                // the player's move can be undone until something else happens
+                ReferenceManager.instance.undoManager.saveCheckPoint();
                 Destination = cell;
                 currentPath = null;
                 StartCoroutine(HumanExecute(cellGrid));
