@@ -18,6 +18,9 @@ namespace Host {
         public GameHost(TextWriter output = null, string dataFile = null) {
             this.output = output ?? Console.Out;
             Data = new PrefabData(dataFile);
+            // Unity seeds its Random anew on each start; the host seeds it from HOST_SEED (default 1) so that a session replays alike
+            int seed = int.TryParse(Environment.GetEnvironmentVariable("HOST_SEED"), out var s) ? s : 1;
+            UnityEngine.Random.InitState(seed);
             if (Environment.GetEnvironmentVariable("HOST_TRACE") == "1")
                 AppDomain.CurrentDomain.FirstChanceException += (s, e) => {
                     if (e.Exception is NullReferenceException || e.Exception is ArgumentException || e.Exception is InvalidCastException)
@@ -54,10 +57,12 @@ namespace Host {
                 case "wait":
                     if (!float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out var secs) || secs < 0) { Report(line, "wait needs a number of seconds"); return true; }
                     Wait(secs);
+                    PrintStatus();
                     return !Engine.QuitRequested;
                 case "action":
                     if (arg.Length == 0) { Report(line, "action needs a name"); return true; }
-                    InputSystem.Trigger(arg);
+                    // as in Unity, an exception in a handler is logged and the game goes on
+                    try { InputSystem.Trigger(arg); } catch (Exception e) { Debug.LogException(e); }
                     break;
                 case "click": case "enter": case "exit": case "down": case "up": {
                     var go = Find(arg);
@@ -70,7 +75,17 @@ namespace Host {
                     return true;
             }
             Settle();
+            PrintStatus();
             return !Engine.QuitRequested;
+        }
+
+        string lastStatus;
+        // What the scene shows that the game does not log, when it changed since the last command.
+        void PrintStatus() {
+            string status = null;
+            try { status = Scenes.Status(); } catch (Exception e) { status = "status unreadable: " + e.Message; }
+            if (status != null && status != lastStatus) output.WriteLine("host: " + status);
+            lastStatus = status;
         }
 
         void Report(string line, string why) => output.WriteLine($"host: skipped '{line}': {why}");

@@ -6,6 +6,7 @@ using PixelCrushers;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 namespace Host {
     public static class Scenes {
@@ -34,6 +35,8 @@ namespace Host {
 
         // What every scene holds: its ReferenceManager, an EventSystem, and the managers kept across scenes (made once).
         static void Common(SceneBuilder b) {
+            // a ReferenceManager that the old scene's objects made while unloading (through its getter) is not this scene's
+            foreach (var stray in UnityEngine.Object.FindObjectsOfType<ReferenceManager>(true)) UnityEngine.Object.DestroyImmediate(stray.gameObject);
             b.Add<ReferenceManager>("ReferenceManager");
             b.Add<EventSystem>("EventSystem");
             b.Add<KeywordsManager>("Managers/KeywordsManager");
@@ -101,6 +104,7 @@ namespace Host {
             b.Add<AchievementManager>("Managers/AchievementManager");
             b.Add<TickManager>("Managers/TickManager");
             b.Add<UnitEffectsManager>("Managers/UnitEffectsManager");
+            b.Add<FactionManager>("Managers/FactionManager");
         }
 
         static void ActScreen(SceneBuilder b) {
@@ -118,7 +122,102 @@ namespace Host {
             w.anchors = Enumerable.Range(0, 3).Select(i => b.Go("Canvas/Sectors/Anchor" + i)).ToList();
         }
 
+        // The battle: the hex grid (cells, players, unit root), the battle managers, the act's encounter manager (whose
+        // encounter prefab spawns the enemies), the hand's anchors and the end-turn button, the win and reward screens.
+        public const int GridColumns = 7, GridRows = 5;
+
         static void Battle(SceneBuilder b) {
+            RunManagers(b, true);
+            var gm = b.Add<GameManager>("Managers/GameManager");
+            foreach (var t in new[] { "EndTurnManager", "ShipSelectionManager", "UndoManager", "MenuIngameManager", "GamepadCursor", "CardCursor",
+                                      "PopupTextManager", "HeatProgressBarPool", "TimeLineController", "AnnouncementManager", "CardDisplayController",
+                                      "RecCardPlayed", "RecUnitMoved", "RecUnitsAttacked", "PlayerInput", "ActManager" })
+                b.Add("Managers/" + t, t);
+            var grid = b.Add<TbsFramework.Grid.CellGrid>("CellGrid");
+            b.Go("CellGrid", typeof(AnimateHexController));
+            var cells = new List<TbsFramework.Cells.Cell>();
+            for (int c = 0; c < GridColumns; c++)
+                for (int r = 0; r < GridRows; r++) {
+                    var hex = b.Add<TbsFramework.HOMMExample.HOMMHex>($"CellGrid/Cells/Hex_{c}_{r}");
+                    hex.OffsetCoord = new Vector2(c, r);
+                    hex.transform.position = new Vector3(c * 0.75f, -(r + (c & 1) * 0.5f) * 0.866f, 0);
+                    b.Go($"CellGrid/Cells/Hex_{c}_{r}", typeof(SpriteRenderer));
+                    cells.Add(hex);
+                }
+            b.Add<TbsFramework.Players.HumanPlayer>("CellGrid/Players/Human").PlayerNumber = 0;
+            b.Add<TbsFramework.Players.AIPlayer>("CellGrid/Players/Enemies").PlayerNumber = 1;
+            grid.PlayersParent = b.Go("CellGrid/Players").transform;
+            grid.unitRoot = b.Go("Units");
+            // the player's ships come in on the left columns, the enemies on the right ones
+            b.Add<ShipManager>("Managers/ShipManager").possibleSpwanCells = cells.Where(x => x.OffsetCoord.x <= 1).ToList();
+            var act = b.Add<ActManager>("Managers/ActManager");
+            var em = b.Add<EncounterManager>("Act/Act1");
+            b.Inactive("Act/Act1");
+            act.act1 = b.Go("Act/Act1");
+            em.intialSpawnCells = cells.Where(x => x.OffsetCoord.x >= GridColumns - 2).ToList();
+            em.gameManager = gm;
+            // objects the code finds by name
+            b.Add<TargetingArrow>("TargetingArrow").arrowNodes = Enumerable.Range(0, 4).Select(i => b.Go($"TargetingArrow/Node{i}/Sprite", typeof(SpriteRenderer)).transform.parent).ToList();
+            gm.undoButton = b.Go("Canvas/UndoButton", typeof(RectTransform), typeof(Image), typeof(Button)).GetComponent<Button>();
+            foreach (var n in new[] { "UnitSelectedCursor", "TargetSelectedCursor" }) b.Go(n, typeof(Animator));
+            foreach (var n in new[] { "cardPlayingLocationLeft", "cardPlayingLocationRight", "DiscardIconAnchor", "DeckIconAnchor" }) b.Go(n);
+            // the hand
+            gm.combatMap = new UnityEngine.InputSystem.InputActionMap("Combat");
+            gm.cardsParent = b.Go("Hand");
+            gm.deckSprite = b.Go("Hand/Deck", typeof(MoreMountains.Feedbacks.MMF_Player));
+            gm.discardSprite = b.Go("Hand/Discard", typeof(MoreMountains.Feedbacks.MMF_Player));
+            gm.cardSlots = Enumerable.Range(0, 10).Select(i => b.Go("Hand/Slot" + i).transform).ToArray();
+            gm.DeckPointPositions = Enumerable.Range(0, 4).Select(i => b.Go("Hand/DeckPoint" + i).transform).ToArray();
+            gm.selectNewCardPos = Enumerable.Range(0, 3).Select(i => b.Go("Canvas/CardSelect/Pos" + i).transform).ToArray();
+            var end = b.Add<EndButtonAnimations>("Canvas/EndTurnButton");
+            b.Button("Canvas/EndTurnButton", end.endTurnButtonPressed);
+            end.button = b.Go("Canvas/EndTurnButton").GetComponent<UnityEngine.UI.Button>();
+            gm.endButton = end;
+            // the win screen and its rewards
+            gm.winUI = b.Inactive("Canvas/WinUI");
+            gm.rewardsUI = b.Go("Canvas/WinUI/Rewards", typeof(RewardsScreen));
+            var rewards = gm.rewardsUI.GetComponent<RewardsScreen>();
+            rewards.buttonsPanel = b.Go("Canvas/WinUI/Rewards/Buttons");
+            rewards.buttonProceed = b.Button("Canvas/WinUI/Rewards/ProceedButton", gm.proceedToNextEncounters).gameObject;
+            b.Inactive("Canvas/WinUI/Rewards/ProceedButton");
+            rewards.buttonSkip = b.Button("Canvas/WinUI/Rewards/SkipButton", gm.proceedToNextEncounters).gameObject;
+            gm.cardSelectUI = b.Go("Canvas/CardSelect", typeof(CardScreen));
+            gm.cardSelectUI.GetComponent<CardScreen>().cardPositions = gm.selectNewCardPos.ToList();
+            gm.cardSelectUI.GetComponent<CardScreen>().diceSlot = b.Go("Canvas/CardSelect/DiceSlot", typeof(DiceSlot));
+            b.Inactive("Canvas/CardSelect");
+            gm.animateParkingShips = b.Add<AnimateParkingShips>("Parking");
+            gm.animateParkingShips.slots = Enumerable.Range(0, 4).Select(i => b.Go("Parking/Slot" + i).transform).ToList();
+        }
+
+        // A short account of what the active scene shows that the game does not log (the host prints it after a command when it changed).
+        public static string Status() {
+            var scene = SceneManager.GetActiveScene().name;
+            if (scene == "WormholeChoices") {
+                var views = UnityEngine.Object.FindObjectsOfType<SectorParametersView>().Where(v => v.sectorData != null && v.transform.parent != null)
+                    .OrderBy(v => v.transform.parent.name).ToList();
+                if (views.Count == 0) return null;
+                return "sectors: " + string.Join("; ", views.Select(v => v.transform.parent.name + " " + v.sectorData.mapPointType
+                    + (v.sectorData.factions.Count > 0 ? " " + v.sectorData.factions[0] : "")
+                    + (v.sectorData.preRandomEncounter ? ", random encounter first" : "") + (v.sectorData.postRandomEncounter ? ", random encounter after" : "")));
+            }
+            if (scene == "Battle") {
+                var gm = ReferenceManager.instance.gameManager;
+                var grid = ReferenceManager.instance.cellGrid;
+                var cm = ReferenceManager.instance.cardManager;
+                if (gm == null || grid == null || cm == null) return null;
+                if (gm.winUI != null && gm.winUI.activeInHierarchy) {
+                    var pm = ReferenceManager.instance.playerManager;
+                    return $"rewards: credits {pm.getCredit()}, deck {cm.initialDeck.Count} cards";
+                }
+                string Unit(TbsFramework.Units.Unit u) {
+                    var ticks = u.GetComponentsInChildren<BaseStatusEffect>().Select(t => t.GetType().Name + " " + t.stack);
+                    return $"{u.name.Replace("(Clone)", "")} at {u.Cell?.name} armour {u.currentArmor} shield {u.currentShield}" + (u is BaseUnit bu && u.PlayerNumber == 0 ? $" heat {bu.currentHeat}" : "")
+                        + string.Concat(ticks.Select(t => ", " + t));
+                }
+                return $"turn {gm.turnCounter} ({(grid.CurrentPlayerNumber == 0 ? "yours" : "enemies'")}), energy {gm.playerCurrentEnergy}, hand [{string.Join(", ", cm.cardsInHand.Select(c => c.name.Replace("(Clone)", "")))}]"
+                    + "; ships: " + string.Join("; ", grid.GetPlayerShipUnits().Select(Unit)) + "; enemies: " + string.Join("; ", grid.GetPlayerEnemyUnits().Select(Unit));
+            }
+            return null;
         }
     }
 }

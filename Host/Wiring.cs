@@ -41,6 +41,8 @@ namespace Host {
             var seen = new HashSet<Component>();
             while (queue.Count > 0) {
                 var (c, depth) = queue.Dequeue();
+                // a scene's renderer has its material asset (a blank one here)
+                if (c is Renderer r && r.sharedMaterials.All(m => m == null)) r.material = new Material((Shader)null);
                 if (!seen.Add(c) || !IsGameType(c.GetType())) continue;
                 FillObject(c, c.gameObject, prefab, depth, data, queue, 0);
             }
@@ -49,6 +51,7 @@ namespace Host {
         static void FillObject(object target, GameObject owner, bool prefab, int depth, PrefabData data, Queue<(Component, int)> queue, int nest) {
             foreach (var f in SerializedFields(target.GetType())) {
                 var ft = f.FieldType;
+                if (data.KeepNull(target.GetType(), f.Name)) continue;
                 var v = f.GetValue(target);
                 if (typeof(Object).IsAssignableFrom(ft)) {
                     if (v is Object o && o) continue;
@@ -99,6 +102,9 @@ namespace Host {
             if (typeof(Component).IsAssignableFrom(ft)) {
                 if (wantsPrefab && !ft.IsAbstract) return data.FieldPrefab(field, ft)?.GetComponent(ft);
                 if (IsGameType(ft)) {
+                    // the object's own component of that type, or in a prefab its parents' (a card's Targeting, a unit's heat bar's unit)
+                    var own = owner.GetComponent(ft) ?? (prefab ? owner.GetComponentInParent(ft) : null);
+                    if (own != null) return own;
                     if (!prefab) {
                         var found = Object.FindObjectsOfType(ft, true).FirstOrDefault();
                         if (found != null) return found;
@@ -106,7 +112,8 @@ namespace Host {
                     if (ft.IsAbstract || depth >= 2 || IsManager(ft) || data.NoBlank(ft)) return null;
                 }
                 if (ft.IsAbstract || ft.IsInterface) return null;
-                var c = Child(owner, field, prefab).AddComponent(ft);
+                var g = Child(owner, field, prefab);
+                var c = g.GetComponent(ft) ?? g.AddComponent(ft);
                 queue.Enqueue((c, depth + 1));
                 return c;
             }

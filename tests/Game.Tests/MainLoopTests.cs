@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Host;
+using TbsFramework.Units;
 using UnityEngine;
 using Xunit;
 
@@ -17,6 +18,7 @@ namespace Game.Tests {
         public MainLoopTests() {
             Engine.Reset();
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+            Environment.SetEnvironmentVariable("HOST_SEED", null);
             host = new GameHost(output);
             host.Start();
         }
@@ -27,11 +29,41 @@ namespace Game.Tests {
         }
 
         static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+        static ReferenceManager Refs => ReferenceManager.instance;
+        static BaseUnit Unit(string name) => GameHost.Find("Units/" + name + "(Clone)")?.GetComponent<BaseUnit>();
+        static T Tick<T>(Unit u) where T : BaseStatusEffect => u.GetComponentInChildren<T>();
 
-        void Play(params string[] lines) { foreach (var l in lines) Assert.True(host.Execute(l)); }
+        void Play(params string[] lines) { foreach (var l in lines) Assert.True(host.Execute(l), l); }
 
         void StartRun() => Play("click Canvas/StartButton", "click Canvas/MenuPanel/NewGameButton",
                                 "down Canvas/CharacterSelect/Lucid", "click Canvas/CharacterSelect/StartRunButton");
+
+        void ToMap() { StartRun(); Play("wait 12"); }
+
+        // the map's first encounter that leads straight to a battle (and back to the map after it)
+        void ToBattle() {
+            ToMap();
+            var view = UnityEngine.Object.FindObjectsOfType<SectorParametersView>()
+                .Where(v => v.sectorData.mapPointType == WarmholeManager.MapPointType.Normal && !v.sectorData.preRandomEncounter && !v.sectorData.postRandomEncounter)
+                .OrderBy(v => v.transform.parent.name).First();
+            string path = "Canvas/Sectors/" + view.transform.parent.name + "/" + view.name + "/containerSelect";
+            Play("enter " + path, "click " + path, "wait 7");
+            Assert.Equal("Battle", Scene);
+        }
+
+        void MoveSarge() => Play("click Units/sarge(Clone)", "click CellGrid/Cells/Hex_3_2");
+        void PlayCard(string card, string target) =>
+            Play($"down Hand/{card}(Clone)", $"enter Units/{target}(Clone)", "action playCardAction", $"exit Units/{target}(Clone)");
+        void EndTurn() => Play("click Canvas/EndTurnButton", "wait 10");
+
+        void Win() {
+            ToBattle();
+            MoveSarge();
+            PlayCard("LaserFire", "starfish");
+            EndTurn();
+            PlayCard("LaserFire", "starfish");
+            Play("wait 10");
+        }
 
         [Fact]
         public void TheFirstSceneKeepsThePersistentManagersAndLeadsToTheMainMenu() {
@@ -60,15 +92,115 @@ namespace Game.Tests {
             Assert.Contains("laserfire", save);
             Assert.Contains("shieldsup", save);
             Assert.Contains("\"sarge\"", save);
-            Assert.Equal(5, ReferenceManager.instance.cardManager.deck.Count);
+            Assert.Equal(5, Refs.cardManager.deck.Count);
         }
 
         [Fact]
-        public void TheActScreenFliesOnToTheSectorMap() {
-            StartRun();
-            Play("wait 12");
+        public void TheSectorMapShowsItsChoices() {
+            ToMap();
             Assert.Equal("WormholeChoices", Scene);
-            Assert.NotNull(ReferenceManager.instance.wormholeManager);
+            var views = UnityEngine.Object.FindObjectsOfType<SectorParametersView>();
+            Assert.Equal(2, views.Length);
+            Assert.All(views, v => Assert.NotEmpty(v.sectorData.factions));
+            Assert.Contains("host: sectors: Anchor0 ", output.ToString());
+        }
+
+        [Fact]
+        public void ChoosingAnEncounterStartsABattleAndDealsTheHand() {
+            ToBattle();
+            Assert.Equal(5, Refs.cardManager.cardsInHand.Count);
+            Assert.Equal(3, Refs.cellGrid.GetPlayerShipUnits().Count);
+            Assert.Equal(6, Unit("starfish").currentArmor);
+            Assert.Equal(Refs.playerManager.getEnergyLevel(), Refs.gameManager.playerCurrentEnergy);
+            Assert.True(Refs.gameManager.battleStarted);
+        }
+
+        [Fact]
+        public void AShipMovesOnTheGrid() {
+            ToBattle();
+            var sarge = Unit("sarge");
+            var from = sarge.Cell;
+            MoveSarge();
+            Assert.Equal("Hex_3_2", sarge.Cell.name);
+            Assert.True(sarge.Cell.IsTaken);
+            Assert.False(from.IsTaken);
+        }
+
+        [Fact]
+        public void ACardPlayedOnAnEnemyPaysItsEnergyAndHeatAndDealsItsDamage() {
+            ToBattle();
+            MoveSarge();
+            var gm = Refs.gameManager;
+            int energy = gm.playerCurrentEnergy, heat = Unit("sarge").currentHeat;
+            PlayCard("LaserFire", "starfish");
+            Assert.Equal(energy - 1, gm.playerCurrentEnergy);
+            Assert.Equal(heat + 1, Unit("sarge").currentHeat);
+            Assert.Equal(6 - 4, Unit("starfish").currentArmor);
+            Assert.Equal(4, Refs.cardManager.cardsInHand.Count);
+            Assert.Single(Refs.cardManager.discardPile);
+        }
+
+        [Fact]
+        public void EndOfTurnLetsTheEnemiesActAndDealsANewHand() {
+            ToBattle();
+            MoveSarge();
+            int hull = Refs.cellGrid.GetPlayerShipUnits().Sum(s => s.currentArmor + s.currentShield);
+            EndTurn();
+            Assert.Equal(2, Refs.gameManager.turnCounter);
+            Assert.Equal(0, Refs.cellGrid.CurrentPlayerNumber);
+            Assert.True(Refs.cellGrid.GetPlayerShipUnits().Sum(s => s.currentArmor + s.currentShield) < hull);  // the starfish fired
+            Assert.Equal(5, Refs.cardManager.cardsInHand.Count);
+            Assert.Equal(Refs.playerManager.getEnergyLevel(), Refs.gameManager.playerCurrentEnergy);
+        }
+
+        [Fact]
+        public void AShieldCardShieldsTheShipsAndItsStatusTickCountsDownAtTheEndOfTurn() {
+            ToBattle();
+            PlayCard("ShieldsUp", "sarge");
+            foreach (var ship in Refs.cellGrid.GetPlayerShipUnits()) {
+                Assert.Equal(3, ship.currentShield);
+                Assert.Equal(2, Tick<RegenerateShieldTick>(ship).stack);
+            }
+            EndTurn();
+            foreach (var ship in Refs.cellGrid.GetPlayerShipUnits())
+                Assert.Equal(1, Tick<RegenerateShieldTick>(ship).stack);
+        }
+
+        [Fact]
+        public void DestroyingTheLastEnemyWinsTheBattle() {
+            Win();
+            Assert.Null(Unit("starfish"));
+            Assert.True(Refs.cellGrid.GameFinished);
+            Assert.True(Refs.gameManager.battleIsOver);
+            Assert.True(Refs.gameManager.winUI.activeSelf);
+            Assert.Contains("host: rewards: credits", output.ToString());
+        }
+
+        [Fact]
+        public void TheRewardsGiveCreditsAndACardIntoTheDeck() {
+            Win();
+            int credits = Refs.playerManager.getCredit();
+            Play("click Canvas/WinUI/Rewards/Buttons/rewardScreenButtonPrefab(Clone)", "wait 2");  // the coins fly to the counter
+            Assert.True(Refs.playerManager.getCredit() > credits);
+            Play("click Canvas/WinUI/Rewards/Buttons/rewardScreenButtonCenteredPrefab(Clone)");
+            var choices = Refs.gameManager.cardSelectUI.GetComponent<CardScreen>().cards;
+            Assert.Equal(3, choices.Count);
+            Play("click Canvas/CardSelect/" + choices[0].name);
+            Assert.Equal(6, Refs.cardManager.initialDeck.Count);
+            Assert.Contains(choices[0], Refs.cardManager.initialDeck);
+        }
+
+        [Fact]
+        public void AfterTheRewardsTheRunGoesBackToTheSectorMap() {
+            Win();
+            Play("click Canvas/WinUI/Rewards/Buttons/rewardScreenButtonCenteredPrefab(Clone)");
+            var chosen = Refs.gameManager.cardSelectUI.GetComponent<CardScreen>().cards[0];
+            string id = chosen.getInternalID();
+            Play("click Canvas/CardSelect/" + chosen.name, "click Canvas/WinUI/Rewards/SkipButton", "wait 4");
+            Assert.Equal("WormholeChoices", Scene);
+            Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<SectorParametersView>().Length);
+            Assert.Equal(6, Refs.cardManager.deck.Count);
+            Assert.Contains("\"" + id + "\"", File.ReadAllText(Path.Combine(dir, "0", "data.game")));
         }
 
         [Fact]

@@ -586,6 +586,8 @@ public class GameManager : MonoBehaviour, IDataPersistence
 
     public void setCardStoppedTargeting(Card card)
     {
+        cardCurrentlyTargeting = false;
+        cardCurrentlyTargetingObj = null;
         cardStoppedTargeting?.Invoke(card, EventArgs.Empty);
     }
 

@@ -82,6 +82,7 @@ namespace UnityEngine
     {
         static System.Random rng = new System.Random();
 
+        public static void InitState(int seed) { rng = new System.Random(seed); }
 
         public static float value => (float)rng.NextDouble();
         public static int Range(int min, int max) => max == min ? min : max > min ? rng.Next(min, max) : rng.Next(max + 1, min + 1);

@@ -223,7 +223,10 @@ namespace TbsFramework.Grid
                 return true;
             }
             bool shipsGone = GetPlayerShipUnits().Count == 0;
-            bool enemiesGone = GetPlayerEnemyUnits().Count == 0 && GetSpawnEnemyPortals().Count == 0;
+            // the encounter may hold the battle open (waves still to come, a boss that comes back)
+            var encounter = ReferenceManager.instance.encounterScript;
+            bool enemiesGone = GetPlayerEnemyUnits().Count == 0 && GetSpawnEnemyPortals().Count == 0
+                && (encounter == null || encounter.canEndGame());
             if (shipsGone || enemiesGone)
             {
                 GameFinished = true;

@@ -77,6 +77,13 @@ namespace TbsFramework.Players
                 }
                 yield return new WaitForSeconds(delayBetweenUnits);
             }
+            // the enemies' end of turn: the status effects and artifacts of EndTurnManager's enemy lists act
+            var endTurnManager = ReferenceManager.instance.endturnManager;
+            if (endTurnManager != null && !cellGrid.GameFinished)
+            {
+                yield return StartCoroutine(endTurnManager.invokeEndOfEnemyTurnStatusEffects());
+                yield return StartCoroutine(endTurnManager.invokeEndOfEnemyTurnArtifactEffects());
+            }
             if (!cellGrid.GameFinished)
             {
                 cellGrid.EndTurn();

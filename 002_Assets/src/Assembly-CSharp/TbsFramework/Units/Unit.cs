@@ -1136,14 +1136,23 @@ namespace TbsFramework.Units
             }
         }
 
+        // the unit under the pointer is the game manager's selected unit (what a targeting card aims at)
         public virtual void OnPointerEnter(PointerEventData eventData)
         {
             UnitHighlighted?.Invoke(this, EventArgs.Empty);
+            if (gm != null && this is BaseUnit baseUnit)
+            {
+                gm.setSelectedUnit(baseUnit);
+            }
         }
 
         public virtual void OnPointerExit(PointerEventData eventData)
         {
             UnitDehighlighted?.Invoke(this, EventArgs.Empty);
+            if (gm != null && gm.unitSelected == this)
+            {
+                gm.setSelectedUnit(null);
+            }
         }
 
         public virtual void OnUnitSelected()

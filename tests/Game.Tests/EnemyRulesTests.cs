@@ -1,0 +1,254 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Host;
+using TbsFramework.Grid;
+using TbsFramework.HOMMExample;
+using TbsFramework.Players;
+using TbsFramework.Players.AI.Actions;
+using TbsFramework.Units;
+using TbsFramework.Units.Abilities;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests {
+    // A battle for enemies (TestBattle's scene with the managers that enemies, enrage and waves reach: unit effects, end of
+    // turn, difficulty, the act, the random streams, sound, the spawn tracker); the human's ships are placed in it, enemies
+    // come in as copies of their prefabs added to the grid, as a portal brings them.
+    sealed class EnemyBattle {
+        public readonly CellGrid Grid;
+        public readonly GameManager Gm;
+        readonly GameHost host;
+        readonly Dictionary<(int, int), HOMMHex> hexes = new Dictionary<(int, int), HOMMHex>();
+        readonly Dictionary<string, BaseUnit> ships = new Dictionary<string, BaseUnit>();
+
+        public EnemyBattle(GameHost host, int size, params (string name, int col, int row)[] placed) {
+            this.host = host;
+            var b = new SceneBuilder(host.Data);
+            b.Add<ReferenceManager>("ReferenceManager");
+            Gm = b.Add<GameManager>("Managers/GameManager");
+            b.Add<CardManager>("Managers/CardManager").battleMode = true;
+            foreach (var t in new[] { "PlayerManager", "PopupTextManager", "TickManager", "GamepadCursor", "UndoManager",
+                                      "UnitEffectsManager", "EndTurnManager", "DifficultyModManager", "ActManager" })
+                b.Add("Managers/" + t, t);
+            foreach (var t in new[] { "RandomManager", "SoundEffectManager", "EnemiesSpawnedTracker" }) b.Add(t, t);
+            // the unit effects (taunt, enrage) that the battle shows on a unit, as its effect prefabs name them
+            b.Add<UnitEffectsManager>("Managers/UnitEffectsManager").unitEffectsPrefabs = new[] { "taunt", "enrage" }.Select(n => {
+                var fx = Engine.NewPrefab("effect_" + n);
+                fx.AddComponent<UnitEffect>().internalName = n;
+                return fx;
+            }).ToList();
+            Grid = b.Add<CellGrid>("CellGrid");
+            for (int c = 0; c < size; c++)
+                for (int r = 0; r < size; r++) {
+                    var h = b.Add<HOMMHex>($"CellGrid/Hex{c}_{r}");
+                    h.OffsetCoord = new Vector2(c, r);
+                    h.transform.position = new Vector3(c * 0.75f, -r * 0.866f - (c & 1) * 0.433f, 0);
+                    hexes[(c, r)] = h;
+                }
+            b.Add<HumanPlayer>("CellGrid/Players/Human").PlayerNumber = 0;
+            b.Add<AIPlayer>("CellGrid/Players/Enemies").PlayerNumber = 1;
+            Grid.PlayersParent = b.Go("CellGrid/Players").transform;
+            Grid.unitRoot = b.Go("Units");
+            foreach (var (name, col, row) in placed) {
+                var u = b.Add<BaseShip>("Units/" + name);
+                b.Go($"Units/{name}/CanvasSmall/heatProgressBar", typeof(HeatProgressBar));
+                u.PlayerNumber = 0;
+                u.UnitName = name;
+                u.transform.position = hexes[(col, row)].transform.position;
+                ships[name] = u;
+            }
+            b.Finish();
+            Grid.Initialize();
+        }
+
+        public HOMMHex this[int col, int row] => hexes[(col, row)];
+        public BaseUnit Ship(string name) => ships[name];
+
+        // An enemy prefab as the game's are made: the unit, its parts, its ability and AI components.
+        public GameObject EnemyPrefab(string name, params Type[] components) {
+            var go = Engine.NewPrefab(name);
+            var unit = go.AddComponent<BaseUnit>();
+            foreach (var t in components) go.AddComponent(t);
+            Engine.NewPrefab("EnrageEffect", Engine.NewPrefab("unitOrientation", go.transform).transform);
+            var sprite = Engine.NewPrefab("unitSprite", go.transform);
+            sprite.AddComponent<SpriteRenderer>();
+            sprite.AddComponent<Animator>();
+            Engine.NewPrefab("heatProgressBar", Engine.NewPrefab("CanvasSmall", go.transform).transform).AddComponent<HeatProgressBar>();
+            Wiring.Wire(new[] { go }, true, host.Data);
+            foreach (var c in go.GetComponentsInChildren<Component>(true)) host.Data.ApplyValues(c);
+            unit.PlayerNumber = 1;
+            unit.UnitName = name;
+            return go;
+        }
+
+        // An enemy comes into the battle as a portal makes it: a copy of its prefab added to the grid on a cell.
+        public BaseUnit Spawn(GameObject prefab, int col, int row) {
+            var copy = UnityEngine.Object.Instantiate(prefab, this[col, row].transform.position, Quaternion.identity);
+            copy.transform.parent = Grid.unitRoot.transform;
+            var unit = copy.GetComponent<BaseUnit>();
+            unit.Cell = this[col, row];
+            Grid.AddUnit(copy.transform, this[col, row], null);
+            return unit;
+        }
+    }
+
+    // The rules of issue 8: an enemy's turn (its target, its range, its hit), enrage at its condition, waves of enemies.
+    public class EnemyRulesTests : IDisposable {
+        readonly string dir = Path.Combine(Path.GetTempPath(), "hexdeck-enemy-" + Guid.NewGuid().ToString("N"));
+        readonly GameHost host;
+
+        public EnemyRulesTests() {
+            Engine.Reset();
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+            host = new GameHost(new StringWriter());
+        }
+
+        public void Dispose() {
+            Engine.Reset();
+            try { Directory.Delete(dir, true); } catch (IOException) { }
+        }
+
+        static readonly Type[] Starfish = { typeof(StarfishAbility), typeof(EnemyAttackAnimation), typeof(AttackAIAction), typeof(Aggro),
+                                            typeof(DeclareTargetIntent), typeof(UnitCombatPower) };
+
+        static GameObject StarfishPrefab(EnemyBattle battle, Type enrage, int damage = 3) {
+            var prefab = battle.EnemyPrefab("Starfish", Starfish.Append(enrage).ToArray());
+            prefab.GetComponent<BaseUnit>().AttackRange = 2;
+            prefab.GetComponent<StarfishAbility>().AttackRange = 2;
+            prefab.GetComponent<StarfishAbility>().AttackDamage = damage;
+            return prefab;
+        }
+
+        // the human ends the turn; the enemies play theirs and hand it back
+        static void EnemyTurn(GameHost host, EnemyBattle battle) {
+            battle.Grid.EndTurn();
+            host.Wait(3);
+            Assert.Equal(0, battle.Grid.CurrentPlayerNumber);
+        }
+
+        [Fact]
+        public void OnItsTurnAnEnemyHitsTheShipItsAggroChoseWhenInRangeAndNoShipOutOfRange() {
+            var battle = new EnemyBattle(host, 5, ("a", 2, 2), ("b", 2, 3), ("c", 0, 0));
+            Assert.Equal((2, 2, 4), (battle[4, 2].GetDistance(battle[2, 2]), battle[4, 2].GetDistance(battle[2, 3]), battle[4, 2].GetDistance(battle[0, 0])));
+            var enemy = battle.Spawn(StarfishPrefab(battle, typeof(EnrageBase)), 4, 2);
+            var (a, b, c) = (battle.Ship("a"), battle.Ship("b"), battle.Ship("c"));
+            host.Step();
+            battle.Grid.StartGame();
+            host.Wait(1.5f);
+
+            // b, one of the two ships in range, hurts the enemy: the enemy's aggro turns on b
+            enemy.DefendHandler(b, 2);
+            Assert.Same(b, enemy.GetComponent<Aggro>().selectedTarget);
+            EnemyTurn(host, battle);
+            Assert.Equal((10, 7, 10), (a.currentArmor, b.currentArmor, c.currentArmor));
+
+            // both ships leave its range: the enemy (which cannot move) hits nobody, not even the nearest ship
+            a.Cell = battle[0, 2];
+            b.Cell = battle[0, 4];
+            Assert.All(new[] { a, b, c }, s => Assert.True(battle[4, 2].GetDistance(s.Cell) > 2));
+            EnemyTurn(host, battle);
+            Assert.Equal((10, 7, 10), (a.currentArmor, b.currentArmor, c.currentArmor));
+        }
+
+        [Fact]
+        public void AnEnemyEnragesWhenItIsTheLastOneLeftHitsHarderThenCalmsWhenAnotherComes() {
+            var battle = new EnemyBattle(host, 5, ("ship", 2, 2));
+            var prefab = StarfishPrefab(battle, typeof(NumOfEnemiesEnrage));
+            var first = battle.Spawn(prefab, 4, 2);
+            var second = battle.Spawn(prefab, 4, 4);
+            var enrage = first.GetComponent<NumOfEnemiesEnrage>();
+            int activated = 0;
+            host.Step();
+            enrage.onEnrageActivated += (s, e) => activated++;
+            battle.Grid.StartGame();
+            host.Wait(1.5f);
+            Assert.False(enrage.enraged);
+
+            second.DefendHandler(battle.Ship("ship"), 100);
+            Assert.False(enrage.enraged);
+            host.Wait(0.6f);
+            Assert.True(enrage.enraged);
+            Assert.Equal(1, activated);
+            Assert.Contains(first.unitEffects, fx => fx.internalName == UnitEffectsManager.Enrage);
+            EnemyTurn(host, battle);
+            Assert.Equal(10 - 3 - StarfishAbility.DAMAGE_INCREASE_ENRAGE, battle.Ship("ship").currentArmor);
+
+            battle.Spawn(prefab, 0, 4);
+            Assert.False(enrage.enraged);
+            host.Wait(1.5f);
+            EnemyTurn(host, battle);
+            Assert.Equal(10 - 3 - StarfishAbility.DAMAGE_INCREASE_ENRAGE - 3, battle.Ship("ship").currentArmor);
+        }
+
+        [Fact]
+        public void TheNextWaveOpensItsPortalsWhenTheLastEnemyFallsAndTheBattleEndsAfterTheLastWave() {
+            var battle = new EnemyBattle(host, 4, ("ship", 0, 0));
+            var starfish = StarfishPrefab(battle, typeof(EnrageBase));
+            var portal = Engine.NewPrefab("portal");
+            portal.AddComponent<SpawnEnemy>();
+            portal.AddComponent<Animator>();
+            Wiring.Wire(new[] { portal }, true, host.Data);
+            GameObject Wave(params GameObject[] units) {
+                var w = Engine.NewPrefab("wave");
+                w.AddComponent<EnemyWave>().mustSpawnUnitPrefabs = units.ToList();
+                Wiring.Wire(new[] { w }, true, host.Data);
+                return w;
+            }
+            var prefab = Engine.NewPrefab("encounter");
+            var es = prefab.AddComponent<EncounterScript>();
+            es.spawnPortalPrefab = es.spawnPortalEnragedPrefab = portal;
+            es.bonusSpawnProbability = 0;
+            Wiring.Wire(new[] { prefab }, true, host.Data);
+            es.startWavePrefabsProb.AddItem(Wave());
+            es.wavePrefabsProb.AddItem(Wave(starfish));
+            es.numberOfWavesProb.AddItem(1);
+            es.coolDownProb.AddItem(3);
+            var first = battle.Spawn(starfish, 3, 3);
+            var second = battle.Spawn(starfish, 3, 1);
+            // the act's encounter manager (its scene object stays inactive) holds the encounter that it made
+            var act = new GameObject("Act1");
+            act.SetActive(false);
+            var encounters = act.AddComponent<EncounterManager>();
+            var encounter = encounters.currentEncounter = UnityEngine.Object.Instantiate(prefab).GetComponent<EncounterScript>();
+            ReferenceManager.instance.actManager.encounterManager = encounters;
+            GameResult result = null;
+            battle.Grid.GameEnded += (s, e) => result = ((GameEndedArgs)e).gameResult;
+            host.Wait(2);
+            Assert.Equal((1, 1), (encounter.totalNumberOfWaves, encounter.numberOfWavesRemaining));
+
+            // an enemy is left: no wave yet
+            first.DefendHandler(battle.Ship("ship"), 100);
+            Assert.Empty(battle.Grid.GetSpawnEnemyPortals());
+            Assert.Equal(1, encounter.numberOfWavesRemaining);
+
+            // the last one falls: the wave's portal opens on a free cell and the battle goes on
+            second.DefendHandler(battle.Ship("ship"), 100);
+            var opened = Assert.Single(battle.Grid.GetSpawnEnemyPortals());
+            Assert.Equal(0, encounter.numberOfWavesRemaining);
+            Assert.NotSame(battle.Ship("ship").Cell, opened.cell);
+            Assert.False(battle.Grid.GameFinished);
+            Assert.Null(result);
+
+            // at the end of the human's turn the portal lets its enemy through, on its cell
+            ReferenceManager.instance.endturnManager.playerEndTurn();
+            host.Wait(6);
+            var spawned = Assert.Single(battle.Grid.GetPlayerEnemyUnits());
+            Assert.Same(opened.cell, spawned.Cell);
+            Assert.Equal("Starfish", ((BaseUnit)spawned).UnitName);
+            Assert.Equal(0, battle.Grid.CurrentPlayerNumber);
+
+            // the portal's clip ends (it closes and goes); the last enemy of the last wave falls: the human wins
+            opened.Close();
+            UnityEngine.Object.Destroy(opened.gameObject);
+            host.Step();
+            Assert.False(battle.Grid.GameFinished);
+            battle.Grid.GameEnded -= battle.Gm.onGameEnded;   // (the win screen is not part of this scene)
+            spawned.DefendHandler(battle.Ship("ship"), 100);
+            Assert.Empty(battle.Grid.GetSpawnEnemyPortals());
+            Assert.True(battle.Grid.GameFinished);
+            Assert.Equal(new[] { 0 }, result.WinningPlayers);
+        }
+    }
+}
