@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 namespace Host {
-    public static class Scenes {
+    public static partial class Scenes {
         static GameHost host;
 
         public static void Register(GameHost h) {
@@ -20,6 +20,20 @@ namespace Host {
                 [NavigationManager.SceneEnums.ActScreen] = ActScreen,
                 [NavigationManager.SceneEnums.WormholeChoices] = WormholeChoices,
                 [NavigationManager.SceneEnums.Battle] = Battle,
+                [NavigationManager.SceneEnums.RandomEncounter] = RandomEncounter,
+                [NavigationManager.SceneEnums.CardStore] = CardStore,
+                [NavigationManager.SceneEnums.ShipStore] = ShipStore,
+                [NavigationManager.SceneEnums.ResearchCenter] = ResearchCenter,
+                [NavigationManager.SceneEnums.TollScreen] = TollScreen,
+                [NavigationManager.SceneEnums.BossReveal] = BossReveal,
+                [NavigationManager.SceneEnums.RunUnlocks] = RunUnlocks,
+                [NavigationManager.SceneEnums.Credits] = Credits,
+                [NavigationManager.SceneEnums.AbyssChilling] = AbyssChilling,
+                [NavigationManager.SceneEnums.Codex] = Codex,
+                [NavigationManager.SceneEnums.Intro] = Intro,
+                [NavigationManager.SceneEnums.Outro] = Outro,
+                [NavigationManager.SceneEnums.Dialogue] = Dialogue,
+                [NavigationManager.SceneEnums.DemoCompletedScene] = DemoCompletedScene,
             };
             foreach (NavigationManager.SceneEnums s in Enum.GetValues(typeof(NavigationManager.SceneEnums))) {
                 builders.TryGetValue(s, out var build);
@@ -90,6 +104,7 @@ namespace Host {
             cs.runInitManager = run;
             cs.menuManager = menu;
             b.AfterWake(menu.initMenu);
+            MenuMetaButtons(b, menu);
         }
 
         // The run's managers that each scene of a run holds (they load the run from the save on the scene's load).
@@ -187,6 +202,7 @@ namespace Host {
             b.Inactive("Canvas/CardSelect");
             gm.animateParkingShips = b.Add<AnimateParkingShips>("Parking");
             gm.animateParkingShips.slots = Enumerable.Range(0, 4).Select(i => b.Go("Parking/Slot" + i).transform).ToList();
+            BattleRunEnd(b, gm);
         }
 
         // A short account of what the active scene shows that the game does not log (the host prints it after a command when it changed).

@@ -52,6 +52,7 @@ namespace Host {
             foreach (var f in SerializedFields(target.GetType())) {
                 var ft = f.FieldType;
                 if (data.KeepNull(target.GetType(), f.Name)) continue;
+                if (ft == typeof(GameObject) && data.Self(target.GetType(), f.Name)) { f.SetValue(target, owner); continue; }
                 var v = f.GetValue(target);
                 if (typeof(Object).IsAssignableFrom(ft)) {
                     if (v is Object o && o) continue;

@@ -37,10 +37,12 @@ namespace UnityEngine {
                 behaviours.RemoveAll(b => b.destroyed);
                 var list = behaviours.ToArray();
                 foreach (var b in list) if (b.enabledState && !b.started && !b.destroyed) { b.started = true; SendMessage(b, "Start"); }
-                Time.inFixedTimeStep = true;
-                foreach (var b in list) if (b.enabledState && b.started) SendMessage(b, "FixedUpdate");
-                Time.inFixedTimeStep = false;
-                Coroutines.Resume(Coroutines.Phase.Fixed);
+                while (Time.NextFixedStep()) {
+                    Time.inFixedTimeStep = true;
+                    foreach (var b in list) if (b.enabledState && b.started) SendMessage(b, "FixedUpdate");
+                    Time.inFixedTimeStep = false;
+                    Coroutines.Resume(Coroutines.Phase.Fixed);
+                }
                 foreach (var b in list) if (b.enabledState && b.started) SendMessage(b, "Update");
                 RunInvokes();
                 Coroutines.Resume(Coroutines.Phase.Normal);
@@ -322,6 +324,8 @@ namespace UnityEngine {
             foreach (var c in src.components) {
                 if (c.destroyed || c is Transform) continue;
                 var d = CreateRaw(dst, c.GetType());
+                // a copy keeps its original's enabled flag, as Unity serializes it
+                if (c is Behaviour sb) ((Behaviour)d).enabledFlag = sb.enabledFlag;
                 map[c] = d;
                 pairs.Add((c, d));
             }

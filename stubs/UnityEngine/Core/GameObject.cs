@@ -154,7 +154,7 @@ namespace UnityEngine {
     }
 
     public class Behaviour : Component {
-        bool enabledFlag = true;
+        internal bool enabledFlag = true;
         internal bool enabledState, started;
         public bool enabled { get => enabledFlag; set { if (enabledFlag == value) return; enabledFlag = value; Engine.RefreshEnabled(this); } }
         public bool isActiveAndEnabled => enabledState;

@@ -24,9 +24,16 @@ namespace UnityEngine {
             realtimeSinceStartup += dt;
             frameCount++;
         }
+        // the fixed steps catch up with the frame's game time, one fixedDeltaTime at a time, as in Unity
+        static float fixedTime;
+        internal static bool NextFixedStep() {
+            if (fixedTime + fixedDeltaTime > time + 1e-5f) return false;
+            fixedTime += fixedDeltaTime;
+            return true;
+        }
         internal static void LevelLoaded() => levelLoadTime = time;
         internal static void ResetAll() {
-            scaledDelta = unscaledDelta = 0f; time = unscaledTime = realtimeSinceStartup = 0f;
+            scaledDelta = unscaledDelta = 0f; time = unscaledTime = realtimeSinceStartup = fixedTime = 0f;
             levelLoadTime = 0f; frameCount = 0; timeScale = 1f; fixedDeltaTime = 0.02f; inFixedTimeStep = false;
         }
     }

@@ -65,6 +65,11 @@ public class ShipStoreManager : MonoBehaviour {
         logger = CLogManager.Instance.GetLogger(this);
         logger.Info("Ship Store open for business");
         shipManager.DataLoaded += DataLoaded;
+        // the run may have been loaded as the scene loaded, before this Start
+        if (shipManager.availableShipPrefabs != null && shipManager.availableShipPrefabs.Count > 0) {
+            shipManager.DataLoaded -= DataLoaded;
+            DataLoaded(this, EventArgs.Empty);
+        }
         navigationManager = NavigationManager.instance;
         persistenceManager = DataPersistenceManager.instance;
         creditText.DOCounter((int)playerManager.getCredit(), playerManager.getCredit(), 1);

@@ -1,0 +1,183 @@
+using System;
+using System.IO;
+using System.Linq;
+using Host;
+using Newtonsoft.Json.Linq;
+using PixelCrushers.DialogueSystem;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests {
+    // The screens around the runs, driven through the host by input lines from the program's start (or from a saved run).
+    public class MetaScenesTests : IDisposable {
+        readonly string dir = Path.Combine(Path.GetTempPath(), "hexdeck-" + Guid.NewGuid().ToString("N"));
+        readonly StringWriter output = new StringWriter();
+        GameHost host;
+
+        public MetaScenesTests() {
+            Engine.Reset();
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+            Environment.SetEnvironmentVariable("HOST_SEED", null);
+            // the Dialogue System's variables start empty (they live on across the tests of one process otherwise)
+            Directory.CreateDirectory(Path.Combine(dir, "save"));
+            File.WriteAllText(Path.Combine(dir, "save", "save_1.dat"), "{\"version\":0,\"list\":[{\"key\":\"ds\",\"sceneIndex\":-1,\"data\":\"{}\"}]}");
+            host = new GameHost(output);
+            host.Start();
+        }
+
+        public void Dispose() {
+            if (DialogueManager.isConversationActive) DialogueManager.StopConversation();
+            Engine.Reset();
+            try { Directory.Delete(dir, true); } catch (IOException) { }
+        }
+
+        static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+        static ReferenceManager Refs => ReferenceManager.instance;
+        static T Find<T>(string path) where T : Component => GameHost.Find(path)?.GetComponent<T>();
+
+        void Play(params string[] lines) { foreach (var l in lines) Assert.True(host.Execute(l), l); }
+
+        void ToMenu() => Play("click Canvas/StartButton");
+
+        // A run started and left on the sector map; its save changed as given; the program started again and the run continued.
+        void ContinueSavedRun(Action<JObject> change) {
+            ToMenu();
+            Play("click Canvas/MenuPanel/NewGameButton", "down Canvas/CharacterSelect/Lucid", "click Canvas/CharacterSelect/StartRunButton", "wait 12");
+            var file = Path.Combine(dir, "0", "data.game");
+            var save = JObject.Parse(File.ReadAllText(file));
+            save["lastScene"] = (int)NavigationManager.SceneEnums.WormholeChoices;
+            change(save);
+            File.WriteAllText(file, save.ToString());
+            Engine.Reset();
+            host = new GameHost(output);
+            host.Start();
+            Play("click Canvas/StartButton", "click Canvas/MenuPanel/ContinueButton", "wait 4");
+            Assert.Equal("WormholeChoices", Scene);
+        }
+
+        void PickSector(WarmholeManager.MapPointType type) {
+            var view = UnityEngine.Object.FindObjectsOfType<SectorParametersView>()
+                .Where(v => v.sectorData.mapPointType == type && !v.sectorData.preRandomEncounter && !v.sectorData.postRandomEncounter)
+                .OrderBy(v => v.transform.parent.name).First();
+            string path = "Canvas/Sectors/" + view.transform.parent.name + "/" + view.name + "/containerSelect";
+            Play("enter " + path, "click " + path);
+        }
+
+        // The last ship, with one armour left, brought in reach of the enemy: the enemy's turn ends the run, the defeat screen's button leads on.
+        void LoseTheRun() {
+            ContinueSavedRun(save => {
+                save["shipData"] = new JArray(save["shipData"][0]);
+                save["shipData"][0]["currentArmor"] = 1;
+            });
+            PickSector(WarmholeManager.MapPointType.Normal);
+            Play("wait 7", "click Units/sarge(Clone)", "click CellGrid/Cells/Hex_3_2", "click Canvas/EndTurnButton", "wait 10");
+            Assert.True(Refs.gameManager.defeateScreen.activeSelf);
+            Play("click Canvas/DefeatScreen/ReturnButton", "wait 2");
+            Assert.Equal("RunUnlocks", Scene);
+        }
+
+        [Fact]
+        public void TheBossRevealShowsTheActsBossThenItsBattle() {
+            ContinueSavedRun(save => { save["shards"] = 0; save["preBossShop"] = true; });
+            PickSector(WarmholeManager.MapPointType.Boss);
+            for (int i = 0; i < 200 && Scene != "BossReveal"; i++) host.Step();
+            host.Step(); host.Step();
+            Assert.Equal("BossReveal", Scene);
+            Assert.True(GameHost.Find("RevealAnim").activeSelf);
+            Assert.Equal(Refs.bossSelectionManager.getBossInfo().name, Find<TMPro.TextMeshPro>("BossTitle").text);
+            Play("wait 3");
+            Assert.Equal("Battle", Scene);
+            Assert.Equal(WarmholeManager.MapPointType.Boss, Refs.gameManager.sectorData.mapPointType);
+            Assert.Equal(EncounterManager.EncounterLevel.Boss, Refs.encounterManager.currentEncounterLevel);
+            Assert.NotNull(GameHost.Find("Units/starfish(Clone)"));
+        }
+
+        [Fact]
+        public void AfterADefeatTheRunUnlocksShowTheRunsScoreAndLevelThenGoOn() {
+            LoseTheRun();
+            var um = UnityEngine.Object.FindObjectOfType<UnlocksScreenManager>();
+            Assert.True(um.SeeRewardsDefeat.activeSelf);
+            Assert.Equal("0", um.enemiesKilledText.text);
+            Assert.Equal("00", um.levelText.text);
+            Play("click Canvas/RewardsDefeat/NextButton", "wait 2");
+            Assert.True(um.ReturnToMenu.activeSelf);
+            Assert.Equal(0, DialogueLua.GetVariable("account_level").asInt);
+            Play("click Canvas/ReturnToMenu/NextButton", "wait 2");
+            // a character's first runs unlock its next conversation, which comes before the menu
+            Assert.Equal(1, DialogueLua.GetVariable("lucid_dialogue_unlock").asInt);
+            Assert.Equal("Dialogue", Scene);
+        }
+
+        [Fact]
+        public void TheDialogueScreenPlaysTheCharactersConversationThenTheMenu() {
+            LoseTheRun();
+            Play("click Canvas/RewardsDefeat/NextButton", "wait 2", "click Canvas/ReturnToMenu/NextButton", "wait 2");
+            Assert.True(DialogueManager.isConversationActive);
+            Assert.Equal("Lucid/1", DialogueManager.lastConversationStarted);
+            Play("click Canvas/DialogueUI/ContinueButton");
+            Assert.False(DialogueManager.isConversationActive);
+            Assert.Equal("MenuScreen", Scene);
+        }
+
+        [Fact]
+        public void TheCodexOpensFromTheMenuAndGoesBack() {
+            ToMenu();
+            Play("click Canvas/MenuPanel/CodexButton", "wait 1");
+            Assert.Equal("Codex", Scene);
+            Assert.Equal("00", Find<TMPro.TextMeshProUGUI>("Canvas/Level").text);
+            Assert.False(Find<UnityEngine.UI.Button>("Canvas/OutroButton").interactable);
+            Play("click Canvas/BackButton");
+            Assert.Equal("MenuScreen", Scene);
+        }
+
+        [Fact]
+        public void TheCreditsOpenFromTheMenuAndGoBack() {
+            ToMenu();
+            Play("click Canvas/MenuPanel/CreditsButton");
+            Assert.Equal("Credits", Scene);
+            Play("click Canvas/SkipButton");
+            Assert.Equal("MenuScreen", Scene);
+        }
+
+        [Fact]
+        public void TheAbyssPlaysMusicWithItsBackgroundsAndGoesBack() {
+            ToMenu();
+            Play("click Canvas/MenuPanel/AbyssButton");
+            Assert.Equal("AbyssChilling", Scene);
+            var abyss = UnityEngine.Object.FindObjectOfType<AbyssChillingManager>();
+            var first = JukeBox.instance.currentSong().Name;
+            Assert.Equal(first, abyss.songTitle.text);
+            Assert.NotNull(abyss.lastBackround);
+            Play("click Canvas/NextButton");
+            Assert.NotEqual(first, abyss.songTitle.text);
+            Play("click Canvas/ExitButton");
+            Assert.Equal("MenuScreen", Scene);
+        }
+
+        [Fact]
+        public void TheIntroPlaysFromTheMenuAndEndsBackThere() {
+            ToMenu();
+            Play("click Canvas/MenuPanel/IntroButton", "wait 2");
+            Assert.Equal("Intro", Scene);
+            Assert.True(Find<UnityEngine.Video.VideoPlayer>("Video").isPlaying);
+            Assert.Equal(1, PlayerPrefs.GetInt("IntroSeen"));
+            Play("wait 92");
+            Assert.Equal("MenuScreen", Scene);
+        }
+
+        [Fact]
+        public void TheOutroPlaysFromTheCodexOnceTheLastBossFellAndGoesBack() {
+            // the Dialogue System's saved variables: the Severed's act 4 boss was defeated in an earlier run
+            File.WriteAllText(Path.Combine(dir, "save", "save_1.dat"),
+                "{\"version\":0,\"sceneName\":\"MenuScreen\",\"list\":[{\"key\":\"ds\",\"sceneIndex\":-1,\"data\":\"{\\\"severed_act4_defeated\\\":1.0}\"}]}");
+            ToMenu();
+            Play("click Canvas/MenuPanel/CodexButton", "wait 1");
+            Assert.True(Find<UnityEngine.UI.Button>("Canvas/OutroButton").interactable);
+            Play("click Canvas/OutroButton", "wait 2");
+            Assert.Equal("Outro", Scene);
+            Assert.True(Find<UnityEngine.Video.VideoPlayer>("Video").isPlaying);
+            Play("click Canvas/SkipButton");
+            Assert.Equal("Codex", Scene);
+        }
+    }
+}
