@@ -10,22 +10,8 @@ using Xunit;
 namespace Game.Tests {
     // The rules of issue 6: what a card costs and whether it can be played, its damage and shield with upgrades and
     // modifiers, and its way through the deck, the hand, the discard and the depleted piles.
-    public class CardRulesTests : IDisposable {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "hexdeck-cards-" + Guid.NewGuid().ToString("N"));
-        readonly StringWriter output = new StringWriter();
-        readonly GameHost host;
+    public class CardRulesTests : GameTests {
         TestBattle battle;
-
-        public CardRulesTests() {
-            Engine.Reset();
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-            host = new GameHost(output);
-        }
-
-        public void Dispose() {
-            Engine.Reset();
-            try { Directory.Delete(dir, true); } catch (IOException) { }
-        }
 
         GameManager Gm => battle.Gm;
         CardManager Cards => battle.Gm.cardManager;

@@ -65,21 +65,7 @@ namespace Game.Tests {
 
     // The rules of issue 5: damage through shield then armour, heat and energy limits, turn order, the hex grid's
     // distances and paths, save data written and read back.
-    public class CoreRulesTests : IDisposable {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "hexdeck-core-" + Guid.NewGuid().ToString("N"));
-        readonly GameHost host;
-
-        public CoreRulesTests() {
-            Engine.Reset();
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-            host = new GameHost(new StringWriter());
-        }
-
-        public void Dispose() {
-            Engine.Reset();
-            try { Directory.Delete(dir, true); } catch (IOException) { }
-        }
-
+    public class CoreRulesTests : GameTests {
         [Fact]
         public void DamageTakesTheShieldFirstThenTheArmourAndTheDryRunForetellsItWithoutApplyingIt() {
             var battle = new TestBattle(host, 3, ("ship", 0, 0, 0), ("enemy", 1, 2, 2));

@@ -10,21 +10,7 @@ using Xunit;
 namespace Game.Tests {
     // The rules of issue 7: an artifact acts on its event only while active and in battle, a tick made by name counts
     // down once per turn of its unit and goes at zero, a battle modifier of the saved run acts at the battle's start.
-    public class EffectRulesTests : IDisposable {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "hexdeck-effects-" + Guid.NewGuid().ToString("N"));
-        readonly GameHost host;
-
-        public EffectRulesTests() {
-            Engine.Reset();
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-            host = new GameHost(new StringWriter());
-        }
-
-        public void Dispose() {
-            Engine.Reset();
-            try { Directory.Delete(dir, true); } catch (IOException) { }
-        }
-
+    public class EffectRulesTests : GameTests {
         // The test battle with the battle scene's managers that effects reach: keywords, end of turn, navigation, mods.
         TestBattle Battle() {
             var battle = new TestBattle(host, 4, ("ship", 0, 0, 0), ("enemy", 1, 3, 3));

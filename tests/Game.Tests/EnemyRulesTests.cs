@@ -95,21 +95,7 @@ namespace Game.Tests {
     }
 
     // The rules of issue 8: an enemy's turn (its target, its range, its hit), enrage at its condition, waves of enemies.
-    public class EnemyRulesTests : IDisposable {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "hexdeck-enemy-" + Guid.NewGuid().ToString("N"));
-        readonly GameHost host;
-
-        public EnemyRulesTests() {
-            Engine.Reset();
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-            host = new GameHost(new StringWriter());
-        }
-
-        public void Dispose() {
-            Engine.Reset();
-            try { Directory.Delete(dir, true); } catch (IOException) { }
-        }
-
+    public class EnemyRulesTests : GameTests {
         static readonly Type[] Starfish = { typeof(StarfishAbility), typeof(EnemyAttackAnimation), typeof(AttackAIAction), typeof(Aggro),
                                             typeof(DeclareTargetIntent), typeof(UnitCombatPower) };
 

@@ -10,30 +10,13 @@ using Xunit;
 
 namespace Game.Tests {
     // The main loop driven through the host as the program runs it: its builders, the game's classes, input lines.
-    public class MainLoopTests : IDisposable {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "hexdeck-" + Guid.NewGuid().ToString("N"));
-        readonly StringWriter output = new StringWriter();
-        readonly GameHost host;
-
+    public class MainLoopTests : GameTests {
         public MainLoopTests() {
-            Engine.Reset();
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-            Environment.SetEnvironmentVariable("HOST_SEED", null);
-            host = new GameHost(output);
             host.Start();
         }
 
-        public void Dispose() {
-            Engine.Reset();
-            try { Directory.Delete(dir, true); } catch (IOException) { }
-        }
-
-        static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
-        static ReferenceManager Refs => ReferenceManager.instance;
         static BaseUnit Unit(string name) => GameHost.Find("Units/" + name + "(Clone)")?.GetComponent<BaseUnit>();
         static T Tick<T>(Unit u) where T : BaseStatusEffect => u.GetComponentInChildren<T>();
-
-        void Play(params string[] lines) { foreach (var l in lines) Assert.True(host.Execute(l), l); }
 
         void StartRun() => Play("click Canvas/StartButton", "click Canvas/MenuPanel/NewGameButton",
                                 "down Canvas/CharacterSelect/Lucid", "click Canvas/CharacterSelect/StartRunButton");

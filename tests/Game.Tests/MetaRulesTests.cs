@@ -11,26 +11,10 @@ using Xunit;
 
 namespace Game.Tests {
     // The rules of issue 9: the sector map's paths, unlocks by level, the run's score, undo, a saved run loaded back.
-    public class MetaRulesTests : IDisposable {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "hexdeck-meta-" + Guid.NewGuid().ToString("N"));
-        readonly StringWriter output = new StringWriter();
-        GameHost host;
-
+    public class MetaRulesTests : GameTests {
         public MetaRulesTests() {
-            Engine.Reset();
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-            host = new GameHost(output);
             DialogueLua.SetVariable("unlock_all", false);
         }
-
-        public void Dispose() {
-            Engine.Reset();
-            try { Directory.Delete(dir, true); } catch (IOException) { }
-        }
-
-        static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
-
-        void Play(params string[] lines) { foreach (var l in lines) Assert.True(host.Execute(l)); }
 
         static GameObject Sprite(string name, float width, float height) {
             var go = new GameObject(name);

@@ -9,33 +9,20 @@ using Xunit;
 
 namespace Game.Tests {
     // The screens around the runs, driven through the host by input lines from the program's start (or from a saved run).
-    public class MetaScenesTests : IDisposable {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "hexdeck-" + Guid.NewGuid().ToString("N"));
-        readonly StringWriter output = new StringWriter();
-        GameHost host;
-
+    public class MetaScenesTests : GameTests {
         public MetaScenesTests() {
-            Engine.Reset();
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-            Environment.SetEnvironmentVariable("HOST_SEED", null);
             // the Dialogue System's variables start empty (they live on across the tests of one process otherwise)
             Directory.CreateDirectory(Path.Combine(dir, "save"));
             File.WriteAllText(Path.Combine(dir, "save", "save_1.dat"), "{\"version\":0,\"list\":[{\"key\":\"ds\",\"sceneIndex\":-1,\"data\":\"{}\"}]}");
-            host = new GameHost(output);
             host.Start();
         }
 
-        public void Dispose() {
+        public override void Dispose() {
             if (DialogueManager.isConversationActive) DialogueManager.StopConversation();
-            Engine.Reset();
-            try { Directory.Delete(dir, true); } catch (IOException) { }
+            base.Dispose();
         }
 
-        static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
-        static ReferenceManager Refs => ReferenceManager.instance;
         static T Find<T>(string path) where T : Component => GameHost.Find(path)?.GetComponent<T>();
-
-        void Play(params string[] lines) { foreach (var l in lines) Assert.True(host.Execute(l), l); }
 
         void ToMenu() => Play("click Canvas/StartButton");
 

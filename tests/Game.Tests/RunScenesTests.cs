@@ -9,30 +9,13 @@ using Xunit;
 namespace Game.Tests {
     // The run's other stops driven through the host by input lines: a random encounter reached on the sector map, and the
     // stores, the research center and the toll entered from a saved run through the menu's Continue (as the game resumes a run).
-    public class RunScenesTests : IDisposable {
-        readonly string dir = Path.Combine(Path.GetTempPath(), "hexdeck-" + Guid.NewGuid().ToString("N"));
-        readonly StringWriter output = new StringWriter();
-        GameHost host;
-
+    public class RunScenesTests : GameTests {
         public RunScenesTests() {
-            Engine.Reset();
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-            Environment.SetEnvironmentVariable("HOST_SEED", null);
-            host = new GameHost(output);
             host.Start();
         }
 
-        public void Dispose() {
-            Engine.Reset();
-            try { Directory.Delete(dir, true); } catch (IOException) { }
-        }
-
-        static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
-        static ReferenceManager Refs => ReferenceManager.instance;
         string SavePath => Path.Combine(dir, "0", "data.game");
         JObject Save => JObject.Parse(File.ReadAllText(SavePath));
-
-        void Play(params string[] lines) { foreach (var l in lines) Assert.True(host.Execute(l), l); }
 
         void ToMap() => Play("click Canvas/StartButton", "click Canvas/MenuPanel/NewGameButton", "down Canvas/CharacterSelect/Lucid",
                              "click Canvas/CharacterSelect/StartRunButton", "wait 12");
