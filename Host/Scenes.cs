@@ -146,10 +146,13 @@ namespace Host {
             var gm = b.Add<GameManager>("Managers/GameManager");
             foreach (var t in new[] { "EndTurnManager", "ShipSelectionManager", "UndoManager", "MenuIngameManager", "GamepadCursor", "CardCursor",
                                       "PopupTextManager", "HeatProgressBarPool", "TimeLineController", "AnnouncementManager", "CardDisplayController",
-                                      "RecCardPlayed", "RecUnitMoved", "RecUnitsAttacked", "PlayerInput", "ActManager" })
+                                      "RecCardPlayed", "RecUnitMoved", "RecUnitsAttacked", "PlayerInput", "ActManager", "BackgroundManager" })
                 b.Add("Managers/" + t, t);
             var grid = b.Add<TbsFramework.Grid.CellGrid>("CellGrid");
             b.Go("CellGrid", typeof(AnimateHexController));
+            // the battlefield's frame that slides in and out, and the cards' rack that drops away at the end
+            foreach (var side in new[] { "leftSide", "rightSide", "topSide" }) b.Go("CellGrid/" + side, typeof(RectTransform));
+            b.Go("CellGrid/cardsRack", typeof(Animator));
             var cells = new List<TbsFramework.Cells.Cell>();
             for (int c = 0; c < GridColumns; c++)
                 for (int r = 0; r < GridRows; r++) {
