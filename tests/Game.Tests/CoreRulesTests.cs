@@ -22,7 +22,11 @@ namespace Game.Tests {
         readonly Dictionary<(int, int), HOMMHex> hexes = new Dictionary<(int, int), HOMMHex>();
         readonly Dictionary<string, BaseUnit> units = new Dictionary<string, BaseUnit>();
 
-        public TestBattle(GameHost host, int size, params (string name, int player, int col, int row)[] placed) {
+        public TestBattle(GameHost host, int size, params (string name, int player, int col, int row)[] placed)
+            : this(host, size, b => b.Add<ShipSelectionManager>("Managers/ShipSelectionManager"), placed) { }
+
+        // more: the other managers that the tested rules reach
+        public TestBattle(GameHost host, int size, Action<SceneBuilder> more, params (string name, int player, int col, int row)[] placed) {
             var b = new SceneBuilder(host.Data);
             b.Add<ReferenceManager>("ReferenceManager");
             Gm = b.Add<GameManager>("Managers/GameManager");
@@ -30,9 +34,9 @@ namespace Game.Tests {
             b.Add<PlayerManager>("Managers/PlayerManager");
             b.Add<PopupTextManager>("Managers/PopupTextManager");
             b.Add<TickManager>("Managers/TickManager");
-            b.Add<ShipSelectionManager>("Managers/ShipSelectionManager");
             b.Add<GamepadCursor>("Managers/GamepadCursor");
             Undo = b.Add<UndoManager>("Managers/UndoManager");
+            more(b);
             Grid = b.Add<CellGrid>("CellGrid");
             for (int c = 0; c < size; c++)
                 for (int r = 0; r < size; r++) {

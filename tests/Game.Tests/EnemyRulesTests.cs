@@ -17,54 +17,28 @@ namespace Game.Tests {
     // turn, difficulty, the act, the random streams, sound, the spawn tracker); the human's ships are placed in it, enemies
     // come in as copies of their prefabs added to the grid, as a portal brings them.
     sealed class EnemyBattle {
-        public readonly CellGrid Grid;
-        public readonly GameManager Gm;
+        readonly TestBattle battle;
         readonly GameHost host;
-        readonly Dictionary<(int, int), HOMMHex> hexes = new Dictionary<(int, int), HOMMHex>();
-        readonly Dictionary<string, BaseUnit> ships = new Dictionary<string, BaseUnit>();
+        public CellGrid Grid => battle.Grid;
+        public GameManager Gm => battle.Gm;
 
         public EnemyBattle(GameHost host, int size, params (string name, int col, int row)[] placed) {
             this.host = host;
-            var b = new SceneBuilder(host.Data);
-            b.Add<ReferenceManager>("ReferenceManager");
-            Gm = b.Add<GameManager>("Managers/GameManager");
-            b.Add<CardManager>("Managers/CardManager").battleMode = true;
-            foreach (var t in new[] { "PlayerManager", "PopupTextManager", "TickManager", "GamepadCursor", "UndoManager",
-                                      "UnitEffectsManager", "EndTurnManager", "DifficultyModManager", "ActManager" })
-                b.Add("Managers/" + t, t);
-            foreach (var t in new[] { "RandomManager", "SoundEffectManager", "EnemiesSpawnedTracker" }) b.Add(t, t);
-            // the unit effects (taunt, enrage) that the battle shows on a unit, as its effect prefabs name them
-            b.Add<UnitEffectsManager>("Managers/UnitEffectsManager").unitEffectsPrefabs = new[] { "taunt", "enrage" }.Select(n => {
-                var fx = Engine.NewPrefab("effect_" + n);
-                fx.AddComponent<UnitEffect>().internalName = n;
-                return fx;
-            }).ToList();
-            Grid = b.Add<CellGrid>("CellGrid");
-            for (int c = 0; c < size; c++)
-                for (int r = 0; r < size; r++) {
-                    var h = b.Add<HOMMHex>($"CellGrid/Hex{c}_{r}");
-                    h.OffsetCoord = new Vector2(c, r);
-                    h.transform.position = new Vector3(c * 0.75f, -r * 0.866f - (c & 1) * 0.433f, 0);
-                    hexes[(c, r)] = h;
-                }
-            b.Add<HumanPlayer>("CellGrid/Players/Human").PlayerNumber = 0;
-            b.Add<AIPlayer>("CellGrid/Players/Enemies").PlayerNumber = 1;
-            Grid.PlayersParent = b.Go("CellGrid/Players").transform;
-            Grid.unitRoot = b.Go("Units");
-            foreach (var (name, col, row) in placed) {
-                var u = b.Add<BaseShip>("Units/" + name);
-                b.Go($"Units/{name}/CanvasSmall/heatProgressBar", typeof(HeatProgressBar));
-                u.PlayerNumber = 0;
-                u.UnitName = name;
-                u.transform.position = hexes[(col, row)].transform.position;
-                ships[name] = u;
-            }
-            b.Finish();
-            Grid.Initialize();
+            battle = new TestBattle(host, size, b => {
+                foreach (var t in new[] { "EndTurnManager", "DifficultyModManager", "ActManager" })
+                    b.Add("Managers/" + t, t);
+                foreach (var t in new[] { "RandomManager", "SoundEffectManager", "EnemiesSpawnedTracker" }) b.Add(t, t);
+                // the unit effects (taunt, enrage) that the battle shows on a unit, as its effect prefabs name them
+                b.Add<UnitEffectsManager>("Managers/UnitEffectsManager").unitEffectsPrefabs = new[] { "taunt", "enrage" }.Select(n => {
+                    var fx = Engine.NewPrefab("effect_" + n);
+                    fx.AddComponent<UnitEffect>().internalName = n;
+                    return fx;
+                }).ToList();
+            }, placed.Select(p => (p.name, 0, p.col, p.row)).ToArray());
         }
 
-        public HOMMHex this[int col, int row] => hexes[(col, row)];
-        public BaseUnit Ship(string name) => ships[name];
+        public HOMMHex this[int col, int row] => battle[col, row];
+        public BaseUnit Ship(string name) => battle.Unit(name);
 
         // An enemy prefab as the game's are made: the unit, its parts, its ability and AI components.
         public GameObject EnemyPrefab(string name, params Type[] components) {
