@@ -70,14 +70,7 @@ namespace Host {
         static void MenuScreen(SceneBuilder b) {
             var menu = b.Add<MenuManager>("Managers/MenuManager");
             var run = b.Add<RunInitManager>("Managers/RunInitManager");
-            b.Add<CardManager>("Managers/CardManager");
-            b.Add<PlayerManager>("Managers/PlayerManager");
-            b.Add<ShipManager>("Managers/ShipManager").battleMode = false;
-            b.Add<DiceManager>("Managers/DiceManager");
-            b.Add<BattleModManager>("Managers/BattleModManager");
-            b.Add<BossSelectionManager>("Managers/BossSelectionManager");
-            b.Add<DifficultyModManager>("Managers/DifficultyModManager");
-            b.Add<AchievementManager>("Managers/AchievementManager");
+            RunManagers(b, false);
             b.Add<VersionManager>("Managers/VersionManager");
             b.Go("Canvas/MenuPanel");
             b.Button("Canvas/MenuPanel/NewGameButton", menu.NewGame);
