@@ -50,28 +50,4 @@ namespace TbsFramework.Units.UnitStates
             _unit.MarkAsSelected();
         }
     }
-
-    public class UnitStateMarkedAsReachableEnemy : UnitState
-    {
-        public UnitStateMarkedAsReachableEnemy(Unit unit) : base(unit)
-        {
-        }
-
-        public override void Apply()
-        {
-            _unit.MarkAsReachableEnemy();
-        }
-    }
-
-    public class UnitStateMarkedAsFinished : UnitState
-    {
-        public UnitStateMarkedAsFinished(Unit unit) : base(unit)
-        {
-        }
-
-        public override void Apply()
-        {
-            _unit.MarkAsFinished();
-        }
-    }
 }
