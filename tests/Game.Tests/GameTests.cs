@@ -6,7 +6,8 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests {
-    // What the tests of the game share: a fresh engine, a data folder of their own, the host (not started yet) and its output.
+    // What the tests of the game share: a fresh engine, a data folder of their own (a player who has finished the tutorial:
+    // the Save System's saved variables, as the README's start), the host (not started yet) and its output.
     public abstract class GameTests : IDisposable {
         protected readonly string dir = Path.Combine(Path.GetTempPath(), "hexdeck-" + Guid.NewGuid().ToString("N"));
         protected readonly StringWriter output = new StringWriter();
@@ -15,6 +16,8 @@ namespace Game.Tests {
         protected GameTests() {
             Engine.Reset();
             Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+            Directory.CreateDirectory(Path.Combine(dir, "save"));
+            File.Copy(Path.Combine(AppContext.BaseDirectory, "tutorial-finished", "save", "save_1.dat"), Path.Combine(dir, "save", "save_1.dat"));
             Environment.SetEnvironmentVariable("HOST_SEED", null);
             host = new GameHost(output);
         }

@@ -11,9 +11,6 @@ namespace Game.Tests {
     // The screens around the runs, driven through the host by input lines from the program's start (or from a saved run).
     public class MetaScenesTests : GameTests {
         public MetaScenesTests() {
-            // the Dialogue System's variables start empty (they live on across the tests of one process otherwise)
-            Directory.CreateDirectory(Path.Combine(dir, "save"));
-            File.WriteAllText(Path.Combine(dir, "save", "save_1.dat"), "{\"version\":0,\"list\":[{\"key\":\"ds\",\"sceneIndex\":-1,\"data\":\"{}\"}]}");
             host.Start();
         }
 
