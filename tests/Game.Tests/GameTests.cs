@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using Host;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -31,5 +33,62 @@ namespace Game.Tests {
         protected static ReferenceManager Refs => ReferenceManager.instance;
 
         protected void Play(params string[] lines) { foreach (var l in lines) Assert.True(host.Execute(l), l); }
+
+        protected string SavePath => Path.Combine(dir, "0", "data.game");
+        protected JObject Save => JObject.Parse(File.ReadAllText(SavePath));
+
+        // A new run with Lucid, from the program's start (the host started): the act screen, then the sector map.
+        protected void StartRun() => Play("click Canvas/StartButton", "click Canvas/MenuPanel/NewGameButton",
+                                          "down Canvas/CharacterSelect/Lucid", "click Canvas/CharacterSelect/StartRunButton");
+        protected void ToMap() { StartRun(); Play("wait 12"); }
+
+        protected void Pick(string path) => Play("enter " + path, "click " + path);
+
+        // The map's first sector of that type that leads straight to its scene (no random encounter before or after).
+        protected void PickSector(WarmholeManager.MapPointType type) {
+            var view = UnityEngine.Object.FindObjectsOfType<SectorParametersView>()
+                .Where(v => v.sectorData.mapPointType == type && !v.sectorData.preRandomEncounter && !v.sectorData.postRandomEncounter)
+                .OrderBy(v => v.transform.parent.name).First();
+            Pick("Canvas/Sectors/" + view.transform.parent.name + "/" + view.name + "/containerSelect");
+        }
+
+        // The map's first encounter that leads straight to a battle (and back to the map after it).
+        protected void ToBattle() {
+            ToMap();
+            PickSector(WarmholeManager.MapPointType.Normal);
+            Play("wait 7");
+            Assert.Equal("Battle", Scene);
+        }
+
+        protected static BaseUnit Unit(string name) => GameHost.Find("Units/" + name + "(Clone)")?.GetComponent<BaseUnit>();
+        protected void MoveSarge() => Play("click Units/sarge(Clone)", "click CellGrid/Cells/Hex_3_2");
+        protected void PlayCard(string card, string target) =>
+            Play($"down Hand/{card}(Clone)", $"enter Units/{target}(Clone)", "action playCardAction", $"exit Units/{target}(Clone)");
+        protected void EndTurn() => Play("click Canvas/EndTurnButton", "wait 10");
+
+        // The first battle won: the starfish fired on twice, the rewards screen shown.
+        protected void Win() {
+            ToBattle();
+            MoveSarge();
+            PlayCard("LaserFire", "starfish");
+            EndTurn();
+            PlayCard("LaserFire", "starfish");
+            Play("wait 10");
+        }
+
+        // A new run saved on the map; its saved data changed (e.g. the scene it stopped in); then the program started
+        // again and the run continued from the menu.
+        protected void ContinueIn(NavigationManager.SceneEnums scene, Action<JObject> change = null) {
+            ToMap();
+            var save = Save;
+            save["lastScene"] = (int)scene;
+            change?.Invoke(save);
+            File.WriteAllText(SavePath, save.ToString());
+            Engine.Reset();
+            host = new GameHost(output);
+            host.Start();
+            Play("click Canvas/StartButton", "click Canvas/MenuPanel/ContinueButton", "wait 2");
+            Assert.Equal(scene.ToString(), Scene);
+        }
     }
 }

@@ -15,38 +15,7 @@ namespace Game.Tests {
             host.Start();
         }
 
-        static BaseUnit Unit(string name) => GameHost.Find("Units/" + name + "(Clone)")?.GetComponent<BaseUnit>();
         static T Tick<T>(Unit u) where T : BaseStatusEffect => u.GetComponentInChildren<T>();
-
-        void StartRun() => Play("click Canvas/StartButton", "click Canvas/MenuPanel/NewGameButton",
-                                "down Canvas/CharacterSelect/Lucid", "click Canvas/CharacterSelect/StartRunButton");
-
-        void ToMap() { StartRun(); Play("wait 12"); }
-
-        // the map's first encounter that leads straight to a battle (and back to the map after it)
-        void ToBattle() {
-            ToMap();
-            var view = UnityEngine.Object.FindObjectsOfType<SectorParametersView>()
-                .Where(v => v.sectorData.mapPointType == WarmholeManager.MapPointType.Normal && !v.sectorData.preRandomEncounter && !v.sectorData.postRandomEncounter)
-                .OrderBy(v => v.transform.parent.name).First();
-            string path = "Canvas/Sectors/" + view.transform.parent.name + "/" + view.name + "/containerSelect";
-            Play("enter " + path, "click " + path, "wait 7");
-            Assert.Equal("Battle", Scene);
-        }
-
-        void MoveSarge() => Play("click Units/sarge(Clone)", "click CellGrid/Cells/Hex_3_2");
-        void PlayCard(string card, string target) =>
-            Play($"down Hand/{card}(Clone)", $"enter Units/{target}(Clone)", "action playCardAction", $"exit Units/{target}(Clone)");
-        void EndTurn() => Play("click Canvas/EndTurnButton", "wait 10");
-
-        void Win() {
-            ToBattle();
-            MoveSarge();
-            PlayCard("LaserFire", "starfish");
-            EndTurn();
-            PlayCard("LaserFire", "starfish");
-            Play("wait 10");
-        }
 
         [Fact]
         public void TheFirstSceneKeepsThePersistentManagersAndLeadsToTheMainMenu() {

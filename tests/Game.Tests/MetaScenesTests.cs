@@ -25,26 +25,8 @@ namespace Game.Tests {
 
         // A run started and left on the sector map; its save changed as given; the program started again and the run continued.
         void ContinueSavedRun(Action<JObject> change) {
-            ToMenu();
-            Play("click Canvas/MenuPanel/NewGameButton", "down Canvas/CharacterSelect/Lucid", "click Canvas/CharacterSelect/StartRunButton", "wait 12");
-            var file = Path.Combine(dir, "0", "data.game");
-            var save = JObject.Parse(File.ReadAllText(file));
-            save["lastScene"] = (int)NavigationManager.SceneEnums.WormholeChoices;
-            change(save);
-            File.WriteAllText(file, save.ToString());
-            Engine.Reset();
-            host = new GameHost(output);
-            host.Start();
-            Play("click Canvas/StartButton", "click Canvas/MenuPanel/ContinueButton", "wait 4");
-            Assert.Equal("WormholeChoices", Scene);
-        }
-
-        void PickSector(WarmholeManager.MapPointType type) {
-            var view = UnityEngine.Object.FindObjectsOfType<SectorParametersView>()
-                .Where(v => v.sectorData.mapPointType == type && !v.sectorData.preRandomEncounter && !v.sectorData.postRandomEncounter)
-                .OrderBy(v => v.transform.parent.name).First();
-            string path = "Canvas/Sectors/" + view.transform.parent.name + "/" + view.name + "/containerSelect";
-            Play("enter " + path, "click " + path);
+            ContinueIn(NavigationManager.SceneEnums.WormholeChoices, change);
+            Play("wait 2");
         }
 
         // The last ship, with one armour left, brought in reach of the enemy: the enemy's turn ends the run, the defeat screen's button leads on.

@@ -14,29 +14,6 @@ namespace Game.Tests {
             host.Start();
         }
 
-        string SavePath => Path.Combine(dir, "0", "data.game");
-        JObject Save => JObject.Parse(File.ReadAllText(SavePath));
-
-        void ToMap() => Play("click Canvas/StartButton", "click Canvas/MenuPanel/NewGameButton", "down Canvas/CharacterSelect/Lucid",
-                             "click Canvas/CharacterSelect/StartRunButton", "wait 12");
-
-        // A new run saved on the map; its saved data changed (e.g. the scene it stopped in); then the program started
-        // again and the run continued from the menu.
-        void ContinueIn(NavigationManager.SceneEnums scene, Action<JObject> change = null) {
-            ToMap();
-            var save = Save;
-            save["lastScene"] = (int)scene;
-            change?.Invoke(save);
-            File.WriteAllText(SavePath, save.ToString());
-            Engine.Reset();
-            host = new GameHost(output);
-            host.Start();
-            Play("click Canvas/StartButton", "click Canvas/MenuPanel/ContinueButton", "wait 2");
-            Assert.Equal(scene.ToString(), Scene);
-        }
-
-        void Pick(string path) => Play("enter " + path, "click " + path);
-
         static int Credit => Refs.playerManager.getCredit();
         static ShipData Ship0 => Refs.shipManager.shipData[0];
         const string Repair = "Canvas/Repairs/Ships/shipContainerPrefab(Clone)/shipContainerSelect";
