@@ -61,6 +61,7 @@ namespace Host {
             b.Add<SaveSystem>("Save System");
             b.Add<JsonDataSerializer>("Save System");
             b.Add<CustomDiskStorage>("Save System");
+            Wwise(b);
         }
 
         static void StartScreen(SceneBuilder b) {
@@ -199,6 +200,7 @@ namespace Host {
             gm.animateParkingShips = b.Add<AnimateParkingShips>("Parking");
             gm.animateParkingShips.slots = Enumerable.Range(0, 4).Select(i => b.Go("Parking/Slot" + i).transform).ToList();
             BattleRunEnd(b, gm);
+            BattleUnlocks(b);
         }
 
         // A short account of what the active scene shows that the game does not log (the host prints it after a command when it changed).
@@ -212,6 +214,7 @@ namespace Host {
                     + (v.sectorData.factions.Count > 0 ? " " + v.sectorData.factions[0] : "")
                     + (v.sectorData.preRandomEncounter ? ", random encounter first" : "") + (v.sectorData.postRandomEncounter ? ", random encounter after" : "")));
             }
+            if (scene == "RunUnlocks") return RunUnlocksStatus();
             if (scene == "Battle") {
                 var gm = ReferenceManager.instance.gameManager;
                 var grid = ReferenceManager.instance.cellGrid;

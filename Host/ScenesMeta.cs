@@ -40,7 +40,7 @@ namespace Host {
         static void RunUnlocks(SceneBuilder b) {
             RunManagers(b, false);
             var rm = b.Add<RunScorerManager>("Managers/RunScorerManager");
-            b.Add<UnlockScreenEnemieseffectManager>("Managers/UnlockScreenEnemieseffectManager");
+            RunUnlocksEnemies(b, b.Add<UnlockScreenEnemieseffectManager>("Managers/UnlockScreenEnemieseffectManager"));
             var um = b.Add<UnlocksScreenManager>("UnlocksScreen");
             um.rm = rm;
             // the shutter's open and close clips show and hide the current panel
@@ -103,6 +103,7 @@ namespace Host {
         // The character's next conversation; the Dialogue System's UI is the host's continue button (the next response, or the end).
         static void Dialogue(SceneBuilder b) {
             b.Add<PlayerManager>("Managers/PlayerManager");
+            LoadDialogueDatabase();
             b.Add<DialogueScreenManager>("DialogueScreenManager");
             b.Button("Canvas/DialogueUI/ContinueButton", () => {
                 var state = DialogueManager.currentConversationState;

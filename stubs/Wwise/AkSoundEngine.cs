@@ -1,5 +1,6 @@
-// Stand-in for the Wwise sound engine's Unity API (AkSoundEngine, AK.Wwise): no sound; events get increasing
-// playing ids, states and RTPC values are kept (per name, globally and per game object) and read back.
+// Stand-in for the Wwise sound engine's Unity API (AkSoundEngine, AK.Wwise, AkInitializer): no sound; events get increasing
+// playing ids, states and RTPC values are kept (per name, globally and per game object) and read back; an event posted with
+// an end-of-event callback ends after its sound's length (as the soundbanks give it), and its callback is called then.
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -32,10 +33,20 @@ public class AkEventCallbackInfo : AkCallbackInfo {
 public static class AkCallbackManager {
     public delegate void EventCallback(object in_cookie, AkCallbackType in_type, AkCallbackInfo in_info);
 
-    internal static readonly Dictionary<uint, (EventCallback callback, object cookie, uint flags, uint eventId, ulong gameObj)> pending =
-        new Dictionary<uint, (EventCallback, object, uint, uint, ulong)>();
+    internal static readonly Dictionary<uint, (EventCallback callback, object cookie, uint flags, uint eventId, ulong gameObj, float end)> pending =
+        new Dictionary<uint, (EventCallback, object, uint, uint, ulong, float)>();
 
     public static void RemoveEventCallback(uint in_playingID) => pending.Remove(in_playingID);
+
+    // Calls the end-of-event callbacks of the events whose sound has ended (the integration calls it once a frame).
+    public static void PostCallbacks() {
+        foreach (var id in new List<uint>(pending.Keys)) {
+            if (!pending.TryGetValue(id, out var p) || p.end > Time.unscaledTime) continue;
+            pending.Remove(id);
+            if ((p.flags & (uint)AkCallbackType.AK_EndOfEvent) == 0) continue;
+            p.callback(p.cookie, AkCallbackType.AK_EndOfEvent, new AkEventCallbackInfo { pCookie = p.cookie, gameObjID = p.gameObj, playingID = id, eventID = p.eventId });
+        }
+    }
 }
 
 public static class AkSoundEngine {
@@ -45,6 +56,9 @@ public static class AkSoundEngine {
     private static ulong lastGameObjectId;
     private static readonly ConditionalWeakTable<GameObject, object> gameObjectIds = new ConditionalWeakTable<GameObject, object>();
     private static readonly Dictionary<(string, ulong), float> rtpcValues = new Dictionary<(string, ulong), float>();
+
+    // The length in seconds of each event's sound, as the soundbanks give it (an event without one never ends by itself).
+    public static readonly Dictionary<string, float> EventLengths = new Dictionary<string, float>();
 
     // The current state of each state group, as set by code.
     public static readonly Dictionary<string, string> States = new Dictionary<string, string>();
@@ -70,11 +84,10 @@ public static class AkSoundEngine {
                                  AkCallbackManager.EventCallback in_pfnCallback, object in_pCookie) {
         uint playingId = ++lastPlayingId;
         if (in_pfnCallback != null)
-            AkCallbackManager.pending[playingId] = (in_pfnCallback, in_pCookie, in_uFlags, GetIDFromString(in_pszEventName), in_gameObjectID);
+            AkCallbackManager.pending[playingId] = (in_pfnCallback, in_pCookie, in_uFlags, GetIDFromString(in_pszEventName), in_gameObjectID,
+                EventLengths.TryGetValue(in_pszEventName, out var length) ? Time.unscaledTime + length : float.PositiveInfinity);
         return playingId;
     }
-
-    // For the host: the sound of a posted event has ended; calls its end-of-event callback if one was asked for.
 
     public static AKRESULT SetState(string in_pszStateGroup, string in_pszState) {
         States[in_pszStateGroup] = in_pszState;
@@ -104,6 +117,13 @@ public static class AkSoundEngine {
         }
         return AKRESULT.AK_Success;
     }
+}
+
+// The sound engine's object kept across scenes: it posts the callbacks each frame, and ends the engine's events with it.
+public class AkInitializer : MonoBehaviour {
+    void Awake() => DontDestroyOnLoad(gameObject);
+    void LateUpdate() => AkCallbackManager.PostCallbacks();
+    void OnDestroy() => AkCallbackManager.pending.Clear();
 }
 
 namespace AK.Wwise {

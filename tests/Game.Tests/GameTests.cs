@@ -76,10 +76,10 @@ namespace Game.Tests {
             Play("wait 10");
         }
 
-        // A new run saved on the map; its saved data changed (e.g. the scene it stopped in); then the program started
-        // again and the run continued from the menu.
-        protected void ContinueIn(NavigationManager.SceneEnums scene, Action<JObject> change = null) {
-            ToMap();
+        // A new run saved on the map (or where the given start leaves it); its saved data changed (e.g. the scene it
+        // stopped in); then the program started again and the run continued from the menu.
+        protected void ContinueIn(NavigationManager.SceneEnums scene, Action<JObject> change = null, Action start = null) {
+            (start ?? ToMap)();
             var save = Save;
             save["lastScene"] = (int)scene;
             change?.Invoke(save);

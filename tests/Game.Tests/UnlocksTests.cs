@@ -1,0 +1,134 @@
+using System;
+using System.IO;
+using System.Linq;
+using Host;
+using Newtonsoft.Json.Linq;
+using PixelCrushers.DialogueSystem;
+using Steamworks;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests {
+    // Between runs and over a run, through the host by input lines: achievements, the unlocks gained by levels and in
+    // battle, the characters' conversations, the jukebox going on by itself.
+    public class UnlocksTests : GameTests {
+        public UnlocksTests() {
+            host.Start();
+        }
+
+        public override void Dispose() {
+            if (DialogueManager.isConversationActive) DialogueManager.StopConversation();
+            // the Dialogue System's variables outlive the test: the Silo is not left unlocked for the tests that follow
+            DialogueLua.SetVariable("silo_unlocked", null);
+            base.Dispose();
+        }
+
+        // The Dialogue System's saved variables of an earlier session (besides the finished tutorial).
+        void SavedVariables(string variables) =>
+            File.WriteAllText(Path.Combine(dir, "save", "save_1.dat"), "{\"version\":0,\"list\":[{\"key\":\"ds\",\"sceneIndex\":-1,\"data\":\"{\\\"finished_tut\\\":true," + variables.Replace("\"", "\\\"") + "}\"}]}");
+
+        // A saved run continued on the sector map, its boss sector picked: the boss reveal, then its battle.
+        void ToBossBattle() {
+            ContinueIn(NavigationManager.SceneEnums.WormholeChoices, save => { save["shards"] = 0; save["preBossShop"] = true; });
+            Play("wait 2");
+            PickSector(WarmholeManager.MapPointType.Boss);
+            Play("wait 6");
+            Assert.Equal("Battle", Scene);
+            Assert.Equal(WarmholeManager.MapPointType.Boss, Refs.gameManager.sectorData.mapPointType);
+        }
+
+        // The boss fired on twice, the ships' shields up in between.
+        void WinWithShieldsUp() {
+            MoveSarge();
+            PlayCard("LaserFire", "starfish");
+            PlayCard("ShieldsUp", "sarge");
+            EndTurn();
+            PlayCard("LaserFire", "starfish");
+            Play("wait 10");
+        }
+
+        [Fact]
+        public void ABossBattleWonWithoutArmourLostSetsItsAchievement() {
+            SteamUserStats.ClearAchievement(AchievementManager.WhoIsTheHorrorNow);
+            ToBossBattle();
+            WinWithShieldsUp();
+            Assert.True(Refs.gameManager.winUI.activeSelf);
+            SteamUserStats.GetAchievement(AchievementManager.WhoIsTheHorrorNow, out bool achieved);
+            Assert.True(achieved);
+        }
+
+        // The run (with what it won so far) saved on the map; continued with its last ship at one armour, brought in reach
+        // of the enemy: the enemy's turn ends the run, the defeat screen's button leads to the run's unlocks.
+        void LoseTheRun(Action start = null) {
+            ContinueIn(NavigationManager.SceneEnums.WormholeChoices, save => {
+                save["shipData"] = new JArray(save["shipData"][0]);
+                save["shipData"][0]["currentArmor"] = 1;
+            }, start);
+            Play("wait 2");
+            PickSector(WarmholeManager.MapPointType.Normal);
+            Play("wait 7", "click Units/sarge(Clone)", "click CellGrid/Cells/Hex_3_2", "click Canvas/EndTurnButton", "wait 10");
+            Play("click Canvas/DefeatScreen/ReturnButton", "wait 2");
+            Assert.Equal("RunUnlocks", Scene);
+        }
+
+        [Fact]
+        public void AfterARunTheUnlocksScreenShowsTheItemsOfTheLevelsGained() {
+            // earlier runs' insight, of the account and of the Cannon Warriors, a little short of their next levels
+            SavedVariables("\"insight_accumulated\":350,\"cannon_warriors_insight\":290");
+            // the battle won, a Cannon Warriors card (ShipRam) taken into the deck
+            LoseTheRun(() => {
+                Win();
+                Play("click Canvas/WinUI/Rewards/Buttons/rewardScreenButtonCenteredPrefab(Clone)", "click Canvas/CardSelect/ShipRam(Clone)",
+                     "click Canvas/WinUI/Rewards/SkipButton", "wait 4");
+            });
+            Play("click Canvas/RewardsDefeat/NextButton", "wait 4");
+            Assert.Contains("host: run unlocks: score 75, level 01, unlocked [TemporalDraw (Card), endurance (Ship), BoosterEngine (Artifact), GatlingGun (Card)]", output.ToString());
+            Assert.NotNull(GameHost.Find("Canvas/UnlockPanel/cardAnchor/TemporalDraw(Clone)"));
+            Play("click Canvas/UnlockPanel/NextButton", "wait 1", "click Canvas/UnlockPanel/NextButton", "wait 1", "click Canvas/UnlockPanel/NextButton", "wait 2");
+            Assert.NotNull(GameHost.Find("Canvas/UnlockPanel/cardAnchor/GatlingGun(Clone)"));
+            Play("click Canvas/UnlockPanel/NextButton", "wait 2", "click Canvas/ReturnToMenu/NextButton", "wait 2");
+            Assert.Equal(1, DialogueLua.GetVariable("account_level").asInt);
+            Assert.Equal(1, DialogueLua.GetVariable("CANNON_WARRIORS").asInt);
+        }
+
+        [Fact]
+        public void AShipLostThatLeavesOneUnlocksTheSiloWhoseShipJoinsTheBattle() {
+            // two ships left, the first with one armour
+            ContinueIn(NavigationManager.SceneEnums.WormholeChoices, save => {
+                save["shipData"] = new JArray(save["shipData"][0], save["shipData"][1]);
+                save["shipData"][0]["currentArmor"] = 1;
+            });
+            Play("wait 2");
+            PickSector(WarmholeManager.MapPointType.Normal);
+            Play("wait 7", "click Units/sarge(Clone)", "click CellGrid/Cells/Hex_3_2");
+            Play("click Canvas/EndTurnButton", "wait 10");
+            Assert.True(DialogueLua.GetVariable("silo_unlocked").asBool);
+            Assert.Equal("silo_unlock", DialogueManager.lastConversationEnded);
+            Assert.NotNull(Unit("silo_unlock"));
+        }
+
+        [Fact]
+        public void TheDialogueScreenPlaysTheCharactersNextConversation() {
+            SavedVariables("\"lucid_dialogue_unlock\":1");
+            LoseTheRun();
+            Play("click Canvas/RewardsDefeat/NextButton", "wait 2", "click Canvas/ReturnToMenu/NextButton", "wait 2");
+            Assert.Equal("Dialogue", Scene);
+            Assert.Equal("Lucid/2", DialogueManager.lastConversationStarted);
+            Assert.Equal("Lucid's log, entry 2.", DialogueManager.currentConversationState.subtitle.formattedText.text);
+            Play("click Canvas/DialogueUI/ContinueButton");
+            Assert.Equal("Lucid/2", DialogueManager.lastConversationEnded);
+            Assert.Equal("MenuScreen", Scene);
+        }
+
+        [Fact]
+        public void TheJukeboxGoesOnToTheNextTrackWhenOneEnds() {
+            Play("click Canvas/StartButton", "click Canvas/MenuPanel/AbyssButton");
+            var first = JukeBox.instance.currentSong();
+            Play("wait " + (first.Length - 2));
+            Assert.Same(first, JukeBox.instance.currentSong());
+            Play("wait 3");
+            Assert.NotSame(first, JukeBox.instance.currentSong());
+            Assert.Equal(JukeBox.instance.currentSong().Name, UnityEngine.Object.FindObjectOfType<AbyssChillingManager>().songTitle.text);
+        }
+    }
+}
