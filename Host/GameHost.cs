@@ -59,14 +59,15 @@ namespace Host {
                     Wait(secs);
                     PrintStatus();
                     return !Engine.QuitRequested;
-                case "action":
-                    if (arg.Length == 0) { Report(line, "action needs a name"); return true; }
+                case "action": case "console":
+                    if (arg.Length == 0) { Report(line, cmd + " needs a name"); return true; }
                     // as in Unity, an exception in a handler is logged and the game goes on
-                    try { InputSystem.Trigger(arg); } catch (Exception e) { Debug.LogException(e); }
+                    try { if (cmd == "action") InputSystem.Trigger(arg); else SmartConsole.CommandRegistry.Execute(arg); } catch (Exception e) { Debug.LogException(e); }
                     break;
                 case "click": case "enter": case "exit": case "down": case "up": {
                     var go = Find(arg);
                     if (go == null) { Report(line, "no active object at '" + arg + "'"); return true; }
+                    InputSystem.RaiseEvent(Mouse.current);
                     EventSystem.Deliver(go, cmd);
                     break;
                 }

@@ -54,6 +54,7 @@ namespace Host {
             b.Add<ReferenceManager>("ReferenceManager");
             b.Add<EventSystem>("EventSystem");
             b.Add<KeywordsManager>("Managers/KeywordsManager");
+            CrtEffect(b);
             if (DataPersistenceManager.instance != null) return;
             foreach (var t in new[] { "DataPersistenceManager", "NavigationManager", "RandomManager", "TimeElapsedManager", "SettingsManager",
                                       "MusicManager", "JukeBox", "SoundEffectManager", "AnalyticsManager", "EnemiesSpawnedTracker", "GameInputManager" })
@@ -61,9 +62,11 @@ namespace Host {
             b.Add<SaveSystem>("Save System");
             b.Add<JsonDataSerializer>("Save System");
             b.Add<CustomDiskStorage>("Save System");
+            b.Add<ConsoleCommandsMap>("DataPersistenceManager/Console");
         }
 
         static void StartScreen(SceneBuilder b) {
+            b.Add<InitLanguage>("InitLanguage");
             b.Button("Canvas/StartButton", () => NavigationManager.instance.loadEncounter(NavigationManager.SceneEnums.MenuScreen, false));
         }
 
@@ -98,6 +101,7 @@ namespace Host {
             cs.menuManager = menu;
             b.AfterWake(menu.initMenu);
             MenuMetaButtons(b, menu);
+            MenuScreens(b, menu, cs);
         }
 
         // The run's managers that each scene of a run holds (they load the run from the save on the scene's load).

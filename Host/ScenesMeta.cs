@@ -64,6 +64,7 @@ namespace Host {
         static void Credits(SceneBuilder b) {
             var credits = b.Add<CreditScreenController>("CreditScreenController");
             b.Button("Canvas/SkipButton", credits.skip);
+            CreditsRoll(b);
         }
 
         static void AbyssChilling(SceneBuilder b) {
@@ -104,6 +105,10 @@ namespace Host {
         static void Dialogue(SceneBuilder b) {
             b.Add<PlayerManager>("Managers/PlayerManager");
             b.Add<DialogueScreenManager>("DialogueScreenManager");
+            DialogueContinue(b);
+        }
+
+        static void DialogueContinue(SceneBuilder b) {
             b.Button("Canvas/DialogueUI/ContinueButton", () => {
                 var state = DialogueManager.currentConversationState;
                 if (state != null && state.hasPCResponses) DialogueManager.ChooseResponse(0);

@@ -3,6 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace TMPro {
@@ -59,7 +61,37 @@ namespace TMPro {
 
     public class TextMeshProUGUI : TMP_Text { }
 
-    // the game only switches the dropdown on and off
-    public class TMP_Dropdown : Selectable {
+    // A click shows the options' list (children "Item N: text" under "Dropdown List"); a click on an item picks it.
+    public class TMP_Dropdown : Selectable, IPointerClickHandler {
+        [Serializable] public class OptionData {
+            public string text;
+            public OptionData(string text) { this.text = text; }
+        }
+        [Serializable] public class DropdownEvent : UnityEvent<int> { }
+        private GameObject m_List;
+        private int m_Value;
+        public List<OptionData> options = new List<OptionData>();
+        public DropdownEvent onValueChanged = new DropdownEvent();
+        public int value { get => m_Value; set { if (m_Value == value) return; m_Value = value; onValueChanged.Invoke(value); } }
+        public void SetValueWithoutNotify(int input) => m_Value = input;
+        public virtual void OnPointerClick(PointerEventData eventData) => Show();
+        public void Show() {
+            if (!IsActive() || !IsInteractable() || m_List != null) return;
+            m_List = new GameObject("Dropdown List");
+            m_List.transform.SetParent(transform, false);
+            for (int i = 0; i < options.Count; i++) {
+                var item = new GameObject("Item " + i + ": " + options[i].text).AddComponent<DropdownItem>();
+                item.transform.SetParent(m_List.transform, false);
+                item.dropdown = this;
+                item.index = i;
+            }
+        }
+        public void Hide() { if (m_List != null) Destroy(m_List); m_List = null; }
+
+        class DropdownItem : MonoBehaviour, IPointerClickHandler {
+            public TMP_Dropdown dropdown;
+            public int index;
+            public void OnPointerClick(PointerEventData eventData) { dropdown.value = index; dropdown.Hide(); }
+        }
     }
 }

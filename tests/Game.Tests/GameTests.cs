@@ -76,6 +76,13 @@ namespace Game.Tests {
             Play("wait 10");
         }
 
+        // The program started again on the same data folder.
+        protected void Restart() {
+            Engine.Reset();
+            host = new GameHost(output);
+            host.Start();
+        }
+
         // A new run saved on the map; its saved data changed (e.g. the scene it stopped in); then the program started
         // again and the run continued from the menu.
         protected void ContinueIn(NavigationManager.SceneEnums scene, Action<JObject> change = null) {
@@ -84,9 +91,7 @@ namespace Game.Tests {
             save["lastScene"] = (int)scene;
             change?.Invoke(save);
             File.WriteAllText(SavePath, save.ToString());
-            Engine.Reset();
-            host = new GameHost(output);
-            host.Start();
+            Restart();
             Play("click Canvas/StartButton", "click Canvas/MenuPanel/ContinueButton", "wait 2");
             Assert.Equal(scene.ToString(), Scene);
         }

@@ -64,6 +64,7 @@ namespace UnityEngine {
             Time.ResetAll();
             Application.ResetDataDir();
             PlayerPrefs.Unload();
+            Localization.Settings.LocalizationSettings.Reset();
             QuitRequested = false;
         }
 

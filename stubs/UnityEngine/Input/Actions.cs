@@ -247,7 +247,7 @@ namespace UnityEngine.InputSystem {
         public static int Trigger(string actionName, object value = null, InputDevice device = null) {
             device ??= Keyboard.current;
             InputControl control = device is Gamepad g ? g.buttonSouth : device is Mouse m ? m.leftButton : device is Keyboard k ? k.anyKey : device;
-            onEvent?.Invoke(new InputEventPtr { deviceId = device.deviceId, time = Time.realtimeSinceStartup }, device);
+            RaiseEvent(device);
             int n = 0;
             foreach (var a in InputAction.s_All.ToArray()) {
                 if (!a.enabled || !a.Matches(actionName)) continue;
@@ -256,6 +256,8 @@ namespace UnityEngine.InputSystem {
             }
             return n;
         }
+        // An event of the device, as the Input System raises onEvent for each event it processes (e.g. the host's pointer).
+        public static void RaiseEvent(InputDevice device) => onEvent?.Invoke(new InputEventPtr { deviceId = device.deviceId, time = Time.realtimeSinceStartup }, device);
         // Sets the value that ReadValue returns on the named actions until changed again (null clears it), e.g. a held stick.
         // Every action created so far, for the host's listing.
     }

@@ -141,6 +141,7 @@ namespace UnityEngine.Localization.Tables {
 namespace UnityEngine.Localization.Settings {
     public class LocalesProvider {
         private readonly List<Locale> m_Locales = new List<Locale>();
+        public List<Locale> Locales => m_Locales;
         public Locale GetLocale(LocaleIdentifier id) => m_Locales.Find(l => l.Identifier == id);
         public Locale GetLocale(string code) => GetLocale(new LocaleIdentifier(code));
         public void AddLocale(Locale locale) { if (locale != null && !m_Locales.Contains(locale)) m_Locales.Add(locale); }
@@ -169,7 +170,7 @@ namespace UnityEngine.Localization.Settings {
             => new AsyncOperationHandle<string>(GetLocalizedString(tableReference, tableEntryReference, arguments, locale));
     }
 
-    // The project's settings: English ("en", "English (en)") is the one available and selected locale until the host adds others.
+    // The project's settings: English ("en", "English (en)") selected, and the other languages that the game names available.
     public class LocalizationSettings : ScriptableObject {
         private static readonly LocalizationSettings s_Instance = new LocalizationSettings();
         private static readonly LocalesProvider s_Locales = new LocalesProvider();
@@ -178,8 +179,12 @@ namespace UnityEngine.Localization.Settings {
         static LocalizationSettings() {
             var en = new Locale { Identifier = "en", LocaleName = "English (en)" };
             s_Locales.AddLocale(en);
+            s_Locales.AddLocale(Locale.CreateLocale("zh-Hans"));
+            s_Locales.AddLocale(Locale.CreateLocale("zh-Hant"));
             s_Selected = en;
         }
+        // Stand-in only: a new start selects English again.
+        internal static void Reset() => s_Selected = s_Locales.GetLocale("en");
         public static LocalizationSettings Instance => s_Instance;
         public static LocalesProvider AvailableLocales => s_Locales;
         public static LocalizedStringDatabase StringDatabase => s_Strings;

@@ -41,9 +41,15 @@ public class SettingsManager : MonoBehaviour
         return PlayerPrefs.GetInt("CrtEffect", 1) == 1;
     }
 
+    // the scene's CRT volume follows at once (CRTEffectController reads the setting when a scene starts)
     public void setCrt(bool enabled)
     {
         PlayerPrefs.SetInt("CrtEffect", enabled ? 1 : 0);
+        var crt = ReferenceManager.instance.crtEffectController;
+        if (crt != null)
+        {
+            crt.volume.enabled = enabled;
+        }
     }
 
     // languages other than English always use the plain font (SettingsLanguageDisableFontSwitch)
@@ -67,12 +73,13 @@ public class SettingsManager : MonoBehaviour
         UpdateLanguageSetting();
     }
 
-    // selects the saved language, if that locale is available
+    // selects the saved language, if that locale is available; with none saved yet, keeps the selected one's
     public void UpdateLanguageSetting()
     {
         string code = PlayerPrefs.GetString("LanguagePref", "");
         if (string.IsNullOrEmpty(code))
         {
+            PlayerPrefs.SetString("LanguagePref", LocalizationSettings.SelectedLocale.Identifier.Code);
             return;
         }
         Locale locale = LocalizationSettings.AvailableLocales.GetLocale(code);

@@ -1,0 +1,139 @@
+using System.IO;
+using System.Linq;
+using Host;
+using Newtonsoft.Json.Linq;
+using PixelCrushers.DialogueSystem;
+using UnityEngine;
+using UnityEngine.Localization.Settings;
+using UnityEngine.Rendering;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests {
+    // The main menu's own screens, driven through the host by input lines from the program's start.
+    public class MenuTests : GameTests {
+        public override void Dispose() {
+            if (DialogueManager.isConversationActive) DialogueManager.StopConversation();
+            base.Dispose();
+        }
+
+        static T Find<T>(string path) where T : Component => GameHost.Find(path)?.GetComponent<T>();
+        static bool Shown(string path) => GameHost.Find(path) != null;
+
+        // The Save System's saved variables of a player who has finished the tutorial, with more (e.g. "\"silo_unlocked\":true").
+        void SavedVariables(string more) => File.WriteAllText(Path.Combine(dir, "save", "save_1.dat"),
+            "{\"version\":0,\"list\":[{\"key\":\"ds\",\"sceneIndex\":-1,\"data\":\"{\\\"finished_tut\\\":true," + more.Replace("\"", "\\\"") + "}\"}]}");
+
+        void ToMenu() { host.Start(); Play("click Canvas/StartButton"); }
+        void ToSelection() { ToMenu(); Play("click Canvas/MenuPanel/NewGameButton"); }
+
+        [Fact]
+        public void ARunInProgressIsAbandonedAndTheMenuOffersNewGameAgain() {
+            host.Start();
+            ToMap();
+            Restart();
+            Play("click Canvas/StartButton", "click Canvas/MenuPanel/AbandonButton", "click Canvas/AbandonPanel/CancelButton");
+            Assert.True(Shown("Canvas/MenuPanel/ContinueButton"));
+            Play("click Canvas/MenuPanel/AbandonButton", "click Canvas/AbandonPanel/ConfirmButton");
+            Assert.False(Shown("Canvas/AbandonPanel"));
+            Assert.False(Shown("Canvas/MenuPanel/ContinueButton"));
+            Assert.False((bool)Save["gameInProgress"]);
+            // the new run has its own ships only
+            Play("click Canvas/MenuPanel/NewGameButton", "click Canvas/CharacterSelect/StartRunButton");
+            Assert.Equal(new[] { "sarge", "lancer", "warden" }, Save["shipData"].Select(s => (string)s["shipName"]));
+        }
+
+        [Fact]
+        public void ASettingIsChangedTakesEffectAndIsKeptAfterARestart() {
+            ToMenu();
+            var title = Find<TMPro.TextMeshProUGUI>("Canvas/MenuPanel/Title");
+            var fallback = title.font.fallbackFontAssetTable[0];
+            Play("click Canvas/MenuPanel/SettingsButton", "click Canvas/Settings/Language",
+                 "click Canvas/Settings/Language/Dropdown List/Item 1: Chinese (Simplified) (zh-Hans)");
+            Assert.Equal("zh-Hans", LocalizationSettings.SelectedLocale.Identifier.Code);
+            // the title takes its font's fallback, and the pixel font is no longer offered
+            Assert.Same(fallback, title.font);
+            Assert.False(Find<Toggle>("Canvas/Settings/ReadableFont").interactable);
+            Play("click Canvas/Settings/Crt");
+            Assert.False(Find<Volume>("Global Volume").enabled);
+            Play("click Canvas/Settings/ExitButton");
+            Assert.True(Shown("Canvas/MenuPanel/NewGameButton"));
+            Restart();
+            Assert.Equal("zh-Hans", LocalizationSettings.SelectedLocale.Identifier.Code);
+            Play("click Canvas/StartButton");
+            Assert.False(Find<Volume>("Global Volume").enabled);
+            Assert.Contains("\"CrtEffect\": 0", File.ReadAllText(Path.Combine(dir, "playerprefs.json")));
+        }
+
+        [Theory]
+        [InlineData(PlayerManager.CharacterType.Silo, "silo")]
+        [InlineData(PlayerManager.CharacterType.Bound, "sarge lancer")]
+        [InlineData(PlayerManager.CharacterType.Echo, "sarge lancer warden")]
+        [InlineData(PlayerManager.CharacterType.Severed, "sarge lancer warden payload")]
+        public void ARunStartsWithACharacterOnceItIsUnlockedALockedOneIsRefused(PlayerManager.CharacterType character, string ships) {
+            var locked = character == PlayerManager.CharacterType.Silo ? "Bound" : "Silo";
+            SavedVariables($"\"{character.ToString().ToLower()}_unlocked\":true");
+            ToSelection();
+            var cs = Object.FindObjectOfType<CharacterSelectManager>();
+            Play("down Canvas/CharacterSelect/" + locked);
+            Assert.Equal(PlayerManager.CharacterType.Lucid, cs.selectedButton.characterType);
+            Play("down Canvas/CharacterSelect/" + character, "click Canvas/CharacterSelect/StartRunButton");
+            Assert.Equal("ActScreen", Scene);
+            Assert.Equal((int)character, (int)Save["characterType"]);
+            Assert.Equal(ships.Split(' '), Save["shipData"].Select(s => (string)s["shipName"]));
+            Assert.Equal(5, ((JArray)Save["cardData"]).Count);
+        }
+
+        [Fact]
+        public void ACharactersUnlockedConversationIsReplayedFromTheSelection() {
+            SavedVariables("\"lucid_dialogue_unlock\":1");
+            ToSelection();
+            Play("click Canvas/CharacterSelect/EchoesButton");
+            Assert.False(Shown("Canvas/CharacterSelect"));
+            Assert.False(Find<Button>("Canvas/Echoes/Lucid/Conv2").interactable);
+            Play("click Canvas/Echoes/Lucid/Conv1", "click Canvas/Echoes/ExitButton");
+            Assert.Equal("Lucid/1", DialogueManager.lastConversationStarted);
+            Assert.True(Shown("Canvas/Echoes"));
+            Play("click Canvas/DialogueUI/ContinueButton", "click Canvas/Echoes/ExitButton");
+            Assert.False(DialogueManager.isConversationActive);
+            Assert.True(Shown("Canvas/CharacterSelect"));
+        }
+
+        [Fact]
+        public void ADifficultyModChosenTakesEffectInTheRun() {
+            ToSelection();
+            Play("click Canvas/CharacterSelect/DifficultyMods/EasyMode", "click Canvas/CharacterSelect/StartRunButton", "wait 12");
+            Assert.True(Refs.difficultyModManager.isEasyModeEnabled());
+            Assert.Equal("easy_difficulty_mod", (string)Save["difficultyMods"][0]["name"]);
+            // easy mode's ships have half as much hull again
+            Assert.All(Save["shipData"], s => Assert.Equal(15, (int)s["maxArmor"]));
+        }
+
+        [Fact]
+        public void TheConsolesSaveGameWritesTheSave() {
+            host.Start();
+            ToMap();
+            File.Delete(SavePath);
+            Play("console SaveGame");
+            Assert.True((bool)Save["gameInProgress"]);
+        }
+
+        [Fact]
+        public void HoveringTheMenuKeepsTheAbyssAway() {
+            ToMenu();
+            Play("wait 50", "enter Canvas/MenuPanel/NewGameButton", "wait 50");
+            Assert.Equal("MenuScreen", Scene);
+            Play("wait 15");
+            Assert.Equal("AbyssChilling", Scene);
+        }
+
+        [Fact]
+        public void TheCreditsEndByThemselves() {
+            ToMenu();
+            Play("click Canvas/MenuPanel/CreditsButton", "wait 59");
+            Assert.Equal("Credits", Scene);
+            Play("wait 3");
+            Assert.Equal("MenuScreen", Scene);
+        }
+    }
+}
