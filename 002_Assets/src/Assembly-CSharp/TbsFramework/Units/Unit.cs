@@ -420,7 +420,7 @@ namespace TbsFramework.Units
             cachedPaths = null;
             if (!doNotRefillMovePoints)
             {
-                MovementPoints = TotalMovementPoints;
+                MovementPoints = getMovementPoints();
             }
             ActionPoints = TotalActionPoints;
             movedThisTurn = false;
@@ -1127,13 +1127,14 @@ namespace TbsFramework.Units
 
         #region pointer
 
+        // the game manager's selection (which puts the grid back to waiting) first, then the grid selects the clicked unit
         public virtual void OnPointerDown(PointerEventData eventData)
         {
-            UnitClicked?.Invoke(this, EventArgs.Empty);
             if (gm != null)
             {
                 gm.unitClicked(this);
             }
+            UnitClicked?.Invoke(this, EventArgs.Empty);
         }
 
         // the unit under the pointer is the game manager's selected unit (what a targeting card aims at)
