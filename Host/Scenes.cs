@@ -14,6 +14,7 @@ namespace Host {
 
         public static void Register(GameHost h) {
             host = h;
+            StringTables();
             var builders = new Dictionary<NavigationManager.SceneEnums, Action<SceneBuilder>> {
                 [NavigationManager.SceneEnums.StartScreen] = StartScreen,
                 [NavigationManager.SceneEnums.MenuScreen] = MenuScreen,
@@ -199,6 +200,7 @@ namespace Host {
             gm.animateParkingShips = b.Add<AnimateParkingShips>("Parking");
             gm.animateParkingShips.slots = Enumerable.Range(0, 4).Select(i => b.Go("Parking/Slot" + i).transform).ToList();
             BattleRunEnd(b, gm);
+            Board(b);
         }
 
         // A short account of what the active scene shows that the game does not log (the host prints it after a command when it changed).
@@ -227,7 +229,7 @@ namespace Host {
                         + string.Concat(ticks.Select(t => ", " + t));
                 }
                 return $"turn {gm.turnCounter} ({(grid.CurrentPlayerNumber == 0 ? "yours" : "enemies'")}), energy {gm.playerCurrentEnergy}, hand [{string.Join(", ", cm.cardsInHand.Select(c => c.name.Replace("(Clone)", "")))}]"
-                    + "; ships: " + string.Join("; ", grid.GetPlayerShipUnits().Select(Unit)) + "; enemies: " + string.Join("; ", grid.GetPlayerEnemyUnits().Select(Unit));
+                    + "; ships: " + string.Join("; ", grid.GetPlayerShipUnits().Select(Unit)) + "; enemies: " + string.Join("; ", grid.GetPlayerEnemyUnits().Select(Unit)) + OpenPanel();
             }
             return null;
         }

@@ -74,6 +74,8 @@ namespace Host {
 
         static GameObject Child(GameObject owner, string name, bool prefab) {
             var existing = owner.transform.Find(name);
+            // a prefab's field may name a child further down (e.g. a card's keyword list inside its keyword panel)
+            if (existing == null && prefab) existing = owner.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == name && t != owner.transform);
             if (existing != null) return existing.gameObject;
             if (prefab) return Engine.NewPrefab(name, owner.transform);
             var g = new GameObject(name);

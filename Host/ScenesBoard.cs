@@ -1,0 +1,31 @@
+// The battle board's parts beside the Battle builder: the undo button's click call, the string tables that the keyword
+// and info panels read, and the text of an open panel for the host's status line.
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.Localization.Settings;
+
+namespace Host {
+    public static partial class Scenes {
+        // The undo button takes back the last move (UndoManager's checkpoint, saved by the move).
+        static void Board(SceneBuilder b) {
+            b.Button("Canvas/UndoButton", b.Add<UndoManager>("Managers/UndoManager").ControllerButtonClicked);
+        }
+
+        // The string tables of the host data ("strings": table, key, text), as the Localization package holds them.
+        static void StringTables() {
+            foreach (var table in ((JObject)host.Data.Section("strings"))?.Properties() ?? Enumerable.Empty<JProperty>())
+                foreach (var entry in ((JObject)table.Value).Properties())
+                    LocalizationSettings.StringDatabase.SetEntry(table.Name, entry.Name, (string)entry.Value);
+        }
+
+        // The open keyword panel of a card or info panel of a unit: its keywords' names, stacks and descriptions.
+        static string OpenPanel() {
+            var panels = Object.FindObjectsOfType<KeywordCardUI>().Select(k => (k.name, k.keywordPanel))
+                .Concat(Object.FindObjectsOfType<ShowStatusBigPanel>().Select(s => (s.name, s.keywordPanel)))
+                .Where(p => p.keywordPanel != null && p.keywordPanel.activeInHierarchy);
+            return string.Concat(panels.Select(p => $"; panel {p.name.Replace("(Clone)", "")}: " + string.Join(", ", p.keywordPanel.GetComponentsInChildren<KeywordUI>()
+                .Select(k => k.nameText.text + (string.IsNullOrEmpty(k.stacksText?.text) ? "" : " " + k.stacksText.text) + " (" + k.descriptionText.text + ")"))));
+        }
+    }
+}
