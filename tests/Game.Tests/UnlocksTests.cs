@@ -23,10 +23,6 @@ namespace Game.Tests {
             base.Dispose();
         }
 
-        // The Dialogue System's saved variables of an earlier session (besides the finished tutorial).
-        void SavedVariables(string variables) =>
-            File.WriteAllText(Path.Combine(dir, "save", "save_1.dat"), "{\"version\":0,\"list\":[{\"key\":\"ds\",\"sceneIndex\":-1,\"data\":\"{\\\"finished_tut\\\":true," + variables.Replace("\"", "\\\"") + "}\"}]}");
-
         // A saved run continued on the sector map, its boss sector picked: the boss reveal, then its battle.
         void ToBossBattle() {
             ContinueIn(NavigationManager.SceneEnums.WormholeChoices, save => { save["shards"] = 0; save["preBossShop"] = true; });
