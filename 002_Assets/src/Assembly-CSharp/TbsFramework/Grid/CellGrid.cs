@@ -208,9 +208,10 @@ namespace TbsFramework.Grid
                 var next = Players.FirstOrDefault(p => p.PlayerNumber > CurrentPlayerNumber) ?? Players[0];
                 CurrentPlayerNumber = next.PlayerNumber;
             }
-            // the game's turn bookkeeping: at the human's turn its energy is refilled and a new hand dealt
-            ReferenceManager.instance.gameManager.turnEnded();
             StartPlayerTurn();
+            // the game's turn bookkeeping, once the turn's start is announced (the tutorial's steps look for the turn
+            // counts 1 and 3 at the human's turn start): at the human's turn its energy is refilled and a new hand dealt
+            ReferenceManager.instance.gameManager.turnEnded();
         }
 
         /// <summary>
