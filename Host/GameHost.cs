@@ -40,7 +40,15 @@ namespace Host {
         public void Wait(float seconds) { for (float t = 0; t < seconds - 1e-4f && !Engine.QuitRequested; t += FrameTime) Step(); }
         public void Settle() => Wait(SettleSeconds);
 
-        public static GameObject Find(string path) => GameObject.Find(path);
+        // The active object at a path. A card's copies share its name (in the deck, the hand, the discard pile): the path
+        // names the one in the hand, as the pointer does.
+        public static GameObject Find(string path) {
+            var first = GameObject.Find(path);
+            var card = first == null ? null : first.GetComponent<Card>();
+            var hand = card == null ? null : UnityEngine.Object.FindObjectOfType<CardManager>()?.cardsInHand;
+            if (hand == null || hand.Contains(card)) return first;
+            return hand.FirstOrDefault(c => c.name == card.name && c.transform.parent == card.transform.parent)?.gameObject ?? first;
+        }
 
         // One input line; returns false once the host should stop. Unreadable lines are reported and skipped.
         public bool Execute(string line) {
