@@ -199,6 +199,7 @@ namespace Host {
             gm.animateParkingShips = b.Add<AnimateParkingShips>("Parking");
             gm.animateParkingShips.slots = Enumerable.Range(0, 4).Select(i => b.Go("Parking/Slot" + i).transform).ToList();
             BattleRunEnd(b, gm);
+            BattleTutorial(b);
         }
 
         // A short account of what the active scene shows that the game does not log (the host prints it after a command when it changed).

@@ -22,6 +22,7 @@ namespace Host {
             intro.send = new[] { "showBackground", "showEncounter" };
             intro.after = 3f;
             DialogueUI(b);
+            EncounterTutorial(b);
         }
 
         // The card store: its prices (StoreManager), the research of a card (an upgrade, paid) and the removal of a card.
