@@ -207,6 +207,7 @@ namespace Host {
             BattleRunEnd(b, gm);
             Board(b);
             BattleUnlocks(b);
+            BattleTutorial(b);
         }
 
         // A short account of what the active scene shows that the game does not log (the host prints it after a command when it changed).
