@@ -252,6 +252,16 @@ namespace TbsFramework.Grid
         private void OnCellHighlighted(object sender, EventArgs e)
         {
             var cell = sender as Cell;
+            // the pointed cell, and while a card is targeting the cell it aims at
+            var gm = ReferenceManager.instance.gameManager;
+            if (gm != null)
+            {
+                gm.cellHighlighted = cell;
+                if (isTargeting)
+                {
+                    gm.cellSelected = cell;
+                }
+            }
             if (cellGridState != null)
             {
                 cellGridState.OnCellSelected(cell);
@@ -270,6 +280,11 @@ namespace TbsFramework.Grid
 
         private void OnCellDehighlighted(object sender, EventArgs e)
         {
+            var gm = ReferenceManager.instance.gameManager;
+            if (gm != null && gm.cellHighlighted == sender as Cell)
+            {
+                gm.cellHighlighted = null;
+            }
             if (cellGridState != null)
             {
                 cellGridState.OnCellDeselected(sender as Cell);
