@@ -199,6 +199,7 @@ namespace Host {
             gm.animateParkingShips = b.Add<AnimateParkingShips>("Parking");
             gm.animateParkingShips.slots = Enumerable.Range(0, 4).Select(i => b.Go("Parking/Slot" + i).transform).ToList();
             BattleRunEnd(b, gm);
+            BattleCards(b, gm);
         }
 
         // A short account of what the active scene shows that the game does not log (the host prints it after a command when it changed).
@@ -223,10 +224,10 @@ namespace Host {
                 }
                 string Unit(TbsFramework.Units.Unit u) {
                     var ticks = u.GetComponentsInChildren<BaseStatusEffect>().Select(t => t.GetType().Name + " " + t.stack);
-                    return $"{u.name.Replace("(Clone)", "")} at {u.Cell?.name} armour {u.currentArmor} shield {u.currentShield}" + (u is BaseUnit bu && u.PlayerNumber == 0 ? $" heat {bu.currentHeat}" : "")
+                    return $"{u.name.Replace("(Clone)", "")} at {u.Cell?.name} armour {u.currentArmor} shield {u.currentShield}" + (u is BaseUnit bu && u.PlayerNumber == 0 ? $" heat {bu.currentHeat}{HeatBar(bu)}" : "")
                         + string.Concat(ticks.Select(t => ", " + t));
                 }
-                return $"turn {gm.turnCounter} ({(grid.CurrentPlayerNumber == 0 ? "yours" : "enemies'")}), energy {gm.playerCurrentEnergy}, hand [{string.Join(", ", cm.cardsInHand.Select(c => c.name.Replace("(Clone)", "")))}]"
+                return $"turn {gm.turnCounter} ({(grid.CurrentPlayerNumber == 0 ? "yours" : "enemies'")}), energy {gm.playerCurrentEnergy}, hand [{string.Join(", ", cm.cardsInHand.Select(HandCard))}], deck {cm.deck.Count}"
                     + "; ships: " + string.Join("; ", grid.GetPlayerShipUnits().Select(Unit)) + "; enemies: " + string.Join("; ", grid.GetPlayerEnemyUnits().Select(Unit));
             }
             return null;
