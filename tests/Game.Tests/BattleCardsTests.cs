@@ -1,0 +1,113 @@
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Game.Tests {
+    // The cards' parts of a battle driven through the host: the cards' values, cards that aim at a cell, ritual cards and
+    // cards that make cards, the ships' heat bars. The cards come from a saved run whose deck (and ritual deck) was changed,
+    // continued from the menu into its battle.
+    public class BattleCardsTests : GameTests {
+        public BattleCardsTests() {
+            host.Start();
+        }
+
+        static JArray Cards(string[] names) => new JArray(names.Select(n => new JObject { ["name"] = n, ["upgraded"] = false, ["value"] = 0 }));
+        static string[] Times(int n, string name) => Enumerable.Repeat(name, n).ToArray();
+
+        void BattleWith(string[] deck, params string[] ritual) {
+            ContinueIn(NavigationManager.SceneEnums.Battle, s => { s["cardData"] = Cards(deck); s["ritualCardData"] = Cards(ritual); });
+            Play("wait 2");  // the hand dealt
+        }
+
+        void AimAtCell(string card, string cell) =>
+            Play($"down Hand/{card}(Clone)", $"enter CellGrid/Cells/{cell}", "action playCardAction", $"exit CellGrid/Cells/{cell}");
+
+        static GameManager Gm => Refs.gameManager;
+        static CardManager Cm => Refs.cardManager;
+
+        [Fact]
+        public void ADrawCardDrawsAndAHeatCardCoolsTheShips() {
+            BattleWith(new[] { "reactordraw", "coolantdispersal", "shieldsup", "teleport", "laserfire" });  // the whole deck in the hand
+            PlayCard("ShieldsUp", "sarge");
+            AimAtCell("Teleport", "Hex_2_2");
+            Assert.Equal(2, Unit("sarge").currentHeat);
+            Assert.Equal(1, Unit("lancer").currentHeat);  // the shield card heats each ship
+            PlayCard("ReactorDraw", "lancer");  // played from the selected ship, the sarge, which takes its heat
+            Play("wait 2");
+            Assert.Equal(5 - 3 + 2, Cm.cardsInHand.Count);  // drawn from the discard pile shuffled into the deck
+            Assert.Single(Cm.deck);  // 3 shuffled in, 2 drawn
+            PlayCard("CoolantDispersal", "lancer");
+            Assert.Equal(3 + 1 - 2, Unit("sarge").currentHeat);
+            Assert.Equal(1 - 2, Unit("lancer").currentHeat);
+        }
+
+        [Fact]
+        public void TeleportMovesTheSelectedShipToThePointedEmptyCell() {
+            BattleWith(Times(5, "teleport"));
+            var sarge = Unit("sarge");
+            var from = sarge.Cell;
+            int energy = Gm.playerCurrentEnergy;
+            AimAtCell("Teleport", Unit("lancer").Cell.name);  // a taken cell: refused, the card still aims
+            Assert.Same(from, sarge.Cell);
+            Assert.Equal(energy, Gm.playerCurrentEnergy);
+            Play("enter CellGrid/Cells/Hex_2_2", "action playCardAction", "exit CellGrid/Cells/Hex_2_2");
+            Assert.Equal("Hex_2_2", sarge.Cell.name);
+            Assert.True(sarge.Cell.IsTaken);
+            Assert.False(from.IsTaken);
+            Assert.Equal(energy - 1, Gm.playerCurrentEnergy);
+            Assert.Equal(4, Cm.cardsInHand.Count);
+            Assert.Contains("sarge at Hex_2_2", output.ToString());
+        }
+
+        [Fact]
+        public void ACellCardsAimIsCancelledOrEndsWithTheTurn() {
+            BattleWith(Times(5, "teleport"));
+            var from = Unit("sarge").Cell;
+            Play("down Hand/Teleport(Clone)", "enter CellGrid/Cells/Hex_2_2", "action cancelSelectionAction", "exit CellGrid/Cells/Hex_2_2");
+            Assert.False(Gm.cardCurrentlyTargeting);
+            Play("down Hand/Teleport(Clone)", "enter CellGrid/Cells/Hex_2_2");
+            EndTurn();
+            Assert.Equal(2, Gm.turnCounter);
+            Assert.Equal(5, Cm.cardsInHand.Count);
+            Assert.Same(from, Unit("sarge").Cell);
+        }
+
+        [Fact]
+        public void TheRitualButtonSummonsARitualCardForTwoCardsOfTheHand() {
+            BattleWith(Times(5, "laserfire"), "eldritchblast");
+            Play("click Canvas/RitualSeal/RitualButton", "wait 1");
+            Assert.Equal(2, Cm.cardsInHand.Count(c => c.isMalfunction));
+            Assert.Empty(Cm.ritualDeck);
+            Assert.Contains("EldritchBlast]", output.ToString());
+            PlayCard("EldritchBlast", "lancer");
+            Play("wait 2");
+            Assert.Null(Unit("starfish"));  // 8 damage to each enemy
+            Assert.True(Gm.battleIsOver);
+        }
+
+        [Fact]
+        public void CardsThatMakeCardsPutThemInTheDeckOrTheHand() {
+            BattleWith(new[] { "stockpile", "rekindle", "laserfire", "shieldsup", "teleport" });
+            PlayCard("Stockpile", "lancer");
+            Play("wait 2");
+            Assert.Equal(2, Cm.deck.Count(c => c.getInternalID() == "homingmissile"));
+            PlayCard("Rekindle", "lancer");  // the last card discarded back to the hand
+            Play("wait 2");
+            Assert.Contains(Cm.cardsInHand, c => c.getInternalID() == "stockpile");
+            Assert.Equal(4, Cm.cardsInHand.Count);
+            Assert.False(Gm.cardInteractionsDisabled);
+        }
+
+        [Fact]
+        public void TheHeatBarShowsEachShipsHeat() {
+            ToBattle();
+            MoveSarge();
+            PlayCard("LaserFire", "starfish");
+            Assert.Contains("sarge at Hex_3_2 armour 10 shield 0 heat 1 [#---]", output.ToString());
+            Assert.Equal(4, Unit("sarge").heatProgressBar.GetComponentsInChildren<HeatPointInfo>().Length);
+            EndTurn();  // cooled by 2
+            var status = output.ToString().Split('\n').Last(l => l.StartsWith("host: turn 2 (yours)"));
+            Assert.Matches(@"sarge at Hex_3_2 armour \d+ shield \d+ heat 0 \[----\]", status);
+        }
+    }
+}
