@@ -2555,7 +2555,7 @@ public class GameManager : MonoBehaviour, IDataPersistence
     public void LoadData(GameData data)
     {
         if (data.sectorData.increasedCredit) extraCreditReward = true;
-        switch (sectorData.mapPointType)
+        switch (data.sectorData.mapPointType)
         {
             case WarmholeManager.MapPointType.Boss:
             case WarmholeManager.MapPointType.Rift:
