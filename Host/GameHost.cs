@@ -3,6 +3,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
@@ -40,7 +41,19 @@ namespace Host {
         public void Wait(float seconds) { for (float t = 0; t < seconds - 1e-4f && !Engine.QuitRequested; t += FrameTime) Step(); }
         public void Settle() => Wait(SettleSeconds);
 
-        public static GameObject Find(string path) => GameObject.Find(path);
+        // The active object at the path; a part "name[n]" takes the n-th (from 1) of its parent's active children of that name.
+        public static GameObject Find(string path) {
+            var parts = path.Split('/');
+            int i = Array.FindIndex(parts, p => p.EndsWith("]"));
+            var go = GameObject.Find(i < 1 ? path : string.Join("/", parts.Take(i)));
+            for (; i > 0 && i < parts.Length && go != null; i++) {
+                var m = Regex.Match(parts[i], @"^(.*)\[(\d+)\]$");
+                string name = m.Success ? m.Groups[1].Value : parts[i];
+                go = go.transform.Cast<Transform>().Select(t => t.gameObject).Where(g => g.name == name && g.activeInHierarchy)
+                    .Skip(m.Success ? int.Parse(m.Groups[2].Value) - 1 : 0).FirstOrDefault();
+            }
+            return go;
+        }
 
         // One input line; returns false once the host should stop. Unreadable lines are reported and skipped.
         public bool Execute(string line) {
@@ -68,6 +81,14 @@ namespace Host {
                     var go = Find(arg);
                     if (go == null) { Report(line, "no active object at '" + arg + "'"); return true; }
                     EventSystem.Deliver(go, cmd);
+                    break;
+                }
+                case "drag": {
+                    // the object at FROM dragged onto the one at TO (begin drag, drag, drop there, end drag)
+                    var ends = Enumerable.Range(0, arg.Length).Where(i => arg[i] == ' ').Select(i => (from: Find(arg.Substring(0, i)), to: Find(arg.Substring(i + 1))))
+                        .FirstOrDefault(p => p.from != null && p.to != null);
+                    if (ends.from == null) { Report(line, "drag needs the paths of two active objects"); return true; }
+                    foreach (var (go, kind) in new[] { (ends.from, "begindrag"), (ends.to, "drag"), (ends.to, "drop"), (ends.from, "enddrag") }) EventSystem.Deliver(go, kind);
                     break;
                 }
                 default:
