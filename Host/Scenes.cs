@@ -194,11 +194,12 @@ namespace Host {
             rewards.buttonSkip = b.Button("Canvas/WinUI/Rewards/SkipButton", gm.proceedToNextEncounters).gameObject;
             gm.cardSelectUI = b.Go("Canvas/CardSelect", typeof(CardScreen));
             gm.cardSelectUI.GetComponent<CardScreen>().cardPositions = gm.selectNewCardPos.ToList();
-            gm.cardSelectUI.GetComponent<CardScreen>().diceSlot = b.Go("Canvas/CardSelect/DiceSlot", typeof(DiceSlot));
+            gm.cardSelectUI.GetComponent<CardScreen>().diceSlot = b.Go("Canvas/CardSelect/DiceSlot", typeof(DiceSLotReroll));
             b.Inactive("Canvas/CardSelect");
             gm.animateParkingShips = b.Add<AnimateParkingShips>("Parking");
             gm.animateParkingShips.slots = Enumerable.Range(0, 4).Select(i => b.Go("Parking/Slot" + i).transform).ToList();
             BattleRunEnd(b, gm);
+            BattleRewards(b, gm);
         }
 
         // A short account of what the active scene shows that the game does not log (the host prints it after a command when it changed).
@@ -210,7 +211,8 @@ namespace Host {
                 if (views.Count == 0) return null;
                 return "sectors: " + string.Join("; ", views.Select(v => v.transform.parent.name + " " + v.sectorData.mapPointType
                     + (v.sectorData.factions.Count > 0 ? " " + v.sectorData.factions[0] : "")
-                    + (v.sectorData.preRandomEncounter ? ", random encounter first" : "") + (v.sectorData.postRandomEncounter ? ", random encounter after" : "")));
+                    + (v.sectorData.preRandomEncounter ? ", random encounter first" : "") + (v.sectorData.postRandomEncounter ? ", random encounter after" : "")
+                    + string.Concat(v.container.transform.Cast<Transform>().Select(t => ", " + t.Find("title").GetComponent<TMPro.TextMeshPro>().text))));
             }
             if (scene == "Battle") {
                 var gm = ReferenceManager.instance.gameManager;
@@ -219,7 +221,7 @@ namespace Host {
                 if (gm == null || grid == null || cm == null) return null;
                 if (gm.winUI != null && gm.winUI.activeInHierarchy) {
                     var pm = ReferenceManager.instance.playerManager;
-                    return $"rewards: credits {pm.getCredit()}, deck {cm.initialDeck.Count} cards";
+                    return $"rewards: credits {pm.getCredit()}, deck {cm.initialDeck.Count} cards, dice {ReferenceManager.instance.diceManager.getDiceCount()}";
                 }
                 string Unit(TbsFramework.Units.Unit u) {
                     var ticks = u.GetComponentsInChildren<BaseStatusEffect>().Select(t => t.GetType().Name + " " + t.stack);

@@ -66,9 +66,14 @@ namespace Game.Tests {
             Play($"down Hand/{card}(Clone)", $"enter Units/{target}(Clone)", "action playCardAction", $"exit Units/{target}(Clone)");
         protected void EndTurn() => Play("click Canvas/EndTurnButton", "wait 10");
 
-        // The first battle won: the starfish fired on twice, the rewards screen shown.
+        // The first battle won.
         protected void Win() {
             ToBattle();
+            WinBattle();
+        }
+
+        // The battle won: the starfish fired on twice, the rewards screen shown.
+        protected void WinBattle() {
             MoveSarge();
             PlayCard("LaserFire", "starfish");
             EndTurn();
