@@ -14,6 +14,7 @@ namespace Host {
 
         public static void Register(GameHost h) {
             host = h;
+            StringTables();
             var builders = new Dictionary<NavigationManager.SceneEnums, Action<SceneBuilder>> {
                 [NavigationManager.SceneEnums.StartScreen] = StartScreen,
                 [NavigationManager.SceneEnums.MenuScreen] = MenuScreen,
@@ -54,6 +55,7 @@ namespace Host {
             b.Add<ReferenceManager>("ReferenceManager");
             b.Add<EventSystem>("EventSystem");
             b.Add<KeywordsManager>("Managers/KeywordsManager");
+            CrtEffect(b);
             if (DataPersistenceManager.instance != null) return;
             foreach (var t in new[] { "DataPersistenceManager", "NavigationManager", "RandomManager", "TimeElapsedManager", "SettingsManager",
                                       "MusicManager", "JukeBox", "SoundEffectManager", "AnalyticsManager", "EnemiesSpawnedTracker", "GameInputManager" })
@@ -61,9 +63,12 @@ namespace Host {
             b.Add<SaveSystem>("Save System");
             b.Add<JsonDataSerializer>("Save System");
             b.Add<CustomDiskStorage>("Save System");
+            b.Add<ConsoleCommandsMap>("DataPersistenceManager/Console");
+            Wwise(b);
         }
 
         static void StartScreen(SceneBuilder b) {
+            b.Add<InitLanguage>("InitLanguage");
             b.Button("Canvas/StartButton", () => NavigationManager.instance.loadEncounter(NavigationManager.SceneEnums.MenuScreen, false));
         }
 
@@ -98,6 +103,7 @@ namespace Host {
             cs.menuManager = menu;
             b.AfterWake(menu.initMenu);
             MenuMetaButtons(b, menu);
+            MenuScreens(b, menu, cs);
         }
 
         // The run's managers that each scene of a run holds (they load the run from the save on the scene's load).
@@ -199,6 +205,8 @@ namespace Host {
             gm.animateParkingShips = b.Add<AnimateParkingShips>("Parking");
             gm.animateParkingShips.slots = Enumerable.Range(0, 4).Select(i => b.Go("Parking/Slot" + i).transform).ToList();
             BattleRunEnd(b, gm);
+            Board(b);
+            BattleUnlocks(b);
             BattleRewards(b, gm);
         }
 
@@ -214,6 +222,7 @@ namespace Host {
                     + (v.sectorData.preRandomEncounter ? ", random encounter first" : "") + (v.sectorData.postRandomEncounter ? ", random encounter after" : "")
                     + string.Concat(v.container.transform.Cast<Transform>().Select(t => ", " + t.Find("title").GetComponent<TMPro.TextMeshPro>().text))));
             }
+            if (scene == "RunUnlocks") return RunUnlocksStatus();
             if (scene == "Battle") {
                 var gm = ReferenceManager.instance.gameManager;
                 var grid = ReferenceManager.instance.cellGrid;
@@ -229,7 +238,7 @@ namespace Host {
                         + string.Concat(ticks.Select(t => ", " + t));
                 }
                 return $"turn {gm.turnCounter} ({(grid.CurrentPlayerNumber == 0 ? "yours" : "enemies'")}), energy {gm.playerCurrentEnergy}, hand [{string.Join(", ", cm.cardsInHand.Select(c => c.name.Replace("(Clone)", "")))}]"
-                    + "; ships: " + string.Join("; ", grid.GetPlayerShipUnits().Select(Unit)) + "; enemies: " + string.Join("; ", grid.GetPlayerEnemyUnits().Select(Unit));
+                    + "; ships: " + string.Join("; ", grid.GetPlayerShipUnits().Select(Unit)) + "; enemies: " + string.Join("; ", grid.GetPlayerEnemyUnits().Select(Unit)) + OpenPanel();
             }
             return null;
         }

@@ -40,7 +40,7 @@ namespace Host {
         static void RunUnlocks(SceneBuilder b) {
             RunManagers(b, false);
             var rm = b.Add<RunScorerManager>("Managers/RunScorerManager");
-            b.Add<UnlockScreenEnemieseffectManager>("Managers/UnlockScreenEnemieseffectManager");
+            RunUnlocksEnemies(b, b.Add<UnlockScreenEnemieseffectManager>("Managers/UnlockScreenEnemieseffectManager"));
             var um = b.Add<UnlocksScreenManager>("UnlocksScreen");
             um.rm = rm;
             // the shutter's open and close clips show and hide the current panel
@@ -64,6 +64,7 @@ namespace Host {
         static void Credits(SceneBuilder b) {
             var credits = b.Add<CreditScreenController>("CreditScreenController");
             b.Button("Canvas/SkipButton", credits.skip);
+            CreditsRoll(b);
         }
 
         static void AbyssChilling(SceneBuilder b) {
@@ -103,7 +104,12 @@ namespace Host {
         // The character's next conversation; the Dialogue System's UI is the host's continue button (the next response, or the end).
         static void Dialogue(SceneBuilder b) {
             b.Add<PlayerManager>("Managers/PlayerManager");
+            LoadDialogueDatabase();
             b.Add<DialogueScreenManager>("DialogueScreenManager");
+            DialogueContinue(b);
+        }
+
+        static void DialogueContinue(SceneBuilder b) {
             b.Button("Canvas/DialogueUI/ContinueButton", () => {
                 var state = DialogueManager.currentConversationState;
                 if (state != null && state.hasPCResponses) DialogueManager.ChooseResponse(0);

@@ -61,9 +61,8 @@ namespace Game.Tests {
             BattleIn(s => s.shipReward = true, s => s["characterType"] = (int)PlayerManager.CharacterType.Silo);
             WinBattle();
             Play($"click {Button}[2]", "wait 2");
-            var offer = Refs.siloUpgradesManager.listOfUpgrades[0];
-            Assert.Equal(SiloUpgradesManager.SiloUpgrade.Move, offer.upgradeType);
-            Pick("Canvas/SiloWinUI/Upgrades/siloUpgradePrefab(Clone)/shipContainerSelect");
+            int move = Refs.siloUpgradesManager.listOfUpgrades.FindIndex(u => u.upgradeType == SiloUpgradesManager.SiloUpgrade.Move) + 1;
+            Pick($"Canvas/SiloWinUI/Upgrades/siloUpgradePrefab(Clone)[{move}]/shipContainerSelect");
             Assert.Equal(3 + 1, Ship0.movementRange);
             Assert.Equal(3 + 1, Refs.cellGrid.GetPlayerShipUnits()[0].TotalMovementPoints);
         }
