@@ -72,19 +72,26 @@ namespace TbsFramework.Cells
             return CubeDistance(CubeCoord, hex.CubeCoord);
         }
 
+        // found once and kept, as the framework keeps them (the grid asks first, with its cells): the game's callers that pass
+        // a shorter list (e.g. an area's centre alone) get the cell's neighbours on the grid
+        [NonSerialized] private List<Cell> neighbours;
+
         public override List<Cell> GetNeighbours(List<Cell> cells)
         {
-            var ret = new List<Cell>();
-            Vector3 cube = CubeCoord;
-            foreach (var c in cells)
+            if (neighbours == null)
             {
-                var hex = c as Hexagon;
-                if (hex != null && c != this && CubeDistance(cube, hex.CubeCoord) == 1)
+                neighbours = new List<Cell>();
+                Vector3 cube = CubeCoord;
+                foreach (var c in cells)
                 {
-                    ret.Add(c);
+                    var hex = c as Hexagon;
+                    if (hex != null && c != this && CubeDistance(cube, hex.CubeCoord) == 1)
+                    {
+                        neighbours.Add(c);
+                    }
                 }
             }
-            return ret;
+            return new List<Cell>(neighbours);
         }
 
         public override void CopyFields(Cell newCell)

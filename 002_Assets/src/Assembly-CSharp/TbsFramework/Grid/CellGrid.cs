@@ -111,6 +111,10 @@ namespace TbsFramework.Grid
                     cell.CellDehighlighted += OnCellDehighlighted;
                 }
             }
+            foreach (var cell in Cells)
+            {
+                cell.GetNeighbours(Cells);
+            }
 
             Units = new List<Unit>();
             if (unitRoot != null)
@@ -436,15 +440,15 @@ namespace TbsFramework.Grid
             return Alive().FindAll(u => u.PlayerNumber != number);
         }
 
-        // the human's ships (the payload ship is not one of them)
+        // the human's ships (the payload ship is not one of them, nor are the turrets the human deploys)
         public List<Unit> GetPlayerShipUnits()
         {
-            return Alive().FindAll(u => u.PlayerNumber == 0 && !IsPayload(u));
+            return Alive().FindAll(u => u.PlayerNumber == 0 && u is BaseShip && !IsPayload(u));
         }
 
         public List<Unit> GetPlayerShipUnitsWithPayload()
         {
-            return Alive().FindAll(u => u.PlayerNumber == 0);
+            return Alive().FindAll(u => u.PlayerNumber == 0 && u is BaseShip);
         }
 
         public List<Unit> GetPayloadShip()
@@ -473,9 +477,10 @@ namespace TbsFramework.Grid
             });
         }
 
+        // the human's side: its ships and what it deploys (turrets)
         public List<Unit> GetPlayerFriendlies()
         {
-            return Alive().FindAll(u => u.PlayerNumber == 2);
+            return Alive().FindAll(u => u.PlayerNumber == 0);
         }
 
         public List<Unit> GetEnemyAttackableUnits()
