@@ -53,6 +53,7 @@ namespace Host {
                 var ft = f.FieldType;
                 if (data.KeepNull(target.GetType(), f.Name)) continue;
                 if (ft == typeof(GameObject) && data.Self(target.GetType(), f.Name)) { f.SetValue(target, owner); continue; }
+                if (ft == typeof(List<GameObject>) && data.Self(target.GetType(), f.Name)) { f.SetValue(target, new List<GameObject> { owner }); continue; }
                 var v = f.GetValue(target);
                 if (typeof(Object).IsAssignableFrom(ft)) {
                     if (v is Object o && o) continue;
