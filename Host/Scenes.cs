@@ -240,7 +240,7 @@ namespace Host {
                         + string.Concat(ticks.Select(t => ", " + t));
                 }
                 return $"turn {gm.turnCounter} ({(grid.CurrentPlayerNumber == 0 ? "yours" : "enemies'")}), energy {gm.playerCurrentEnergy}, hand [{string.Join(", ", cm.cardsInHand.Select(HandCard))}], deck {cm.deck.Count}"
-                    + "; ships: " + string.Join("; ", grid.GetPlayerShipUnits().Select(Unit)) + "; enemies: " + string.Join("; ", grid.GetPlayerEnemyUnits().Select(Unit)) + OpenPanel();
+                    + "; ships: " + string.Join("; ", grid.GetPlayerShipUnitsWithPayload().Select(Unit)) + "; enemies: " + string.Join("; ", grid.GetPlayerEnemyUnits().Select(Unit)) + Deployed(grid) + OpenPanel();
             }
             return null;
         }
