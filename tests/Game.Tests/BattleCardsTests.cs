@@ -4,8 +4,9 @@ using Xunit;
 
 namespace Game.Tests {
     // The cards' parts of a battle driven through the host: the cards' values, cards that aim at a cell, ritual cards and
-    // cards that make cards, the ships' heat bars. The cards come from a saved run whose deck (and ritual deck) was changed,
-    // continued from the menu into its battle.
+    // cards that make cards, the ships' heat bars, turrets and mines, cards fired from a ship's muzzle, the payload ship's
+    // RecallAttack. The cards come from a saved run whose deck (and ritual deck, fleet) was changed, continued from the menu
+    // into its battle.
     public class BattleCardsTests : GameTests {
         public BattleCardsTests() {
             host.Start();
@@ -14,8 +15,10 @@ namespace Game.Tests {
         static JArray Cards(string[] names) => new JArray(names.Select(n => new JObject { ["name"] = n, ["upgraded"] = false, ["value"] = 0 }));
         static string[] Times(int n, string name) => Enumerable.Repeat(name, n).ToArray();
 
-        void BattleWith(string[] deck, params string[] ritual) {
-            ContinueIn(NavigationManager.SceneEnums.Battle, s => { s["cardData"] = Cards(deck); s["ritualCardData"] = Cards(ritual); });
+        void BattleWith(string[] deck, params string[] ritual) => BattleWith(deck, ritual, null);
+
+        void BattleWith(string[] deck, string[] ritual, System.Action<JObject> change) {
+            ContinueIn(NavigationManager.SceneEnums.Battle, s => { s["cardData"] = Cards(deck); s["ritualCardData"] = Cards(ritual); change?.Invoke(s); });
             Play("wait 2");  // the hand dealt
         }
 
@@ -96,6 +99,47 @@ namespace Game.Tests {
             Assert.Contains(Cm.cardsInHand, c => c.getInternalID() == "stockpile");
             Assert.Equal(4, Cm.cardsInHand.Count);
             Assert.False(Gm.cardInteractionsDisabled);
+        }
+
+        [Fact]
+        public void TurretsAndAMineAreDeployedOnTheAimedCellsAndTheTurretsActAsTheTurnEnds() {
+            BattleWith(new[] { "attackturret", "defenseturret", "proximitymine", "laserfire", "laserfire" });
+            AimAtCell("AttackTurret", "Hex_2_2");
+            AimAtCell("DefenseTurret", "Hex_1_1");
+            AimAtCell("ProximityMine", "Hex_3_3");
+            Assert.Contains("; turrets: attack_turret at Hex_2_2 (3 turns), defense_turret at Hex_1_1 (3 turns); mines at Hex_3_3", output.ToString());
+            Play("click Canvas/EndTurnButton");
+            Assert.Equal(6 - 2, Unit("starfish").currentArmor);  // the attack turret's missile
+            Assert.All(new[] { "sarge", "lancer", "warden" }, s => Assert.Equal(2, Unit(s).currentShield));  // the defense turret's shields
+            Assert.Contains("turrets: attack_turret at Hex_2_2 (2 turns)", output.ToString());
+        }
+
+        [Fact]
+        public void CardsFiredFromAShipsMuzzleHitTheAreaAroundTheAimedCell() {
+            BattleWith(new[] { "clustermines", "dirtymissile", "rocketthrust", "thermonuclear", "shockblast" });
+            AimAtCell("ClusterMines", "Hex_3_3");  // from the sarge: a mine on the cell and each of its neighbours
+            Assert.Contains("mines at Hex_3_3, Hex_2_3, Hex_2_4, Hex_3_2, Hex_3_4, Hex_4_3, Hex_4_4", output.ToString());
+            AimAtCell("DirtyMissile", "Hex_2_1");  // a radioactive mist on each
+            Play("wait 2");
+            Assert.Equal(7, Refs.cellGrid.GetPoisonMist().Count);
+            AimAtCell("RocketThrust", "Hex_2_1");
+            Assert.Equal(2, Cm.cardsInHand.Count(c => c.getInternalID() == "turretsurge"));
+            Play("click Units/lancer(Clone)");
+            AimAtCell("ThermoNuclear", "Hex_4_3");  // the starfish beside the centre
+            Assert.Equal(6 - 4, Unit("starfish").currentArmor);
+            AimAtCell("ShockBlast", "Hex_4_3");
+            Assert.Null(Unit("starfish"));
+        }
+
+        [Fact]
+        public void RecallAttackTeleportsThePayloadShipThatStrikesTheEnemiesBesideIt() {
+            BattleWith(new[] { "recallattack", "laserfire", "laserfire", "laserfire", "laserfire" }, new string[0],
+                s => { var payload = (JObject)s["shipData"][0].DeepClone(); payload["shipName"] = "payload"; ((JArray)s["shipData"]).Add(payload); });
+            Play("click Units/lancer(Clone)");
+            AimAtCell("RecallAttack", "Hex_4_2");
+            Assert.Equal("Hex_4_2", Unit("payload").Cell.name);
+            Assert.Contains("payload at Hex_4_2", output.ToString());
+            Assert.Equal(6 - 4, Unit("starfish").currentArmor);  // at Hex_5_2, beside it
         }
 
         [Fact]
