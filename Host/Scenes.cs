@@ -167,6 +167,7 @@ namespace Host {
             act.act1 = b.Go("Act/Act1");
             em.intialSpawnCells = cells.Where(x => x.OffsetCoord.x >= GridColumns - 2).ToList();
             em.gameManager = gm;
+            BattleEnemies(b, act, em, gm, cells);
             // objects the code finds by name
             b.Add<TargetingArrow>("TargetingArrow").arrowNodes = Enumerable.Range(0, 4).Select(i => b.Go($"TargetingArrow/Node{i}/Sprite", typeof(SpriteRenderer)).transform.parent).ToList();
             gm.undoButton = b.Go("Canvas/UndoButton", typeof(RectTransform), typeof(Image), typeof(Button)).GetComponent<Button>();

@@ -462,9 +462,10 @@ namespace TbsFramework.Grid
             return Alive().FindAll(u => u.PlayerNumber == 2);
         }
 
+        // what the enemies take aim at: the ships and the friendlies, not the asteroids (player 3)
         public List<Unit> GetEnemyAttackableUnits()
         {
-            return Alive().FindAll(u => u.PlayerNumber != 1 && u.currentArmor > 0 && !u.stealthMode);
+            return Alive().FindAll(u => u.PlayerNumber != 1 && u.PlayerNumber != 3 && u.currentArmor > 0 && !u.stealthMode);
         }
 
         public List<Unit> GetAllAttackableUnits(bool includeStealth = false)

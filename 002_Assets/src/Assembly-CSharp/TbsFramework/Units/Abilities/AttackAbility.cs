@@ -60,10 +60,16 @@ namespace TbsFramework.Units.Abilities
             {
                 return false;
             }
-            return canAttack(other, other.Cell, sourceCell);
+            return reaches(other, other.Cell, sourceCell);
         }
 
         public virtual bool canAttack(Unit other, Cell otherCell, Cell sourceCell)
+        {
+            return reaches(other, otherCell, sourceCell);
+        }
+
+        // (not through the overridable canAttack: the enemies' abilities override each form to call the other)
+        private bool reaches(Unit other, Cell otherCell, Cell sourceCell)
         {
             if (other == null || otherCell == null || sourceCell == null || UnitReference == null)
             {

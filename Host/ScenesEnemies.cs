@@ -1,0 +1,81 @@
+// The battle's parts for its enemies: an encounter manager per act with its arenas, and the boss battle mods' reward panel.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using RNGNeeds;
+using TbsFramework.Cells;
+using UnityEngine;
+
+namespace Host {
+    public static partial class Scenes {
+        // Each act's encounter manager (the act's battles draw their encounters from its lists, the data file's), with
+        // its arenas: the asteroid field, the act 4 boss's own arena and the others that a battle may pick (the civilian
+        // ship comes in on the middle columns).
+        static void BattleEnemies(SceneBuilder b, ActManager act, EncounterManager act1, GameManager gm, List<Cell> cells) {
+            var arenaTypes = PrefabData.GameTypes.Where(t => t.IsSubclassOf(typeof(ArenaBase))).OrderBy(t => t.Name).ToList();
+            for (int n = 1; n <= 4; n++) {
+                var em = n == 1 ? act1 : b.Add<EncounterManager>("Act/Act" + n);
+                if (n > 1) {
+                    b.Inactive("Act/Act" + n);
+                    typeof(ActManager).GetField("act" + n).SetValue(act, b.Go("Act/Act" + n));
+                    em.intialSpawnCells = act1.intialSpawnCells;
+                    em.gameManager = gm;
+                }
+                em.arenasProb = new ProbabilityList<ArenaBase>();
+                foreach (var t in arenaTypes) {
+                    var arena = (ArenaBase)b.Add($"Act/Act{n}/{t.Name}", t.Name);
+                    b.Inactive($"Act/Act{n}/{t.Name}");
+                    if (arena is AsteroidsArena) em.asteroidField = arena;
+                    else if (arena is Act4Arena) em.customArena = arena;
+                    else em.arenasProb.AddItem(arena);
+                    if (arena is CivilianShipArena civilian) civilian.possibleSpwanCells = cells.Where(c => c.OffsetCoord.x > 1 && c.OffsetCoord.x < GridColumns - 2).ToList();
+                }
+                em.useCustomArenaForBoss = n == 4;
+            }
+            BossWinUI(b, gm);
+        }
+
+        // The boss's reward: three boss battle mods to choose one from.
+        static void BossWinUI(SceneBuilder b, GameManager gm) {
+            var screen = b.Add<BossBattleModsScreen>("Canvas/BossWinUI");
+            gm.bossWinUI = b.Inactive("Canvas/BossWinUI");
+            screen.gm = gm;
+            screen.anim = b.Go("Canvas/BossWinUI", typeof(Animator)).GetComponent<Animator>();
+            screen.grid = b.Go("Canvas/BossWinUI/Grid");
+        }
+    }
+
+    // The events of an animator's clips that the code waits for: once a clip's trigger is set, after its length its
+    // events send their messages to the animator's object (e.g. FireAttackAfterAnimation's) and to its unit's; the
+    // trigger is used up, so that setting it again plays the clip again.
+    public class AnimationEvents : MonoBehaviour {
+        [Serializable]
+        public class Clip {
+            public string trigger;
+            public float after = 0.5f;
+            public string[] send = new string[0];
+            public string[] sendUnit = new string[0];
+            [NonSerialized] public float played = -1f;
+        }
+        public List<Clip> clips = new List<Clip>();
+
+        void Update() {
+            var animator = GetComponent<Animator>();
+            if (animator == null) return;
+            foreach (var clip in clips) {
+                if (clip.played < 0f) {
+                    if (!animator.GetBool(clip.trigger)) continue;
+                    animator.ResetTrigger(clip.trigger);
+                    clip.played = 0f;
+                    continue;
+                }
+                clip.played += Time.deltaTime;
+                if (clip.played < clip.after) continue;
+                clip.played = -1f;
+                foreach (var m in clip.send) SendMessage(m, SendMessageOptions.DontRequireReceiver);
+                var unit = GetComponentInParent<TbsFramework.Units.Unit>();
+                if (unit != null) foreach (var m in clip.sendUnit) unit.SendMessage(m, SendMessageOptions.DontRequireReceiver);
+            }
+        }
+    }
+}
