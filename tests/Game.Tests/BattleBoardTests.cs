@@ -12,8 +12,8 @@ namespace Game.Tests {
         [Fact]
         public void OneClickOnAnotherShipSelectsItForTheMove() {
             ToBattle();
-            Play("click Units/lancer(Clone)", "click CellGrid/Cells/Hex_3_2");
-            Assert.Equal("Hex_3_2", Unit("lancer").Cell.name);
+            Play("click Units/lancer(Clone)", "click CellGrid/Cells/Hex_2_2");
+            Assert.Equal("Hex_2_2", Unit("lancer").Cell.name);
             Assert.Same(Unit("lancer"), Refs.shipSelectionManager.currentShip);
         }
 
@@ -43,7 +43,7 @@ namespace Game.Tests {
             MoveSarge();
             PlayCard("LaserFire", "starfish");
             Play("click Canvas/UndoButton");
-            Assert.Equal("Hex_3_2", sarge.Cell.name);
+            Assert.Equal("Hex_2_2", sarge.Cell.name);
         }
 
         [Fact]

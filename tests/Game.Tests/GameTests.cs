@@ -61,7 +61,7 @@ namespace Game.Tests {
         }
 
         protected static BaseUnit Unit(string name) => GameHost.Find("Units/" + name + "(Clone)")?.GetComponent<BaseUnit>();
-        protected void MoveSarge() => Play("click Units/sarge(Clone)", "click CellGrid/Cells/Hex_3_2");
+        protected void MoveSarge() => Play("click Units/sarge(Clone)", "click CellGrid/Cells/Hex_2_2");
         protected void PlayCard(string card, string target) =>
             Play($"down Hand/{card}(Clone)", $"enter Units/{target}(Clone)", "action playCardAction", $"exit Units/{target}(Clone)");
         protected void EndTurn() => Play("click Canvas/EndTurnButton", "wait 10");

@@ -73,7 +73,7 @@ namespace Game.Tests {
             var sarge = Unit("sarge");
             var from = sarge.Cell;
             MoveSarge();
-            Assert.Equal("Hex_3_2", sarge.Cell.name);
+            Assert.Equal("Hex_2_2", sarge.Cell.name);
             Assert.True(sarge.Cell.IsTaken);
             Assert.False(from.IsTaken);
         }

@@ -36,7 +36,7 @@ namespace Game.Tests {
                 save["shipData"][0]["currentArmor"] = 1;
             });
             PickSector(WarmholeManager.MapPointType.Normal);
-            Play("wait 7", "click Units/sarge(Clone)", "click CellGrid/Cells/Hex_3_2", "click Canvas/EndTurnButton", "wait 10");
+            Play("wait 7", "click Units/sarge(Clone)", "click CellGrid/Cells/Hex_2_2", "click Canvas/EndTurnButton", "wait 10");
             Assert.True(Refs.gameManager.defeateScreen.activeSelf);
             Play("click Canvas/DefeatScreen/ReturnButton", "wait 2");
             Assert.Equal("RunUnlocks", Scene);
