@@ -40,7 +40,17 @@ namespace Host {
         public void Wait(float seconds) { for (float t = 0; t < seconds - 1e-4f && !Engine.QuitRequested; t += FrameTime) Step(); }
         public void Settle() => Wait(SettleSeconds);
 
-        public static GameObject Find(string path) => GameObject.Find(path);
+        // "PATH#n": the n-th active object at that path, where the scene holds several of that name (e.g. reward buttons)
+        public static GameObject Find(string path) {
+            int hash = path.LastIndexOf('#');
+            if (hash < 0 || !int.TryParse(path.Substring(hash + 1), out var n)) return GameObject.Find(path);
+            var parts = path.Substring(0, hash).Split('/');
+            bool At(Transform t) {
+                for (int i = parts.Length - 1; i >= 0; i--, t = t.parent) if (t == null || t.name != parts[i]) return false;
+                return true;
+            }
+            return UnityEngine.Object.FindObjectsOfType<Transform>().Where(At).Select(t => t.gameObject).ElementAtOrDefault(n - 1);
+        }
 
         // One input line; returns false once the host should stop. Unreadable lines are reported and skipped.
         public bool Execute(string line) {

@@ -231,7 +231,7 @@ namespace Host {
                 string Unit(TbsFramework.Units.Unit u) {
                     var ticks = u.GetComponentsInChildren<BaseStatusEffect>().Select(t => t.GetType().Name + " " + t.stack);
                     return $"{u.name.Replace("(Clone)", "")} at {u.Cell?.name} armour {u.currentArmor} shield {u.currentShield}" + (u is BaseUnit bu && u.PlayerNumber == 0 ? $" heat {bu.currentHeat}" : "")
-                        + string.Concat(ticks.Select(t => ", " + t));
+                        + (u.GetComponent<EnrageBase>()?.enraged == true ? ", enraged" : "") + string.Concat(ticks.Select(t => ", " + t));
                 }
                 return $"turn {gm.turnCounter} ({(grid.CurrentPlayerNumber == 0 ? "yours" : "enemies'")}), energy {gm.playerCurrentEnergy}, hand [{string.Join(", ", cm.cardsInHand.Select(c => c.name.Replace("(Clone)", "")))}]"
                     + "; ships: " + string.Join("; ", grid.GetPlayerShipUnits().Select(Unit)) + "; enemies: " + string.Join("; ", grid.GetPlayerEnemyUnits().Select(Unit)) + OpenPanel();

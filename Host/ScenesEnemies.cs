@@ -5,6 +5,7 @@ using System.Linq;
 using RNGNeeds;
 using TbsFramework.Cells;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Host {
     public static partial class Scenes {
@@ -42,6 +43,8 @@ namespace Host {
             screen.gm = gm;
             screen.anim = b.Go("Canvas/BossWinUI", typeof(Animator)).GetComponent<Animator>();
             screen.grid = b.Go("Canvas/BossWinUI/Grid");
+            // the reality anchor's button, which a run continued on its rewards screen (e.g. a boss's) disables
+            gm.sacrificeShardButton = b.Go("Canvas/SacrificeShardButton", typeof(Image), typeof(Button), typeof(SacrificeShardButton));
         }
     }
 
