@@ -51,10 +51,11 @@ namespace TbsFramework.Cells
             newCell.MovementCost = MovementCost;
         }
 
+        // a copy: the callers' loops may destroy the units they go through
         public List<Unit> GetCurrentUnits()
         {
             CurrentUnits.RemoveAll(u => u == null);
-            return CurrentUnits;
+            return new List<Unit>(CurrentUnits);
         }
 
         public void AddToCurrentUnits(Unit unit)
