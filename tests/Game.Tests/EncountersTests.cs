@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using Host;
 using Newtonsoft.Json.Linq;
+using TbsFramework.Units.Abilities;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests {
@@ -60,6 +62,8 @@ namespace Game.Tests {
 
             var enraged = Assert.Single(Enemies, u => u.GetComponent<EnrageBase>().enraged);
             Assert.Contains(enraged.unitEffects, e => e.internalName == UnitEffectsManager.Enrage);
+            // it came through its portal tougher than its kind
+            Assert.True(enraged.maxArmor > host.Data.ClassPrefab(enraged.GetComponent<AttackAbility>().GetType()).GetComponent<BaseUnit>().maxArmor);
             Assert.Contains(enraged.UnitName + " at " + enraged.Cell.name + " armour " + enraged.currentArmor + " shield " + enraged.currentShield + ", enraged", output.ToString());
         }
 
@@ -118,6 +122,48 @@ namespace Game.Tests {
             Assert.True(screen.alreadySelected);
             Assert.False(screen.gameObject.activeSelf);
             Assert.Contains(Refs.battleModManager.battleMods, m => m.getInternalID() == chosen.getInternalID());
+        }
+    }
+
+    // The rules under the battles' enemies: an ability's two forms of canAttack, the enemies' targets.
+    public class EncounterRulesTests : GameTests {
+        // the enemies' info panels ask the navigation which scene this is (not a battle scene: they stay closed)
+        public EncounterRulesTests() {
+            new GameObject("NavigationManager").AddComponent<NavigationManager>();
+        }
+
+        static void EnemyTurn(GameHost host, EnemyBattle battle) {
+            battle.Grid.EndTurn();
+            host.Wait(4);
+            Assert.Equal(0, battle.Grid.CurrentPlayerNumber);
+        }
+
+        [Fact]
+        public void TheChargeMonsterWhoseTwoFormsOfCanAttackCallEachOtherChargesTheShipInItsLine() {
+            var battle = new EnemyBattle(host, 5, ("ship", 1, 2));
+            var monster = battle.Spawn(host.Data.ClassPrefab(typeof(DashAttackAbility)), 4, 2);
+            var ship = battle.Ship("ship");
+            host.Step();
+            battle.Grid.StartGame();
+            host.Wait(1.5f);
+            Assert.True(monster.GetComponent<DashAttackAbility>().canAttack(ship, monster.Cell));
+            EnemyTurn(host, battle);
+            Assert.True(ship.currentArmor < 10);
+            Assert.Equal(1, monster.Cell.GetDistance(ship.Cell));
+        }
+
+        [Fact]
+        public void TheEnemiesTakeNoAimAtTheAsteroidsAndGoForTheShips() {
+            var battle = new EnemyBattle(host, 6, ("ship", 0, 2));
+            var starfish = battle.Spawn(host.Data.ClassPrefab(typeof(StarfishAbility)), 5, 2);
+            var asteroid = battle.Spawn(host.Data.NamedPrefab("asteroid"), 4, 2);
+            host.Step();
+            battle.Grid.StartGame();
+            host.Wait(1.5f);
+            Assert.DoesNotContain(asteroid, battle.Grid.GetEnemyAttackableUnits());
+            EnemyTurn(host, battle);
+            Assert.Equal(4, asteroid.currentArmor);
+            Assert.True(starfish.Cell.GetDistance(battle.Ship("ship").Cell) < 5);
         }
     }
 }
