@@ -52,6 +52,11 @@ public class CardRemovalManager : MonoBehaviour
         }
         playerManager.getCredit();
         cardManager.removeCardFromInitialDeck(card.gameObject.GetComponent<Card>());
+        StoreManager storeManager = ReferenceManager.instance.storeManager;
+        if (storeManager != null)
+        {
+            storeManager.serviceUsed();
+        }
         StartCoroutine(cardRemovedTransition());
         
     }

@@ -196,6 +196,7 @@ public class UpgradeConfirm : MonoBehaviour
         {
             int startCredit = playerManager.getCredit();
             playerManager.deductCredit(storeManager.upgradeCost);
+            storeManager.serviceUsed();
 
             if (creditText != null)
             {
