@@ -64,7 +64,7 @@ namespace Host {
                     // as in Unity, an exception in a handler is logged and the game goes on
                     try { InputSystem.Trigger(arg); } catch (Exception e) { Debug.LogException(e); }
                     break;
-                case "click": case "enter": case "exit": case "down": case "up": {
+                case "click": case "enter": case "exit": case "down": case "up": case "begindrag": case "drop": case "enddrag": {
                     var go = Find(arg);
                     if (go == null) { Report(line, "no active object at '" + arg + "'"); return true; }
                     EventSystem.Deliver(go, cmd);

@@ -22,6 +22,7 @@ namespace Host {
             intro.send = new[] { "showBackground", "showEncounter" };
             intro.after = 3f;
             DialogueUI(b);
+            EncounterPanels(b, re);
         }
 
         // The card store: its prices (StoreManager), the research of a card (an upgrade, paid) and the removal of a card.
@@ -115,6 +116,7 @@ namespace Host {
                     if (e["text"] != null) entry.DialogueText = (string)e["text"];
                     if (e["script"] != null) entry.userScript = (string)e["script"];
                     if (e["conditions"] != null) entry.conditionsString = (string)e["conditions"];
+                    if (e["sequence"] != null) entry.Sequence = (string)e["sequence"];
                     foreach (var l in e["links"] ?? new JArray()) entry.outgoingLinks.Add(new Link(conv.id, entry.id, conv.id, (int)l));
                     conv.dialogueEntries.Add(entry);
                 }

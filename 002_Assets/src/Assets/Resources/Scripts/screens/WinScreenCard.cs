@@ -60,15 +60,16 @@ public class WinScreenCard : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
         }
         selected = true;
         Card card = GetComponent<Card>();
-        if (gm != null && card != null)
+        CardManager cardManager = ReferenceManager.instance.cardManager;
+        if (cardManager != null && card != null)
         {
             if (cardScreen.ritualCardMode)
             {
-                gm.cardManager.ritualDeck.Add(card);
+                cardManager.ritualDeck.Add(card);
             }
             else
             {
-                gm.cardManager.addCardToInitalDeck(card);
+                cardManager.addCardToInitalDeck(card);
             }
         }
         OnCardSelected?.Invoke(this, EventArgs.Empty);
