@@ -76,16 +76,16 @@ namespace Game.Tests {
             Play("wait 10");
         }
 
-        // A new run saved on the map; its saved data changed (e.g. the scene it stopped in); then the program started
-        // again and the run continued from the menu.
-        protected void ContinueIn(NavigationManager.SceneEnums scene, Action<JObject> change = null) {
-            ToMap();
+        // A new run saved on the map (or the run saved already); its saved data changed (e.g. the scene it stopped in); then
+        // the program started again (with another data file, if given) and the run continued from the menu.
+        protected void ContinueIn(NavigationManager.SceneEnums scene, Action<JObject> change = null, string dataFile = null) {
+            if (!File.Exists(SavePath)) ToMap();
             var save = Save;
             save["lastScene"] = (int)scene;
             change?.Invoke(save);
             File.WriteAllText(SavePath, save.ToString());
             Engine.Reset();
-            host = new GameHost(output);
+            host = new GameHost(output, dataFile);
             host.Start();
             Play("click Canvas/StartButton", "click Canvas/MenuPanel/ContinueButton", "wait 2");
             Assert.Equal(scene.ToString(), Scene);

@@ -1,0 +1,148 @@
+using System;
+using System.IO;
+using System.Linq;
+using Host;
+using Newtonsoft.Json.Linq;
+using PixelCrushers.DialogueSystem;
+using Xunit;
+
+namespace Game.Tests {
+    // The random encounters of the dialogue data met from a saved run continued into one (the data file's list of encounters
+    // narrowed to the one met, or whole), their responses and the panels they open; the ship store of the second act; the
+    // card store's second service.
+    public class RandomEncountersTests : GameTests {
+        public RandomEncountersTests() {
+            host.Start();
+        }
+
+        static int Credit => Refs.playerManager.getCredit();
+
+        // The saved run continued into a random encounter whose manager draws the given encounter (the only one listed).
+        void Meet(string encounter, Action<JObject> change = null) {
+            var data = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "prefabs.json")));
+            data["lists"]["RandomEncounterManager.encounterProb"]["named"] = new JArray(encounter);
+            var file = Path.Combine(dir, "prefabs.json");
+            File.WriteAllText(file, data.ToString());
+            ContinueIn(NavigationManager.SceneEnums.RandomEncounter, change, file);
+            Play("wait 4");
+        }
+
+        // the chosen response, what is done in the panel it opens, then the encounter's "Jump on."
+        void Choose(int response, params string[] inPanel) {
+            Play("click DialogueUI/Response" + response);
+            Play(inPanel);
+            JumpOn();
+        }
+
+        void JumpOn() => Play("wait 2", "click DialogueUI/Response0", "wait 2");
+
+        // a reward panel's first card taken
+        void TakeFirstCard(string panel) {
+            var card = GameHost.Find("Canvas/" + panel).GetComponentsInChildren<Card>().First().name;
+            Play($"click Canvas/{panel}/{card}");
+        }
+
+        [Fact]
+        public void TheMapsRandomEncounterDrawsFromTheDialogueDatasEncounters() {
+            ContinueIn(NavigationManager.SceneEnums.RandomEncounter, s => s["randomEncountersEncountered"] = new JArray("derelict_freighter"));
+            Play("wait 4");
+            var drawn = DialogueManager.lastConversationStarted;
+            Assert.NotEqual("derelict_freighter", drawn);  // one of the last encounters seen is not drawn again
+            Assert.Equal(drawn, UnityEngine.Object.FindObjectOfType<RandomEncounterManager>().activeEncounter.getEncounterName());
+            Choose(DialogueManager.currentConversationState.pcResponses.Length - 1);
+            Assert.Contains(drawn, Save["randomEncountersEncountered"].Values<string>());
+        }
+
+        [Fact]
+        public void EncountersGiveABattleModAndAJumpToAStore() {
+            Meet("encounter_beacon");
+            Choose(0);
+            Assert.Contains("complimentaryservicebm", Save["battleMods"].Select(m => (string)m["name"]));
+            Meet("encounter_gate");
+            Play("click DialogueUI/Response0", "wait 2");
+            Assert.Contains(Scene, new[] { "CardStore", "ShipStore" });
+            Assert.False(DialogueManager.isConversationActive);
+        }
+
+        [Fact]
+        public void ACreditCostIsOfferedOnlyToWhoCanPayIt() {
+            Meet("encounter_salvage", s => { s["credit"] = 30; s["shipData"][0]["currentArmor"] = 4; });
+            Assert.DoesNotContain(DialogueManager.currentConversationState.pcResponses, r => r.formattedText.text.StartsWith("Pay 40 credits"));
+            Choose(1);  // leave
+            Meet("encounter_salvage", s => { s["credit"] = 40; s["shipData"][0]["currentArmor"] = 4; });
+            Choose(1);
+            Assert.Equal(0, Save.Value<int>("credit"));
+            Assert.Equal(9, Save["shipData"][0].Value<int>("currentArmor"));
+        }
+
+        [Fact]
+        public void TheRewardPanelsPutTheChosenArtifactCardAndRitualCardIntoTheRun() {
+            Meet("encounter_relic");
+            Choose(0, "click Canvas/ArtifactPanel/Ships/shipContainerPrefab(Clone)/artifactPanel/artifactSlotPrefab(Clone)");
+            Assert.Single(Save["shipData"][0]["artifacts"]);
+            Meet("encounter_trader");
+            Play("click DialogueUI/Response0");
+            TakeFirstCard("CardReward");
+            JumpOn();
+            Assert.Equal(6, Save["cardData"].Count());
+            Meet("encounter_shrine");
+            Play("click DialogueUI/Response0");
+            TakeFirstCard("RitualReward");
+            JumpOn();
+            Assert.Single(Save["ritualCardData"]);
+        }
+
+        [Fact]
+        public void TheCardPanelsSellUpgradeAndRemoveACard() {
+            Meet("encounter_trader");
+            int credit = Credit;
+            Choose(2, "enter Canvas/CardSale/Cards/LaserFire(Clone)", "click Canvas/CardSale/Cards/LaserFire(Clone)", "wait 3");
+            Assert.Equal(2, Save["cardData"].Count(c => (string)c["name"] == "laserfire"));
+            Assert.Equal(credit + 50, Save.Value<int>("credit"));
+            Meet("encounter_lab");
+            Choose(0, "enter Canvas/ResearchPanel/Research/Cards/ShieldsUp(Clone)", "click Canvas/ResearchPanel/Research/Cards/ShieldsUp(Clone)",
+                   "click Canvas/ResearchPanel/Confirm/ConfirmButton", "wait 4");
+            Assert.Single(Save["cardData"], c => (string)c["name"] == "shieldsup" && (bool)c["upgraded"]);
+            Meet("encounter_mirror");
+            Choose(1, "wait 2", "enter Canvas/CardSelectPanel/Cards/ShieldsUp(Clone)", "click Canvas/CardSelectPanel/Cards/ShieldsUp(Clone)", "wait 3");
+            Assert.Single(Save["cardData"], c => (string)c["name"] == "shieldsup");
+        }
+
+        [Fact]
+        public void ADieSlottedOnTheRollsResponseDecidesIt() {
+            Meet("encounter_gambler", s => s["diceData"] = new JArray(new JObject { ["value"] = 5 }));
+            Play("begindrag Canvas/DicePanel/dicePrefab(Clone)", "drop DialogueUI/Response0/DiceSlot", "enddrag DialogueUI/Response0/DiceSlot");
+            Choose(0);
+            Assert.Empty(Save["diceData"]);  // the die is used up
+            Assert.Contains("coincidencebm", Save["battleMods"].Select(m => (string)m["name"]));  // the boon, not the curse
+        }
+
+        [Fact]
+        public void TheShipStoreOfTheSecondActSellsShipsOfItsTier() {
+            ContinueIn(NavigationManager.SceneEnums.ShipStore, s => { s["credit"] = 300; s["act"] = 2; });
+            var offer = Refs.shipStoreManager.listOfShipsToBuy[0];
+            Assert.Equal(2, offer.shipData.tier);
+            Assert.Equal(10 + 2, (int)offer.shipData.maxArmor);
+            Play("enter Canvas/Buy/Ships/shipContainerPrefab(Clone)/shipContainerSelect", "click Canvas/Buy/Ships/shipContainerPrefab(Clone)/shipContainerSelect",
+                 "enter Canvas/SelectSlot/Ships/shipContainerPrefab(Clone)/shipContainerSelect", "click Canvas/SelectSlot/Ships/shipContainerPrefab(Clone)/shipContainerSelect");
+            Assert.Equal(offer.shipData.internalName, Refs.shipManager.shipData[0].shipName);
+            Assert.Equal(12, Refs.shipManager.shipData[0].maxArmor);
+        }
+
+        [Fact]
+        public void TheCardStoresSecondServiceOfAVisitIsPricedAsSuch() {
+            ContinueIn(NavigationManager.SceneEnums.CardStore, s => {
+                s["credit"] = 200;
+                var mod = (JObject)s["battleMods"][0].DeepClone();
+                mod["name"] = "complimentaryservicebm";
+                ((JArray)s["battleMods"]).Add(mod);
+            });
+            Pick("Canvas/Removal/Cards/ShieldsUp(Clone)");
+            Play("wait 2");
+            Assert.Equal(1, Refs.storeManager.serviceCount);
+            Pick("Canvas/Research/Cards/LaserFire(Clone)");
+            Play("click Canvas/Confirm/ConfirmButton", "wait 4");
+            Assert.Equal(200 - (75 - 25), Credit);
+        }
+    }
+}
