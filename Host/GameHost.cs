@@ -40,7 +40,15 @@ namespace Host {
         public void Wait(float seconds) { for (float t = 0; t < seconds - 1e-4f && !Engine.QuitRequested; t += FrameTime) Step(); }
         public void Settle() => Wait(SettleSeconds);
 
-        public static GameObject Find(string path) => GameObject.Find(path);
+        // The active object at a path. A card's copies share its name (in the deck, the hand, the discard pile): the path
+        // names the one in the hand, as the pointer does.
+        public static GameObject Find(string path) {
+            var first = GameObject.Find(path);
+            var card = first == null ? null : first.GetComponent<Card>();
+            var hand = card == null ? null : UnityEngine.Object.FindObjectOfType<CardManager>()?.cardsInHand;
+            if (hand == null || hand.Contains(card)) return first;
+            return hand.FirstOrDefault(c => c.name == card.name && c.transform.parent == card.transform.parent)?.gameObject ?? first;
+        }
 
         // One input line; returns false once the host should stop. Unreadable lines are reported and skipped.
         public bool Execute(string line) {
@@ -59,14 +67,15 @@ namespace Host {
                     Wait(secs);
                     PrintStatus();
                     return !Engine.QuitRequested;
-                case "action":
-                    if (arg.Length == 0) { Report(line, "action needs a name"); return true; }
+                case "action": case "console":
+                    if (arg.Length == 0) { Report(line, cmd + " needs a name"); return true; }
                     // as in Unity, an exception in a handler is logged and the game goes on
-                    try { InputSystem.Trigger(arg); } catch (Exception e) { Debug.LogException(e); }
+                    try { if (cmd == "action") InputSystem.Trigger(arg); else SmartConsole.CommandRegistry.Execute(arg); } catch (Exception e) { Debug.LogException(e); }
                     break;
                 case "click": case "enter": case "exit": case "down": case "up": case "begindrag": case "drop": case "enddrag": {
                     var go = Find(arg);
                     if (go == null) { Report(line, "no active object at '" + arg + "'"); return true; }
+                    InputSystem.RaiseEvent(Mouse.current);
                     EventSystem.Deliver(go, cmd);
                     break;
                 }

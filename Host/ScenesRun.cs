@@ -22,6 +22,7 @@ namespace Host {
             intro.send = new[] { "showBackground", "showEncounter" };
             intro.after = 3f;
             DialogueUI(b);
+            EncounterTutorial(b);
             EncounterPanels(b, re);
         }
 

@@ -34,6 +34,10 @@ namespace Game.Tests {
 
         protected void Play(params string[] lines) { foreach (var l in lines) Assert.True(host.Execute(l), l); }
 
+        // The Save System's saved variables of a player who has finished the tutorial, with more (e.g. "\"silo_unlocked\":true").
+        protected void SavedVariables(string more) => File.WriteAllText(Path.Combine(dir, "save", "save_1.dat"),
+            "{\"version\":0,\"list\":[{\"key\":\"ds\",\"sceneIndex\":-1,\"data\":\"{\\\"finished_tut\\\":true," + more.Replace("\"", "\\\"") + "}\"}]}");
+
         protected string SavePath => Path.Combine(dir, "0", "data.game");
         protected JObject Save => JObject.Parse(File.ReadAllText(SavePath));
 
@@ -76,17 +80,22 @@ namespace Game.Tests {
             Play("wait 10");
         }
 
-        // A new run saved on the map (or the run saved already); its saved data changed (e.g. the scene it stopped in); then
-        // the program started again (with another data file, if given) and the run continued from the menu.
-        protected void ContinueIn(NavigationManager.SceneEnums scene, Action<JObject> change = null, string dataFile = null) {
-            if (!File.Exists(SavePath)) ToMap();
+        // The program started again on the same data folder (with another data file, if given).
+        protected void Restart(string dataFile = null) {
+            Engine.Reset();
+            host = new GameHost(output, dataFile);
+            host.Start();
+        }
+
+        // A new run saved on the map (or where the given start leaves it); its saved data changed (e.g. the scene it
+        // stopped in); then the program started again (with another data file, if given) and the run continued from the menu.
+        protected void ContinueIn(NavigationManager.SceneEnums scene, Action<JObject> change = null, Action start = null, string dataFile = null) {
+            (start ?? ToMap)();
             var save = Save;
             save["lastScene"] = (int)scene;
             change?.Invoke(save);
             File.WriteAllText(SavePath, save.ToString());
-            Engine.Reset();
-            host = new GameHost(output, dataFile);
-            host.Start();
+            Restart(dataFile);
             Play("click Canvas/StartButton", "click Canvas/MenuPanel/ContinueButton", "wait 2");
             Assert.Equal(scene.ToString(), Scene);
         }

@@ -17,13 +17,14 @@ namespace Game.Tests {
 
         static int Credit => Refs.playerManager.getCredit();
 
-        // The saved run continued into a random encounter whose manager draws the given encounter (the only one listed).
+        // The saved run (a new one on the map, or the test's run so far) continued into a random encounter whose manager draws
+        // the given encounter (the only one listed).
         void Meet(string encounter, Action<JObject> change = null) {
             var data = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "prefabs.json")));
             data["lists"]["RandomEncounterManager.encounterProb"]["named"] = new JArray(encounter);
             var file = Path.Combine(dir, "prefabs.json");
             File.WriteAllText(file, data.ToString());
-            ContinueIn(NavigationManager.SceneEnums.RandomEncounter, change, file);
+            ContinueIn(NavigationManager.SceneEnums.RandomEncounter, change, File.Exists(SavePath) ? () => { } : null, file);
             Play("wait 4");
         }
 
