@@ -16,11 +16,8 @@ namespace Host {
                 return choice;
             }).ToList();
 
-            var artifact = b.Add<ArtifactScreen>("Canvas/ArtifactPanel");
-            artifact.reMode = true;
-            artifact.scrollViewShowShips = ShipsView(b, "Canvas/ArtifactPanel");
-            artifact.artifactReward = b.Go("Canvas/ArtifactPanel/ArtifactReward", typeof(KeywordsUIManager));
-            re.artifactPanel = b.Inactive("Canvas/ArtifactPanel");
+            re.artifactPanel = ArtifactPanel(b, "Canvas/ArtifactPanel");
+            re.artifactPanel.GetComponent<ArtifactScreen>().reMode = true;
             re.cardRewardPanel = CardRewardPanel(b, "Canvas/CardReward", false);
             re.ritualRewardPanel = CardRewardPanel(b, "Canvas/RitualReward", true);
             re.cardStorePanel = CardRemovalPanel(b, "Canvas/CardSale");
@@ -46,13 +43,12 @@ namespace Host {
             re.cardSelectPanel = b.Inactive("Canvas/CardSelectPanel");
         }
 
-        // A reward of cards to choose one from (CardScreen), with its die slot for a reroll.
+        // A reward of cards to choose one from (CardScreen; no die slot for a reroll, which is the battle's).
         static GameObject CardRewardPanel(SceneBuilder b, string path, bool ritual) {
             var screen = b.Add<CardScreen>(path);
             screen.ritualCardMode = ritual;
             screen.reMode = true;
             screen.cardPositions = Enumerable.Range(0, 3).Select(i => b.Go(path + "/Pos" + i).transform).ToList();
-            screen.diceSlot = b.Go(path + "/DiceSlot", typeof(DiceSlot));
             return b.Inactive(path);
         }
 

@@ -79,7 +79,8 @@ namespace Game.Tests {
         [Fact]
         public void TheRewardPanelsPutTheChosenArtifactCardAndRitualCardIntoTheRun() {
             Meet("encounter_relic");
-            Choose(0, "click Canvas/ArtifactPanel/Ships/shipContainerPrefab(Clone)/artifactPanel/artifactSlotPrefab(Clone)");
+            const string slot = "Canvas/ArtifactPanel/Fleet/Ships/shipContainerPrefab(Clone)/artifactPanel/artifactSlotPrefab(Clone)";
+            Choose(0, "down " + slot, "up " + slot);  // held while its fill fills
             Assert.Single(Save["shipData"][0]["artifacts"]);
             Meet("encounter_trader");
             Play("click DialogueUI/Response0");
@@ -112,7 +113,7 @@ namespace Game.Tests {
         [Fact]
         public void ADieSlottedOnTheRollsResponseDecidesIt() {
             Meet("encounter_gambler", s => s["diceData"] = new JArray(new JObject { ["value"] = 5 }));
-            Play("begindrag Canvas/DicePanel/dicePrefab(Clone)", "drop DialogueUI/Response0/DiceSlot", "enddrag DialogueUI/Response0/DiceSlot");
+            Play("drag Canvas/DicePanel/dicePrefab(Clone) DialogueUI/Response0/DiceSlot");
             Choose(0);
             Assert.Empty(Save["diceData"]);  // the die is used up
             Assert.Contains("coincidencebm", Save["battleMods"].Select(m => (string)m["name"]));  // the boon, not the curse
