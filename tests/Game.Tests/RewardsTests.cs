@@ -57,6 +57,19 @@ namespace Game.Tests {
         }
 
         [Fact]
+        public void AfterTheTutorialTheFirstShipAndArtifactRewardsAreTheTutorialsOwn() {
+            BattleIn(s => { s.shipReward = true; s.artifactGuaranteed = true; },
+                     s => SavedVariables("\"first_ship_reward\":true,\"first_artifact_reward\":true"));
+            WinBattle();
+            Play($"click {Button}[3]", "wait 2");
+            Assert.Equal("anticorruptionshield", Refs.gameManager.artifactWinUI.GetComponent<ArtifactScreen>().artifactDetails.internalName);
+            const string slot = "Canvas/ArtifactWinUI/Fleet/Ships/shipContainerPrefab(Clone)[1]/artifactPanel/artifactSlotPrefab(Clone)";
+            Play("down " + slot, "up " + slot, "wait 2");
+            Play($"click {Button}[2]", "wait 2");
+            Assert.Equal("payload", Refs.gameManager.shipWinUI.GetComponent<ShiprewardScreen>().rewardedShip.internalName);
+        }
+
+        [Fact]
         public void TheSilosShipRewardUpgradesItsShip() {
             BattleIn(s => s.shipReward = true, s => s["characterType"] = (int)PlayerManager.CharacterType.Silo);
             WinBattle();

@@ -78,9 +78,9 @@ namespace Game.Tests {
                      "click Canvas/WinUI/Rewards/SkipButton", "wait 4");
             });
             Play("click Canvas/RewardsDefeat/NextButton", "wait 4");
-            Assert.Contains("host: run unlocks: score 75, level 01, unlocked [TemporalDraw (Card), endurance (Ship), BoosterEngine (Artifact), GatlingGun (Card)]", output.ToString());
+            Assert.Contains("host: run unlocks: score 75, level 01, unlocked [TemporalDraw (Card), BoosterEngine (Artifact), GatlingGun (Card)]", output.ToString());
             Assert.NotNull(GameHost.Find("Canvas/UnlockPanel/cardAnchor/TemporalDraw(Clone)"));
-            Play("click Canvas/UnlockPanel/NextButton", "wait 1", "click Canvas/UnlockPanel/NextButton", "wait 1", "click Canvas/UnlockPanel/NextButton", "wait 2");
+            Play("click Canvas/UnlockPanel/NextButton", "wait 1", "click Canvas/UnlockPanel/NextButton", "wait 2");
             Assert.NotNull(GameHost.Find("Canvas/UnlockPanel/cardAnchor/GatlingGun(Clone)"));
             Play("click Canvas/UnlockPanel/NextButton", "wait 2", "click Canvas/ReturnToMenu/NextButton", "wait 2");
             Assert.Equal(1, DialogueLua.GetVariable("account_level").asInt);
