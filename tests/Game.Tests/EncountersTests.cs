@@ -110,7 +110,7 @@ namespace Game.Tests {
         public void AfterABossBattleABossBattleModIsChosen() {
             // the run was left on the rewards screen of its boss battle
             ContinueIn(NavigationManager.SceneEnums.Battle, save => { save["goToRewards"] = true; save["sectorData"] = new JObject { ["mapPointType"] = (int)WarmholeManager.MapPointType.Boss }; });
-            Play("wait 3", "click Canvas/WinUI/Rewards/Buttons/rewardScreenButtonCenteredPrefab(Clone)#2", "wait 1");
+            Play("wait 3", "click Canvas/WinUI/Rewards/Buttons/rewardScreenButtonCenteredPrefab(Clone)[2]", "wait 1");
 
             var screen = Refs.gameManager.bossWinUI.GetComponent<BossBattleModsScreen>();
             Assert.True(screen.gameObject.activeSelf);

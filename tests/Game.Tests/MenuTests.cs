@@ -20,10 +20,6 @@ namespace Game.Tests {
         static T Find<T>(string path) where T : Component => GameHost.Find(path)?.GetComponent<T>();
         static bool Shown(string path) => GameHost.Find(path) != null;
 
-        // The Save System's saved variables of a player who has finished the tutorial, with more (e.g. "\"silo_unlocked\":true").
-        void SavedVariables(string more) => File.WriteAllText(Path.Combine(dir, "save", "save_1.dat"),
-            "{\"version\":0,\"list\":[{\"key\":\"ds\",\"sceneIndex\":-1,\"data\":\"{\\\"finished_tut\\\":true," + more.Replace("\"", "\\\"") + "}\"}]}");
-
         void ToMenu() { host.Start(); Play("click Canvas/StartButton"); }
         void ToSelection() { ToMenu(); Play("click Canvas/MenuPanel/NewGameButton"); }
 

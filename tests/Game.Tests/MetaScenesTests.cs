@@ -55,7 +55,7 @@ namespace Game.Tests {
             Assert.Equal("Battle", Scene);
             Assert.Equal(WarmholeManager.MapPointType.Boss, Refs.gameManager.sectorData.mapPointType);
             Assert.Equal(EncounterManager.EncounterLevel.Boss, Refs.encounterManager.currentEncounterLevel);
-            Assert.NotNull(GameHost.Find("Units/starfish(Clone)"));
+            Assert.NotNull(GameHost.Find("Units/armoredstarfish(Clone)"));
         }
 
         [Fact]

@@ -208,9 +208,10 @@ namespace TbsFramework.Grid
                 var next = Players.FirstOrDefault(p => p.PlayerNumber > CurrentPlayerNumber) ?? Players[0];
                 CurrentPlayerNumber = next.PlayerNumber;
             }
-            // the game's turn bookkeeping: at the human's turn its energy is refilled and a new hand dealt
-            ReferenceManager.instance.gameManager.turnEnded();
             StartPlayerTurn();
+            // the game's turn bookkeeping, once the turn's start is announced (the tutorial's steps look for the turn
+            // counts 1 and 3 at the human's turn start): at the human's turn its energy is refilled and a new hand dealt
+            ReferenceManager.instance.gameManager.turnEnded();
         }
 
         /// <summary>
@@ -252,6 +253,16 @@ namespace TbsFramework.Grid
         private void OnCellHighlighted(object sender, EventArgs e)
         {
             var cell = sender as Cell;
+            // the pointed cell, and while a card is targeting the cell it aims at
+            var gm = ReferenceManager.instance.gameManager;
+            if (gm != null)
+            {
+                gm.cellHighlighted = cell;
+                if (isTargeting)
+                {
+                    gm.cellSelected = cell;
+                }
+            }
             if (cellGridState != null)
             {
                 cellGridState.OnCellSelected(cell);
@@ -270,6 +281,11 @@ namespace TbsFramework.Grid
 
         private void OnCellDehighlighted(object sender, EventArgs e)
         {
+            var gm = ReferenceManager.instance.gameManager;
+            if (gm != null && gm.cellHighlighted == sender as Cell)
+            {
+                gm.cellHighlighted = null;
+            }
             if (cellGridState != null)
             {
                 cellGridState.OnCellDeselected(sender as Cell);
