@@ -173,6 +173,7 @@ namespace Host {
             act.act1 = b.Go("Act/Act1");
             em.intialSpawnCells = cells.Where(x => x.OffsetCoord.x >= GridColumns - 2).ToList();
             em.gameManager = gm;
+            BattleEnemies(b, act, em, gm, cells);
             // objects the code finds by name
             b.Add<TargetingArrow>("TargetingArrow").arrowNodes = Enumerable.Range(0, 4).Select(i => b.Go($"TargetingArrow/Node{i}/Sprite", typeof(SpriteRenderer)).transform.parent).ToList();
             gm.undoButton = b.Go("Canvas/UndoButton", typeof(RectTransform), typeof(Image), typeof(Button)).GetComponent<Button>();
@@ -237,11 +238,12 @@ namespace Host {
                 string Unit(TbsFramework.Units.Unit u) {
                     var ticks = u.GetComponentsInChildren<BaseStatusEffect>().Select(t => t.GetType().Name + " " + t.stack);
                     return $"{u.name.Replace("(Clone)", "")} at {u.Cell?.name} armour {u.currentArmor} shield {u.currentShield}" + (u is BaseUnit bu && u.PlayerNumber == 0 ? $" heat {bu.currentHeat}{HeatBar(bu)}" : "")
-                        + string.Concat(ticks.Select(t => ", " + t));
+                        + (u.GetComponent<EnrageBase>()?.enraged == true ? ", enraged" : "") + string.Concat(ticks.Select(t => ", " + t));
                 }
                 return $"turn {gm.turnCounter} ({(grid.CurrentPlayerNumber == 0 ? "yours" : "enemies'")}), energy {gm.playerCurrentEnergy}, hand [{string.Join(", ", cm.cardsInHand.Select(HandCard))}], deck {cm.deck.Count}"
                     + "; ships: " + string.Join("; ", grid.GetPlayerShipUnitsWithPayload().Select(Unit)) + "; enemies: " + string.Join("; ", grid.GetPlayerEnemyUnits().Select(Unit)) + Deployed(grid) + OpenPanel();
             }
+            if (scene == "RandomEncounter") return EncounterStatus();
             return null;
         }
     }

@@ -147,11 +147,11 @@ namespace Game.Tests {
             ToBattle();
             MoveSarge();
             PlayCard("LaserFire", "starfish");
-            Assert.Contains("sarge at Hex_3_2 armour 10 shield 0 heat 1 [#---]", output.ToString());
+            Assert.Contains("sarge at Hex_2_2 armour 10 shield 0 heat 1 [#---]", output.ToString());
             Assert.Equal(4, Unit("sarge").heatProgressBar.GetComponentsInChildren<HeatPointInfo>().Length);
             EndTurn();  // cooled by 2
             var status = output.ToString().Split('\n').Last(l => l.StartsWith("host: turn 2 (yours)"));
-            Assert.Matches(@"sarge at Hex_3_2 armour \d+ shield \d+ heat 0 \[----\]", status);
+            Assert.Matches(@"sarge at Hex_2_2 armour \d+ shield \d+ heat 0 \[----\]", status);
         }
     }
 }

@@ -65,7 +65,7 @@ namespace Game.Tests {
         }
 
         protected static BaseUnit Unit(string name) => GameHost.Find("Units/" + name + "(Clone)")?.GetComponent<BaseUnit>();
-        protected void MoveSarge() => Play("click Units/sarge(Clone)", "click CellGrid/Cells/Hex_3_2");
+        protected void MoveSarge() => Play("click Units/sarge(Clone)", "click CellGrid/Cells/Hex_2_2");
         protected void PlayCard(string card, string target) =>
             Play($"down Hand/{card}(Clone)", $"enter Units/{target}(Clone)", "action playCardAction", $"exit Units/{target}(Clone)");
         protected void EndTurn() => Play("click Canvas/EndTurnButton", "wait 10");
@@ -85,22 +85,22 @@ namespace Game.Tests {
             Play("wait 10");
         }
 
-        // The program started again on the same data folder.
-        protected void Restart() {
+        // The program started again on the same data folder (with another data file, if given).
+        protected void Restart(string dataFile = null) {
             Engine.Reset();
-            host = new GameHost(output);
+            host = new GameHost(output, dataFile);
             host.Start();
         }
 
         // A new run saved on the map (or where the given start leaves it); its saved data changed (e.g. the scene it
-        // stopped in); then the program started again and the run continued from the menu.
-        protected void ContinueIn(NavigationManager.SceneEnums scene, Action<JObject> change = null, Action start = null) {
+        // stopped in); then the program started again (with another data file, if given) and the run continued from the menu.
+        protected void ContinueIn(NavigationManager.SceneEnums scene, Action<JObject> change = null, Action start = null, string dataFile = null) {
             (start ?? ToMap)();
             var save = Save;
             save["lastScene"] = (int)scene;
             change?.Invoke(save);
             File.WriteAllText(SavePath, save.ToString());
-            Restart();
+            Restart(dataFile);
             Play("click Canvas/StartButton", "click Canvas/MenuPanel/ContinueButton", "wait 2");
             Assert.Equal(scene.ToString(), Scene);
         }
