@@ -95,7 +95,7 @@ namespace Game.Tests {
             });
             Play("wait 2");
             PickSector(WarmholeManager.MapPointType.Normal);
-            Play("wait 7", "click Units/sarge(Clone)", "click CellGrid/Cells/Hex_3_2");
+            Play("wait 7", "click Units/sarge(Clone)", "click CellGrid/Cells/Hex_2_2");
             Play("click Canvas/EndTurnButton", "wait 10");
             Assert.True(DialogueLua.GetVariable("silo_unlocked").asBool);
             Assert.Equal("silo_unlock", DialogueManager.lastConversationEnded);
