@@ -80,6 +80,7 @@ namespace Game.Tests {
             Play("click Canvas/RewardsDefeat/NextButton", "wait 2", "click Canvas/ReturnToMenu/NextButton", "wait 2");
             Assert.True(DialogueManager.isConversationActive);
             Assert.Equal("Lucid/1", DialogueManager.lastConversationStarted);
+            Assert.Equal("Lucid's log, entry 1.", DialogueManager.currentConversationState.subtitle.formattedText.text);
             Play("click Canvas/DialogueUI/ContinueButton");
             Assert.False(DialogueManager.isConversationActive);
             Assert.Equal("MenuScreen", Scene);

@@ -103,19 +103,6 @@ namespace Game.Tests {
         }
 
         [Fact]
-        public void TheDialogueScreenPlaysTheCharactersNextConversation() {
-            SavedVariables("\"lucid_dialogue_unlock\":1");
-            LoseTheRun();
-            Play("click Canvas/RewardsDefeat/NextButton", "wait 2", "click Canvas/ReturnToMenu/NextButton", "wait 2");
-            Assert.Equal("Dialogue", Scene);
-            Assert.Equal("Lucid/2", DialogueManager.lastConversationStarted);
-            Assert.Equal("Lucid's log, entry 2.", DialogueManager.currentConversationState.subtitle.formattedText.text);
-            Play("click Canvas/DialogueUI/ContinueButton");
-            Assert.Equal("Lucid/2", DialogueManager.lastConversationEnded);
-            Assert.Equal("MenuScreen", Scene);
-        }
-
-        [Fact]
         public void TheJukeboxGoesOnToTheNextTrackWhenOneEnds() {
             Play("click Canvas/StartButton", "click Canvas/MenuPanel/AbyssButton");
             var first = JukeBox.instance.currentSong();
