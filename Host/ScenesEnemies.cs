@@ -43,8 +43,6 @@ namespace Host {
             screen.gm = gm;
             screen.anim = b.Go("Canvas/BossWinUI", typeof(Animator)).GetComponent<Animator>();
             screen.grid = b.Go("Canvas/BossWinUI/Grid");
-            // the reality anchor's button, which a run continued on its rewards screen (e.g. a boss's) disables
-            gm.sacrificeShardButton = b.Go("Canvas/SacrificeShardButton", typeof(Image), typeof(Button), typeof(SacrificeShardButton));
         }
     }
 
