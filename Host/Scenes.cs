@@ -201,12 +201,12 @@ namespace Host {
             rewards.buttonSkip = b.Button("Canvas/WinUI/Rewards/SkipButton", gm.proceedToNextEncounters).gameObject;
             gm.cardSelectUI = b.Go("Canvas/CardSelect", typeof(CardScreen));
             gm.cardSelectUI.GetComponent<CardScreen>().cardPositions = gm.selectNewCardPos.ToList();
-            gm.cardSelectUI.GetComponent<CardScreen>().diceSlot = b.Go("Canvas/CardSelect/DiceSlot", typeof(DiceSLotReroll));
             b.Inactive("Canvas/CardSelect");
             gm.animateParkingShips = b.Add<AnimateParkingShips>("Parking");
             gm.animateParkingShips.slots = Enumerable.Range(0, 4).Select(i => b.Go("Parking/Slot" + i).transform).ToList();
             BattleRunEnd(b, gm);
             Board(b);
+            LoadDialogueDatabase();
             BattleUnlocks(b);
             BattleTutorial(b);
             BattleCards(b, gm);

@@ -14,7 +14,6 @@ namespace Host {
         static readonly string[] TutorialShipCells = { "CellGrid/Cells/Hex_1_1", "CellGrid/Cells/Hex_1_3" };
 
         static void BattleTutorial(SceneBuilder b) {
-            LoadDialogueDatabase();
             var c1 = b.Add<CombatTut_1>("Tutorial/CombatTut_1");
             var c2 = b.Add<CombatTut_2>("Tutorial/CombatTut_2");
             var c3 = b.Add<CombatTut_3>("Tutorial/CombatTut_3");

@@ -10,7 +10,6 @@ namespace Host {
         // The characters' unlocks that watch a battle (a ship lost that leaves one, credits, a boss won, the last boss), and
         // the conversations they start.
         static void BattleUnlocks(SceneBuilder b) {
-            LoadDialogueDatabase();
             b.Add<SiloUnlock>("Unlocks/SiloUnlock");
             b.Add<BoundUnlock>("Unlocks/BoundUnlock");
             b.Add<EchoUnlock>("Unlocks/EchoUnlock");
