@@ -132,12 +132,6 @@ namespace Game.Tests {
             new GameObject("NavigationManager").AddComponent<NavigationManager>();
         }
 
-        static void EnemyTurn(GameHost host, EnemyBattle battle) {
-            battle.Grid.EndTurn();
-            host.Wait(4);
-            Assert.Equal(0, battle.Grid.CurrentPlayerNumber);
-        }
-
         [Fact]
         public void TheChargeMonsterWhoseTwoFormsOfCanAttackCallEachOtherChargesTheShipInItsLine() {
             var battle = new EnemyBattle(host, 5, ("ship", 1, 2));
@@ -147,7 +141,7 @@ namespace Game.Tests {
             battle.Grid.StartGame();
             host.Wait(1.5f);
             Assert.True(monster.GetComponent<DashAttackAbility>().canAttack(ship, monster.Cell));
-            EnemyTurn(host, battle);
+            EnemyRulesTests.EnemyTurn(host, battle);
             Assert.True(ship.currentArmor < 10);
             Assert.Equal(1, monster.Cell.GetDistance(ship.Cell));
         }
@@ -161,7 +155,7 @@ namespace Game.Tests {
             battle.Grid.StartGame();
             host.Wait(1.5f);
             Assert.DoesNotContain(asteroid, battle.Grid.GetEnemyAttackableUnits());
-            EnemyTurn(host, battle);
+            EnemyRulesTests.EnemyTurn(host, battle);
             Assert.Equal(4, asteroid.currentArmor);
             Assert.True(starfish.Cell.GetDistance(battle.Ship("ship").Cell) < 5);
         }

@@ -82,7 +82,7 @@ namespace Game.Tests {
         }
 
         // the human ends the turn; the enemies play theirs and hand it back
-        static void EnemyTurn(GameHost host, EnemyBattle battle) {
+        internal static void EnemyTurn(GameHost host, EnemyBattle battle) {
             battle.Grid.EndTurn();
             host.Wait(3);
             Assert.Equal(0, battle.Grid.CurrentPlayerNumber);

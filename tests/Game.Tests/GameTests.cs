@@ -85,6 +85,22 @@ namespace Game.Tests {
             Play("wait 10");
         }
 
+        // The run (with what its start won, if given) saved on the map; continued with its last ship at one armour, brought in
+        // reach of the enemy: the enemy's turn ends the run, the defeat screen's button leads to the run's unlocks.
+        protected void LoseTheRun(Action start = null) {
+            ContinueIn(NavigationManager.SceneEnums.WormholeChoices, save => {
+                save["shipData"] = new JArray(save["shipData"][0]);
+                save["shipData"][0]["currentArmor"] = 1;
+            }, start);
+            Play("wait 2");
+            PickSector(WarmholeManager.MapPointType.Normal);
+            Play("wait 7", "click Units/sarge(Clone)", "click CellGrid/Cells/Hex_3_2");
+            EndTurn();
+            Assert.True(Refs.gameManager.defeateScreen.activeSelf);
+            Play("click Canvas/DefeatScreen/ReturnButton", "wait 2");
+            Assert.Equal("RunUnlocks", Scene);
+        }
+
         // The program started again on the same data folder (with another data file, if given).
         protected void Restart(string dataFile = null) {
             Engine.Reset();

@@ -29,19 +29,6 @@ namespace Game.Tests {
             Play("wait 2");
         }
 
-        // The last ship, with one armour left, brought in reach of the enemy: the enemy's turn ends the run, the defeat screen's button leads on.
-        void LoseTheRun() {
-            ContinueSavedRun(save => {
-                save["shipData"] = new JArray(save["shipData"][0]);
-                save["shipData"][0]["currentArmor"] = 1;
-            });
-            PickSector(WarmholeManager.MapPointType.Normal);
-            Play("wait 7", "click Units/sarge(Clone)", "click CellGrid/Cells/Hex_2_2", "click Canvas/EndTurnButton", "wait 10");
-            Assert.True(Refs.gameManager.defeateScreen.activeSelf);
-            Play("click Canvas/DefeatScreen/ReturnButton", "wait 2");
-            Assert.Equal("RunUnlocks", Scene);
-        }
-
         [Fact]
         public void TheBossRevealShowsTheActsBossThenItsBattle() {
             ContinueSavedRun(save => { save["shards"] = 0; save["preBossShop"] = true; });

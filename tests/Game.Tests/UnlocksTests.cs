@@ -52,20 +52,6 @@ namespace Game.Tests {
             Assert.True(achieved);
         }
 
-        // The run (with what it won so far) saved on the map; continued with its last ship at one armour, brought in reach
-        // of the enemy: the enemy's turn ends the run, the defeat screen's button leads to the run's unlocks.
-        void LoseTheRun(Action start = null) {
-            ContinueIn(NavigationManager.SceneEnums.WormholeChoices, save => {
-                save["shipData"] = new JArray(save["shipData"][0]);
-                save["shipData"][0]["currentArmor"] = 1;
-            }, start);
-            Play("wait 2");
-            PickSector(WarmholeManager.MapPointType.Normal);
-            Play("wait 7", "click Units/sarge(Clone)", "click CellGrid/Cells/Hex_3_2", "click Canvas/EndTurnButton", "wait 10");
-            Play("click Canvas/DefeatScreen/ReturnButton", "wait 2");
-            Assert.Equal("RunUnlocks", Scene);
-        }
-
         [Fact]
         public void AfterARunTheUnlocksScreenShowsTheItemsOfTheLevelsGained() {
             // earlier runs' insight, of the account and of the Cannon Warriors, a little short of their next levels
