@@ -134,6 +134,7 @@ namespace Host {
             RunManagers(b, false);
             var w = b.Add<WarmholeManager>("WarmholeManager");
             w.anchors = Enumerable.Range(0, 3).Select(i => b.Go("Canvas/Sectors/Anchor" + i)).ToList();
+            Hud(b);
         }
 
         // The battle: the hex grid (cells, players, unit root), the battle managers, the act's encounter manager (whose
@@ -211,10 +212,11 @@ namespace Host {
             BattleTutorial(b);
             BattleCards(b, gm);
             BattleRewards(b, gm);
+            BattleHud(b, gm);
         }
 
         // A short account of what the active scene shows that the game does not log (the host prints it after a command when it changed).
-        public static string Status() {
+        static string SceneStatus() {
             var scene = SceneManager.GetActiveScene().name;
             if (scene == "WormholeChoices") {
                 var views = UnityEngine.Object.FindObjectsOfType<SectorParametersView>().Where(v => v.sectorData != null && v.transform.parent != null)

@@ -18,6 +18,7 @@ namespace Host {
 
             re.artifactPanel = ArtifactPanel(b, "Canvas/ArtifactPanel");
             re.artifactPanel.GetComponent<ArtifactScreen>().reMode = true;
+            ArtifactHint(b, "Canvas/ArtifactPanel");
             re.cardRewardPanel = CardRewardPanel(b, "Canvas/CardReward", false);
             re.ritualRewardPanel = CardRewardPanel(b, "Canvas/RitualReward", true);
             re.cardStorePanel = CardRemovalPanel(b, "Canvas/CardSale");
@@ -60,7 +61,8 @@ namespace Host {
             return b.Inactive(path);
         }
 
-        // The run's resources as the encounter's HUD shows them, the open panel's cards (or artifact) and the card shown.
+        // The run's resources as the encounter's HUD shows them, the open panel's cards (or artifact) and the card shown; the
+        // hints pointed at (an artifact's keywords, a response's battle mod, a card's upgrade).
         static string EncounterStatus() {
             var re = UnityEngine.Object.FindObjectOfType<RandomEncounterManager>();
             var pm = ReferenceManager.instance.playerManager;
@@ -74,7 +76,8 @@ namespace Host {
                 + $"ritual cards {cm.ritualDeck.Count}, battle mods [{string.Join(", ", re.battleModManager.battleMods.Select(m => m.getInternalID()))}]; ships: "
                 + string.Join("; ", re.shipManager.shipData.Select(s => $"{s.shipName} armour {s.currentArmor}/{s.maxArmor} shield {s.maxShield}"
                     + string.Concat(s.artifacts.Select(a => ", " + a.artifcatName)))) + cards
-                + (re.anchoredCard != null ? "; shown: " + re.anchoredCard.name.Replace("(Clone)", "") : "");
+                + (re.anchoredCard != null ? "; shown: " + re.anchoredCard.name.Replace("(Clone)", "") : "")
+                + ArtifactHintStatus() + ResponseHintStatus() + (UpgradePreview() is string preview ? "; " + preview : "");
         }
 
         static ScrollViewShowCards CardsView(SceneBuilder b, string path) {

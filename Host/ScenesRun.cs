@@ -98,10 +98,30 @@ namespace Host {
             return v;
         }
 
-        // The Dialogue Manager's UI: the player's responses as buttons DialogueUI/Response0, 1, ...
+        // The Dialogue Manager's UI: the player's responses as buttons DialogueUI/Response0, 1, ..., shown while their
+        // responses are; pointing at one shows its hint (the text of the battle mod that its entry's "hint" names).
         static void DialogueUI(SceneBuilder b) {
-            b.Add<DialogueResponses>("DialogueUI");
-            for (int i = 0; i < 4; i++) b.Add<DialogueResponse>("DialogueUI/Response" + i).index = i;
+            var ui = b.Add<DialogueResponses>("DialogueUI");
+            for (int i = 0; i < 4; i++) {
+                var path = "DialogueUI/Response" + i;
+                b.Add<DialogueResponse>(path).index = i;
+                var hint = b.Add<ResponseHint>(path);
+                hint.responseNum = i;
+                hint.messageBox = b.Inactive(path + "/Hint");
+                hint.hintText = b.Add<TMPro.TextMeshPro>(path + "/Hint");
+                ui.buttons.Add(b.Inactive(path));
+            }
+        }
+
+        // The hint of the response pointed at.
+        static string ResponseHintStatus() => string.Concat(UnityEngine.Object.FindObjectsOfType<ResponseHint>().Where(h => h.messageBox.activeInHierarchy)
+            .Select(h => $"; hint Response{h.responseNum}: {h.hintText.text}"));
+
+        // The upgraded card shown while a card's upgrade preview is pointed at (CardUpgradePreview): its name, energy, heat and text.
+        static string UpgradePreview() {
+            var preview = UnityEngine.Object.FindObjectsOfType<CardUpgradePreview>().FirstOrDefault(p => p.displayOn && p.projectedCard != null);
+            var card = preview == null ? null : preview.projectedCard.GetComponent<Card>();
+            return card == null ? null : $"upgrade preview: {card.cardName.text}, energy {card.energyText.text}, heat {card.heatText.text}: {card.cardText.text}";
         }
 
         // The Dialogue Manager's database asset: the data file's "dialogue" section (actors, conversations of entries).
@@ -118,6 +138,7 @@ namespace Host {
                     if (e["script"] != null) entry.userScript = (string)e["script"];
                     if (e["conditions"] != null) entry.conditionsString = (string)e["conditions"];
                     if (e["sequence"] != null) entry.Sequence = (string)e["sequence"];
+                    Field.SetValue(entry.fields, "hint", (string)e["hint"] ?? "");
                     foreach (var l in e["links"] ?? new JArray()) entry.outgoingLinks.Add(new Link(conv.id, entry.id, conv.id, (int)l));
                     conv.dialogueEntries.Add(entry);
                 }
@@ -141,14 +162,17 @@ namespace Host {
         }
     }
 
-    // The dialogue UI: shows the player's responses when they change (logged, as the screen would show them).
+    // The dialogue UI: shows the player's responses when they change (a button each, logged as the screen would show them).
     public class DialogueResponses : MonoBehaviour {
+        public List<GameObject> buttons = new List<GameObject>();
         ConversationState shown;
 
         void Update() {
             var state = DialogueManager.isConversationActive ? DialogueManager.currentConversationState : null;
             if (state == shown) return;
             shown = state;
+            foreach (var button in buttons) button.SetActive(false);
+            for (int i = 0; i < buttons.Count && state != null && i < state.pcResponses.Length; i++) buttons[i].SetActive(true);
             if (state != null && state.hasPCResponses)
                 Debug.Log("host: responses: " + string.Join("; ", state.pcResponses.Select((r, i) => "Response" + i + " " + r.formattedText.text)));
         }

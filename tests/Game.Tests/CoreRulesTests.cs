@@ -266,5 +266,70 @@ namespace Game.Tests {
             Assert.Equal(7, player.getBaseEnergy());
             Assert.Equal(credit, player.getCredit());
         }
+
+        // The draw and discard piles open by their input actions with the piles' cards as they are, not while the in-game menu shows.
+        [Fact]
+        public void ThePilesOpenByTheirActionsWithTheirCardsButNotUnderTheInGameMenu() {
+            var b = new SceneBuilder(host.Data);
+            b.Add<ReferenceManager>("ReferenceManager");
+            var cards = b.Add<CardManager>("Managers/CardManager");
+            var menu = b.Add<MenuIngameManager>("Managers/MenuIngameManager");
+            var piles = b.Add<DeckViewController>("Managers/DeckViewController");
+            piles.deckView = b.Add<DeckView>("Canvas/DeckView");
+            piles.discardView = b.Add<DiscardView>("Canvas/DiscardView");
+            b.Inactive("Canvas/DeckView");
+            b.Inactive("Canvas/DiscardView");
+            b.Finish();
+            host.Step();
+            var prefabs = host.Data.ListFor("CardManager.cardPrefabs").Select(p => p.GetComponent<Card>()).ToList();
+            cards.deck.AddRange(prefabs.Take(2));
+            cards.discardPile.Add(prefabs[2]);
+
+            menu.isShowing = true;
+            UnityEngine.InputSystem.InputSystem.Trigger("deckViewAction");
+            Assert.False(piles.deckView.gameObject.activeSelf);
+            menu.isShowing = false;
+            UnityEngine.InputSystem.InputSystem.Trigger("deckViewAction");
+            UnityEngine.InputSystem.InputSystem.Trigger("discardViewAction");
+            Assert.Equal(prefabs.Take(2), piles.deckView.shownCards);
+            Assert.Equal(new[] { prefabs[2] }, piles.discardView.shownCards);
+            cards.deck.Clear();
+            UnityEngine.InputSystem.InputSystem.Trigger("deckViewAction");  // already shown: as it was opened
+            Assert.Equal(2, piles.deckView.shownCards.Count);
+        }
+
+        // The overview's depth badge: none without difficulty mods, the easy one in easy mode, else the depth one, where only
+        // the run's depth mods get their tooltip (as the top bar's depth text: easy mode's name, or the number of depth mods;
+        // without the host's string tables, their keys).
+        [Theory]
+        [InlineData("", false, false, "")]
+        [InlineData("easy_mode", true, false, "easy_difficulty_mod")]
+        [InlineData("enrageddifficultymodifier", false, true, "depth: 1")]
+        public void TheDepthBadgeShowsEasyModeOrTheRunsDepthMods(string depths, bool easy, bool depth, string hudText) {
+            var b = new SceneBuilder(host.Data);
+            b.Add<ReferenceManager>("ReferenceManager");
+            b.Add<PlayerManager>("Managers/PlayerManager");
+            b.Add<CardManager>("Managers/CardManager");
+            b.Add<DiceManager>("Managers/DiceManager");
+            var hud = b.Add<HudController>("Canvas/Hud");
+            var badge = b.Add<OverviewDepthController>("Canvas/Overview/Depth");
+            badge.easy = b.Inactive("Canvas/Overview/Depth/Easy");
+            badge.depth = b.Inactive("Canvas/Overview/Depth/Depth");
+            var icons = new[] { "enrageddifficultymodifier", "repairdifficultymodifier" }.Select(n => {
+                var icon = b.Add<OverviewDepthIcon>("Canvas/Overview/Depth/Depth/" + n);
+                icon.depthName = n;
+                b.Add<QuestionMark>("Canvas/Overview/Depth/Depth/" + n).enabled = false;
+                return icon;
+            }).ToList();
+            b.Inactive("Canvas/Overview");
+            b.Finish();
+            Refs.playerManager.depthsCurrentlyOn = depths.Split(',', StringSplitOptions.RemoveEmptyEntries).ToList();
+            host.Step();
+            badge.transform.parent.gameObject.SetActive(true);
+            Assert.Equal(easy, badge.easy.activeSelf);
+            Assert.Equal(depth, badge.depth.activeSelf);
+            Assert.Equal(new[] { depth, false }, icons.Select(i => i.GetComponent<QuestionMark>().enabled));
+            Assert.Equal(hudText, hud.depthText.text);
+        }
     }
 }

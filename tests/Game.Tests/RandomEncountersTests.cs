@@ -57,6 +57,8 @@ namespace Game.Tests {
         [Fact]
         public void EncountersGiveABattleModAndAJumpToAStore() {
             Meet("encounter_beacon");
+            Play("enter DialogueUI/Response0");
+            Assert.Contains("; hint Response0: The card store's first removal or upgrade is free", output.ToString());
             Choose(0);
             Assert.Contains("complimentaryservicebm", Save["battleMods"].Select(m => (string)m["name"]));
             Meet("encounter_gate");
@@ -80,7 +82,8 @@ namespace Game.Tests {
         public void TheRewardPanelsPutTheChosenArtifactCardAndRitualCardIntoTheRun() {
             Meet("encounter_relic");
             const string slot = "Canvas/ArtifactPanel/Fleet/Ships/shipContainerPrefab(Clone)/artifactPanel/artifactSlotPrefab(Clone)";
-            Choose(0, "down " + slot, "up " + slot);  // held while its fill fills
+            Choose(0, "enter Canvas/ArtifactPanel/Artifact/Slot", "down " + slot, "up " + slot);  // held while its fill fills
+            Assert.Contains("; artifact radiantshield: Heat (", output.ToString());  // pointing at the artifact shows its keywords
             Assert.Single(Save["shipData"][0]["artifacts"]);
             Meet("encounter_trader");
             Play("click DialogueUI/Response0");
@@ -102,8 +105,10 @@ namespace Game.Tests {
             Assert.Equal(2, Save["cardData"].Count(c => (string)c["name"] == "laserfire"));
             Assert.Equal(credit + 50, Save.Value<int>("credit"));
             Meet("encounter_lab");
-            Choose(0, "enter Canvas/ResearchPanel/Research/Cards/ShieldsUp(Clone)", "click Canvas/ResearchPanel/Research/Cards/ShieldsUp(Clone)",
+            Choose(0, "enter Canvas/ResearchPanel/Research/Cards/ShieldsUp(Clone)/cardUpgradePreview", "enter Canvas/ResearchPanel/Research/Cards/ShieldsUp(Clone)", "click Canvas/ResearchPanel/Research/Cards/ShieldsUp(Clone)",
                    "click Canvas/ResearchPanel/Confirm/ConfirmButton", "wait 4");
+            Assert.Contains("; upgrade preview: <upgraded>Shields Up+</upgraded>, energy 1, heat 1: Each of your ships gains <b><color=#76C1D6>3</color></b> Shield "
+                + "and <pulseyellow><style=times>4</style></pulseyellow> shield regeneration.", output.ToString());
             Assert.Single(Save["cardData"], c => (string)c["name"] == "shieldsup" && (bool)c["upgraded"]);
             Meet("encounter_mirror");
             Choose(1, "wait 2", "enter Canvas/CardSelectPanel/Cards/ShieldsUp(Clone)", "click Canvas/CardSelectPanel/Cards/ShieldsUp(Clone)", "wait 3");

@@ -217,7 +217,7 @@ namespace UnityEngine.EventSystems {
             var es = current;
             kind = (kind ?? "").ToLowerInvariant().Replace(" ", "").Replace("pointer", "");
             if (kind == "exit") return Exit(target, NewPointer(es, target, position, button));
-            if (target == null || !target.activeInHierarchy) return false;
+            if (target == null || !target.activeInHierarchy || !Raycastable(target)) return false;
             var e = NewPointer(es, target, position, button);
             switch (kind) {
                 case "click":
@@ -273,6 +273,12 @@ namespace UnityEngine.EventSystems {
                 case "cancel": return ExecuteEvents.ExecuteHierarchy(target, e, ExecuteEvents.cancelHandler) != null;
                 default: throw new ArgumentException("EventSystem.Deliver: unknown event kind '" + kind + "'");
             }
+        }
+
+        // A raycaster hits an object through its enabled colliders: one whose 2D colliders are all disabled is not under the pointer.
+        private static bool Raycastable(GameObject go) {
+            var colliders = go.GetComponents<Collider2D>();
+            return colliders.Length == 0 || Array.Exists(colliders, c => c.enabled);
         }
 
         private static PointerEventData NewPointer(EventSystem es, GameObject target, Vector2 position, PointerEventData.InputButton button) {

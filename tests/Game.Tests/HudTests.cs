@@ -1,0 +1,53 @@
+using System.Linq;
+using Xunit;
+
+namespace Game.Tests {
+    // The run's HUD and panels driven through the host by input lines: the top bar's counters on the map and in battle, the
+    // overview with the run's difficulty mod and the deck's factions, the discard pile, the selected ship's details, an enemy's
+    // range and the ritual button's disclaimer.
+    public class HudTests : GameTests {
+        public HudTests() {
+            host.Start();
+        }
+
+        string Status => output.ToString().Split('\n').Last(l => l.StartsWith("host: "));
+
+        [Fact]
+        public void TheHudCountsTheRunAndItsPanelsShowTheDeckTheShipsAndTheBoard() {
+            Play("click Canvas/StartButton", "click Canvas/MenuPanel/NewGameButton", "down Canvas/CharacterSelect/Lucid",
+                 "click Canvas/CharacterSelect/DifficultyMods/EasyMode", "click Canvas/CharacterSelect/StartRunButton", "wait 12");
+            Assert.Contains("; hud: credits 75, dice 3, deck 5, shards 5 [*****], Act 1, Easy Mode, keys 0", Status);
+            Play("click Canvas/Hud/OverviewButton", "enter Canvas/Overview/DifficultyMods/difficultyModSlotPrefab(Clone)");
+            Assert.Contains("; overview: deck [LaserFire, LaserFire, LaserFire, ShieldsUp, ShieldsUp], ships [sarge 15/15, lancer 15/15, warden 15/15], "
+                + "dice [1, 2, 2], factions [counter_horror], easy, difficulty mods [easy_difficulty_mod]; Easy Mode: Ships may be repaired fully", Status);
+            Pick("Canvas/Sectors/Anchor1/sectorParametersViewPrefab(Clone)/containerSelect");  // the map waits while the overview is open
+            Play("action cancelAction");
+            Assert.DoesNotContain("overview", Status);
+            Assert.Contains("shards 5 [*****]", Status);
+            Pick("Canvas/Sectors/Anchor1/sectorParametersViewPrefab(Clone)/containerSelect");
+            Play("wait 7");
+            Assert.Contains("; hud: credits 75, dice 3, deck 5, shards 4 [****], Act 1, Easy Mode, keys 0; details of sarge: armour 15/15, shield 0/6, moves 3, heat 0/4; "
+                + "ritual button: no ritual cards yet", Status);
+            MoveSarge();
+            Assert.Contains("; details of sarge: armour 15/15, shield 0/6, moves 1, heat 0/4", Status);
+            Play("click Canvas/Hud/OverviewButton");
+            PlayCard("LaserFire", "starfish");  // the cards wait while the overview is open
+            Assert.Contains("energy 5", Status);
+            Play("action cancelAction");
+            PlayCard("LaserFire", "starfish");
+            Play("action discardViewAction");
+            Assert.Contains("; discard pile: [LaserFire]", Status);
+            Play("click Canvas/DiscardView/CloseButton");
+            EndTurn();
+            Play("enter Units/starfish(Clone)");
+            Assert.Contains("; range of starfish: moves to [Hex_4_3, Hex_4_4, Hex_5_2, Hex_5_3], hits [Hex_2_2, ", Status);
+            Assert.Contains("stats: range 2, moves 2, ships in reach [sarge]", Status);
+            Play("exit Units/starfish(Clone)");
+            PlayCard("LaserFire", "starfish");
+            Play("wait 10", "click Canvas/WinUI/Rewards/Buttons/rewardScreenButtonPrefab(Clone)", "wait 1", "wait 1", "wait 1");
+            Assert.Matches(@"; hud: credits \d+, dice 3, deck 5, shards 4 \[\*\*\*\*\], Act 1, Easy Mode, keys 0 \(popups \+52\)", output.ToString());
+            Play("click Canvas/WinUI/Rewards/SkipButton", "wait 4");
+            Assert.Contains("; hud: credits 127, dice 3, deck 5", Status);
+        }
+    }
+}
