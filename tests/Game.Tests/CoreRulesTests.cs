@@ -299,13 +299,12 @@ namespace Game.Tests {
         }
 
         // The overview's depth badge: none without difficulty mods, the easy one in easy mode, else the depth one, where only
-        // the run's depth mods get their tooltip (as the top bar's depth text: easy mode's name, or the number of depth mods;
-        // without the host's string tables, their keys).
+        // the run's depth mods get their tooltip (as the top bar's depth text: easy mode's name, or the number of depth mods).
         [Theory]
-        [InlineData("", false, false, "")]
-        [InlineData("easy_mode", true, false, "easy_difficulty_mod")]
-        [InlineData("enrageddifficultymodifier", false, true, "depth: 1")]
-        public void TheDepthBadgeShowsEasyModeOrTheRunsDepthMods(string depths, bool easy, bool depth, string hudText) {
+        [InlineData("", false, false)]
+        [InlineData("easy_mode", true, false)]
+        [InlineData("enrageddifficultymodifier", false, true)]
+        public void TheDepthBadgeShowsEasyModeOrTheRunsDepthMods(string depths, bool easy, bool depth) {
             var b = new SceneBuilder(host.Data);
             b.Add<ReferenceManager>("ReferenceManager");
             b.Add<PlayerManager>("Managers/PlayerManager");
@@ -329,7 +328,8 @@ namespace Game.Tests {
             Assert.Equal(easy, badge.easy.activeSelf);
             Assert.Equal(depth, badge.depth.activeSelf);
             Assert.Equal(new[] { depth, false }, icons.Select(i => i.GetComponent<QuestionMark>().enabled));
-            Assert.Equal(hudText, hud.depthText.text);
+            Assert.Equal(easy ? LocalHelper.GetLocalizedTextInTable("easy_difficulty_mod", "difficultymod_name_local") : depth ? LocalHelper.GetDepthLocalizedText(1) : "",
+                hud.depthText.text);
         }
     }
 }

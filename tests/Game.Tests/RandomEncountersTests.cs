@@ -105,7 +105,8 @@ namespace Game.Tests {
             Assert.Equal(2, Save["cardData"].Count(c => (string)c["name"] == "laserfire"));
             Assert.Equal(credit + 50, Save.Value<int>("credit"));
             Meet("encounter_lab");
-            Choose(0, "enter Canvas/ResearchPanel/Research/Cards/ShieldsUp(Clone)/cardUpgradePreview", "enter Canvas/ResearchPanel/Research/Cards/ShieldsUp(Clone)", "click Canvas/ResearchPanel/Research/Cards/ShieldsUp(Clone)",
+            Choose(0, "enter Canvas/ResearchPanel/Research/Cards/ShieldsUp(Clone)/cardUpgradePreview", "exit Canvas/ResearchPanel/Research/Cards/ShieldsUp(Clone)/cardUpgradePreview",
+                   "enter Canvas/ResearchPanel/Research/Cards/ShieldsUp(Clone)", "click Canvas/ResearchPanel/Research/Cards/ShieldsUp(Clone)",
                    "click Canvas/ResearchPanel/Confirm/ConfirmButton", "wait 4");
             Assert.Contains("; upgrade preview: <upgraded>Shields Up+</upgraded>, energy 1, heat 1: Each of your ships gains <b><color=#76C1D6>3</color></b> Shield "
                 + "and <pulseyellow><style=times>4</style></pulseyellow> shield regeneration.", output.ToString());
