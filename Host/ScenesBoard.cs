@@ -1,5 +1,5 @@
-// The battle board's parts beside the Battle builder: the undo button's click call, the string tables that the keyword
-// and info panels read, and the text of an open panel for the host's status line.
+// The battle board's parts beside the Battle builder: the undo button's click call, the ships' names on their info panels,
+// the string tables that the keyword and info panels read, and the text of an open panel for the host's status line.
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -7,9 +7,12 @@ using UnityEngine.Localization.Settings;
 
 namespace Host {
     public static partial class Scenes {
-        // The undo button takes back the last move (UndoManager's checkpoint, saved by the move).
+        // The undo button takes back the last move (UndoManager's checkpoint, saved by the move). A ship's info panel holds
+        // its name, as the ship prefab's text did (the game sets only an enemy's name, from the string table).
         static void Board(SceneBuilder b) {
             b.Button("Canvas/UndoButton", b.Add<UndoManager>("Managers/UndoManager").ControllerButtonClicked);
+            foreach (var ship in host.Data.ListFor("ShipManager.shipPrefabs").Select(s => s.GetComponent<BaseUnit>()))
+                ship.unitDescription.GetComponent<KeywordUI>().nameText.text = LocalHelper.GetLocalizedTextInTable(ship.UnitName, "enemy_name_local");
         }
 
         // The string tables of the host data ("strings": table, key, text), as the Localization package holds them.

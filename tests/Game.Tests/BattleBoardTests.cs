@@ -3,7 +3,8 @@ using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Game.Tests {
-    // The battle board through the host: selecting a ship, a slowed enemy, the undo button, keyword and info panels.
+    // The battle board through the host: selecting a ship, a slowed enemy, the undo button, keyword and info panels (their
+    // texts from the data file's string tables).
     public class BattleBoardTests : GameTests {
         public BattleBoardTests() {
             host.Start();
@@ -48,15 +49,29 @@ namespace Game.Tests {
 
         [Fact]
         public void PointingAtACardOrAUnitShowsItsPanelWithText() {
-            ToBattle();
-            Play("enter Hand/LaserFire(Clone)");
-            Assert.Contains("; panel LaserFire: Heat (The ship that plays the card takes on its heat", output.ToString());
-            Play("exit Hand/LaserFire(Clone)", "enter Units/starfish(Clone)");
-            Assert.Contains("; panel starfish: Starfish (Moves toward your ships and fires at one in range.)", output.ToString());
-            Play("exit Units/starfish(Clone)");
+            // the first wave a skelly and a boom ball, the deck with a card that gives the evasion tick
+            var file = DataFile(data => {
+                data["types"]["EncounterManager"]["encounterLevel1Prefabs"] = new JArray("#encounter");
+                data["prefabs"]["wave"]["EnemyWave"]["mustSpawnUnitPrefabs"] = new JArray("@SkellyAttack", "@BoomAttackAbility");
+            });
+            ContinueIn(NavigationManager.SceneEnums.Battle, s => s["cardData"] = new JArray(new[] { "laserfire", "shieldsup", "evasivemaneuvers", "laserfire", "laserfire" }
+                .Select(n => new JObject { ["name"] = n })), dataFile: file);
+            Play("wait 3", "enter Hand/LaserFire(Clone)");
+            Assert.Contains("; panel LaserFire: Heat (The ship that plays the card takes on its heat", Host.Scenes.Status());
+            Assert.DoesNotContain("Shield (", Host.Scenes.Status());
+            Play("exit Hand/LaserFire(Clone)", "enter Hand/ShieldsUp(Clone)");
+            Assert.Contains("Shield (Takes damage before armour.)", Host.Scenes.Status());
+            Play("exit Hand/ShieldsUp(Clone)", "enter Units/skelly(Clone)");
+            Assert.Contains("; panel skelly: Skelly (Fires its cannons at a ship in range; the ship hit takes 1 heat.)", output.ToString());
+            Play("exit Units/skelly(Clone)", "enter Units/boomball(Clone)");
+            Assert.Contains("; panel boomball: Boom Ball (Moves up to your ships and blows itself up", output.ToString());
+            Play("exit Units/boomball(Clone)", "down Hand/EvasiveManeuvers(Clone)", "enter Units/warden(Clone)", "action playCardAction", "exit Units/warden(Clone)",
+                 "enter Units/warden(Clone)");
+            Assert.Contains("; panel warden: Warden (A starter ship with a larger shield (6): plays your cards and takes on their heat.), Evasion 2 (Takes 2 less damage", output.ToString());
+            Play("exit Units/warden(Clone)");
             Assert.DoesNotContain("; panel", Host.Scenes.Status());
             // not while a card aims
-            Play("down Hand/LaserFire(Clone)", "enter Units/starfish(Clone)", "wait 1");
+            Play("down Hand/LaserFire(Clone)", "enter Units/skelly(Clone)", "wait 1");
             Assert.DoesNotContain("; panel", Host.Scenes.Status());
         }
     }

@@ -120,5 +120,14 @@ namespace Game.Tests {
             Play("click Canvas/StartButton", "click Canvas/MenuPanel/ContinueButton", "wait 2");
             Assert.Equal(scene.ToString(), Scene);
         }
+
+        // A data file of the test's own: the host's, changed (e.g. the only random encounter drawn, the first wave's enemies).
+        protected string DataFile(Action<JObject> change) {
+            var data = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "prefabs.json")));
+            change(data);
+            var file = Path.Combine(dir, "prefabs.json");
+            File.WriteAllText(file, data.ToString());
+            return file;
+        }
     }
 }

@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests {
     // The random encounters of the dialogue data met from a saved run continued into one (the data file's list of encounters
     // narrowed to the one met, or whole), their responses and the panels they open; the ship store of the second act; the
-    // card store's second service.
+    // card store's services with the Complimentary Service mod.
     public class RandomEncountersTests : GameTests {
         public RandomEncountersTests() {
             host.Start();
@@ -20,10 +20,7 @@ namespace Game.Tests {
         // The saved run (a new one on the map, or the test's run so far) continued into a random encounter whose manager draws
         // the given encounter (the only one listed).
         void Meet(string encounter, Action<JObject> change = null) {
-            var data = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "prefabs.json")));
-            data["lists"]["RandomEncounterManager.encounterProb"]["named"] = new JArray(encounter);
-            var file = Path.Combine(dir, "prefabs.json");
-            File.WriteAllText(file, data.ToString());
+            var file = DataFile(data => data["lists"]["RandomEncounterManager.encounterProb"]["named"] = new JArray(encounter));
             ContinueIn(NavigationManager.SceneEnums.RandomEncounter, change, File.Exists(SavePath) ? () => { } : null, file);
             Play("wait 4");
         }
@@ -132,19 +129,24 @@ namespace Game.Tests {
         }
 
         [Fact]
-        public void TheCardStoresSecondServiceOfAVisitIsPricedAsSuch() {
+        public void ComplimentaryServiceMakesACardStoresFirstServiceFreeAndTheSecondCheaperForTheStoresItLasts() {
+            int stores = host.Data.ClassPrefab(typeof(ComplimentaryServiceBM)).GetComponent<ComplimentaryServiceBM>().details.numberOfCardStores;
             ContinueIn(NavigationManager.SceneEnums.CardStore, s => {
                 s["credit"] = 200;
-                var mod = (JObject)s["battleMods"][0].DeepClone();
+                var mod = (JObject)s["battleMods"][0].DeepClone();  // saved as the mod's prefab gives it
                 mod["name"] = "complimentaryservicebm";
+                mod["numberOfCardStores"] = stores;
                 ((JArray)s["battleMods"]).Add(mod);
             });
+            Assert.Equal(stores - 1, Refs.battleModManager.battleMods.OfType<ComplimentaryServiceBM>().Single().details.numberOfCardStores);
+            Assert.Equal(0, Refs.storeManager.upgradeCost);
             Pick("Canvas/Removal/Cards/ShieldsUp(Clone)");
             Play("wait 2");
             Assert.Equal(1, Refs.storeManager.serviceCount);
             Pick("Canvas/Research/Cards/LaserFire(Clone)");
             Play("click Canvas/Confirm/ConfirmButton", "wait 4");
             Assert.Equal(200 - (75 - 25), Credit);
+            Assert.DoesNotContain("complimentaryservicebm", Save["battleMods"].Select(m => (string)m["name"]));  // its one store is over
         }
     }
 }

@@ -47,13 +47,20 @@ namespace Game.Tests {
         }
 
         [Fact]
-        public void AShipRewardJoinsTheFleet() {
+        public void AShipRewardJoinsTheFleetAndOnceEveryRewardIsTakenProceedLeadsOn() {
             BattleIn(s => s.shipReward = true);
             WinBattle();
             Play($"click {Button}[2]", "wait 2");
             var offered = Refs.gameManager.shipWinUI.GetComponent<ShiprewardScreen>().rewardedShip.internalName;
             Pick("Canvas/ShipWinUI/shipRewardedAnchor/shipContainerPrefab(Clone)/shipContainerSelect");
             Assert.Equal(new[] { "sarge", "lancer", "warden", offered }, Refs.shipManager.shipData.Select(d => d.shipName));
+            // the credits and the card left: only Skip leaves
+            Play("click Canvas/WinUI/Rewards/Buttons/rewardScreenButtonPrefab(Clone)", $"click {Button}[1]");
+            Assert.Null(GameHost.Find("Canvas/WinUI/Rewards/ProceedButton"));
+            Play("click Canvas/CardSelect/" + Refs.gameManager.cardSelectUI.GetComponent<CardScreen>().cards[0].name);
+            Assert.Null(GameHost.Find("Canvas/WinUI/Rewards/SkipButton"));
+            Play("click Canvas/WinUI/Rewards/ProceedButton", "wait 4");
+            Assert.Equal("WormholeChoices", Scene);
         }
 
         [Fact]
