@@ -211,6 +211,7 @@ namespace Host {
             BattleTutorial(b);
             BattleCards(b, gm);
             BattleRewards(b, gm);
+            BattleIngameMenu(b);
         }
 
         // A short account of what the active scene shows that the game does not log (the host prints it after a command when it changed).
@@ -226,6 +227,7 @@ namespace Host {
                     + string.Concat(v.container.transform.Cast<Transform>().Select(t => ", " + t.Find("title").GetComponent<TMPro.TextMeshPro>().text))));
             }
             if (scene == "RunUnlocks") return RunUnlocksStatus();
+            if (scene == "MenuScreen") return MenuStatus();
             if (scene == "Battle") {
                 var gm = ReferenceManager.instance.gameManager;
                 var grid = ReferenceManager.instance.cellGrid;
@@ -241,7 +243,7 @@ namespace Host {
                         + (u.GetComponent<EnrageBase>()?.enraged == true ? ", enraged" : "") + string.Concat(ticks.Select(t => ", " + t));
                 }
                 return $"turn {gm.turnCounter} ({(grid.CurrentPlayerNumber == 0 ? "yours" : "enemies'")}), energy {gm.playerCurrentEnergy}, hand [{string.Join(", ", cm.cardsInHand.Select(HandCard))}], deck {cm.deck.Count}"
-                    + "; ships: " + string.Join("; ", grid.GetPlayerShipUnitsWithPayload().Select(Unit)) + "; enemies: " + string.Join("; ", grid.GetPlayerEnemyUnits().Select(Unit)) + Deployed(grid) + OpenPanel();
+                    + "; ships: " + string.Join("; ", grid.GetPlayerShipUnitsWithPayload().Select(Unit)) + "; enemies: " + string.Join("; ", grid.GetPlayerEnemyUnits().Select(Unit)) + Deployed(grid) + OpenPanel() + IngameMenuStatus();
             }
             if (scene == "RandomEncounter") return EncounterStatus();
             return null;

@@ -1,8 +1,9 @@
-// The scene builders' steps of the main menu's own screens: abandon, settings, the characters and their echoes, the
-// difficulty mods; and the credits' roll.
+// The scene builders' steps of the main menu's own screens: abandon, settings (and unlock-all), the characters and their
+// echoes, the difficulty mods; the in-game menu; and the credits' roll.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PixelCrushers.DialogueSystem;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Localization.Settings;
@@ -36,7 +37,7 @@ namespace Host {
             panel.analyticsOptIn = b.Inactive("Canvas/AnalyticsOptIn");
             b.Button("Canvas/AnalyticsOptIn/AcceptButton", panel.acceptedAnalytics);
             b.Button("Canvas/AnalyticsOptIn/RejectButton", panel.rejectedAnalytics);
-            Settings(b, menu);
+            MenuSettings(b, menu);
             // each character's button, locked behind its unlock variable (Lucid's has none)
             foreach (PlayerManager.CharacterType type in Enum.GetValues(typeof(PlayerManager.CharacterType))) {
                 var path = "Canvas/CharacterSelect/" + type;
@@ -47,7 +48,8 @@ namespace Host {
                 button.boolUnlock.variableName = type == PlayerManager.CharacterType.Lucid ? "" : type.ToString().ToLower() + "_unlocked";
                 if (!cs.characterButtons.Contains(button)) cs.characterButtons.Add(button);
             }
-            // the echoes: each character's conversations replayed, from the selection
+            // the echoes: each character's conversations replayed, from the selection (the dialogue database holds them)
+            LoadDialogueDatabase();
             var echoes = b.Add<EchoManager>("Canvas/Echoes");
             menu.echoesScreen = b.Inactive("Canvas/Echoes");
             echoes.menuButtons = b.Go("Canvas/CharacterSelect");
@@ -76,13 +78,13 @@ namespace Host {
             }
         }
 
-        // The settings screen: each control calls its SettingsManager setter and the settings runner applies them (the
-        // fonts switch); the exit button closes it and brings the menu back. Every scene has the CRT effect's volume.
-        static void Settings(SceneBuilder b, MenuManager menu) {
+        // The settings screen (the main menu's and the in-game menu's): each control calls its SettingsManager setter and the
+        // settings runner applies them (the fonts switch); the exit button closes it and brings back the given panel. Every scene
+        // has the CRT effect's volume.
+        static GameObject Settings(SceneBuilder b, GameObject enableOnExit) {
             var settings = SettingsManager.instance;
             var canvas = b.Add<SettingsCanvasController>("Canvas/Settings");
-            menu.settings = b.Inactive("Canvas/Settings");
-            canvas.enableOnExit = menu.menuPanel;
+            canvas.enableOnExit = enableOnExit;
             b.Button("Canvas/Settings/ExitButton", canvas.exitSettings);
             b.Add<AnimSpeedController>("Canvas/Settings").animator = b.Add<Animator>("Canvas/Settings");
             var locales = LocalizationSettings.AvailableLocales.Locales;
@@ -96,13 +98,61 @@ namespace Host {
             SettingToggle(b, "ReadableFont", !settings.isPixelFontEnabled(), on => settings.setPixelFont(!on));
             SettingToggle(b, "Crt", settings.isCrtEnabled(), settings.setCrt);
             SettingToggle(b, "FastAnimations", settings.isFastAnimEnabled(), settings.setFastAnim);
+            return b.Inactive("Canvas/Settings");
+        }
+
+        // The main menu's settings, with the unlock-all toggle: switched with a run in progress, its panel asks to abandon the
+        // run (confirm), or switches it back (cancel, the toggle shown as it is again). The menu's title, in the pixel font or
+        // the plain one.
+        static void MenuSettings(SceneBuilder b, MenuManager menu) {
+            var settings = SettingsManager.instance;
+            menu.settings = Settings(b, menu.menuPanel);
             b.Add<UnlockAllToggle>("Canvas/Settings/UnlockAll");
-            SettingToggle(b, "UnlockAll", false, settings.setUnlockAll);
-            // the menu's title, in the pixel font or the plain one
+            var abandon = b.Add<UnlockAllAbandonPanel>("Canvas/Settings/UnlockAllAbandon");
+            abandon.panel = b.Inactive("Canvas/Settings/UnlockAllAbandon/Panel");
+            b.Button("Canvas/Settings/UnlockAllAbandon/Panel/ConfirmButton", abandon.confirmAbandon);
+            b.Button("Canvas/Settings/UnlockAllAbandon/Panel/CancelButton", () => { abandon.cancelAbandon(); settings.updateUnlockAll(); });
+            b.Add<Toggle>("Canvas/Settings/UnlockAll").onValueChanged.AddListener(on => {
+                if (on == DialogueLua.GetVariable("unlock_all").asBool) return;
+                settings.setUnlockAll(on);
+                if (menu.gameInProgress) ReferenceManager.instance.UnlockAllAbandonPanel.GetComponent<UnlockAllAbandonPanel>().panel.SetActive(true);
+            });
             var title = b.Go("Canvas/MenuPanel/Title", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
             title.font = ScriptableObject.CreateInstance<TMP_FontAsset>();
             title.font.fallbackFontAssetTable.Add(ScriptableObject.CreateInstance<TMP_FontAsset>());
             b.Add<FontController>("Canvas/MenuPanel/Title");
+        }
+
+        // The in-game menu (the Esc action): it pauses the game through the scene's PauseManager; Continue, the settings (and
+        // back), the wish list and feedback addresses (the wish list's button is for the demo: the menu hides it), Quit (saved,
+        // to the main menu).
+        static void BattleIngameMenu(SceneBuilder b) {
+            b.Add<PauseManager>("Managers/PauseManager");
+            var ingame = b.Add<MenuIngameManager>("Managers/MenuIngameManager");
+            ingame.menuPanel = b.Inactive("Canvas/IngameMenu");
+            ingame.continueBtn = b.Button("Canvas/IngameMenu/ContinueButton", ingame.deactivate);
+            ingame.firstSelect = ingame.continueBtn.gameObject;
+            b.Button("Canvas/IngameMenu/SettingsButton", ingame.settings);
+            ingame.wishListButton = b.Button("Canvas/IngameMenu/WishListButton", ingame.WishList).gameObject;
+            b.Button("Canvas/IngameMenu/FeedbackButton", ingame.GiveFeedback);
+            b.Button("Canvas/IngameMenu/QuitButton", ingame.quit);
+            ingame.settingsObject = Settings(b, ingame.menuPanel);
+        }
+
+        // What the in-game menu shows over the battle.
+        static string IngameMenuStatus() {
+            var ingame = ReferenceManager.instance.menuIngameManager;
+            if (ingame == null || !(ingame.menuPanel.activeSelf || ingame.settingsObject.activeSelf)) return "";
+            return $"; in-game menu: {(ingame.settingsObject.activeSelf ? "settings" : "Continue, Settings, Feedback, Quit")}, game {(Time.timeScale == 0 ? "paused" : "running")}";
+        }
+
+        // What the main menu's settings show of unlock-all, and its panel when it asks.
+        static string MenuStatus() {
+            var menu = ReferenceManager.instance.menuManager;
+            if (menu == null || !menu.settings.activeSelf) return null;
+            var asks = ReferenceManager.instance.UnlockAllAbandonPanel;
+            return $"settings: unlock all {(menu.settings.transform.Find("UnlockAll").GetComponent<Toggle>().isOn ? "on" : "off")}"
+                + (asks != null && asks.GetComponent<UnlockAllAbandonPanel>().panel.activeSelf ? "; asks: abandon the run in progress? (Confirm, Cancel)" : "");
         }
 
         static void SettingToggle(SceneBuilder b, string name, bool on, Action<bool> set) {

@@ -14,6 +14,7 @@ namespace Game.Tests {
     public class MenuTests : GameTests {
         public override void Dispose() {
             if (DialogueManager.isConversationActive) DialogueManager.StopConversation();
+            DialogueLua.SetVariable("unlock_all", null);
             base.Dispose();
         }
 
@@ -37,6 +38,28 @@ namespace Game.Tests {
             // the new run has its own ships only
             Play("click Canvas/MenuPanel/NewGameButton", "click Canvas/CharacterSelect/StartRunButton");
             Assert.Equal(new[] { "sarge", "lancer", "warden" }, Save["shipData"].Select(s => (string)s["shipName"]));
+        }
+
+        [Fact]
+        public void UnlockAllSwitchedWithARunInProgressAsksCancelKeepsTheRunConfirmAbandonsIt() {
+            // no run in progress: it switches without asking
+            ToMenu();
+            Play("click Canvas/MenuPanel/SettingsButton", "click Canvas/Settings/UnlockAll");
+            Assert.True(DialogueLua.GetVariable("unlock_all").asBool);
+            Assert.False(Shown("Canvas/Settings/UnlockAllAbandon/Panel"));
+            Play("click Canvas/Settings/UnlockAll", "click Canvas/Settings/ExitButton");
+            StartRun();
+            Restart();
+            Play("click Canvas/StartButton", "click Canvas/MenuPanel/SettingsButton", "click Canvas/Settings/UnlockAll");
+            Assert.Contains("host: settings: unlock all on; asks: abandon the run in progress? (Confirm, Cancel)", output.ToString());
+            Play("click Canvas/Settings/UnlockAllAbandon/Panel/CancelButton");
+            Assert.False(DialogueLua.GetVariable("unlock_all").asBool);
+            Assert.False(Find<Toggle>("Canvas/Settings/UnlockAll").isOn);
+            Assert.True((bool)Save["gameInProgress"]);
+            Play("click Canvas/Settings/UnlockAll", "click Canvas/Settings/UnlockAllAbandon/Panel/ConfirmButton", "click Canvas/Settings/ExitButton");
+            Assert.True(DialogueLua.GetVariable("unlock_all").asBool);
+            Assert.False((bool)Save["gameInProgress"]);
+            Assert.True(Shown("Canvas/MenuPanel/NewGameButton"));
         }
 
         [Fact]
@@ -83,16 +106,41 @@ namespace Game.Tests {
         [Fact]
         public void ACharactersUnlockedConversationIsReplayedFromTheSelection() {
             SavedVariables("\"lucid_dialogue_unlock\":1");
+            DialogueManager.masterDatabase = new DialogueDatabase();  // none kept from an earlier test's scenes: the menu loads it
             ToSelection();
             Play("click Canvas/CharacterSelect/EchoesButton");
             Assert.False(Shown("Canvas/CharacterSelect"));
             Assert.False(Find<Button>("Canvas/Echoes/Lucid/Conv2").interactable);
             Play("click Canvas/Echoes/Lucid/Conv1", "click Canvas/Echoes/ExitButton");
             Assert.Equal("Lucid/1", DialogueManager.lastConversationStarted);
+            Assert.Equal("Lucid's log, entry 1.", DialogueManager.currentConversationState.subtitle.formattedText.text);
             Assert.True(Shown("Canvas/Echoes"));
             Play("click Canvas/DialogueUI/ContinueButton", "click Canvas/Echoes/ExitButton");
             Assert.False(DialogueManager.isConversationActive);
             Assert.True(Shown("Canvas/CharacterSelect"));
+        }
+
+        [Fact]
+        public void TheInGameMenuPausesTheBattleOpensItsSettingsResumesAndQuitsToTheMenu() {
+            host.Start();
+            ToBattle();
+            Play("action escMenuAction");
+            Assert.Equal(0, Time.timeScale);
+            Assert.EndsWith("; in-game menu: Continue, Settings, Feedback, Quit, game paused", output.ToString().TrimEnd().Split('\n').Last());
+            // the settings, closed by their button or by the Esc action
+            Play("click Canvas/IngameMenu/SettingsButton");
+            Assert.False(Shown("Canvas/IngameMenu"));
+            Play("click Canvas/Settings/ExitButton", "click Canvas/IngameMenu/SettingsButton", "action escMenuAction");
+            Assert.False(Shown("Canvas/Settings"));
+            Assert.True(Shown("Canvas/IngameMenu"));
+            Play("click Canvas/IngameMenu/ContinueButton");
+            Assert.Equal(1, Time.timeScale);
+            Assert.False(Shown("Canvas/IngameMenu"));
+            Play("action escMenuAction", "action escMenuAction");
+            Assert.False(Shown("Canvas/IngameMenu"));
+            Play("action escMenuAction", "click Canvas/IngameMenu/QuitButton");
+            Assert.Equal("MenuScreen", Scene);
+            Assert.Equal(1, Time.timeScale);
         }
 
         [Fact]
