@@ -228,6 +228,7 @@ namespace Host {
             }
             if (scene == "RunUnlocks") return RunUnlocksStatus();
             if (scene == "MenuScreen") return MenuStatus();
+            if (scene == "Codex") return CodexStatus();
             if (scene == "Battle") {
                 var gm = ReferenceManager.instance.gameManager;
                 var grid = ReferenceManager.instance.cellGrid;

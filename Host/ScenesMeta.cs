@@ -87,6 +87,57 @@ namespace Host {
             codex.outroButton = b.Button("Canvas/OutroButton", codex.playOutro);
             codex.levelText = b.Go("Canvas/Level", typeof(TMPro.TextMeshProUGUI)).GetComponent<TMPro.TextMeshProUGUI>();
             codex.maxLevel = b.Inactive("Canvas/MaxLevel");
+            CodexPages(b);
+        }
+
+        // The codex's pages: in its menu, a container per faction (a locked one black; a click opens the faction's page, its
+        // cards and artifacts, locked ones shown locked), and the ritual cards' button; a page hides the menu while it is open,
+        // its close button brings it back (the ritual page's also clears its cards, which it lists anew when it opens).
+        static void CodexPages(SceneBuilder b) {
+            b.Add<CardManager>("Managers/CardManager").loadDataOnStart = false;
+            var ships = b.Add<ShipManager>("Managers/ShipManager");
+            ships.loadDataOnStart = ships.battleMode = false;
+            b.Add<FactionManager>("Managers/FactionManager");
+            var menu = b.Go("Canvas/CodexMenu");
+            var page = b.Add<FactionItemsController>("Canvas/FactionPage");
+            page.scrollViewCards = CodexPage(b, "Canvas/FactionPage", menu, out var close);
+            page.artifactPanel = b.Go("Canvas/FactionPage/Artifacts").transform;
+            b.Button("Canvas/FactionPage/CloseButton", close.closePanel);
+            foreach (var faction in host.Data.ListFor("FactionManager.factions").Select(f => f.GetComponent<Faction>().faction)) {
+                var path = "Canvas/CodexMenu/Factions/" + faction;
+                var container = b.Add<FactionCodexContainer>(path);
+                container.faction = faction;
+                container.selectController = b.Add<ContainerSelect>(path + "/containerSelect");
+                container.selectionContainer = container.selectController.gameObject;
+                container.factionController = page;
+            }
+            var ritual = b.Add<RitualCodexController>("Canvas/RitualPage");
+            ritual.scrollViewCards = CodexPage(b, "Canvas/RitualPage", menu, out var closeRitual);
+            b.Button("Canvas/CodexMenu/RitualButton", () => ritual.gameObject.SetActive(true));
+            b.Button("Canvas/RitualPage/CloseButton", () => { ritual.scrollViewCards.clearView(); closeRitual.closePanel(); });
+        }
+
+        static ScrollViewShowCards CodexPage(SceneBuilder b, string path, GameObject menu, out FactionViewController1 view) {
+            view = b.Add<FactionViewController1>(path);
+            view.menu = menu;
+            b.Inactive(path);
+            var cards = b.Add<ScrollViewShowCards>(path + "/Cards");
+            cards.contentContainer = b.Go(path + "/Cards/Content");
+            return cards;
+        }
+
+        // The codex: each faction (its name and level, or locked), or the open page's cards and artifacts, locked ones marked.
+        static string CodexStatus() {
+            string Cards(ScrollViewShowCards view) => string.Join(", ", view.cardsInView.Where(c => c != null)
+                .Select(c => c.GetComponent<Card>().getInternalID() + (c.cardNotUnlocked.activeSelf ? " (locked)" : "")));
+            var page = UnityEngine.Object.FindObjectOfType<FactionItemsController>();
+            if (page != null)
+                return $"codex: {page.faction}: cards [{Cards(page.scrollViewCards)}], artifacts [" + string.Join(", ", page.artifactPanel.Cast<Transform>()
+                    .Select(a => a.GetComponent<ArtifactFullDescriptionUI>()?.artifactDetails.internalName ?? "(locked)")) + "]";
+            var ritual = UnityEngine.Object.FindObjectOfType<RitualCodexController>();
+            if (ritual != null) return $"codex: ritual cards [{Cards(ritual.scrollViewCards)}]";
+            return "codex: " + string.Join("; ", UnityEngine.Object.FindObjectsOfType<FactionCodexContainer>().OrderBy(c => c.transform.GetSiblingIndex())
+                .Select(c => c.background.color == Color.black ? c.faction + " locked" : c.faction + " " + c.level.text));
         }
 
         static void Intro(SceneBuilder b) {

@@ -110,6 +110,8 @@ namespace Host {
             var db = new DialogueDatabase();
             foreach (var a in d["actors"] ?? new JArray())
                 db.actors.Add(new Actor { id = (int)a["id"], Name = (string)a["name"], IsPlayer = (bool?)a["player"] ?? false });
+            foreach (var v in (d["variables"] as JObject)?.Properties() ?? Enumerable.Empty<JProperty>())
+                db.variables.Add(new Variable { Name = v.Name, InitialFloatValue = (float)v.Value });
             foreach (var c in d["conversations"] ?? new JArray()) {
                 var conv = new Conversation { id = (int)c["id"], Title = (string)c["title"] };
                 foreach (var e in c["entries"]) {

@@ -74,13 +74,28 @@ namespace Game.Tests {
         }
 
         [Fact]
-        public void TheCodexOpensFromTheMenuAndGoesBack() {
+        public void TheCodexShowsEachFactionItsPagesAndTheRitualCardsThenGoesBack() {
+            SavedVariables("\"DOMINION\":2");
             ToMenu();
             Play("click Canvas/MenuPanel/CodexButton", "wait 1");
             Assert.Equal("Codex", Scene);
             Assert.Equal("00", Find<TMPro.TextMeshProUGUI>("Canvas/Level").text);
             Assert.False(Find<UnityEngine.UI.Button>("Canvas/OutroButton").interactable);
-            Play("click Canvas/BackButton");
+            // each faction with its level; the one that waits for an account level is locked (black)
+            Assert.Contains("host: codex: COUNTER_HORROR 00; STELLARIUM_UNION 00; ASTRO_MEGACORP 00; CANNON_WARRIORS 00; DOMINION 02; INDUSTRIALS 00; "
+                            + "VANGUARD 00; EXPEDITIONARIES locked", output.ToString());
+            Assert.Equal(Color.black, Find<FactionCodexContainer>("Canvas/CodexMenu/Factions/EXPEDITIONARIES").background.color);
+            // a faction's page hides the menu and lists its cards and artifacts, those its level has not unlocked shown locked
+            Pick("Canvas/CodexMenu/Factions/CANNON_WARRIORS/containerSelect");
+            Assert.Null(GameHost.Find("Canvas/CodexMenu"));
+            Assert.Matches("host: codex: CANNON_WARRIORS: cards \\[.*engineexhaust, gatlinggun \\(locked\\), gravitationalpull, .*\\], artifacts \\[calibrator, ", output.ToString());
+            Play("click Canvas/FactionPage/CloseButton");
+            Pick("Canvas/CodexMenu/Factions/VANGUARD/containerSelect");
+            Assert.Contains("artifacts [exposedmaneuvers, fuelsiphon, (locked), jammedweapons, kineticstabilizer, shunt]", output.ToString());
+            Play("click Canvas/FactionPage/CloseButton", "click Canvas/CodexMenu/RitualButton");
+            Assert.Contains("host: codex: ritual cards [blacktome, cleansing, darkpact, deathlesscurse, eldritchblast, riftwhisper, ritualcard, thebinding, "
+                            + "theblackstar, thecalling, thedualblades]", output.ToString());
+            Play("click Canvas/RitualPage/CloseButton", "click Canvas/BackButton");
             Assert.Equal("MenuScreen", Scene);
         }
 

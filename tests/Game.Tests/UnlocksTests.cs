@@ -56,20 +56,24 @@ namespace Game.Tests {
         public void AfterARunTheUnlocksScreenShowsTheItemsOfTheLevelsGained() {
             // earlier runs' insight, of the account and of the Cannon Warriors, a little short of their next levels
             SavedVariables("\"insight_accumulated\":350,\"cannon_warriors_insight\":290");
-            // the battle won, a Cannon Warriors card (ShipRam) taken into the deck
+            // the battle won, a Cannon Warriors card (MeltArmor) taken into the deck
             LoseTheRun(() => {
                 Win();
-                Play("click Canvas/WinUI/Rewards/Buttons/rewardScreenButtonCenteredPrefab(Clone)", "click Canvas/CardSelect/ShipRam(Clone)",
+                Play("click Canvas/WinUI/Rewards/Buttons/rewardScreenButtonCenteredPrefab(Clone)", "click Canvas/CardSelect/MeltArmor(Clone)",
                      "click Canvas/WinUI/Rewards/SkipButton", "wait 4");
             });
             Play("click Canvas/RewardsDefeat/NextButton", "wait 4");
-            Assert.Contains("host: run unlocks: score 75, level 01, unlocked [TemporalDraw (Card), BoosterEngine (Artifact), GatlingGun (Card)]", output.ToString());
+            Assert.Contains("host: run unlocks: score 75, level 01, unlocked [TemporalDraw (Card), BoosterEngine (Artifact), faction_expeditionaries (Faction), GatlingGun (Card)]", output.ToString());
             Assert.NotNull(GameHost.Find("Canvas/UnlockPanel/cardAnchor/TemporalDraw(Clone)"));
-            Play("click Canvas/UnlockPanel/NextButton", "wait 1", "click Canvas/UnlockPanel/NextButton", "wait 2");
+            // the faction that account level 1 unlocks shows its card
+            Play("click Canvas/UnlockPanel/NextButton", "wait 1", "click Canvas/UnlockPanel/NextButton", "wait 1");
+            Assert.Equal("Expeditionaries", GameHost.Find("Canvas/UnlockPanel/bossAnchor/factionContainerPrefab(Clone)").GetComponent<FactionUnlockContainer>().title.text);
+            Play("click Canvas/UnlockPanel/NextButton", "wait 2");
             Assert.NotNull(GameHost.Find("Canvas/UnlockPanel/cardAnchor/GatlingGun(Clone)"));
             Play("click Canvas/UnlockPanel/NextButton", "wait 2", "click Canvas/ReturnToMenu/NextButton", "wait 2");
             Assert.Equal(1, DialogueLua.GetVariable("account_level").asInt);
             Assert.Equal(1, DialogueLua.GetVariable("CANNON_WARRIORS").asInt);
+            Assert.Equal(0, DialogueLua.GetVariable("EXPEDITIONARIES").asInt);
         }
 
         [Fact]

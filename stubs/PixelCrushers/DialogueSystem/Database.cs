@@ -1,4 +1,5 @@
-// Stand-in for Pixel Crushers Dialogue System's database model: DialogueDatabase, Actor, Conversation, DialogueEntry, Link, Field.
+// Stand-in for Pixel Crushers Dialogue System's database model: DialogueDatabase, Actor, Variable, Conversation, DialogueEntry, Link,
+// Field.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -45,6 +46,11 @@ namespace PixelCrushers.DialogueSystem {
         public bool IsPlayer { get => Field.LookupBool(fields, "IsPlayer"); set => Field.SetValue(fields, "IsPlayer", value ? "True" : "False", FieldType.Boolean); }
     }
 
+    // A Lua variable of the database and its initial value (a number).
+    public class Variable : Asset {
+        public float InitialFloatValue { get => Field.LookupFloat(fields, "Initial Value"); set => Field.SetValue(fields, "Initial Value", value.ToString(CultureInfo.InvariantCulture), FieldType.Number); }
+    }
+
     [Serializable]
     public class Link {
         public int originConversationID, originDialogueID, destinationConversationID, destinationDialogueID;
@@ -78,6 +84,7 @@ namespace PixelCrushers.DialogueSystem {
 
     public class DialogueDatabase {
         public List<Actor> actors = new List<Actor>();
+        public List<Variable> variables = new List<Variable>();
         public List<Conversation> conversations = new List<Conversation>();
 
         public Actor GetActor(int id) => actors.Find(a => a.id == id);

@@ -64,7 +64,9 @@ namespace PixelCrushers.DialogueSystem {
     // database entries run out). Player responses wait for ChooseResponse; NPC lines advance at once unless
     // their Sequence holds WaitForMessage(x), which Sequencer.Message(x) releases.
     public static class DialogueManager {
-        public static DialogueDatabase masterDatabase { get; set; } = new DialogueDatabase();
+        // a database loaded gives Lua its variables that are not set yet, at their initial values
+        public static DialogueDatabase masterDatabase { get => m_masterDatabase; set { m_masterDatabase = value; DialogueLua.InitialValues(value, false); } }
+        static DialogueDatabase m_masterDatabase = new DialogueDatabase();
         public static bool isConversationActive { get; private set; }
         public static ConversationState currentConversationState { get; private set; }
         public static string lastConversationStarted { get; private set; }

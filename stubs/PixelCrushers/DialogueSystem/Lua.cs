@@ -430,12 +430,22 @@ namespace PixelCrushers.DialogueSystem {
             if (value == null) variables.Remove(key); else variables[key] = value;
         }
 
+        // The database's variables at their initial values: all of them, or (reset false) those not set yet.
+        internal static void InitialValues(DialogueDatabase db, bool reset) {
+            foreach (var v in db?.variables ?? new List<Variable>()) {
+                if (!reset && variables.ContainsKey(StringToTableIndex(v.Name))) continue;
+                SetVariable(v.Name, v.InitialFloatValue);
+            }
+        }
+
         // The Dialogue System's saver: Lua variables as JSON (numbers, strings, booleans).
         internal static string RecordData() => JsonConvert.SerializeObject(variables);
 
+        // Applying saved variables first resets them to the database's initial values (as the Dialogue System resets its database).
         internal static void ApplyData(string data) {
             if (string.IsNullOrEmpty(data)) return;
             variables.Clear();
+            InitialValues(DialogueManager.masterDatabase, true);
             foreach (var prop in JObject.Parse(data).Properties()) {
                 if (prop.Value is JValue jv && jv.Value != null) variables[prop.Name] = PixelCrushers.Lua.Normalize(jv.Value);
             }
