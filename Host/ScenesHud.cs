@@ -76,13 +76,15 @@ namespace Host {
             b.Add<KeywordsUIManager>(panel + "/Artifact").keywordsPanel = b.Go(panel + "/Artifact/keywordsPanel");
         }
 
-        // The status line with what the HUD and its panels show, in the scenes that hold them.
+        // The status line with what the HUD and its panels show, in the scenes that hold them (the in-game menu, over them, last).
         public static string Status() {
             var status = SceneStatus();
             var scene = SceneManager.GetActiveScene().name;
             if (scene == "CardStore" || scene == "ResearchCenter") return UpgradePreview();
             if (status == null || (scene != "Battle" && scene != "WormholeChoices")) return status;
-            return status + HudStatus() + ArtifactHintStatus();
+            var menu = IngameMenuStatus();
+            if (status.EndsWith(menu)) status = status.Substring(0, status.Length - menu.Length);
+            return status + HudStatus() + ArtifactHintStatus() + menu;
         }
 
         // The top bar's counters, then what the overview, the piles, a ship's details, an enemy's range and the disclaimer show.

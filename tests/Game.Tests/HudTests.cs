@@ -19,7 +19,7 @@ namespace Game.Tests {
             Assert.Contains("; hud: credits 75, dice 3, deck 5, shards 5 [*****], Act 1, Easy Mode, keys 0", Status);
             Play("click Canvas/Hud/OverviewButton", "enter Canvas/Overview/DifficultyMods/difficultyModSlotPrefab(Clone)");
             Assert.Contains("; overview: deck [LaserFire, LaserFire, LaserFire, ShieldsUp, ShieldsUp], ships [sarge 15/15, lancer 15/15, warden 15/15], "
-                + "dice [1, 2, 2], factions [counter_horror], easy, difficulty mods [easy_difficulty_mod]; Easy Mode: Ships may be repaired fully", Status);
+                + "dice [1, 2, 2], factions [Counter Horror], easy, difficulty mods [easy_difficulty_mod]; Easy Mode: Ships may be repaired fully", Status);
             Pick("Canvas/Sectors/Anchor1/sectorParametersViewPrefab(Clone)/containerSelect");  // the map waits while the overview is open
             Play("action cancelAction");
             Assert.DoesNotContain("overview", Status);
