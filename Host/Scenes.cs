@@ -238,10 +238,10 @@ namespace Host {
                 string Unit(TbsFramework.Units.Unit u) {
                     var ticks = u.GetComponentsInChildren<BaseStatusEffect>().Select(t => t.GetType().Name + " " + t.stack);
                     return $"{u.name.Replace("(Clone)", "")} at {u.Cell?.name} armour {u.currentArmor} shield {u.currentShield}" + (u is BaseUnit bu && u.PlayerNumber == 0 ? $" heat {bu.currentHeat}{HeatBar(bu)}" : "")
-                        + (u.GetComponent<EnrageBase>()?.enraged == true ? ", enraged" : "") + string.Concat(ticks.Select(t => ", " + t));
+                        + (u.GetComponent<EnrageBase>()?.enraged == true ? ", enraged" : "") + InStasis(u) + string.Concat(ticks.Select(t => ", " + t));
                 }
                 return $"turn {gm.turnCounter} ({(grid.CurrentPlayerNumber == 0 ? "yours" : "enemies'")}), energy {gm.playerCurrentEnergy}, hand [{string.Join(", ", cm.cardsInHand.Select(HandCard))}], deck {cm.deck.Count}"
-                    + "; ships: " + string.Join("; ", grid.GetPlayerShipUnitsWithPayload().Select(Unit)) + "; enemies: " + string.Join("; ", grid.GetPlayerEnemyUnits().Select(Unit)) + Deployed(grid) + OpenPanel();
+                    + "; ships: " + string.Join("; ", grid.GetPlayerShipUnitsWithPayload().Select(Unit)) + "; enemies: " + string.Join("; ", grid.GetPlayerEnemyUnits().Select(Unit)) + Deployed(grid) + BattleMods() + OpenPanel();
             }
             if (scene == "RandomEncounter") return EncounterStatus();
             return null;

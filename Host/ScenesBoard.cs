@@ -1,5 +1,5 @@
 // The battle board's parts beside the Battle builder: the undo button's click call, the string tables that the keyword
-// and info panels read, and the text of an open panel for the host's status line.
+// and info panels read, and for the host's status line a ship in stasis, the battle mods and the text of an open panel.
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -17,6 +17,18 @@ namespace Host {
             foreach (var table in ((JObject)host.Data.Section("strings"))?.Properties() ?? Enumerable.Empty<JProperty>())
                 foreach (var entry in ((JObject)table.Value).Properties())
                     LocalizationSettings.StringDatabase.SetEntry(table.Name, entry.Name, (string)entry.Value);
+        }
+
+        // A ship held in its stasis field, with the turns left that its counter shows.
+        static string InStasis(TbsFramework.Units.Unit u) {
+            var field = u.GetComponent<ShipDestroyedStasisField>();
+            return field != null && field.counter.gameObject.activeSelf ? $", in stasis (counter {field.counter.text})" : "";
+        }
+
+        // The run's battle mods, as the mods bar shows them (the stasis field's while it is available, an arena's).
+        static string BattleMods() {
+            var mods = ReferenceManager.instance.battleModManager?.battleMods.Where(m => m != null).Select(m => m.getInternalID()).ToList();
+            return mods == null || mods.Count == 0 ? "" : "; mods [" + string.Join(", ", mods) + "]";
         }
 
         // The open keyword panel of a card or info panel of a unit: its keywords' names, stacks and descriptions.

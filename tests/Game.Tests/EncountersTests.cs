@@ -69,15 +69,7 @@ namespace Game.Tests {
 
         [Fact]
         public void AnActTwoBattleStartsInAnArena() {
-            ContinueIn(NavigationManager.SceneEnums.WormholeChoices, save => {
-                save["act"] = 2;
-                save["numOfCombat"] = 4;
-                save["shards"] = 2;
-                // the run's encounter stream one draw further on: its next battle picks an arena
-                var random = RandomManager.Deserialize((string)save["encRandom"], null);
-                random.Next();
-                save["encRandom"] = RandomManager.Serialize(random);
-            });
+            ContinueIn(NavigationManager.SceneEnums.WormholeChoices, NextBattleInAnArena);
             Play("wait 2");
             PickSector(WarmholeManager.MapPointType.Normal);
             Play("wait 7");

@@ -85,12 +85,14 @@ namespace Game.Tests {
             Play("wait 10");
         }
 
-        // The run (with what its start won, if given) saved on the map; continued with its last ship at one armour, brought in
-        // reach of the enemy: the enemy's turn ends the run, the defeat screen's button leads to the run's unlocks.
+        // The run (with what its start won, if given) saved on the map; continued with its last ship at one armour (no stasis
+        // field to hold it), brought in reach of the enemy: the enemy's turn ends the run, the defeat screen's button leads to
+        // the run's unlocks.
         protected void LoseTheRun(Action start = null) {
             ContinueIn(NavigationManager.SceneEnums.WormholeChoices, save => {
                 save["shipData"] = new JArray(save["shipData"][0]);
                 save["shipData"][0]["currentArmor"] = 1;
+                DisableStasis(save);
             }, start);
             Play("wait 2");
             PickSector(WarmholeManager.MapPointType.Normal);
@@ -120,5 +122,19 @@ namespace Game.Tests {
             Play("click Canvas/StartButton", "click Canvas/MenuPanel/ContinueButton", "wait 2");
             Assert.Equal(scene.ToString(), Scene);
         }
+
+        // A saved run's data set for an act 2 battle after the fourth that picks an arena: its encounter stream one draw
+        // further on than the map left it.
+        protected static void NextBattleInAnArena(JObject save) {
+            save["act"] = 2;
+            save["numOfCombat"] = 4;
+            save["shards"] = 2;
+            var random = RandomManager.Deserialize((string)save["encRandom"], null);
+            random.Next();
+            save["encRandom"] = RandomManager.Serialize(random);
+        }
+
+        // The difficulty mod StasisDisabled in a saved run's data: a ship destroyed is not held in the stasis field, it dies.
+        protected static void DisableStasis(JObject save) => save["difficultyMods"] = new JArray(new JObject { ["name"] = "stasisdisableddifficultymodifier" });
     }
 }

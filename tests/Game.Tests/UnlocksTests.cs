@@ -74,15 +74,17 @@ namespace Game.Tests {
 
         [Fact]
         public void AShipLostThatLeavesOneUnlocksTheSiloWhoseShipJoinsTheBattle() {
-            // two ships left, the first with one armour
+            // two ships left, the first with one armour; the difficulty mod StasisDisabled: no stasis field holds it
             ContinueIn(NavigationManager.SceneEnums.WormholeChoices, save => {
                 save["shipData"] = new JArray(save["shipData"][0], save["shipData"][1]);
                 save["shipData"][0]["currentArmor"] = 1;
+                DisableStasis(save);
             });
             Play("wait 2");
             PickSector(WarmholeManager.MapPointType.Normal);
             Play("wait 7", "click Units/sarge(Clone)", "click CellGrid/Cells/Hex_2_2");
             Play("click Canvas/EndTurnButton", "wait 10");
+            Assert.Null(Unit("sarge"));
             Assert.True(DialogueLua.GetVariable("silo_unlocked").asBool);
             Assert.Equal("silo_unlock", DialogueManager.lastConversationEnded);
             Assert.NotNull(Unit("silo_unlock"));

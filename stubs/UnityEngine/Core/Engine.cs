@@ -43,6 +43,7 @@ namespace UnityEngine {
                     Time.inFixedTimeStep = false;
                     Coroutines.Resume(Coroutines.Phase.Fixed);
                 }
+                Collider2D.CheckTriggers();
                 foreach (var b in list) if (b.enabledState && b.started) SendMessage(b, "Update");
                 RunInvokes();
                 Coroutines.Resume(Coroutines.Phase.Normal);
@@ -59,6 +60,7 @@ namespace UnityEngine {
                 foreach (var g in objects.ToArray()) if (!g.destroyed && g.tr.parentTr == null) DestroyNow(g);
             objects.Clear(); behaviours.Clear(); destroyQueue.Clear(); invokes.Clear();
             Coroutines.Clear();
+            Collider2D.ResetTriggers();
             SceneManager.ResetAll();
             Resources.Clear();
             Time.ResetAll();

@@ -483,10 +483,10 @@ namespace TbsFramework.Grid
             return Alive().FindAll(u => u.PlayerNumber == 0);
         }
 
-        // what the enemies take aim at: the ships and the friendlies, not the asteroids (player 3)
+        // what the enemies take aim at: the ships and the friendlies, not the asteroids (player 3), nor a ship held in stasis
         public List<Unit> GetEnemyAttackableUnits()
         {
-            return Alive().FindAll(u => u.PlayerNumber != 1 && u.PlayerNumber != 3 && u.currentArmor > 0 && !u.stealthMode);
+            return Alive().FindAll(u => u.PlayerNumber != 1 && u.PlayerNumber != 3 && u.currentArmor > 0 && !u.stealthMode && !u.disabledThisCombat);
         }
 
         public List<Unit> GetAllAttackableUnits(bool includeStealth = false)
