@@ -123,6 +123,15 @@ namespace Game.Tests {
             Assert.Equal(scene.ToString(), Scene);
         }
 
+        // A data file of the test's own: the host's, changed (e.g. the only random encounter drawn, the first wave's enemies).
+        protected string DataFile(Action<JObject> change) {
+            var data = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "prefabs.json")));
+            change(data);
+            var file = Path.Combine(dir, "prefabs.json");
+            File.WriteAllText(file, data.ToString());
+            return file;
+        }
+
         // A saved run's data set for an act 2 battle after the fourth that picks an arena: its encounter stream one draw
         // further on than the map left it.
         protected static void NextBattleInAnArena(JObject save) {
