@@ -1,4 +1,5 @@
-// The battle's parts for its enemies: an encounter manager per act with its arenas, and the boss battle mods' reward panel.
+// The battle's parts for its enemies: an encounter manager per act with its arenas, the boss battle mods' reward panel, the
+// key bearers, and the corpses shown in the status line.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,6 +35,14 @@ namespace Host {
                 em.useCustomArenaForBoss = n == 4;
             }
             BossWinUI(b, gm);
+            KeyBearers(b);
+        }
+
+        // The key bearer that comes at the first turn of a battle once a run has beaten act 3, while fewer keys are held
+        // than 3 and than the act's number; the key won flies to the run's HUD (HudController, which holds the keys' icons).
+        static void KeyBearers(SceneBuilder b) {
+            b.Add<SpawnKeyBearers>("Act/SpawnKeyBearers").keyBearer = host.Data.ClassPrefab(typeof(TbsFramework.Units.Abilities.KeyEnemyAbility));
+            b.Add<HudController>("Canvas/Hud");
         }
 
         // The boss's reward: three boss battle mods to choose one from.
@@ -43,6 +52,12 @@ namespace Host {
             screen.gm = gm;
             screen.anim = b.Go("Canvas/BossWinUI", typeof(Animator)).GetComponent<Animator>();
             screen.grid = b.Go("Canvas/BossWinUI/Grid");
+        }
+
+        // The corpses on the board, with the turns they have left before they expire (for the host's status line).
+        static string Corpses(TbsFramework.Grid.CellGrid grid) {
+            var corpses = grid.Corpses.Where(c => c != null && c.Cell != null).Select(c => $"{c.name.Replace("(Clone)", "")} at {c.Cell.name} ({c.GetComponent<Corpse>().stacks} turns)").ToList();
+            return corpses.Count > 0 ? "; corpses: " + string.Join(", ", corpses) : "";
         }
     }
 

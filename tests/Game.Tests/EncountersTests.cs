@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Host;
 using Newtonsoft.Json.Linq;
+using PixelCrushers.DialogueSystem;
 using TbsFramework.Units.Abilities;
 using UnityEngine;
 using Xunit;
@@ -27,6 +29,177 @@ namespace Game.Tests {
             Play("click Canvas/StartButton", "click Canvas/MenuPanel/ContinueButton", "wait 4");
             PickSector(WarmholeManager.MapPointType.Normal);
             Play("wait 7");
+        }
+
+        // The data file with one level 1 encounter, whose first wave brings the given enemies ("@Class") and its later waves
+        // the later ones (or the same).
+        string DataWith(string[] enemies, string[] later = null) {
+            var data = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "prefabs.json")));
+            JObject Wave(string[] units) => new JObject { ["$with"] = new JArray("EnemyWave"), ["EnemyWave"] = new JObject {
+                ["mustSpawnUnitPrefabs"] = new JArray(units), ["numberOfSpawnsProb"] = new JArray(0), ["numberOfEnragedProb"] = new JArray(0) } };
+            data["types"]["EncounterManager"]["encounterLevel1Prefabs"] = new JArray("#encounter_level1");
+            data["prefabs"]["wave_level1"] = Wave(enemies);
+            data["prefabs"]["wave_later"] = Wave(later ?? enemies);
+            data["prefabs"]["encounter_level1"]["EncounterScript"]["wavePrefabsProb"] = new JArray("#wave_later");
+            var path = Path.Combine(dir, "prefabs.json");
+            File.WriteAllText(path, data.ToString());
+            return path;
+        }
+
+        // The run saved on the map (its deck of the given cards, its data changed), continued from the menu on the data file
+        // with that encounter; its battle from the map.
+        void BattleAgainst(string[] enemies, string[] deck, Action<JObject> change = null, string[] later = null) {
+            ContinueIn(NavigationManager.SceneEnums.WormholeChoices, save => {
+                save["cardData"] = new JArray(deck.Select(n => new JObject { ["name"] = n, ["upgraded"] = false, ["value"] = 0 }));
+                change?.Invoke(save);
+            }, dataFile: DataWith(enemies, later));
+            Play("wait 2");
+            PickSector(WarmholeManager.MapPointType.Normal);
+            Play("wait 7");
+        }
+
+        static readonly string[] Lasers = Enumerable.Repeat("laserfire", 5).ToArray();
+
+        // A ship (the first that can, or the given one) selected, moved if it must, within reach (3 cells) of the target, and
+        // the card (a laser shot) played on it.
+        void Fire(BaseUnit target, string card = "LaserFire", string from = null) {
+            foreach (var ship in Refs.cellGrid.GetPlayerShipUnits().Where(s => from == null || s.name == from + "(Clone)").ToList()) {
+                Play($"click Units/{ship.name}");
+                var cell = ship.Cell.GetDistance(target.Cell) <= 3 ? null : ship.GetComponent<MoveAbility>().availableDestinations.FirstOrDefault(c => c.GetDistance(target.Cell) <= 3);
+                if (cell != null) Play("click CellGrid/Cells/" + cell.name);
+                if (ship.Cell.GetDistance(target.Cell) > 3) continue;
+                var same = target.transform.parent.Cast<Transform>().Where(t => t.name == target.name).ToList();
+                var path = $"Units/{target.name}[{same.IndexOf(target.transform) + 1}]";
+                Play($"down Hand/{card}(Clone)", "enter " + path, "action playCardAction", "exit " + path);
+                return;
+            }
+            Assert.Fail("no ship reaches " + target.name);
+        }
+
+        // What the game logs (Debug.Log, and CLog through NLog's console) while the lines run.
+        string Logged(params string[] lines) {
+            var console = Console.Out;
+            var log = new StringWriter();
+            Console.SetOut(log);
+            try { Play(lines); } finally { Console.SetOut(console); }
+            return log.ToString();
+        }
+
+        [Fact]
+        public void TheHermitClosesItsShellOnceHitAndTheSnakeArrivesWithItsTailThatSplitsWhereASegmentDies() {
+            BattleAgainst(new[] { "@HermitAbility", "@SnackeAttack" }, Lasers);
+            // the snake's head laid its tail, each segment beside the one ahead, led by the head
+            var head = (Snacke)Unit("snacke");
+            var segments = new List<Snacke>();
+            for (var s = head.next; s != null; s = s.next) segments.Add(s);
+            Assert.Equal(3, segments.Count);
+            Assert.All(segments, s => Assert.Equal(1, s.Cell.GetDistance(s.prev.Cell)));
+            Assert.All(segments, s => Assert.Same(head, s.head));
+
+            // hit once, the hermit closes its shell: the second hit does nothing
+            var hermit = Unit("hermit");
+            Fire(hermit);
+            Assert.Equal(8 - 4, hermit.currentArmor);
+            Fire(hermit);
+            Assert.Equal(8 - 4, hermit.currentArmor);
+
+            // the middle segment shot down: the last one becomes the head of a second snake, with a third of the head's armour
+            // and shield, beside the first snake's head and its first segment
+            var last = segments[2];
+            var cell = last.Cell;
+            Fire(segments[1]);
+            Play("wait 2");
+            var second = (Snacke)Assert.Single(cell.GetCurrentUnits());
+            Assert.NotSame(last, second);
+            Assert.True(second.isHead);
+            Assert.Equal((10, 2), (second.currentArmor, second.currentShield));
+            Assert.Same(segments[0], head.next);
+            Assert.Contains($"snacke at {head.Cell.name} armour 30 shield 6", output.ToString());
+            Assert.Contains($"snacke at {cell.name} armour 10 shield 2", output.ToString());
+
+            // the enemies' turn: the hermit opens its shell again
+            Play("click Canvas/EndTurnButton");
+            Assert.False(hermit.isImmune);
+        }
+
+        [Fact]
+        public void AfterAct3IsBeatenAKeyBearerComesWhoseKeyIsWonAndAShipLostShrinksTheNextWave() {
+            // a run after one that beat act 3, its sarge at one armour; the battle's later waves of five starfish
+            BattleAgainst(new[] { "@StarfishAbility" }, Lasers, save => {
+                SavedVariables("\"act3_beaten\":true");
+                save["shipData"][0]["currentArmor"] = 1;
+            }, Enumerable.Repeat("@StarfishAbility", 5).ToArray());
+            // the key bearer came at the first turn, with its conversation the first time
+            var bearer = Unit("keyegg");
+            Assert.NotNull(bearer);
+            Assert.Equal("key_bearer_seen", DialogueManager.lastConversationStarted);
+            Assert.True(DialogueLua.GetVariable("key_bearer_seen").asBool);
+
+            // the sarge flown beside the starfish; the bearer shot down gives a key
+            var starfish = Unit("starfish");
+            Play("click Units/sarge(Clone)");
+            Play("click CellGrid/Cells/" + Unit("sarge").GetComponent<MoveAbility>().availableDestinations.OrderBy(c => c.GetDistance(starfish.Cell)).First().name);
+            Fire(bearer);
+            Fire(bearer);
+            Play("wait 2");
+            Assert.Equal(1, Refs.playerManager.getKeysHeld());
+
+            // the starfish takes the sarge; at the next wave the combat director shows mercy: four of the five come
+            EndTurn();
+            var log = Logged("click Canvas/EndTurnButton", "wait 10");
+            Assert.Contains("----MERCY CONDITION MET POWER REDUCTION", log);
+            Assert.Equal(4, System.Text.RegularExpressions.Regex.Matches(log, "Spawning Enemy starfish").Count);
+        }
+
+        [Fact]
+        public void TheBoundsThirdKillLeavesACorpseThatAShipBesideConsumesAndTheDronesAreSpentByTheirCards() {
+            // the Bound with its upgraded boss mod, against four cookies
+            BattleAgainst(Enumerable.Repeat("@CookieAbility", 4).ToArray(), new[] { "uavattk", "offloadprotocol", "reclaim", "laserfire", "laserfire" }, save => {
+                save["characterType"] = (int)PlayerManager.CharacterType.Bound;
+                save["battleMods"][0]["name"] = "necromancerupgradedbm";
+            });
+            var cookies = Refs.cellGrid.GetPlayerEnemyUnits().Cast<BaseUnit>().ToList();
+            var lancer = Unit("lancer");
+            // two attack drones for the lancer; OffloadProtocol fires them (4 damage each) at a cookie
+            Play("click Units/sarge(Clone)");
+            PlayCard("UAVATTK", "lancer");
+            var drones = lancer.GetComponentInChildren<AttackDroneTick>().droneInsts.ToList();
+            Assert.Equal(2, drones.Count);
+            Play("click Units/lancer(Clone)", "click CellGrid/Cells/Hex_2_2");
+            cookies = cookies.OrderBy(c => c.Cell.GetDistance(lancer.Cell)).ToList();
+            Fire(cookies[0], "OffloadProtocol", "lancer");
+            Assert.Null(lancer.GetComponentInChildren<AttackDroneTick>());
+            Play("wait 2");
+            Assert.All(drones, d => Assert.True(d == null));
+            Assert.True(cookies[0] == null);
+
+            // the third kill leaves a corpse near a ship
+            Fire(cookies[1], "LaserFire", "lancer");
+            Fire(cookies[2], "LaserFire", "lancer");
+            var corpse = Assert.Single(Refs.cellGrid.Corpses);
+            Assert.Contains($"; corpses: corpse at {corpse.Cell.name} (3 turns)", output.ToString());
+            // a ship beside it consumes it at the next turn: cooled and shielded
+            var ship = Refs.cellGrid.GetPlayerShipUnits().Cast<BaseUnit>().FirstOrDefault(s => s.Cell.GetDistance(corpse.Cell) == 1);
+            if (ship == null) {
+                ship = Unit("warden");
+                Play("click Units/warden(Clone)", "click CellGrid/Cells/" + ship.GetComponent<MoveAbility>().availableDestinations.First(c => c.GetDistance(corpse.Cell) == 1).name);
+            }
+            EndTurn();
+            Assert.True(corpse == null);
+            Assert.Equal(1, ship.currentShield);
+            Assert.True(ship.currentHeat < 0);
+
+            // two new drones; Reclaim turns the lancer's drones into 2 shield each
+            Play("click Units/sarge(Clone)");
+            PlayCard("UAVATTK", "lancer");
+            drones = lancer.GetComponentInChildren<AttackDroneTick>().droneInsts.ToList();
+            int shield = lancer.currentShield;
+            Play("click Units/lancer(Clone)");
+            PlayCard("Reclaim", "sarge");
+            Assert.Equal(shield + 2 * 2, lancer.currentShield);
+            Assert.Null(lancer.GetComponentInChildren<AttackDroneTick>());
+            Play("wait 2");
+            Assert.All(drones, d => Assert.True(d == null));
         }
 
         [Fact]

@@ -53,6 +53,7 @@ public class OffloadProtocol : Card
     }
 
     public override bool ConditionMet(){
+        if (targeting.actorUnit == null) return false;
         // Check if drones are out
         var tick = targeting.actorUnit.gameObject.GetComponentInChildren<AttackDroneTick>();
         if(tick != null){
