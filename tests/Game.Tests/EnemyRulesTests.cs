@@ -29,7 +29,7 @@ namespace Game.Tests {
                     b.Add("Managers/" + t, t);
                 foreach (var t in new[] { "RandomManager", "SoundEffectManager", "EnemiesSpawnedTracker" }) b.Add(t, t);
                 // the unit effects (taunt, enrage) that the battle shows on a unit, as its effect prefabs name them
-                b.Add<UnitEffectsManager>("Managers/UnitEffectsManager").unitEffectsPrefabs = new[] { "taunt", "enrage" }.Select(n => {
+                b.Add<UnitEffectsManager>("Managers/UnitEffectsManager").unitEffectsPrefabs = new[] { "taunt", "enrage", "immune" }.Select(n => {
                     var fx = Engine.NewPrefab("effect_" + n);
                     fx.AddComponent<UnitEffect>().internalName = n;
                     return fx;
@@ -68,7 +68,8 @@ namespace Game.Tests {
         }
     }
 
-    // The rules of issue 8: an enemy's turn (its target, its range, its hit), enrage at its condition, waves of enemies.
+    // The rules of issue 8: an enemy's turn (its target, its range, its hit), enrage at its condition, waves of enemies; and
+    // of issue 25: the hermit's shell, the snake's segments, the combat director's mercy, a corpse's turns.
     public class EnemyRulesTests : GameTests {
         static readonly Type[] Starfish = { typeof(StarfishAbility), typeof(EnemyAttackAnimation), typeof(AttackAIAction), typeof(Aggro),
                                             typeof(DeclareTargetIntent), typeof(UnitCombatPower) };
@@ -209,6 +210,88 @@ namespace Game.Tests {
             Assert.Empty(battle.Grid.GetSpawnEnemyPortals());
             Assert.True(battle.Grid.GameFinished);
             Assert.Equal(new[] { 0 }, result.WinningPlayers);
+        }
+
+        [Fact]
+        public void TheHermitHitInTheEnemiesTurnStaysOpenAndTakesTheDamage() {
+            var battle = new EnemyBattle(host, 5, ("ship", 0, 2));
+            var hermit = battle.Spawn(host.Data.ClassPrefab(typeof(HermitAbility)), 4, 2);
+            host.Step();
+            battle.Grid.StartGame();
+            host.Wait(1.5f);
+            battle.Grid.EndTurn();
+            Assert.Equal(1, battle.Grid.CurrentPlayerNumber);
+            hermit.DefendHandler(battle.Ship("ship"), 3);
+            hermit.DefendHandler(battle.Ship("ship"), 3);
+            Assert.False(hermit.isImmune);
+            Assert.Equal(8 - 3 - 3, hermit.currentArmor);
+        }
+
+        [Fact]
+        public void ASnakeSegmentKnockedMoreThanACellFromTheOneAheadDestroysItself() {
+            var battle = new EnemyBattle(host, 6, ("ship", 0, 0));
+            var tail = host.Data.ClassPrefab(typeof(TailGrowAbility));
+            var ahead = (Snacke)battle.Spawn(tail, 3, 2);
+            var segment = (Snacke)battle.Spawn(tail, 3, 3);
+            segment.prev = ahead;
+            ahead.next = segment;
+            host.Step();
+            battle.Grid.StartGame();
+            host.Wait(1.5f);
+            // knocked to a cell still beside it: it stays
+            Assert.True(segment.pushToCell(battle[4, 3]));
+            Assert.Equal(1, ahead.Cell.GetDistance(segment.Cell));
+            host.Step();
+            Assert.True(segment != null);
+            // knocked two cells away: it goes
+            Assert.True(segment.pushToCell(battle[5, 3]));
+            host.Step();
+            Assert.True(segment == null);
+            Assert.DoesNotContain(segment, battle.Grid.GetPlayerEnemyUnits());
+        }
+
+        [Fact]
+        public void TheCombatDirectorHoldsAWaveWhileTheBoardIsFullAndCutsTheWavesAfterHeavyDamageOrALostShip() {
+            var battle = new EnemyBattle(host, 5, ("a", 0, 0), ("b", 0, 4));
+            var director = new GameObject("encounter").AddComponent<CombatDirector>();
+            var starfish = host.Data.ClassPrefab(typeof(StarfishAbility));
+            for (int row = 0; row < 4; row++) battle.Spawn(starfish, 4, row);
+            host.Step();
+            // four enemies of power 1 on the board: the wave comes, up to 5 power; a fifth holds it back
+            Assert.False(director.mercyCooldown());
+            Assert.Equal(5, director.getMaxPowerPerWave());
+            battle.Spawn(starfish, 4, 4);
+            Assert.True(director.mercyCooldown());
+            // 10 damage taken (shield and armour) is not yet mercy, 11 is
+            var b = battle.Ship("b");
+            b.currentShield = 4;
+            b.DefendHandler(battle.Grid.GetPlayerEnemyUnits()[0], 10);
+            Assert.Equal(5, director.getMaxPowerPerWave());
+            b.DefendHandler(battle.Grid.GetPlayerEnemyUnits()[0], 1);
+            Assert.Equal(4, director.getMaxPowerPerWave());
+        }
+
+        [Fact]
+        public void ACorpseCountsDownItsThreeTurnsAndExpiresUnconsumedBesideAShipThatIsNotTheBounds() {
+            var battle = new EnemyBattle(host, 5, ("ship", 2, 2));
+            battle.Spawn(host.Data.ClassPrefab(typeof(CookieAbility)), 4, 0);  // an enemy out of reach: the battle goes on
+            host.Step();
+            battle.Grid.StartGame();
+            host.Wait(1.5f);
+            var corpse = UnityEngine.Object.Instantiate(host.Data.NamedPrefab("corpse")).GetComponent<BaseUnit>();
+            corpse.transform.parent = battle.Grid.unitRoot.transform;
+            corpse.Cell = battle[2, 3];
+            battle.Grid.AddCorpse(corpse);
+            host.Step();
+            var ship = battle.Ship("ship");
+            for (int turns = 2; turns > 0; turns--) {
+                EnemyTurn(host, battle);
+                Assert.Equal(turns, corpse.GetComponent<Corpse>().stacks);
+            }
+            EnemyTurn(host, battle);
+            Assert.True(corpse == null);
+            Assert.False(battle[2, 3].IsTaken);
+            Assert.Equal(0, ship.currentShield);
         }
     }
 }
