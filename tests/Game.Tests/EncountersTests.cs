@@ -76,7 +76,7 @@ namespace Game.Tests {
             Assert.Fail("no ship reaches " + target.name);
         }
 
-        // What the game logs (Debug.Log, and CLog through NLog's console) while the lines run.
+        // What the game logs through Debug.Log while the lines run.
         string Logged(params string[] lines) {
             var console = Console.Out;
             var log = new StringWriter();
@@ -144,11 +144,11 @@ namespace Game.Tests {
             Play("wait 2");
             Assert.Equal(1, Refs.playerManager.getKeysHeld());
 
-            // the starfish takes the sarge; at the next wave the combat director shows mercy: four of the five come
+            // the starfish takes the sarge; at the next wave the combat director shows mercy: four of the five come (a portal each)
             EndTurn();
             var log = Logged("click Canvas/EndTurnButton", "wait 10");
             Assert.Contains("----MERCY CONDITION MET POWER REDUCTION", log);
-            Assert.Equal(4, System.Text.RegularExpressions.Regex.Matches(log, "Spawning Enemy starfish").Count);
+            Assert.Equal(4, Refs.cellGrid.GetSpawnEnemyPortals().Count);
         }
 
         [Fact]
