@@ -33,18 +33,14 @@ namespace Game.Tests {
 
         // The data file with one level 1 encounter, whose first wave brings the given enemies ("@Class") and its later waves
         // the later ones (or the same).
-        string DataWith(string[] enemies, string[] later = null) {
-            var data = JObject.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "prefabs.json")));
+        string DataWith(string[] enemies, string[] later = null) => DataFile(data => {
             JObject Wave(string[] units) => new JObject { ["$with"] = new JArray("EnemyWave"), ["EnemyWave"] = new JObject {
                 ["mustSpawnUnitPrefabs"] = new JArray(units), ["numberOfSpawnsProb"] = new JArray(0), ["numberOfEnragedProb"] = new JArray(0) } };
             data["types"]["EncounterManager"]["encounterLevel1Prefabs"] = new JArray("#encounter_level1");
             data["prefabs"]["wave_level1"] = Wave(enemies);
             data["prefabs"]["wave_later"] = Wave(later ?? enemies);
             data["prefabs"]["encounter_level1"]["EncounterScript"]["wavePrefabsProb"] = new JArray("#wave_later");
-            var path = Path.Combine(dir, "prefabs.json");
-            File.WriteAllText(path, data.ToString());
-            return path;
-        }
+        });
 
         // The run saved on the map (its deck of the given cards, its data changed), continued from the menu on the data file
         // with that encounter; its battle from the map.
@@ -242,15 +238,7 @@ namespace Game.Tests {
 
         [Fact]
         public void AnActTwoBattleStartsInAnArena() {
-            ContinueIn(NavigationManager.SceneEnums.WormholeChoices, save => {
-                save["act"] = 2;
-                save["numOfCombat"] = 4;
-                save["shards"] = 2;
-                // the run's encounter stream one draw further on: its next battle picks an arena
-                var random = RandomManager.Deserialize((string)save["encRandom"], null);
-                random.Next();
-                save["encRandom"] = RandomManager.Serialize(random);
-            });
+            ContinueIn(NavigationManager.SceneEnums.WormholeChoices, NextBattleInAnArena);
             Play("wait 2");
             PickSector(WarmholeManager.MapPointType.Normal);
             Play("wait 7");
