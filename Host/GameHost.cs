@@ -82,6 +82,15 @@ namespace Host {
                     // as in Unity, an exception in a handler is logged and the game goes on
                     try { if (cmd == "action") InputSystem.Trigger(arg); else SmartConsole.CommandRegistry.Execute(arg); } catch (Exception e) { Debug.LogException(e); }
                     break;
+                case "hold": {
+                    // NAME SECONDS: the action held down that long, then released (e.g. a ControllerButton's hold)
+                    int at = arg.LastIndexOf(' ');
+                    if (at < 0 || !float.TryParse(arg.Substring(at + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out var held) || held < 0) { Report(line, "hold needs an action's name and a number of seconds"); return true; }
+                    try { InputSystem.Press(arg.Substring(0, at)); } catch (Exception e) { Debug.LogException(e); }
+                    Wait(held);
+                    try { InputSystem.Release(); } catch (Exception e) { Debug.LogException(e); }
+                    break;
+                }
                 case "click": case "enter": case "exit": case "down": case "up": {
                     var go = Find(arg);
                     if (go == null) { Report(line, "no active object at '" + arg + "'"); return true; }

@@ -39,10 +39,9 @@ namespace Host {
         }
 
         // The key bearer that comes at the first turn of a battle once a run has beaten act 3, while fewer keys are held
-        // than 3 and than the act's number; the key won flies to the run's HUD (HudController, which holds the keys' icons).
+        // than 3 and than the act's number; the key won flies to the run's HUD (HudController, built by the Hud step).
         static void KeyBearers(SceneBuilder b) {
             b.Add<SpawnKeyBearers>("Act/SpawnKeyBearers").keyBearer = host.Data.ClassPrefab(typeof(TbsFramework.Units.Abilities.KeyEnemyAbility));
-            b.Add<HudController>("Canvas/Hud");
         }
 
         // The boss's reward: three boss battle mods to choose one from.
@@ -63,7 +62,8 @@ namespace Host {
 
     // The events of an animator's clips that the code waits for: once a clip's trigger is set, after its length its
     // events send their messages to the animator's object (e.g. FireAttackAfterAnimation's) and to its unit's; the
-    // trigger is used up, so that setting it again plays the clip again.
+    // trigger is used up, so that setting it again plays the clip again. A clip without a trigger is the animator's default
+    // state, played each time the object is enabled.
     public class AnimationEvents : MonoBehaviour {
         [Serializable]
         public class Clip {
@@ -75,12 +75,16 @@ namespace Host {
         }
         public List<Clip> clips = new List<Clip>();
 
+        void OnEnable() {
+            foreach (var clip in clips) if (string.IsNullOrEmpty(clip.trigger)) clip.played = 0f;
+        }
+
         void Update() {
             var animator = GetComponent<Animator>();
             if (animator == null) return;
             foreach (var clip in clips) {
                 if (clip.played < 0f) {
-                    if (!animator.GetBool(clip.trigger)) continue;
+                    if (string.IsNullOrEmpty(clip.trigger) || !animator.GetBool(clip.trigger)) continue;
                     animator.ResetTrigger(clip.trigger);
                     clip.played = 0f;
                     continue;

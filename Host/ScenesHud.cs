@@ -17,12 +17,13 @@ namespace Host {
             b.Add<HudController>("Canvas/Hud");
             b.Add<SanityShardProgressBar>("Canvas/Hud/ShardBar");
             var overview = Overview(b);
-            b.Button("Canvas/Hud/OverviewButton", () => { overview.gameObject.SetActive(true); overview.init(); });
+            b.Button("Canvas/Hud/OverviewButton", () => overview.gameObject.SetActive(true));
         }
 
         // The overview (a closed panel): the deck with the ritual cards, the ships with the payload, the dice, the deck's
         // factions, the depth badge (an icon per depth mod, its tooltip on the enabled ones) and the run's difficulty mods
-        // (DifficultyModManager's panel: a slot each, its text on hover). Its close clip ends with closePanel.
+        // (DifficultyModManager's panel: a slot each, its text on hover). Its open clip fills it (init), its close clip ends
+        // with closePanel.
         static OverviewController Overview(SceneBuilder b) {
             var overview = b.Add<OverviewController>("Canvas/Overview");
             b.Inactive("Canvas/Overview");
@@ -31,7 +32,9 @@ namespace Host {
             overview.shipsView.showPayload = true;
             overview.dicePanel = b.Go("Canvas/Overview/Dice");
             overview.terminalPanelAnim = b.Add<Animator>("Canvas/Overview");
-            b.Add<AnimationEvents>("Canvas/Overview").clips.Add(new AnimationEvents.Clip { trigger = "close", send = new[] { "closePanel" } });
+            var clips = b.Add<AnimationEvents>("Canvas/Overview").clips;
+            clips.Add(new AnimationEvents.Clip { trigger = "", after = 0.1f, send = new[] { "init" } });
+            clips.Add(new AnimationEvents.Clip { trigger = "close", send = new[] { "closePanel" } });
             b.Button("Canvas/Overview/ExitButton", overview.exitButton);
             var factions = b.Add<FactionViewController>("Canvas/Overview/Factions");
             factions.factionsPanel = b.Go("Canvas/Overview/Factions/Slots");
@@ -53,11 +56,12 @@ namespace Host {
             return overview;
         }
 
-        // The battle's HUD and panels: the top bar, the draw and discard piles (DeckViewController's actions deckViewAction
+        // The battle's HUD and panels: the top bar (InfoPanelController's action infoPanelAction opens the overview), the draw and discard piles (DeckViewController's actions deckViewAction
         // and discardViewAction open them; a close button each), the selected ship's details (each ship's CreateShipBattleDetails
         // builds its panel there), the hint of the reward screens' artifact and the ritual button's disclaimer.
         static void BattleHud(SceneBuilder b, GameManager gm) {
             Hud(b);
+            b.Add<InfoPanelController>("Canvas/Hud").infoPanel = b.Go("Canvas/Overview");
             var piles = b.Add<DeckViewController>("Managers/DeckViewController");
             piles.deckView = b.Add<DeckView>("Canvas/DeckView");
             piles.discardView = b.Add<DiscardView>("Canvas/DiscardView");

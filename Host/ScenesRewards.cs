@@ -1,6 +1,10 @@
-// The battle's reward screens that the rewards screen's buttons open, and the card screens' dice slot.
+// The battle's reward screens that the rewards screen's buttons open, the card screens' dice slot, and Proceed's hold.
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.InputSystem;
+using UnityEngine.UI;
 
 namespace Host {
     public static partial class Scenes {
@@ -24,6 +28,21 @@ namespace Host {
             DiceReroll(b, "Canvas/RitualWinUI", ritual);
             gm.ritualWinUI = b.Inactive("Canvas/RitualWinUI");
             DiceReroll(b, "Canvas/CardSelect", gm.cardSelectUI.GetComponent<CardScreen>());
+            ProceedHold(b, gm.rewardsUI.GetComponent<RewardsScreen>(), gm);
+        }
+
+        // The rewards screen's Proceed held down (its ControllerButton, on the action proceedAction): with a reward left it
+        // shows its warning; once every reward is taken it fills and leads on, as the Proceed button does.
+        static void ProceedHold(SceneBuilder b, RewardsScreen rewards, GameManager gm) {
+            var hold = rewards.controllerButton = b.Add<ControllerButton>("Canvas/WinUI/Rewards/ProceedHold");
+            hold.image = b.Add<Image>("Canvas/WinUI/Rewards/ProceedHold");
+            var action = ScriptableObject.CreateInstance<InputActionReference>();
+            action.name = "proceedAction";
+            typeof(ControllerButton).GetField("inputAction", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(hold, action);
+            (hold.buttonHeldEvent = new UnityEvent()).AddListener(rewards.proceedButtonHeld);
+            (hold.buttonClickedEvent = new UnityEvent()).AddListener(rewards.proceedButtonClicked);
+            hold.buttonClickedEvent.AddListener(gm.proceedToNextEncounters);
+            (hold.buttonCancelledEvent = new UnityEvent()).AddListener(rewards.proceedButtonCancelled);
         }
 
         static GameObject ArtifactPanel(SceneBuilder b, string path) {

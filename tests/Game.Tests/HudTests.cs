@@ -30,7 +30,8 @@ namespace Game.Tests {
                 + "ritual button: no ritual cards yet", Status);
             MoveSarge();
             Assert.Contains("; details of sarge: armour 15/15, shield 0/6, moves 1, heat 0/4", Status);
-            Play("click Canvas/Hud/OverviewButton");
+            Play("action infoPanelAction");
+            Assert.Contains("; overview: deck [LaserFire, LaserFire, LaserFire, ShieldsUp, ShieldsUp]", Status);
             PlayCard("LaserFire", "starfish");  // the cards wait while the overview is open
             Assert.Contains("energy 5", Status);
             Play("action cancelAction");

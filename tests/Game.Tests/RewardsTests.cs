@@ -57,9 +57,12 @@ namespace Game.Tests {
             // the credits and the card left: only Skip leaves
             Play("click Canvas/WinUI/Rewards/Buttons/rewardScreenButtonPrefab(Clone)", $"click {Button}[1]");
             Assert.Null(GameHost.Find("Canvas/WinUI/Rewards/ProceedButton"));
+            Play("hold proceedAction 2");  // held with a reward left, Proceed's hold does not fill
+            Assert.Equal("Battle", Scene);
             Play("click Canvas/CardSelect/" + Refs.gameManager.cardSelectUI.GetComponent<CardScreen>().cards[0].name);
             Assert.Null(GameHost.Find("Canvas/WinUI/Rewards/SkipButton"));
-            Play("click Canvas/WinUI/Rewards/ProceedButton", "wait 4");
+            Assert.NotNull(GameHost.Find("Canvas/WinUI/Rewards/ProceedButton"));
+            Play("hold proceedAction 2", "wait 2");
             Assert.Equal("WormholeChoices", Scene);
         }
 

@@ -58,14 +58,18 @@ namespace UnityEngine.InputSystem {
             (actionMap != null && string.Equals(actionMap.name + "/" + name, fullOrPlainName, StringComparison.OrdinalIgnoreCase));
         internal void Hold(object value) => m_HeldValue = value;
 
-        // started, performed, canceled in one go, as a button press and release would.
-        internal void Fire(object value, InputControl control) {
+        // started and performed as the button goes down, canceled as it comes up: in one go, as a button press and release
+        // would, or (a hold) the press now and the release by a later call.
+        internal void Fire(object value, InputControl control, bool press = true, bool release = true) {
             activeControl = control;
-            m_Value = value ?? 1f;
-            Phase(InputActionPhase.Started, started, InputActionChange.ActionStarted);
-            if (!enabled) { m_Value = null; return; }
-            m_PerformedFrame = Time.frameCount;
-            Phase(InputActionPhase.Performed, performed, InputActionChange.ActionPerformed);
+            if (press) {
+                m_Value = value ?? 1f;
+                Phase(InputActionPhase.Started, started, InputActionChange.ActionStarted);
+                if (!enabled) { m_Value = null; return; }
+                m_PerformedFrame = Time.frameCount;
+                Phase(InputActionPhase.Performed, performed, InputActionChange.ActionPerformed);
+            }
+            if (!release) return;
             m_Value = null;
             m_CanceledFrame = Time.frameCount;
             Phase(InputActionPhase.Canceled, canceled, InputActionChange.ActionCanceled);
@@ -244,14 +248,25 @@ namespace UnityEngine.InputSystem {
         // Fires started, performed and canceled on every enabled action whose name is actionName ("Action" or "Map/Action",
         // case-insensitive), with the value (1f if null) readable in the callbacks, and makes triggered / WasPressedThisFrame
         // true for this frame. The active control is on the given device (the current keyboard by default). Returns how many fired.
-        public static int Trigger(string actionName, object value = null, InputDevice device = null) {
+        public static int Trigger(string actionName, object value = null, InputDevice device = null) => Fire(actionName, value, device, true);
+
+        // A hold: the named actions pressed (started, performed) now, and released (canceled) by Release.
+        public static int Press(string actionName) => Fire(actionName, null, null, false);
+        public static void Release() {
+            foreach (var a in s_Held) a.Fire(null, a.activeControl, false, true);
+            s_Held.Clear();
+        }
+        private static readonly List<InputAction> s_Held = new List<InputAction>();
+
+        private static int Fire(string actionName, object value, InputDevice device, bool release) {
             device ??= Keyboard.current;
             InputControl control = device is Gamepad g ? g.buttonSouth : device is Mouse m ? m.leftButton : device is Keyboard k ? k.anyKey : device;
             RaiseEvent(device);
             int n = 0;
             foreach (var a in InputAction.s_All.ToArray()) {
                 if (!a.enabled || !a.Matches(actionName)) continue;
-                a.Fire(value, control);
+                a.Fire(value, control, true, release);
+                if (!release) s_Held.Add(a);
                 n++;
             }
             return n;
