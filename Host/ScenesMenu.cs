@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PixelCrushers.DialogueSystem;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Localization.Settings;
@@ -101,9 +100,9 @@ namespace Host {
             return b.Inactive("Canvas/Settings");
         }
 
-        // The main menu's settings, with the unlock-all toggle: switched with a run in progress, its panel asks to abandon the
-        // run (confirm), or switches it back (cancel, the toggle shown as it is again). The menu's title, in the pixel font or
-        // the plain one.
+        // The main menu's settings, with the unlock-all toggle (SettingsManager.setUnlockAll): switched with a run in progress,
+        // its panel asks to abandon the run (confirm), or switches it back (cancel, the toggle shown as it is again). The
+        // menu's title, in the pixel font or the plain one.
         static void MenuSettings(SceneBuilder b, MenuManager menu) {
             var settings = SettingsManager.instance;
             menu.settings = Settings(b, menu.menuPanel);
@@ -112,11 +111,7 @@ namespace Host {
             abandon.panel = b.Inactive("Canvas/Settings/UnlockAllAbandon/Panel");
             b.Button("Canvas/Settings/UnlockAllAbandon/Panel/ConfirmButton", abandon.confirmAbandon);
             b.Button("Canvas/Settings/UnlockAllAbandon/Panel/CancelButton", () => { abandon.cancelAbandon(); settings.updateUnlockAll(); });
-            b.Add<Toggle>("Canvas/Settings/UnlockAll").onValueChanged.AddListener(on => {
-                if (on == DialogueLua.GetVariable("unlock_all").asBool) return;
-                settings.setUnlockAll(on);
-                if (menu.gameInProgress) ReferenceManager.instance.UnlockAllAbandonPanel.GetComponent<UnlockAllAbandonPanel>().panel.SetActive(true);
-            });
+            b.Add<Toggle>("Canvas/Settings/UnlockAll").onValueChanged.AddListener(settings.setUnlockAll);
             var title = b.Go("Canvas/MenuPanel/Title", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
             title.font = ScriptableObject.CreateInstance<TMP_FontAsset>();
             title.font.fallbackFontAssetTable.Add(ScriptableObject.CreateInstance<TMP_FontAsset>());

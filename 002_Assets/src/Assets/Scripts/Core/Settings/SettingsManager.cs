@@ -104,9 +104,20 @@ public class SettingsManager : MonoBehaviour
         }
     }
 
+    // switched with a run in progress, the unlock-all panel asks whether to abandon the run (its cancel switches it back)
     public void setUnlockAll(bool unlockAll)
     {
+        if (unlockAll == DialogueLua.GetVariable("unlock_all").asBool)
+        {
+            return;
+        }
         DialogueLua.SetVariable("unlock_all", unlockAll);
         updateUnlockAll();
+        GameObject abandonPanel = ReferenceManager.instance.UnlockAllAbandonPanel;
+        MenuManager menu = ReferenceManager.instance.menuManager;
+        if (abandonPanel != null && menu != null && menu.gameInProgress)
+        {
+            abandonPanel.GetComponent<UnlockAllAbandonPanel>().panel.SetActive(true);
+        }
     }
 }
