@@ -246,7 +246,7 @@ namespace Host {
                         + (u.GetComponent<EnrageBase>()?.enraged == true ? ", enraged" : "") + InStasis(u) + string.Concat(ticks.Select(t => ", " + t));
                 }
                 return $"turn {gm.turnCounter} ({(grid.CurrentPlayerNumber == 0 ? "yours" : "enemies'")}), energy {gm.playerCurrentEnergy}, hand [{string.Join(", ", cm.cardsInHand.Select(HandCard))}], deck {cm.deck.Count}"
-                    + "; ships: " + string.Join("; ", grid.GetPlayerShipUnitsWithPayload().Select(Unit)) + "; enemies: " + string.Join("; ", grid.GetPlayerEnemyUnits().Select(Unit)) + Deployed(grid) + Corpses(grid) + BattleMods() + OpenPanel() + IngameMenuStatus();
+                    + "; ships: " + string.Join("; ", grid.GetPlayerShipUnitsWithPayload().Select(Unit)) + "; enemies: " + string.Join("; ", grid.GetPlayerEnemyUnits().Select(Unit)) + Deployed(grid) + Corpses(grid) + BattleMods() + OpenPanel();
             }
             if (scene == "RandomEncounter") return EncounterStatus();
             return null;

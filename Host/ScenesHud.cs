@@ -56,9 +56,10 @@ namespace Host {
             return overview;
         }
 
-        // The battle's HUD and panels: the top bar (InfoPanelController's action infoPanelAction opens the overview), the draw and discard piles (DeckViewController's actions deckViewAction
-        // and discardViewAction open them; a close button each), the selected ship's details (each ship's CreateShipBattleDetails
-        // builds its panel there), the hint of the reward screens' artifact and the ritual button's disclaimer.
+        // The battle's HUD and panels: the top bar (InfoPanelController's action infoPanelAction opens the overview), the draw
+        // and discard piles (DeckViewController's actions deckViewAction and discardViewAction open them; a close button each),
+        // the selected ship's details (each ship's CreateShipBattleDetails builds its panel there), the hint of the reward
+        // screens' artifact and the ritual button's disclaimer.
         static void BattleHud(SceneBuilder b, GameManager gm) {
             Hud(b);
             b.Add<InfoPanelController>("Canvas/Hud").infoPanel = b.Go("Canvas/Overview");
@@ -86,9 +87,7 @@ namespace Host {
             var scene = SceneManager.GetActiveScene().name;
             if (scene == "CardStore" || scene == "ResearchCenter") return UpgradePreview();
             if (status == null || (scene != "Battle" && scene != "WormholeChoices")) return status;
-            var menu = IngameMenuStatus();
-            if (status.EndsWith(menu)) status = status.Substring(0, status.Length - menu.Length);
-            return status + HudStatus() + ArtifactHintStatus() + menu;
+            return status + HudStatus() + ArtifactHintStatus() + IngameMenuStatus();
         }
 
         // The top bar's counters, then what the overview, the piles, a ship's details, an enemy's range and the disclaimer show.
