@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Host;
 using Newtonsoft.Json.Linq;
 using PixelCrushers.DialogueSystem;
@@ -116,6 +117,29 @@ namespace Game.Tests {
             // the enemies' turn: the hermit opens its shell again
             Play("click Canvas/EndTurnButton");
             Assert.False(hermit.isImmune);
+        }
+
+        [Fact]
+        public void TheChargeMonsterShowsItsDashLineAndTheSpidersAttackEndsForThePlayersNextTurn() {
+            BattleAgainst(new[] { "@SpiderAbility", "@DashAttackAbility" }, Lasers);
+            var spider = Unit("spider");
+            var monster = Unit("chargemonster");
+            // the sarge flies as near to the spider as it can, in the charge monster's reach
+            Play("click Units/sarge(Clone)");
+            Play("click CellGrid/Cells/" + Unit("sarge").GetComponent<MoveAbility>().availableDestinations.OrderBy(c => c.GetDistance(spider.Cell)).First().name);
+            // pointed at, the charge monster shows the line it dashes along to its target, no radius
+            var target = Assert.Single(monster.GetComponent<Aggro>().getAggroedUnit());
+            Play("enter Units/chargemonster(Clone)");
+            var hits = Regex.Matches(output.ToString(), @"; range of chargemonster: moves to \[\], hits \[([^\]]*)\]").Last().Groups[1].Value.Split(", ");
+            Assert.Equal(monster.Cell.GetDistance(target.Cell) + 1, hits.Length);
+            Assert.Contains(monster.Cell.name, hits);
+            Assert.Contains(target.Cell.name, hits);
+            Play("exit Units/chargemonster(Clone)");
+
+            // the spider's attack locks a ship's engine and ends: the player's next turn comes
+            EndTurn();
+            Assert.Contains(Refs.cellGrid.GetPlayerShipUnits(), s => s.GetComponentInChildren<EngineLockTick>() != null);
+            Assert.Equal((2, 0), (Refs.gameManager.turnCounter, Refs.cellGrid.CurrentPlayerNumber));
         }
 
         [Fact]
