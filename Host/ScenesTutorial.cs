@@ -47,7 +47,7 @@ namespace Host {
             b.Inactive("Tutorial/RealityAnchorTutorial");
             anchor.tutorialPanels = TutorialPanels(b, "RealityAnchor");
             var sacrifice = b.Add<SacrificeShardButton>("Canvas/SacrificeShardButton");
-            b.Button("Canvas/SacrificeShardButton", sacrifice.sacrifice);
+            sacrifice.button = b.Button("Canvas/SacrificeShardButton", sacrifice.sacrifice);
             sacrifice.realityAnchorTutorial = anchor.gameObject;
             b.Add<GameManager>("Managers/GameManager").sacrificeShardButton = sacrifice.gameObject;
         }

@@ -62,6 +62,24 @@ namespace Game.Tests {
         }
 
         [Fact]
+        public void AShipInStasisIsNotShotByAnEnemyThatAimedAtItBefore() {
+            // a level 2 battle of two squids; the sarge at one armour brought in reach of both: one's shot holds it in stasis
+            Environment.SetEnvironmentVariable("HOST_SEED", "3");
+            ContinueIn(NavigationManager.SceneEnums.Battle, save => { save["shards"] = 2; save["shipData"][0]["currentArmor"] = 1; });
+            Unit sarge = Unit("sarge"), exited = null;
+            Refs.gameManager.OnShipExitStasis += (s, e) => exited = (Unit)s;
+            Play("wait 2", "click Units/sarge(Clone)", "click CellGrid/Cells/Hex_3_2");
+            EndTurn();
+            Play("click Canvas/Tutorial/Stasis/Panel/NextButton");
+            EndTurn();
+            EndTurn();
+            Assert.Contains("sarge at Hex_3_2 armour 1 shield 0 heat 0 [----], in stasis (counter 1)", Log);
+            Play("wait 3");  // the hand dealt
+            EndTurn();
+            Assert.Same(sarge, exited);
+        }
+
+        [Fact]
         public void TheIonicStormArenaAddsItsModAndStrikesTheShieldsEachTurn() {
             Environment.SetEnvironmentVariable("HOST_SEED", "6");  // the arena that the battle picks
             ContinueIn(NavigationManager.SceneEnums.WormholeChoices, NextBattleInAnArena);
@@ -99,6 +117,11 @@ namespace Game.Tests {
             EndTurn();
             Assert.Equal(4, Unit("sarge").GetComponentInChildren<RadioactiveTick>().stack);
             Assert.Equal(2, Unit("lancer").GetComponentInChildren<RadioactiveTick>().stack);
+            // the mists end as the next turn ends and go: the lancer moved back onto its cell gets no stack
+            EndTurn();
+            Assert.Empty(Refs.cellGrid.GetPoisonMist());
+            Play("click Units/lancer(Clone)", "click CellGrid/Cells/Hex_1_2");
+            Assert.Equal(1, Unit("lancer").GetComponentInChildren<RadioactiveTick>().stack);
         }
     }
 }

@@ -53,7 +53,12 @@ namespace Game.Tests {
             var armour = Refs.cellGrid.GetPlayerShipUnits().Select(u => u.currentArmor).ToList();
             Play("click Canvas/SacrificeShardButton");
             Assert.Equal(shards - 1, Refs.playerManager.getShardsNum());
-            Assert.Equal(armour.Select(a => Math.Min(10, a + 6)), Refs.cellGrid.GetPlayerShipUnits().Select(u => u.currentArmor));
+            armour = armour.Select(a => Math.Min(10, a + 6)).ToList();
+            Assert.Equal(armour, Refs.cellGrid.GetPlayerShipUnits().Select(u => u.currentArmor));
+            // once a battle: a second click is refused
+            Play("click Canvas/SacrificeShardButton");
+            Assert.Equal(shards - 1, Refs.playerManager.getShardsNum());
+            Assert.Equal(armour, Refs.cellGrid.GetPlayerShipUnits().Select(u => u.currentArmor));
         }
     }
 }

@@ -654,7 +654,7 @@ namespace TbsFramework.Units
 
         public virtual bool IsUnitAttackable(Unit other, Cell otherCell, Cell sourceCell)
         {
-            if (other == null || otherCell == null || sourceCell == null)
+            if (other == null || otherCell == null || sourceCell == null || other.disabledThisCombat)
             {
                 return false;
             }

@@ -75,7 +75,7 @@ namespace TbsFramework.Units.Abilities
             {
                 return false;
             }
-            if (other.stealthMode || other.currentArmor <= 0)
+            if (other.stealthMode || other.currentArmor <= 0 || other.disabledThisCombat)
             {
                 return false;
             }
