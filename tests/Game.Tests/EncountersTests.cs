@@ -292,6 +292,25 @@ namespace Game.Tests {
         }
 
         [Fact]
+        public void TheToadBossPullsAShipWithItsTongue() {
+            ContinueIn(NavigationManager.SceneEnums.WormholeChoices, save => {
+                save["shards"] = 0; save["preBossShop"] = true; save["bossForAct"] = (int)BossSelectionManager.Boss.Toad; });
+            Play("wait 2");
+            PickSector(WarmholeManager.MapPointType.Boss);
+            Play("wait 3", "wait 3", "click Units/sarge(Clone)", "click CellGrid/Cells/Hex_3_1", "wait 2");
+            var toad = Unit("toad");
+            bool pulled = false;
+            // the boss jumps at a ship, then pulls one to it: a ship moves while the toad stays
+            for (int turn = 0; turn < 3 && !pulled; turn++) {
+                var cells = Refs.cellGrid.GetPlayerShipUnits().ToDictionary(s => s, s => s.Cell);
+                var toadCell = toad.Cell;
+                EndTurn();
+                pulled = toad.Cell == toadCell && cells.Any(s => s.Key != null && s.Key.Cell != s.Value);
+            }
+            Assert.True(pulled);
+        }
+
+        [Fact]
         public void AfterABossBattleABossBattleModIsChosen() {
             // the run was left on the rewards screen of its boss battle
             ContinueIn(NavigationManager.SceneEnums.Battle, save => { save["goToRewards"] = true; save["sectorData"] = new JObject { ["mapPointType"] = (int)WarmholeManager.MapPointType.Boss }; });
