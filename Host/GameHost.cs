@@ -88,6 +88,7 @@ namespace Host {
                     if (at < 0 || !float.TryParse(arg.Substring(at + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out var held) || held < 0) { Report(line, "hold needs an action's name and a number of seconds"); return true; }
                     try { InputSystem.Press(arg.Substring(0, at)); } catch (Exception e) { Debug.LogException(e); }
                     Wait(held);
+                    PrintStatus();  // what shows while it is held
                     try { InputSystem.Release(); } catch (Exception e) { Debug.LogException(e); }
                     break;
                 }

@@ -238,7 +238,8 @@ namespace Host {
                 if (gm == null || grid == null || cm == null) return null;
                 if (gm.winUI != null && gm.winUI.activeInHierarchy) {
                     var pm = ReferenceManager.instance.playerManager;
-                    return $"rewards: credits {pm.getCredit()}, deck {cm.initialDeck.Count} cards, dice {ReferenceManager.instance.diceManager.getDiceCount()}";
+                    return $"rewards: credits {pm.getCredit()}, deck {cm.initialDeck.Count} cards, dice {ReferenceManager.instance.diceManager.getDiceCount()}"
+                        + (gm.rewardsUI.GetComponent<RewardsScreen>().warningText.activeSelf ? "; warning: rewards left to take" : "");
                 }
                 string Unit(TbsFramework.Units.Unit u) {
                     var ticks = u.GetComponentsInChildren<BaseStatusEffect>().Select(t => t.GetType().Name + " " + t.stack);

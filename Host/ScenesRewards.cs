@@ -32,8 +32,9 @@ namespace Host {
         }
 
         // The rewards screen's Proceed held down (its ControllerButton, on the action proceedAction): with a reward left it
-        // shows its warning; once every reward is taken it fills and leads on, as the Proceed button does.
+        // shows its warning (built hidden, shown while held); once every reward is taken it fills and leads on, as the Proceed button does.
         static void ProceedHold(SceneBuilder b, RewardsScreen rewards, GameManager gm) {
+            rewards.warningText = b.Inactive("Canvas/WinUI/Rewards/WarningText");
             var hold = rewards.controllerButton = b.Add<ControllerButton>("Canvas/WinUI/Rewards/ProceedHold");
             hold.image = b.Add<Image>("Canvas/WinUI/Rewards/ProceedHold");
             var action = ScriptableObject.CreateInstance<InputActionReference>();

@@ -138,9 +138,15 @@ namespace Game.Tests {
             save["act"] = 2;
             save["numOfCombat"] = 4;
             save["shards"] = 2;
-            var random = RandomManager.Deserialize((string)save["encRandom"], null);
-            random.Next();
-            save["encRandom"] = RandomManager.Serialize(random);
+            DrawsOn(save, "encRandom", 1);
+        }
+
+        // A saved run's random stream (e.g. "artifactsRandom") the given number of draws further on. The artifact stream 20
+        // draws on: the first artifact drawn is the radiant shield.
+        protected static void DrawsOn(JObject save, string stream, int draws) {
+            var random = RandomManager.Deserialize((string)save[stream], null);
+            for (int i = 0; i < draws; i++) random.Next();
+            save[stream] = RandomManager.Serialize(random);
         }
 
         // The difficulty mod StasisDisabled in a saved run's data: a ship destroyed is not held in the stasis field, it dies.

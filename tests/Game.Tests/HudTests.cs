@@ -1,10 +1,11 @@
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Game.Tests {
     // The run's HUD and panels driven through the host by input lines: the top bar's counters on the map and in battle, the
     // overview with the run's difficulty mod and the deck's factions, the discard pile, the selected ship's details, an enemy's
-    // range and the ritual button's disclaimer.
+    // range and the ritual button's disclaimer; the texts of an enemy's and a ship's panels.
     public class HudTests : GameTests {
         public HudTests() {
             host.Start();
@@ -49,6 +50,27 @@ namespace Game.Tests {
             Assert.Matches(@"; hud: credits \d+, dice 3, deck 5, shards 4 \[\*\*\*\*\], Act 1, Easy Mode, keys 0 \(popups \+52\)", output.ToString());
             Play("click Canvas/WinUI/Rewards/SkipButton", "wait 4");
             Assert.Contains("; hud: credits 127, dice 3, deck 5", Status);
+        }
+
+        [Fact]
+        public void TheWormsPanelTheHermitsClosedShellAndAShipInStasisShowTheirTexts() {
+            var file = DataFile(data => {
+                data["types"]["EncounterManager"]["encounterLevel1Prefabs"] = new JArray("#encounter");
+                data["prefabs"]["wave"]["EnemyWave"]["mustSpawnUnitPrefabs"] = new JArray("@WormAbility", "@HermitAbility");
+            });
+            ContinueIn(NavigationManager.SceneEnums.Battle, s => s["cardData"] = new JArray(new[] { "laserfire", "chronolock", "laserfire", "laserfire", "laserfire" }
+                .Select(n => new JObject { ["name"] = n })), dataFile: file);
+            Play("wait 3", "enter Units/worm(Clone)", "wait 1");
+            Assert.Contains("; panel worm: Worm (Strikes a ship in range three times;", Status);
+            Play("exit Units/worm(Clone)", "click Units/lancer(Clone)", "click CellGrid/Cells/Hex_3_3");
+            PlayCard("LaserFire", "hermit");
+            Play("enter Units/hermit(Clone)", "wait 1");
+            Assert.Contains("Immune (Its shell is closed: it takes no damage until your turn ends.)", Status);
+            // ChronoLock played from the warden holds it in stasis
+            Play("exit Units/hermit(Clone)", "down Hand/ChronoLock(Clone)", "enter Units/worm(Clone)", "action playCardAction", "exit Units/worm(Clone)",
+                 "enter Units/warden(Clone)", "action playCardAction", "exit Units/warden(Clone)", "enter Units/warden(Clone)", "wait 1");
+            Assert.Contains("in stasis (counter 3)", Status);
+            Assert.Contains("; panel warden: Warden (A starter ship with a larger shield (6): plays your cards and takes on their heat.), Stasis (Held with 1 armour: it cannot act", Status);
         }
     }
 }

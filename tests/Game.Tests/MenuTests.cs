@@ -75,12 +75,16 @@ namespace Game.Tests {
             Assert.False(Find<Toggle>("Canvas/Settings/ReadableFont").interactable);
             Play("click Canvas/Settings/Crt");
             Assert.False(Find<Volume>("Global Volume").enabled);
-            Play("click Canvas/Settings/ExitButton");
+            Play("click Canvas/Settings/UnlockAll", "click Canvas/Settings/ExitButton");
             Assert.True(Shown("Canvas/MenuPanel/NewGameButton"));
+            // unlock-all outlasts the next scene's load of the Save System's slot: the codex shows every faction open
+            Play("click Canvas/MenuPanel/CodexButton", "wait 1", "click Canvas/BackButton");
+            Assert.Contains("VANGUARD 00; EXPEDITIONARIES 00", output.ToString());
             Restart();
             Assert.Equal("zh-Hans", LocalizationSettings.SelectedLocale.Identifier.Code);
-            Play("click Canvas/StartButton");
+            Play("click Canvas/StartButton", "click Canvas/MenuPanel/SettingsButton");
             Assert.False(Find<Volume>("Global Volume").enabled);
+            Assert.True(Find<Toggle>("Canvas/Settings/UnlockAll").isOn);
             Assert.Contains("\"CrtEffect\": 0", File.ReadAllText(Path.Combine(dir, "playerprefs.json")));
         }
 

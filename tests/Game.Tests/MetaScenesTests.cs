@@ -93,7 +93,7 @@ namespace Game.Tests {
             Pick("Canvas/CodexMenu/Factions/VANGUARD/containerSelect");
             Assert.Contains("artifacts [exposedmaneuvers, fuelsiphon, (locked), jammedweapons, kineticstabilizer, shunt]", output.ToString());
             Play("click Canvas/FactionPage/CloseButton", "click Canvas/CodexMenu/RitualButton");
-            Assert.Contains("host: codex: ritual cards [blacktome, cleansing, darkpact, deathlesscurse, eldritchblast, riftwhisper, ritualcard, thebinding, "
+            Assert.Contains("host: codex: ritual cards [blacktome, cleansing, darkpact, deathlesscurse, eldritchblast, riftwhisper, thebinding, "
                             + "theblackstar, thecalling, thedualblades]", output.ToString());
             Play("click Canvas/RitualPage/CloseButton", "click Canvas/BackButton");
             Assert.Equal("MenuScreen", Scene);

@@ -77,7 +77,7 @@ namespace Game.Tests {
 
         [Fact]
         public void TheRewardPanelsPutTheChosenArtifactCardAndRitualCardIntoTheRun() {
-            Meet("encounter_relic");
+            Meet("encounter_relic", save => DrawsOn(save, "artifactsRandom", 20));  // the radiant shield drawn
             const string slot = "Canvas/ArtifactPanel/Fleet/Ships/shipContainerPrefab(Clone)/artifactPanel/artifactSlotPrefab(Clone)";
             Choose(0, "enter Canvas/ArtifactPanel/Artifact/Slot", "down " + slot, "up " + slot);  // held while its fill fills
             Assert.Contains("; artifact radiantshield: Heat (", output.ToString());  // pointing at the artifact shows its keywords

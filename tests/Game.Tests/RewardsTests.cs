@@ -27,7 +27,7 @@ namespace Game.Tests {
 
         [Fact]
         public void AnArtifactWonSitsOnTheChosenShipAndTriggersInTheNextBattle() {
-            BattleIn(s => s.artifactGuaranteed = true);
+            BattleIn(s => s.artifactGuaranteed = true, s => DrawsOn(s, "artifactsRandom", 20));  // the radiant shield drawn
             WinBattle();
             Play($"click {Button}[2]", "wait 2");
             Assert.Equal("radiantshield", Refs.gameManager.artifactWinUI.GetComponent<ArtifactScreen>().artifactDetails.internalName);
@@ -57,8 +57,12 @@ namespace Game.Tests {
             // the credits and the card left: only Skip leaves
             Play("click Canvas/WinUI/Rewards/Buttons/rewardScreenButtonPrefab(Clone)", $"click {Button}[1]");
             Assert.Null(GameHost.Find("Canvas/WinUI/Rewards/ProceedButton"));
-            Play("hold proceedAction 2");  // held with a reward left, Proceed's hold does not fill
+            var warning = Refs.gameManager.rewardsUI.GetComponent<RewardsScreen>().warningText;
+            Assert.False(warning.activeSelf);
+            Play("hold proceedAction 2");  // held with a reward left, Proceed's hold does not fill: its warning shows while held
             Assert.Equal("Battle", Scene);
+            Assert.Contains("; warning: rewards left to take", output.ToString());
+            Assert.False(warning.activeSelf);
             Play("click Canvas/CardSelect/" + Refs.gameManager.cardSelectUI.GetComponent<CardScreen>().cards[0].name);
             Assert.Null(GameHost.Find("Canvas/WinUI/Rewards/SkipButton"));
             Assert.NotNull(GameHost.Find("Canvas/WinUI/Rewards/ProceedButton"));
@@ -133,6 +137,11 @@ namespace Game.Tests {
         public void TheMapShowsEachSectorsRewards() {
             ToMap();
             Assert.Contains("host: sectors: Anchor0 Normal DOMINION, random encounter first, Credits; Anchor1 Normal CANNON_WARRIORS, repair", output.ToString());
+            // the lists the rewards and stores draw from hold no base class itself (a plain card, artifact or battle mod)
+            var ids = Refs.cardManager.cardPrefabs.Select(p => p.GetComponent<Card>().getInternalID())
+                .Concat(Refs.shipManager.artifactsPrefabs.Select(p => p.GetComponent<ArtifactBase>().getInternalID()))
+                .Concat(Refs.battleModManager.battleModsPrefabs.Select(p => p.GetComponent<BattleModifierBase>().getInternalID()));
+            Assert.Empty(ids.Intersect(new[] { "card", "artifactbase", "battlemodifierbase" }));
         }
 
         [Fact]

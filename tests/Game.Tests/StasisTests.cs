@@ -69,6 +69,7 @@ namespace Game.Tests {
             PickSector(WarmholeManager.MapPointType.Normal);
             Play("wait 7");
             Assert.IsType<IonicStormArena>(Refs.encounterManager.currentArena);
+            Assert.Equal("Ionic Storm detected in this sector.", DialogueManager.lastAlert);
             Assert.Contains("mods [perseverance_sarge, stasisfield, ionicstorm]", Log);
             // the storm strikes the shields as each turn ends: the warden's 3 shield, 2 regenerated, 1 struck
             PlayCard("ShieldsUp", "sarge");

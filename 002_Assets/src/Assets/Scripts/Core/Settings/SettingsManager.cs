@@ -104,7 +104,7 @@ public class SettingsManager : MonoBehaviour
         }
     }
 
-    // switched with a run in progress, the unlock-all panel asks whether to abandon the run (its cancel switches it back)
+    // saved in the Save System's slot (each scene load reads it again); switched with a run in progress, the unlock-all panel asks whether to abandon the run (its cancel switches it back)
     public void setUnlockAll(bool unlockAll)
     {
         if (unlockAll == DialogueLua.GetVariable("unlock_all").asBool)
@@ -112,6 +112,7 @@ public class SettingsManager : MonoBehaviour
             return;
         }
         DialogueLua.SetVariable("unlock_all", unlockAll);
+        PixelCrushers.SaveSystem.SaveToSlot(1);
         updateUnlockAll();
         GameObject abandonPanel = ReferenceManager.instance.UnlockAllAbandonPanel;
         MenuManager menu = ReferenceManager.instance.menuManager;
