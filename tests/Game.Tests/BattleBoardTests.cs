@@ -50,12 +50,7 @@ namespace Game.Tests {
         [Fact]
         public void PointingAtACardOrAUnitShowsItsPanelWithText() {
             // the first wave a skelly and a boom ball, the deck with a card that gives the evasion tick
-            var file = DataFile(data => {
-                data["types"]["EncounterManager"]["encounterLevel1Prefabs"] = new JArray("#encounter");
-                data["prefabs"]["wave"]["EnemyWave"]["mustSpawnUnitPrefabs"] = new JArray("@SkellyAttack", "@BoomAttackAbility");
-            });
-            ContinueIn(NavigationManager.SceneEnums.Battle, s => s["cardData"] = new JArray(new[] { "laserfire", "shieldsup", "evasivemaneuvers", "laserfire", "laserfire" }
-                .Select(n => new JObject { ["name"] = n })), dataFile: file);
+            FirstWaveBattle(new[] { "@SkellyAttack", "@BoomAttackAbility" }, "laserfire", "shieldsup", "evasivemaneuvers", "laserfire", "laserfire");
             Play("wait 3", "enter Hand/LaserFire(Clone)");
             Assert.Contains("; panel LaserFire: Heat (The ship that plays the card takes on its heat", Host.Scenes.Status());
             Assert.DoesNotContain("Shield (", Host.Scenes.Status());

@@ -132,6 +132,16 @@ namespace Game.Tests {
             return file;
         }
 
+        // A saved run continued into its battle, on a data file whose level 1 encounter's first wave brings the given enemies
+        // ("@Class"), with a deck of the given cards.
+        protected void FirstWaveBattle(string[] enemies, params string[] deck) {
+            var file = DataFile(data => {
+                data["types"]["EncounterManager"]["encounterLevel1Prefabs"] = new JArray("#encounter");
+                data["prefabs"]["wave"]["EnemyWave"]["mustSpawnUnitPrefabs"] = new JArray(enemies);
+            });
+            ContinueIn(NavigationManager.SceneEnums.Battle, s => s["cardData"] = new JArray(deck.Select(n => new JObject { ["name"] = n })), dataFile: file);
+        }
+
         // A saved run's data set for an act 2 battle after the fourth that picks an arena: its encounter stream one draw
         // further on than the map left it.
         protected static void NextBattleInAnArena(JObject save) {

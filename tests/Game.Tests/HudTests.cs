@@ -1,5 +1,4 @@
 using System.Linq;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Game.Tests {
@@ -54,12 +53,7 @@ namespace Game.Tests {
 
         [Fact]
         public void TheWormsPanelTheHermitsClosedShellAndAShipInStasisShowTheirTexts() {
-            var file = DataFile(data => {
-                data["types"]["EncounterManager"]["encounterLevel1Prefabs"] = new JArray("#encounter");
-                data["prefabs"]["wave"]["EnemyWave"]["mustSpawnUnitPrefabs"] = new JArray("@WormAbility", "@HermitAbility");
-            });
-            ContinueIn(NavigationManager.SceneEnums.Battle, s => s["cardData"] = new JArray(new[] { "laserfire", "chronolock", "laserfire", "laserfire", "laserfire" }
-                .Select(n => new JObject { ["name"] = n })), dataFile: file);
+            FirstWaveBattle(new[] { "@WormAbility", "@HermitAbility" }, "laserfire", "chronolock", "laserfire", "laserfire", "laserfire");
             Play("wait 3", "enter Units/worm(Clone)", "wait 1");
             Assert.Contains("; panel worm: Worm (Strikes a ship in range three times;", Status);
             Play("exit Units/worm(Clone)", "click Units/lancer(Clone)", "click CellGrid/Cells/Hex_3_3");
