@@ -132,15 +132,31 @@ namespace Game.Tests {
             return file;
         }
 
+        // A saved run continued into its battle, on a data file whose level 1 encounter's first wave brings the given enemies
+        // ("@Class"), with a deck of the given cards.
+        protected void FirstWaveBattle(string[] enemies, params string[] deck) {
+            var file = DataFile(data => {
+                data["types"]["EncounterManager"]["encounterLevel1Prefabs"] = new JArray("#encounter");
+                data["prefabs"]["wave"]["EnemyWave"]["mustSpawnUnitPrefabs"] = new JArray(enemies);
+            });
+            ContinueIn(NavigationManager.SceneEnums.Battle, s => s["cardData"] = new JArray(deck.Select(n => new JObject { ["name"] = n })), dataFile: file);
+        }
+
         // A saved run's data set for an act 2 battle after the fourth that picks an arena: its encounter stream one draw
         // further on than the map left it.
         protected static void NextBattleInAnArena(JObject save) {
             save["act"] = 2;
             save["numOfCombat"] = 4;
             save["shards"] = 2;
-            var random = RandomManager.Deserialize((string)save["encRandom"], null);
-            random.Next();
-            save["encRandom"] = RandomManager.Serialize(random);
+            DrawsOn(save, "encRandom", 1);
+        }
+
+        // A saved run's random stream (e.g. "artifactsRandom") the given number of draws further on. The artifact stream 20
+        // draws on: the first artifact drawn is the radiant shield.
+        protected static void DrawsOn(JObject save, string stream, int draws) {
+            var random = RandomManager.Deserialize((string)save[stream], null);
+            for (int i = 0; i < draws; i++) random.Next();
+            save[stream] = RandomManager.Serialize(random);
         }
 
         // The difficulty mod StasisDisabled in a saved run's data: a ship destroyed is not held in the stasis field, it dies.
