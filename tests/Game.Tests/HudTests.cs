@@ -52,8 +52,8 @@ namespace Game.Tests {
         }
 
         [Fact]
-        public void TheWormsPanelTheHermitsClosedShellAndAShipInStasisShowTheirTexts() {
-            FirstWaveBattle(new[] { "@WormAbility", "@HermitAbility" }, "laserfire", "chronolock", "laserfire", "laserfire", "laserfire");
+        public void TheWormsPanelTheHermitsClosedShellAShipInStasisAndAStealthyShipShowTheirTexts() {
+            FirstWaveBattle(new[] { "@WormAbility", "@HermitAbility" }, "laserfire", "chronolock", "fadingstrike", "laserfire", "laserfire");
             Play("wait 3", "enter Units/worm(Clone)", "wait 1");
             Assert.Contains("; panel worm: Worm (Strikes a ship in range three times;", Status);
             Play("exit Units/worm(Clone)", "click Units/lancer(Clone)", "click CellGrid/Cells/Hex_3_3");
@@ -65,6 +65,11 @@ namespace Game.Tests {
                  "enter Units/warden(Clone)", "action playCardAction", "exit Units/warden(Clone)", "enter Units/warden(Clone)", "wait 1");
             Assert.Contains("in stasis (counter 3)", Status);
             Assert.Contains("; panel warden: Warden (A starter ship with a larger shield (6): plays your cards and takes on their heat.), Stasis (Held with 1 armour: it cannot act", Status);
+            // FadingStrike fired from the lancer takes it into stealth
+            Play("exit Units/warden(Clone)", "click Units/lancer(Clone)");
+            PlayCard("FadingStrike", "worm");
+            Play("wait 2", "enter Units/lancer(Clone)", "wait 1");
+            Assert.Contains("Stealth (The enemies cannot aim at or hit it", Status);
         }
     }
 }

@@ -648,6 +648,7 @@ public class GameManager : MonoBehaviour, IDataPersistence
 
     public void unitEnteredStealth(Unit u)
     {
+        ReferenceManager.instance.effectsManager.AddEffect(u, UnitEffectsManager.Stealth);
         SoundEffectManager.instance.stealth();
         UnitEnteredStealth?.Invoke(u, EventArgs.Empty);
         setCardsPlayableState();
@@ -671,6 +672,7 @@ public class GameManager : MonoBehaviour, IDataPersistence
 
     public void unitExitedStealth(Unit u)
     {
+        ReferenceManager.instance.effectsManager.RemoveEffect(u, UnitEffectsManager.Stealth);
         UnitExitedStealth?.Invoke(u, EventArgs.Empty);
         setCardsPlayableState();
     }
