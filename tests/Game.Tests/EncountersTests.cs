@@ -273,12 +273,17 @@ namespace Game.Tests {
             Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<StaticCloud>());
         }
 
-        [Fact]
-        public void ABossBattleFightsTheActsBoss() {
-            ContinueIn(NavigationManager.SceneEnums.WormholeChoices, save => { save["shards"] = 0; save["preBossShop"] = true; });
+        // The run saved on the map before its boss shop (its data changed as given), continued; the boss sector picked.
+        void BossBattle(Action<JObject> change = null) {
+            ContinueIn(NavigationManager.SceneEnums.WormholeChoices, save => { save["shards"] = 0; save["preBossShop"] = true; change?.Invoke(save); });
             Play("wait 2");
             PickSector(WarmholeManager.MapPointType.Boss);
             Play("wait 3", "wait 3");
+        }
+
+        [Fact]
+        public void ABossBattleFightsTheActsBoss() {
+            BossBattle();
             Assert.Equal("Battle", Scene);
             Assert.Equal(BossSelectionManager.Boss.ArmoredStarfish, Refs.bossSelectionManager.selectedBoss);
             Assert.IsType<EliteEncounterScript>(Refs.encounterManager.currentEncounter);
@@ -293,11 +298,8 @@ namespace Game.Tests {
 
         [Fact]
         public void TheToadBossPullsAShipWithItsTongue() {
-            ContinueIn(NavigationManager.SceneEnums.WormholeChoices, save => {
-                save["shards"] = 0; save["preBossShop"] = true; save["bossForAct"] = (int)BossSelectionManager.Boss.Toad; });
-            Play("wait 2");
-            PickSector(WarmholeManager.MapPointType.Boss);
-            Play("wait 3", "wait 3", "click Units/sarge(Clone)", "click CellGrid/Cells/Hex_3_1", "wait 2");
+            BossBattle(save => save["bossForAct"] = (int)BossSelectionManager.Boss.Toad);
+            Play("click Units/sarge(Clone)", "click CellGrid/Cells/Hex_3_1", "wait 2");
             var toad = Unit("toad");
             bool pulled = false;
             // the boss jumps at a ship, then pulls one to it: a ship moves while the toad stays
