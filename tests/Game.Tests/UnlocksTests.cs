@@ -46,10 +46,37 @@ namespace Game.Tests {
         public void ABossBattleWonWithoutArmourLostSetsItsAchievement() {
             SteamUserStats.ClearAchievement(AchievementManager.WhoIsTheHorrorNow);
             ToBossBattle();
+            // the act's battle has its background (BackgroundManager.LoadData makes one for all but the act 4 boss)
+            Assert.NotNull(Refs.backgroundManager.backgroundInst.GetComponent<SpriteRenderer>());
             WinWithShieldsUp();
             Assert.True(Refs.gameManager.winUI.activeSelf);
             SteamUserStats.GetAchievement(AchievementManager.WhoIsTheHorrorNow, out bool achieved);
             Assert.True(achieved);
+        }
+
+        [Fact]
+        public void TheAct4BossWinAndARunContinuedOnItsRewardsReachTheirNextScreen() {
+            // beaten and met before (no first-time conversations); the boss's health down to one portal
+            SavedVariables("\"act4_boss_beaten\":1,\"act4_boss_encounterd\":true");
+            var file = DataFile(data => data["prefabs"]["boss_bigboss"]["Act4EncounterScript"]["currentHP"] = 7);
+            Action<JObject> act4Boss(bool rewards) => save => {
+                save["act"] = 4;
+                save["bossForAct"] = (int)BossSelectionManager.Boss.BigBoss;
+                save["sectorData"] = new JObject { ["mapPointType"] = (int)WarmholeManager.MapPointType.Boss };
+                save["goToRewards"] = rewards;
+            };
+            // the run left on the boss's rewards, continued: the battlefield hides (no background made for this boss)
+            ContinueIn(NavigationManager.SceneEnums.Battle, act4Boss(true), dataFile: file);
+            Play("wait 3");
+            Assert.True(Refs.gameManager.winUI.activeSelf);
+            Assert.Null(Refs.backgroundManager.backgroundInst);
+            // the boss's battle: its last portal destroyed, the run ends and Proceed leads to the run's unlocks
+            ContinueIn(NavigationManager.SceneEnums.Battle, act4Boss(false), () => { }, file);
+            Play("wait 6", "down Hand/LaserFire(Clone)", "enter Units/portal(Clone)[2]", "action playCardAction", "exit Units/portal(Clone)[2]",
+                 "down Hand/LaserFire(Clone)", "enter Units/portal(Clone)[2]", "action playCardAction", "wait 6");
+            Assert.True(Refs.gameManager.proceedButton.activeSelf);
+            Play("click Canvas/RunEndProceedButton", "wait 2");
+            Assert.Equal("RunUnlocks", Scene);
         }
 
         [Fact]
