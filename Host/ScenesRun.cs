@@ -17,6 +17,8 @@ namespace Host {
             LoadDialogueDatabase();
             var re = b.Add<RandomEncounterManager>("RandomEncounterManager");
             b.Go("RandomEncounterManager", typeof(Cinemachine.CinemachineImpulseSource));
+            // the fleet's free slots (ShipManager's own count, which no game code registers) for the response that adds a ship
+            PixelCrushers.Lua.RegisterFunction("getMissingShipsCount", b.Add<ShipManager>("Managers/ShipManager"), typeof(ShipManager).GetMethod("getMissingShipsCount"));
             re.keywordsPanel = b.Go("Canvas/Keywords", typeof(RectTransform));
             var intro = b.Add<SceneIntro>("RandomEncounterManager");
             intro.send = new[] { "showBackground", "showEncounter" };

@@ -114,6 +114,22 @@ namespace Game.Tests {
         }
 
         [Fact]
+        public void TheFrozenShipJoinsOnlyAFleetWithAFreeSlotAndTheShipStoreSellsToTheFleetOfThree() {
+            Meet("encounter_frozen");  // a new run's three ships: a full fleet
+            Assert.DoesNotContain(DialogueManager.currentConversationState.pcResponses, r => r.formattedText.text.StartsWith("Cut it free"));
+            Choose(0);  // leave
+            Meet("encounter_frozen", s => s["shipData"] = new JArray(s["shipData"][0], s["shipData"][1]));
+            Choose(0);  // cut it free
+            Assert.Equal(new[] { "sarge", "lancer", "endurance" }, Save["shipData"].Select(s => (string)s["shipName"]));
+            // the ship store: a ship bought into the fleet of three's first slot
+            ContinueIn(NavigationManager.SceneEnums.ShipStore, s => s["credit"] = 300, () => { });
+            var offer = Refs.shipStoreManager.listOfShipsToBuy[0];
+            Play("enter Canvas/Buy/Ships/shipContainerPrefab(Clone)/shipContainerSelect", "click Canvas/Buy/Ships/shipContainerPrefab(Clone)/shipContainerSelect",
+                 "enter Canvas/SelectSlot/Ships/shipContainerPrefab(Clone)/shipContainerSelect", "click Canvas/SelectSlot/Ships/shipContainerPrefab(Clone)/shipContainerSelect");
+            Assert.Equal(offer.shipData.internalName, Refs.shipManager.shipData[0].shipName);
+        }
+
+        [Fact]
         public void ADieSlottedOnTheRollsResponseDecidesIt() {
             Meet("encounter_gambler", s => s["diceData"] = new JArray(new JObject { ["value"] = 5 }));
             Play("drag Canvas/DicePanel/dicePrefab(Clone) DialogueUI/Response0/DiceSlot");
