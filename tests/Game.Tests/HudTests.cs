@@ -4,7 +4,7 @@ using Xunit;
 namespace Game.Tests {
     // The run's HUD and panels driven through the host by input lines: the top bar's counters on the map and in battle, the
     // overview with the run's difficulty mod and the deck's factions, the discard pile, the selected ship's details, an enemy's
-    // range and the ritual button's disclaimer; the texts of an enemy's and a ship's panels.
+    // range and the ritual button's disclaimer; the texts of an enemy's and a ship's panels, with their cells' effects.
     public class HudTests : GameTests {
         public HudTests() {
             host.Start();
@@ -52,21 +52,30 @@ namespace Game.Tests {
         }
 
         [Fact]
-        public void TheWormsPanelTheHermitsClosedShellAShipInStasisAndAStealthyShipShowTheirTexts() {
-            FirstWaveBattle(new[] { "@WormAbility", "@HermitAbility" }, "laserfire", "chronolock", "fadingstrike", "laserfire", "laserfire");
+        public void TheWormsPanelTheHermitsClosedShellAShipInStasisOnDebrisAShipInAMistAndAStealthyShipShowTheirTexts() {
+            FirstWaveBattle(new[] { "@WormAbility", "@HermitAbility" }, "laserfire", "chronolock", "fadingstrike", "dirtymissile", "laserfire");
             Play("wait 3", "enter Units/worm(Clone)", "wait 1");
             Assert.Contains("; panel worm: Worm (Strikes a ship in range three times;", Status);
             Play("exit Units/worm(Clone)", "click Units/lancer(Clone)", "click CellGrid/Cells/Hex_3_3");
             PlayCard("LaserFire", "hermit");
             Play("enter Units/hermit(Clone)", "wait 1");
             Assert.Contains("Immune (Its shell is closed: it takes no damage until your turn ends.)", Status);
-            // ChronoLock played from the warden holds it in stasis
-            Play("exit Units/hermit(Clone)", "down Hand/ChronoLock(Clone)", "enter Units/worm(Clone)", "action playCardAction", "exit Units/worm(Clone)",
+            // ChronoLock played from the warden, moved onto the asteroid field's debris, holds it in stasis there
+            Play("exit Units/hermit(Clone)", "click Units/warden(Clone)", "click CellGrid/Cells/Hex_0_0",
+                 "down Hand/ChronoLock(Clone)", "enter Units/worm(Clone)", "action playCardAction", "exit Units/worm(Clone)",
                  "enter Units/warden(Clone)", "action playCardAction", "exit Units/warden(Clone)", "enter Units/warden(Clone)", "wait 1");
             Assert.Contains("in stasis (counter 3)", Status);
             Assert.Contains("; panel warden: Warden (A starter ship with a larger shield (6): plays your cards and takes on their heat.), Stasis (Held with 1 armour: it cannot act", Status);
+            Assert.Contains("Debris Cover 1 (Takes 1 less damage from each attack (not from radiation, collisions, eldritch, environmental or madness damage).), "
+                + "Debris (A unit on it has Debris Cover; moving off takes the cover away.)", Status);
+            // DirtyMissile fired from the lancer: the sarge in its radioactive mist
+            Play("exit Units/warden(Clone)", "click Units/lancer(Clone)", "down Hand/DirtyMissile(Clone)", "enter CellGrid/Cells/Hex_1_2", "action playCardAction",
+                 "exit CellGrid/Cells/Hex_1_2", "wait 2", "enter Units/sarge(Clone)", "wait 1");
+            Assert.Contains("; panel sarge: Sarge (A starter ship: plays your cards and takes on their heat.), Radioactive 2 (Takes as much damage as the stacks each turn. "
+                + "One stack goes each turn.), Radioactive Mist (A unit that enters it, and each unit in it as your turn ends, gets 2 Radioactive stacks.", Status);
+            Assert.DoesNotContain("Exception", output.ToString());
             // FadingStrike fired from the lancer takes it into stealth
-            Play("exit Units/warden(Clone)", "click Units/lancer(Clone)");
+            Play("exit Units/sarge(Clone)");
             PlayCard("FadingStrike", "worm");
             Play("wait 2", "enter Units/lancer(Clone)", "wait 1");
             Assert.Contains("Stealth (The enemies cannot aim at or hit it", Status);
