@@ -9,13 +9,14 @@ using Xunit;
 
 namespace Game.Tests {
     // The rules of issue 6: what a card costs and whether it can be played, its damage and shield with upgrades and
-    // modifiers, and its way through the deck, the hand, the discard and the depleted piles.
+    // modifiers, and its way through the deck, the hand, the discard and the depleted piles; the X Energy cards in a battle.
     public class CardRulesTests : GameTests {
         TestBattle battle;
 
         GameManager Gm => battle.Gm;
         CardManager Cards => battle.Gm.cardManager;
         BaseUnit Ship => battle.Unit("ship");
+        string Status => output.ToString().Split('\n').Last(l => l.StartsWith("host: "));
 
         // the TestBattle with what cards read besides: the keywords, sounds, random streams, the hand's places, the end button
         void Battle(params (string name, int player, int col, int row)[] placed) {
@@ -191,6 +192,32 @@ namespace Game.Tests {
             Assert.Same(first, Gm.DrawCard());
             Assert.Empty(Cards.discardPile);
             Assert.Null(Gm.DrawCard());
+        }
+
+        [Fact]
+        public void GatlingGunAndMachineEfficiencyAreXEnergyCardsThatSpendAllTheEnergyAndAreRefusedWithoutIt() {
+            host.Start();
+            FirstWaveBattle(new[] { "@EliteAttack" }, "shieldsup", "shieldsup", "gatlinggun", "gatlinggun", "machineefficiency");
+            Play("wait 3");
+            MoveSarge();
+            PlayCard("ShieldsUp", "sarge");
+            PlayCard("ShieldsUp", "sarge");
+            Play("enter Hand/MachineEfficiency(Clone)", "wait 1");
+            Assert.Contains("energy 3, hand [", Status);
+            Assert.Contains("; panel MachineEfficiency: ", Status);
+            Assert.Contains("X Energy (Cannot be played without energy.)", Status);
+            // with 3 energy: 3 shots of 4 on the elite's shield 4 and armour 20, and no energy left
+            Play("exit Hand/MachineEfficiency(Clone)");
+            PlayCard("GatlingGun", "elite");
+            Play("wait 5");
+            Assert.Contains("energy 0, hand [GatlingGun, MachineEfficiency]", Status);
+            Assert.Contains("elite at Hex_5_3 armour 12 shield 0", Status);
+            // with none, both are refused
+            PlayCard("GatlingGun", "elite");
+            PlayCard("MachineEfficiency", "sarge");
+            Play("wait 2");
+            Assert.Contains("energy 0, hand [GatlingGun, MachineEfficiency]", Status);
+            Assert.Contains("elite at Hex_5_3 armour 12 shield 0", Status);
         }
     }
 }
