@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Host;
+using Newtonsoft.Json.Linq;
 using TbsFramework.Units;
 using UnityEngine;
 using Xunit;
@@ -155,6 +156,28 @@ namespace Game.Tests {
             host.Wait(1.5f);
             Assert.Equal(3, ship.GetComponentInChildren<RegenerateShieldTick>().stack);
             Assert.Null(battle.Unit("enemy").GetComponentInChildren<RegenerateShieldTick>());
+        }
+
+        // Issue 34, through the host: a saved run continued into its battle, the sarge with Flanker, the lancer with
+        // MissileFabricator, the warden with PlasmaSniper.
+        [Fact]
+        public void FlankerStartsItsShipOnAFlankAndPlasmaSniperFiresItsMissileWhenAStatusComes() {
+            host.Start();
+            ContinueIn(NavigationManager.SceneEnums.Battle, save => {
+                var artifacts = new[] { "flanker", "missilefabricator", "plasmasniper" };
+                for (int i = 0; i < 3; i++) save["shipData"][i]["artifacts"] = new JArray(new JObject { ["artifcatName"] = artifacts[i] });
+            });
+            Play("wait 2");
+            // the sarge starts on a flank (the top or bottom row, off the ships' columns); the lancer's missiles still come
+            var cell = Unit("sarge").Cell.OffsetCoord;
+            Assert.True(cell.x > 1 && (cell.y == 0 || cell.y == Scenes.GridRows - 1), "sarge at " + cell);
+            Assert.Equal(2, Refs.cardManager.cardsInHand.Count(c => c is HomingMissile));
+            // a shield's tick on the warden: its plasma missile hits the starfish (5 damage), and the turn ends
+            PlayCard("ShieldsUp", "warden");
+            Play("wait 2");
+            Assert.Equal(6 - 5, Unit("starfish").currentArmor);
+            EndTurn();
+            Assert.Equal((2, 0), (Refs.gameManager.turnCounter, Refs.cellGrid.CurrentPlayerNumber));
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Host;
+using Newtonsoft.Json.Linq;
 using TbsFramework.Grid;
 using TbsFramework.HOMMExample;
 using TbsFramework.Players;
@@ -292,6 +293,35 @@ namespace Game.Tests {
             Assert.True(corpse == null);
             Assert.False(battle[2, 3].IsTaken);
             Assert.Equal(0, ship.currentShield);
+        }
+
+        // Issue 34, through the host: with ForesightBMBoss in the run's mods (a level 2 battle, HOST_SEED=2), a wave's portal
+        // shows the enemy it brings (its preview) and lets it through.
+        [Fact]
+        public void WithForesightAPortalShowsTheEnemyItBringsThenLetsItThrough() {
+            host.Start();
+            Environment.SetEnvironmentVariable("HOST_SEED", "2");
+            ContinueIn(NavigationManager.SceneEnums.Battle, save => {
+                save["shards"] = 2;
+                var mod = (JObject)save["battleMods"][0].DeepClone();
+                mod["name"] = "foresightbmboss";
+                ((JArray)save["battleMods"]).Add(mod);
+            });
+            Play("wait 2");
+            for (int turns = 0; turns < 3 && Refs.cellGrid.GetSpawnEnemyPortals().Count == 0; turns++) EndTurn();
+            var portals = Refs.cellGrid.GetSpawnEnemyPortals().ToList();
+            Assert.NotEmpty(portals);
+            foreach (var portal in portals) {
+                var sprite = portal.unitPrefab.GetComponent<Unit>().unitSprite;
+                Assert.True(portal.preview.activeSelf);
+                Assert.Same(sprite.GetComponent<SpriteRenderer>().sprite, portal.preview.GetComponent<SpriteRenderer>().sprite);
+                Assert.Same(sprite.GetComponent<Animator>().runtimeAnimatorController, portal.preview.GetComponent<Animator>().runtimeAnimatorController);
+            }
+            // as the turn ends, each portal's enemy comes on its cell
+            var added = new List<(string, TbsFramework.Cells.Cell)>();
+            Refs.cellGrid.UnitAdded += (s, e) => added.Add((e.unit.name, e.unit.GetComponent<Unit>().Cell));
+            EndTurn();
+            Assert.All(portals.Select(p => (p.unitPrefab.name + "(Clone)", p.cell)).ToList(), p => Assert.Contains(p, added));
         }
     }
 }
