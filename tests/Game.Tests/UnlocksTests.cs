@@ -56,8 +56,7 @@ namespace Game.Tests {
 
         [Fact]
         public void TheAct4BossWinAndARunContinuedOnItsRewardsReachTheirNextScreen() {
-            // beaten and met before (no first-time conversations); the boss's health down to one portal
-            SavedVariables("\"act4_boss_beaten\":1,\"act4_boss_encounterd\":true");
+            // never met nor beaten before (its first-time conversations play); the boss's health down to one portal
             var file = DataFile(data => data["prefabs"]["boss_bigboss"]["Act4EncounterScript"]["currentHP"] = 7);
             Action<JObject> act4Boss(bool rewards) => save => {
                 save["act"] = 4;
@@ -75,6 +74,7 @@ namespace Game.Tests {
             Play("wait 6", "down Hand/LaserFire(Clone)", "enter Units/portal(Clone)[2]", "action playCardAction", "exit Units/portal(Clone)[2]",
                  "down Hand/LaserFire(Clone)", "enter Units/portal(Clone)[2]", "action playCardAction", "wait 6");
             Assert.True(Refs.gameManager.proceedButton.activeSelf);
+            Assert.Equal("final_boss_first_beaten", DialogueManager.lastConversationEnded);
             Play("click Canvas/RunEndProceedButton", "wait 2");
             Assert.Equal("RunUnlocks", Scene);
         }
