@@ -75,6 +75,7 @@ namespace Game.Tests {
                  "down Hand/LaserFire(Clone)", "enter Units/portal(Clone)[2]", "action playCardAction", "wait 6");
             Assert.True(Refs.gameManager.proceedButton.activeSelf);
             Assert.Equal("final_boss_first_beaten", DialogueManager.lastConversationEnded);
+            Assert.True(DialogueLua.GetVariable("severed_unlocked").asBool);
             Play("click Canvas/RunEndProceedButton", "wait 2");
             Assert.Equal("RunUnlocks", Scene);
         }
