@@ -5,8 +5,8 @@ using Xunit;
 namespace Game.Tests {
     // The cards' parts of a battle driven through the host: the cards' values, cards that aim at a cell, ritual cards and
     // cards that make cards, the ships' heat bars, turrets and mines, cards fired from a ship's muzzle, the payload ship's
-    // RecallAttack. The cards come from a saved run whose deck (and ritual deck, fleet) was changed, continued from the menu
-    // into its battle.
+    // RecallAttack, the charge tick's missile, the Recoiler's ricochet and the Pusher's turret. The cards come from a saved
+    // run whose deck (and ritual deck, fleet) was changed, continued from the menu into its battle.
     public class BattleCardsTests : GameTests {
         public BattleCardsTests() {
             host.Start();
@@ -17,8 +17,8 @@ namespace Game.Tests {
 
         void BattleWith(string[] deck, params string[] ritual) => BattleWith(deck, ritual, null);
 
-        void BattleWith(string[] deck, string[] ritual, System.Action<JObject> change) {
-            ContinueIn(NavigationManager.SceneEnums.Battle, s => { s["cardData"] = Cards(deck); s["ritualCardData"] = Cards(ritual); change?.Invoke(s); });
+        void BattleWith(string[] deck, string[] ritual, System.Action<JObject> change, string dataFile = null) {
+            ContinueIn(NavigationManager.SceneEnums.Battle, s => { s["cardData"] = Cards(deck); s["ritualCardData"] = Cards(ritual); change?.Invoke(s); }, dataFile: dataFile);
             Play("wait 2");  // the hand dealt
         }
 
@@ -152,6 +152,34 @@ namespace Game.Tests {
             EndTurn();  // cooled by 2
             var status = output.ToString().Split('\n').Last(l => l.StartsWith("host: turn 2 (yours)"));
             Assert.Matches(@"sarge at Hex_2_2 armour \d+ shield \d+ heat 0 \[----\]", status);
+        }
+
+        [Fact]
+        public void ARicochetBouncesTheShotAChargedShipFiresItsChargeMissileAndThePusherLaunchesATurret() {
+            // the first wave an elite between two skellies; the sarge with the Recoiler (a ricochet tick), the lancer with the Pusher
+            var file = DataFile(data => {
+                data["types"]["EncounterManager"]["encounterLevel1Prefabs"] = new JArray("#encounter");
+                data["prefabs"]["wave"]["EnemyWave"]["mustSpawnUnitPrefabs"] = new JArray("@EliteAttack", "@SkellyAttack", "@SkellyAttack");
+            });
+            BattleWith(new[] { "chargeweapons", "shellshot", "laserfire", "laserfire", "laserfire" }, new string[0], s => {
+                s["shipData"][0]["artifacts"] = new JArray(new JObject { ["artifcatName"] = "recoiler" });
+                s["shipData"][1]["artifacts"] = new JArray(new JObject { ["artifcatName"] = "pusher" });
+            }, file);
+            MoveSarge();
+            PlayCard("ShellShot", "elite");  // 4 damage to its shield, bounced on to the skelly beside it
+            Play("wait 3");
+            Assert.Contains("elite at Hex_5_3 armour 20 shield 0; skelly at Hex_6_4 armour 2 shield 0", Host.Scenes.Status());
+            PlayCard("ChargeWeapons", "lancer");  // 2 charge stacks
+            Play("click Units/lancer(Clone)", "click CellGrid/Cells/Hex_2_3");
+            PlayCard("LaserFire", "elite");  // the laser's 4, a charge missile's 2 for its hit and another for the missile's
+            Play("wait 3");
+            Assert.Contains("elite at Hex_5_3 armour 12 shield 0;", output.ToString());
+            Assert.Null(Unit("lancer").GetComponentInChildren<ChargeTick>());
+            PlayCard("LaserFire", "elite");
+            PlayCard("LaserFire", "elite");  // the lancer's third attack card
+            Assert.Contains("turrets: attack_turret at ", Host.Scenes.Status());
+            EndTurn();
+            Assert.Equal(2, Gm.turnCounter);
         }
     }
 }

@@ -6,8 +6,8 @@ using TbsFramework.Units;
 using Xunit;
 
 namespace Game.Tests {
-    // The ships' stasis field with its battle mod, the Ionic Storm arena's mod and storm, the mists' triggers and ChronoLock,
-    // through the host from a saved run continued from the menu.
+    // The ships' stasis field with its battle mod, the Ionic Storm arena's mod and storm, the civilian ship arena's die lost,
+    // the mists' triggers and ChronoLock, through the host from a saved run continued from the menu.
     public class StasisTests : GameTests {
         public StasisTests() {
             host.Start();
@@ -93,6 +93,25 @@ namespace Game.Tests {
             PlayCard("ShieldsUp", "sarge");
             EndTurn();
             Assert.Equal(3 + 2 - 1, Unit("warden").currentShield);
+        }
+
+        [Fact]
+        public void TheCivilianShipDestroyedWhileDiceAreHeldTakesADie() {
+            // the civilian ship arena of an act 2 battle after the fourth, its ship at one armour: the enemies' first turn destroys it
+            Environment.SetEnvironmentVariable("HOST_SEED", "9");
+            var file = DataFile(data => data["prefabs"]["civilianship"]["BaseUnit"]["currentArmor"] = 1);
+            ContinueIn(NavigationManager.SceneEnums.WormholeChoices, NextBattleInAnArena, dataFile: file);
+            Play("wait 2");
+            PickSector(WarmholeManager.MapPointType.Normal);
+            Play("wait 7");
+            Assert.IsType<CivilianShipArena>(Refs.encounterManager.currentArena);
+            var civilian = UnityEngine.Object.FindObjectOfType<CivilianShip>();
+            Assert.Equal(3, Refs.diceManager.dices.Count);
+            EndTurn();
+            Assert.True(civilian == null);
+            Assert.Equal(2, Refs.diceManager.dices.Count);
+            Assert.Contains("hud: credits 75, dice 2,", Host.Scenes.Status());
+            Assert.Equal(2, Refs.gameManager.turnCounter);
         }
 
         // A battle of a saved run continued from the menu, with the given deck (the whole of it in the hand).
