@@ -7,7 +7,8 @@ using Xunit;
 
 namespace Game.Tests {
     // The ships' stasis field with its battle mod, the Ionic Storm arena's mod and storm, the civilian ship arena's die lost,
-    // the mists' triggers and ChronoLock, through the host from a saved run continued from the menu.
+    // the Severed's act 4 boss battle's end, the mists' triggers and ChronoLock, through the host from a saved run continued
+    // from the menu.
     public class StasisTests : GameTests {
         public StasisTests() {
             host.Start();
@@ -15,9 +16,13 @@ namespace Game.Tests {
 
         public override void Dispose() {
             if (DialogueManager.isConversationActive) DialogueManager.StopConversation();
-            // the Dialogue System's variables outlive the test: the stasis tutorial comes up again, the Silo is not left unlocked
+            // the Dialogue System's variables outlive the test: the stasis tutorial and the Severed's act 4 conversations come up
+            // again, the Silo and the Severed are not left unlocked
             DialogueLua.SetVariable("stasis_tut", null);
             DialogueLua.SetVariable("silo_unlocked", null);
+            DialogueLua.SetVariable("severed_act4_first_encounter", null);
+            DialogueLua.SetVariable("severed_act4_defeated", null);
+            DialogueLua.SetVariable("severed_unlocked", null);
             base.Dispose();
         }
 
@@ -112,6 +117,26 @@ namespace Game.Tests {
             Assert.Equal(2, Refs.diceManager.dices.Count);
             Assert.Contains("hud: credits 75, dice 2,", Host.Scenes.Status());
             Assert.Equal(2, Refs.gameManager.turnCounter);
+        }
+
+        [Fact]
+        public void TheSeveredsAct4BossBattleEndsWithThePayloadsCriticalChargeAndTheWin() {
+            // the Severed's run (its payload ship in the fleet) in its act 4 boss battle, one turn left to survive
+            var file = DataFile(data => data["prefabs"]["boss_bigboss2"]["Act4EncounterScript2"]["numOfTurnsToEnd"] = 1);
+            ContinueIn(NavigationManager.SceneEnums.Battle, save => {
+                save["act"] = 4;
+                save["characterType"] = (int)PlayerManager.CharacterType.Severed;
+                save["character"] = "severed";
+                save["bossForAct"] = (int)BossSelectionManager.Boss.BigBoss2;
+                save["sectorData"] = new JObject { ["mapPointType"] = (int)WarmholeManager.MapPointType.Boss };
+                var payload = (JObject)save["shipData"][0].DeepClone();
+                payload["shipName"] = "payload";
+                ((JArray)save["shipData"]).Add(payload);
+            }, dataFile: file);
+            Play("wait 6", "wait 6");
+            Assert.IsType<Act4EncounterScript2>(Refs.encounterManager.currentEncounter);
+            Assert.Equal("final_boss_severed_defeated", DialogueManager.lastConversationEnded);
+            Assert.True(Refs.gameManager.proceedButton.activeSelf);
         }
 
         // A battle of a saved run continued from the menu, with the given deck (the whole of it in the hand).
