@@ -59,6 +59,7 @@ namespace UnityEngine {
 namespace UnityEngine.UI {
 
     // Drawing is not rebuilt: a Graphic keeps its color, material and flags; cross-fades land on their end value at once.
+    [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UIBehaviour {
         [SerializeField] protected Color m_Color = Color.white;
         [SerializeField] protected Material m_Material;
