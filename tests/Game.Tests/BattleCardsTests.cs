@@ -171,10 +171,10 @@ namespace Game.Tests {
             Assert.Contains("elite at Hex_5_3 armour 20 shield 0; skelly at Hex_6_4 armour 2 shield 0", Host.Scenes.Status());
             PlayCard("ChargeWeapons", "lancer");  // 2 charge stacks
             Play("click Units/lancer(Clone)", "click CellGrid/Cells/Hex_2_3");
-            PlayCard("LaserFire", "elite");  // the laser's 4, a charge missile's 2 for its hit and another for the missile's
+            PlayCard("LaserFire", "elite");  // the laser's 4 and a charge missile's 2 (its charge hit fires no other), a stack left
             Play("wait 3");
-            Assert.Contains("elite at Hex_5_3 armour 12 shield 0;", output.ToString());
-            Assert.Null(Unit("lancer").GetComponentInChildren<ChargeTick>());
+            Assert.Contains("elite at Hex_5_3 armour 14 shield 0;", output.ToString());
+            Assert.Equal(1, Unit("lancer").GetComponentInChildren<ChargeTick>().stack);
             PlayCard("LaserFire", "elite");
             PlayCard("LaserFire", "elite");  // the lancer's third attack card
             Assert.Contains("turrets: attack_turret at ", Host.Scenes.Status());

@@ -18,6 +18,8 @@ public class Missile : MonoBehaviour
     public Unit actorUnit;
     // damage, already computed by whoever fired, that the missile deals to targetUnit on impact (0: its listeners deal it)
     public int directFlatDamage;
+    // the kind of that damage (a charge missile's is CHARGE, which its ChargeTick does not answer)
+    public AttackType attackType = AttackType.MISSILE;
 
     public bool bulletTraveling = true;
     public GameObject explosionPrefab;
@@ -60,7 +62,7 @@ public class Missile : MonoBehaviour
         }
         if (directFlatDamage > 0 && targetUnit != null)
         {
-            targetUnit.DefendHandler(actorUnit, directFlatDamage, AttackType.MISSILE, false);
+            targetUnit.DefendHandler(actorUnit, directFlatDamage, attackType, false);
         }
         ProjectileHitTarget?.Invoke(this, EventArgs.Empty);
         Destroy(gameObject);
