@@ -167,9 +167,10 @@ namespace Host {
             grid.PlayersParent = b.Go("CellGrid/Players").transform;
             grid.unitRoot = b.Go("Units");
             // the player's ships come in on the left columns, the enemies on the right ones
-            b.Add<ShipManager>("Managers/ShipManager").possibleSpwanCells = cells.Where(x => x.OffsetCoord.x <= 1).ToList();
+            var ships = b.Add<ShipManager>("Managers/ShipManager");
+            ships.possibleSpwanCells = cells.Where(x => x.OffsetCoord.x <= 1).ToList();
             // the flanks: the top and bottom rows, off the ships' columns (Flanker's ship starts on one)
-            b.Add<ShipManager>("Managers/ShipManager").flankSpawnCells = cells.Where(x => (x.OffsetCoord.y == 0 || x.OffsetCoord.y == GridRows - 1) && x.OffsetCoord.x > 1).ToList();
+            ships.flankSpawnCells = cells.Where(x => (x.OffsetCoord.y == 0 || x.OffsetCoord.y == GridRows - 1) && x.OffsetCoord.x > 1).ToList();
             var act = b.Add<ActManager>("Managers/ActManager");
             var em = b.Add<EncounterManager>("Act/Act1");
             b.Inactive("Act/Act1");

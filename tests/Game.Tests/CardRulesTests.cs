@@ -16,7 +16,6 @@ namespace Game.Tests {
         GameManager Gm => battle.Gm;
         CardManager Cards => battle.Gm.cardManager;
         BaseUnit Ship => battle.Unit("ship");
-        string Status => output.ToString().Split('\n').Last(l => l.StartsWith("host: "));
 
         // the TestBattle with what cards read besides: the keywords, sounds, random streams, the hand's places, the end button
         void Battle(params (string name, int player, int col, int row)[] placed) {

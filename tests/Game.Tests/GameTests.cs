@@ -31,6 +31,8 @@ namespace Game.Tests {
 
         protected static string Scene => SceneManager.GetActiveScene().name;
         protected static ReferenceManager Refs => ReferenceManager.instance;
+        // the host's last status line (what the screen shows)
+        protected string Status => output.ToString().Split('\n').Last(l => l.StartsWith("host: "));
 
         protected void Play(params string[] lines) { foreach (var l in lines) Assert.True(host.Execute(l), l); }
 

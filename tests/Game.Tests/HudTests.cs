@@ -10,8 +10,6 @@ namespace Game.Tests {
             host.Start();
         }
 
-        string Status => output.ToString().Split('\n').Last(l => l.StartsWith("host: "));
-
         [Fact]
         public void TheHudCountsTheRunAndItsPanelsShowTheDeckTheShipsAndTheBoard() {
             Play("click Canvas/StartButton", "click Canvas/MenuPanel/NewGameButton", "down Canvas/CharacterSelect/Lucid",

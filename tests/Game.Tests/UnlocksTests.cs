@@ -18,8 +18,12 @@ namespace Game.Tests {
 
         public override void Dispose() {
             if (DialogueManager.isConversationActive) DialogueManager.StopConversation();
-            // the Dialogue System's variables outlive the test: the Silo is not left unlocked for the tests that follow
+            // the Dialogue System's variables outlive the test: the Silo and the Severed are not left unlocked, nor the act 4 boss
+            // met and beaten, for the tests that follow
             DialogueLua.SetVariable("silo_unlocked", null);
+            DialogueLua.SetVariable("severed_unlocked", null);
+            DialogueLua.SetVariable("act4_boss_beaten", null);
+            DialogueLua.SetVariable("act4_boss_encounterd", null);
             base.Dispose();
         }
 
