@@ -51,7 +51,7 @@ public class SelfDestruct : Card
         foreach (ProximityMineUnit mine in cellGrid.GetMineUnits())
         {
             var cell = mine.unit.Cell;
-            aoeCells.AddRange(((Hexagon)cell).GetCellsInRadius(cell, cellGrid.Cells, 2, false));
+            aoeCells.AddRange(cell.GetNeighbours(cellGrid.Cells));
         }
         cellGrid.Cells[0].highlightArea(aoeCells.ToList());
     }
