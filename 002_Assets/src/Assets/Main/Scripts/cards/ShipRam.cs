@@ -44,6 +44,12 @@ public class ShipRam : Card
             }
         }
 
+        if (destination == null)
+        {
+            destination = targetStartCell;
+            unitFinishCell = unitStartCell;
+        }
+
         Vector3 pos = new Vector3(destination.gameObject.transform.position.x, destination.gameObject.transform.position.y, -0.01f);
 
         hexDist = unit.Cell.GetDistance(target.GetComponent<TbsFramework.Units.Unit>().Cell);
@@ -54,6 +60,10 @@ public class ShipRam : Card
         s.Append(target.transform.DOMove(pos, 0.2f).SetEase(Ease.OutQuad));
         s.Insert(unit.Cell.GetDistance(target.GetComponent<TbsFramework.Units.Unit>().Cell) * 0.1f, target.GetComponent<TbsFramework.Units.Unit>().unitOrientation.transform.DORotate(new Vector3(0, 0, RandomManager.instance.battleRandom.Next(-180, 180)), 0.5f, RotateMode.LocalAxisAdd).SetEase(Ease.OutCubic))
             .OnComplete(() => KnockBackHandler(unitStartCell, unitFinishCell, targetStartCell, destination, target, unit));
+        if (unitFinishCell == unitStartCell)
+        {
+            s.Append(unit.transform.DOMove(new Vector3(unitStartCell.transform.position.x, unitStartCell.transform.position.y, unit.transform.position.z), 0.1f * hexDist));
+        }
 
         unitStartCell.IsTaken = false;
         targetStartCell.IsTaken = false;
