@@ -126,8 +126,8 @@ namespace TbsFramework.Units.Abilities
 
         public void applyDamage(object sender, System.EventArgs e)
         {
-            ((Missile) sender).targetUnit
-                .DefendHandler(unit, getAttackDamage(target.GetComponent<Unit>()), TbsFramework.Units.AttackType.OTHER, false);
+            var hitUnit = ((Missile) sender).targetUnit;
+            hitUnit.DefendHandler(unit, getAttackDamage(hitUnit), TbsFramework.Units.AttackType.OTHER, false);
             SoundEffectManager.instance.chargeImpact();
         }
 
