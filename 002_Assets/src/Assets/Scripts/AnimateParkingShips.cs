@@ -98,7 +98,8 @@ public class AnimateParkingShips : MonoBehaviour
     {
         try
         {
-            ships.RemoveAt(index);
+            ships[index] = go;
+            return;
         }
         catch (System.Exception e)
         {
