@@ -48,6 +48,7 @@ public class RewiredDefense : ArtifactBase
         {
             unit.replenishArmor(2);
             popupName();
+            incrementCounter();
 
             if (counter == MAX_ALLOWED)
             {
