@@ -71,6 +71,7 @@ public class ShiftingCharge : ArtifactBase
         }
 
         hexesMoved = 0;
+        applyEffect = false;
     }
 
     public override Card.CardFaction GetArtifactFaction()
