@@ -49,6 +49,7 @@ public class BlackTomeBM : BattleModifierBase
         }
         if (card.getCardType() == Card.CardTypesBasedOnColours.BLUE && !CardsWithEffectApplied.Contains(card))
         {
+            CardsWithEffectApplied.Add(card);
             card.addEnergyCostBonus(-1,gameObject);
         }
     }
