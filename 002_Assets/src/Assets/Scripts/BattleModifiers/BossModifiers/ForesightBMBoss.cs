@@ -7,7 +7,7 @@ public class ForesightBMBoss : BattleModifierBase,ShowSpawningEnemies
         
     }
     
-    public virtual bool conditionMet()
+    public override bool conditionMet()
     {
         return NavigationManager.instance.IsBattleScene();
     }
