@@ -41,7 +41,7 @@ public class ExpelRadioactivity : Card {
 
     public override List<ProjectionStats> GetAttackDamageDryRun(Unit actorUnit, Unit targetUnit, List<Cell> highlightCells) {
         int stack = 0;
-        RadioactiveTick radioactiveTick = actorUnit.gameObject.GetComponentInChildren<RadioactiveTick>();
+        RadioactiveTick radioactiveTick = targetUnit.gameObject.GetComponentInChildren<RadioactiveTick>();
         if (radioactiveTick != null) {
             stack = radioactiveTick.getStack();
         }
