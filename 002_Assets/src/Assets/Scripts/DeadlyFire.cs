@@ -21,7 +21,6 @@ public class DeadlyFire : Card
 
     public void fireAction(System.Object sender, EventArgs e)
     {
-        addHeatCost();
         targeting.targetedUnit.DefendHandler(targeting.actorUnit, getAttackDamage(), this, AttackType.LASER);
 
         targeting.actorUnit.MarkAsAttacking(targeting.targetedUnit);
