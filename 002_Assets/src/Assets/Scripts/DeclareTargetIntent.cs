@@ -304,7 +304,7 @@ public class DeclareTargetIntent : MonoBehaviour, IPointerEnterHandler, IPointer
             createLine(t.gameObject);
             if (damageText != null && unit._attackAIAction.selectedAbility.getAttackDamage(t) != 0){
                 damageText.gameObject.SetActive(true);
-                damageText.text = unit._attackAIAction.selectedAbility.getAttackDamageText(target);
+                damageText.text = unit._attackAIAction.selectedAbility.getAttackDamageText(t);
             }
             unit.unitSprite.GetComponent < SpriteRenderer >().material.SetColor("_Color", Color.white);
         }
@@ -315,7 +315,7 @@ public class DeclareTargetIntent : MonoBehaviour, IPointerEnterHandler, IPointer
             createLine(targetProjection);
             if (damageText != null && unit._attackAIAction.selectedAbility.getAttackDamage(t) != 0){
                 damageText.gameObject.SetActive(true);
-                damageText.text = unit._attackAIAction.selectedAbility.getAttackDamageText(target);
+                damageText.text = unit._attackAIAction.selectedAbility.getAttackDamageText(t);
             }
 
             ((BaseUnit)(object)unit).unDimTemporary();
