@@ -27,7 +27,7 @@ public class EvasiveManeuvers : Card
             evasionTick = (EvasionTick)tickManager.addStatus(targeting.targetedUnit, "evasiontick");
         }
 
-        evasionTick.addStack(2);
+        evasionTick.addStack(statusStacks);
     }
 
     
