@@ -65,6 +65,14 @@ public class KineticExciter : Card
             }
         }
 
+        if (destination == null)
+        {
+            //nowhere to knock the target back to
+            unitStartCell.IsTaken = true;
+            targetStartCell.IsTaken = true;
+            return;
+        }
+
         Vector3 destinationProper = new Vector3(destination.gameObject.transform.position.x, destination.gameObject.transform.position.y, -0.01f);
 
         int moveDistance = unit.Cell.GetDistance(target.GetComponent<Unit>().Cell);
