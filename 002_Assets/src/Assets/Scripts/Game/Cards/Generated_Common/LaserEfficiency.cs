@@ -19,7 +19,6 @@ public class LaserEfficiency : Card
 
         addHeatCost();
         SoundEffectManager.instance.genericBuff();
-        addHeatCost();
 
         ReferenceManager.instance.playerManager.addBmAnimated("laserefficiency", transform.position);
     }
