@@ -525,7 +525,7 @@ public class RunScorerManager : MonoBehaviour, IDataPersistence {
                             factionStep.end = GetThresholdForFactionLevel(faction.Value.factionLevel);
                             factionStep.faction = faction.Key;
                             factionStep.currentLevel = faction.Value.factionLevel;
-                            if ((factionStep.currentInsight + progressStep.Score) >= GetThresholdForFactionLevel(factionStep.currentLevel))
+                            if ((factionStep.currentInsight + combat.Score) >= GetThresholdForFactionLevel(factionStep.currentLevel))
                             {
                                 factionStep.Score = GetThresholdForFactionLevel(factionStep.currentLevel) - factionStep.currentInsight;
                                 factionStep.currentLevel++;
@@ -540,7 +540,7 @@ public class RunScorerManager : MonoBehaviour, IDataPersistence {
                             }
                             else
                             {
-                                factionStep.Score = progressStep.Score;
+                                factionStep.Score = combat.Score;
                             }
                             faction.Value.currentInsight += factionStep.Score;
 
