@@ -16,7 +16,7 @@ public class RNGOEnergyBM : BattleModifierBase
         foreach (var cc in gm.cardManager.cardsInHand)
         {
             if(cc.IsStatusOrCurseOrRitual())
-                return;
+                continue;
             
             var r = RandomManager.instance.battleRandom.Next(0, 4);
             cc.changeEnergyCost(r);
