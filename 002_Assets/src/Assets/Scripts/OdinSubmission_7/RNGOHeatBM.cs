@@ -17,13 +17,13 @@ public class RNGOHeatBM : BattleModifierBase
         foreach (var cc in gm.cardManager.cardsInHand)
         {
             if(cc.IsStatusOrCurseOrRitual())
-                return;
+                continue;
             if (cc.targeting != null && cc.targeting.getTargetingType() == Targeting.TargetingType.board)
-                return;
+                continue;
             if (cc.targeting != null && cc.targeting.getTargetingType() == Targeting.TargetingType.hex)
-                return;
+                continue;
             if (cc.targeting != null && cc.getCardType() != Card.CardType.Weapon)
-                return;
+                continue;
             var r = RandomManager.instance.battleRandom.Next(0, 4);
             cc.changeHeatCostTemp(r);
         }
