@@ -235,7 +235,7 @@ public class PlayerManager : MonoBehaviour, IDataPersistence
 
         coinsPref.GetComponent<ResourceLostEffect>().endPos = targetPosition;
         
-        addCredit(val);
+        takeCredit(-val);
     }
 
     public void addBmAnimated(String bmName, Vector3 position)
