@@ -759,7 +759,7 @@ public class ShipManager : MonoBehaviour, IDataPersistence
         {
             ArtifactDetails iiii = new ArtifactDetails();
             var artifactInfo = ObjectGeneration.findInList<ArtifactBase>(artifactsPrefabs, shipArtifact.artifcatName);
-            iiii = artifactInfo.GetComponent<ArtifactBase>().artifactDetails;
+            iiii = CopyArtifactDetails(artifactInfo.GetComponent<ArtifactBase>().artifactDetails);
             iiii.internalName = artifactInfo.GetComponent<ArtifactBase>().getInternalID();
             if (ships.Any() && ships.Count > shipIndex)
             {
@@ -772,6 +772,27 @@ public class ShipManager : MonoBehaviour, IDataPersistence
         }
 
         return details;
+    }
+
+    private static ArtifactDetails CopyArtifactDetails(ArtifactDetails source)
+    {
+        return new ArtifactDetails
+        {
+            name = source.name,
+            internalName = source.internalName,
+            description = source.description,
+            sprite = source.sprite,
+            shipName = source.shipName,
+            destroyed = source.destroyed,
+            removed = source.removed,
+            consumed = source.consumed,
+            unremovable = source.unremovable,
+            invisible = source.invisible,
+            preEquipped = source.preEquipped,
+            artifactBase = source.artifactBase,
+            availableInStore = source.availableInStore,
+            availableInCombat = source.availableInCombat
+        };
     }
 
     public void changeShipnameByIndex(int index, string name)
