@@ -93,6 +93,8 @@ namespace TbsFramework.Units.Abilities
         protected override void OnDestroy()
         {
             base.OnDestroy();
+            if (cellGridManager != null)
+                cellGridManager.PlayerTurnEnded -= CellGridManagerOnPlayerTurnEnded;
             if (targetCells != null)
                 foreach (Cell c in targetCells)
                 {
