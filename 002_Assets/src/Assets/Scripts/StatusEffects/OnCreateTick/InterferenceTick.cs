@@ -17,8 +17,7 @@ public class InterferenceTick : BaseStatusEffect, CardRangeModifierInterface
     public override void effectEnded()
     {
         base.effectEnded();
-        this.unit.targetedRangeBonus++;
-        this.unit.rangeBonus--;
+        this.unit.rangeBonus++;
     }
 
     public override void turnEnded(object sender, System.EventArgs e)
