@@ -138,6 +138,8 @@ public class TimeLineController : MonoBehaviour, IDataPersistence
             Destroy(child.gameObject);
         }
 
+        if (warmholeManager != null) warmholeManager.WormholeChoiceSelected -= this.onSectorSelected;
+        if (pm != null) pm.onCorruptionChange -= this.onShardChanged;
         Start();
     }
 
