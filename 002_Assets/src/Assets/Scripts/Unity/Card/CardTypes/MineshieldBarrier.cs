@@ -26,6 +26,7 @@ public class MineshieldBarrier : Card
 
         foreach (Cell cell in targeting.actorUnit.Cell.GetNeighbours(cellGrid.Cells))
         {
+            muzzleCounter = muzzleCounter % targeting.actorUnit.muzzles.Count;
             obj = targeting.actorUnit.muzzles[muzzleCounter];
             GameObject missileInst = Instantiate(proximityMine, obj.transform.position, Quaternion.identity);
             var minescript = missileInst.GetComponent<ProximityMineUnit>();
