@@ -46,6 +46,7 @@ public class RitualButton : MonoBehaviour, IPointerDownHandler, IPointerEnterHan
         if (ReferenceManager.instance.menuIngameManager.isShowing ||
             ReferenceManager.instance.gameManager.cardInteractionsDisabled) return;
         if (!buttonActive) return;
+        buttonActive = false;
         SoundEffectManager.instance.ritualCardButtonHoverStop();
         SoundEffectManager.instance.ritualCardButtonClick();
         gameManager.summonRitualCard();
