@@ -1321,7 +1321,6 @@ public class Card : MonoBehaviour, InternalName, IProbabilityInfluenceProvider, 
         energyModThisTurn.Clear();
         bonusHeatModThisTurn.Clear();
         rangeModThisTurn.Clear();
-        bonusRangeMod.Clear();
         if (GetBonusRangeMod() == 0 && GetRangeThisTurnMod() == 0 && rangeText != null)
         {
             rangeText.color = new Color(1f, 1f, 1f);
