@@ -20,7 +20,7 @@ public class Calibrator : ArtifactBase, CardMultiplierInterface
     {
         if ((UnityEngine.Object)targeting.actorUnit != (UnityEngine.Object)this.unit || !this.isActive() || this.counter != 2)
             return false;
-        bool hasCannon = targeting.card.keywordsUIManager.Keywords.Where(x => x.keyword=="Cannon").ToList().Count > 0;
+        bool hasCannon = targeting.card != (UnityEngine.Object)null && targeting.card.keywordsUIManager.Keywords.Where(x => x.keyword=="Cannon").ToList().Count > 0;
         if (targeting.card != (UnityEngine.Object)null && targeting.card.getCardType() == Card.CardType.ATTACK && hasCannon)
             return true;
         return false;
