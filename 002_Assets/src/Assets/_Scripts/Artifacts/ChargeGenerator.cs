@@ -40,6 +40,7 @@ public class ChargeGenerator : ArtifactBase
                 chargeTick = (ChargeTick) this.tickManager.addStatus(this.unit, "chargetick");
             chargeTick.addStack(3);
             this.popupName();
+            this.applyEffect = false;
         }
     }
 
