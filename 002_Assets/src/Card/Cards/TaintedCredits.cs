@@ -18,6 +18,13 @@ public class TaintedCredits : Card
 
     }
 
+    private void OnDestroy()
+    {
+        if(ReferenceManager.instance != null && ReferenceManager.instance.playerManager != null){
+            ReferenceManager.instance.playerManager.onCreditChange -= OnCreditChange;
+        }
+    }
+
     private void OnCreditChange(object sender, CreditChangeArgs e)
     {
         int dmg = ReferenceManager.instance.playerManager.credit/(+effectTimes);
