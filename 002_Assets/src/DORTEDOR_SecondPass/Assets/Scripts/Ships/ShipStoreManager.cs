@@ -335,6 +335,9 @@ public class ShipStoreManager : MonoBehaviour {
     private void shipSelectedForUpgrade(System.Object sender, EventArgs e) {
         SoundEffectManager.instance.uiButtonLightClicked();
         var selectedSender = (ShipContainerSelect)sender;
+        if (playerManager.getCredit() < selectedSender.shipDetails.finalPrice) {
+            return;
+        }
         selectedSender.shipDetails.changeArmorToFull();
 
 
@@ -504,6 +507,9 @@ public class ShipStoreManager : MonoBehaviour {
         SoundEffectManager.instance.uiButtonLightClicked();
         int repairAmount = 10;
         var selectedSender = (ShipContainerSelect)sender;
+        if (playerManager.getCredit() < selectedSender.shipDetails.finalPrice) {
+            return;
+        }
         selectedSender.shipDetails.playRepairAnim();
         selectedSender.shipDetails.updateArmorDetails(repairAmount);
         shipManager.repairShipSaveFile(selectedSender.shipDetails.shipSaveID, repairAmount);
