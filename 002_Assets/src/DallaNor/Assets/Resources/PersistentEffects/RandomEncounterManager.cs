@@ -420,7 +420,7 @@ public class RandomEncounterManager : MonoBehaviour, IDataPersistence {
                 break;
             case 5:
                 //The biggest die is split into two halves, the second biggest too if there is room.    8 -> 4 4
-                if (diceManager.dices.Count > 0) {
+                if (diceManager.dices.Count > 0 && !diceManager.dicePanelFull()) {
                     List<Dice> sortedDice = diceManager.dices.OrderByDescending(d => d.value).ToList();
                     Dice bigDice = sortedDice[0];
                     Dice bigDice2 = null;
