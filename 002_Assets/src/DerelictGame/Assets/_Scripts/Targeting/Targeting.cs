@@ -1192,8 +1192,8 @@ public class Targeting : MonoBehaviour
                 var projectedShield = card.GetShieldDryRun(actorUnit);
                 if (projectedShield != 0)
                 {
-                    var defenseStats = targetedUnit.DefenseProjectionDryRun(projectedShield, 0);
-                    hitBaseUnit.EnableProjectionOnUnit(null, defenseStats);
+                    var defenseStats = actorUnit.DefenseProjectionDryRun(projectedShield, 0);
+                    actorUnit.EnableProjectionOnUnit(null, defenseStats);
                 }
             }
         }
