@@ -50,7 +50,7 @@ public class EnemyWave : MonoBehaviour
                 {
                     //disable the unit since it's too much    
                     unitPrefabsProb.SetItemEnabled(index, false);
-                    if (powerRangeProb.EnabledItemsCount <= 0)
+                    if (unitPrefabsProb.EnabledItemsCount > 0)
                         continue;
                     break;
                 }
