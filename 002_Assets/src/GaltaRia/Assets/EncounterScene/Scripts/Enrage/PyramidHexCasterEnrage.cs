@@ -16,7 +16,7 @@ public class PyramidHexCasterEnrage : EnrageBase
     {
         if (cellGridManager.GetPlayerEnemyUnits().Count >= 3)
         {
-            enrage();
+            if (!enraged) enrage();
         }
         else
         {
