@@ -1090,6 +1090,7 @@ public class GameManager : MonoBehaviour, IDataPersistence
         }
 
         rewardsUI.GetComponent<RewardsScreen>().setRewards(creditStmt);
+        rewardsUI.GetComponent<RewardsScreen>().onPanelUp -= onBattleRewardsPanelUp;
         rewardsUI.GetComponent<RewardsScreen>().onPanelUp += onBattleRewardsPanelUp;
 
     }
@@ -1585,7 +1586,10 @@ public class GameManager : MonoBehaviour, IDataPersistence
             cardsToBeAdded.Add(card);
         }
         
-        this.DrawCardsToHandDirectly(cardsToBeAdded);
+        foreach (var added in this.DrawCardsToHandDirectly(cardsToBeAdded))
+        {
+            cardManager.discardPile.Remove(added);
+        }
         return cardsToBeAdded;
         
     }
