@@ -735,7 +735,7 @@ public class CardManager : MonoBehaviour, IDataPersistence
 
         List<Card> tempList = new List<Card>(cardsInHand);
 
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < num && tempList.Count > 0; i++)
         {
             var randomCard = tempList[RandomManager.instance.gmRandom.Next(0, tempList.Count())];
             cards.Add(randomCard);
@@ -752,7 +752,7 @@ public class CardManager : MonoBehaviour, IDataPersistence
         {
             return cards;
         }
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < num && tempList.Count > 0; i++)
         {
             var randomCard = tempList[RandomManager.instance.gmRandom.Next(0, tempList.Count())];
             cards.Add(randomCard);
