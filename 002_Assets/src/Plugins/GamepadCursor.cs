@@ -211,8 +211,11 @@ public class GamepadCursor : MonoBehaviour
             if (!disableVirtualCursor)
             {
                 // retrieve the position of the native mouse.
-                InputState.Change(virtualMouse.position, currentMouse.position.ReadValue());
-                AnchorCursor(currentMouse.position.ReadValue());
+                if (currentMouse != null)
+                {
+                    InputState.Change(virtualMouse.position, currentMouse.position.ReadValue());
+                    AnchorCursor(currentMouse.position.ReadValue());
+                }
             }
             else
             {
