@@ -86,7 +86,7 @@ public class CombatDirector : MonoBehaviour
     public float getMaxPowerPerWave(bool hasBonusWave = false)
     {
         float power = maxPowerPerWave;
-        if ((damageTakenThisCombat > mercy_DamageThreshold || shipLostThisCombat || shipEnteredStasisThisCombat)
+        if ((damageTakenThisCombat > mercy_DamageThreshold || (mercy_OnShipLost && shipLostThisCombat) || (mercy_OnShipStasis && shipEnteredStasisThisCombat))
             || hasBonusWave)
         {
             Debug.Log("----MERCY CONDITION MET POWER REDUCTION");
