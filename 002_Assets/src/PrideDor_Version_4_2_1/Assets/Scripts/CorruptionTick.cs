@@ -14,6 +14,15 @@ public class CorruptionTick : BaseStatusEffect
         ReferenceManager.instance.gameManager.OnUnitDestroyed += onUnitDestroyed;
     }
 
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        if (ReferenceManager.instance != null && ReferenceManager.instance.gameManager != null)
+        {
+            ReferenceManager.instance.gameManager.OnUnitDestroyed -= onUnitDestroyed;
+        }
+    }
+
     public void onUnitDestroyed(object sender, AttackEventArgs e)
     {
         
