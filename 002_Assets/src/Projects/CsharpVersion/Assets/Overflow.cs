@@ -21,7 +21,7 @@ public class Overflow : Card
         base.cardAction();
 
         doubleDmg = false;
-        if (targeting.actorUnit.getHeatCapacity() == targeting.actorUnit.currentHeat)
+        if (targeting.actorUnit.getHeatCapacity() <= targeting.actorUnit.currentHeat)
         {
             doubleDmg = true;
         }
