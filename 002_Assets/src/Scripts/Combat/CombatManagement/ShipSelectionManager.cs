@@ -132,9 +132,9 @@ public class ShipSelectionManager : MonoBehaviour
         }
         if (gm.IsCardCurrentlyTargeting())
         {
-            while (index != startInd && !gm.cardCurrentlyTargetingObj.canAffordHeat(gm.shipManager.ships[index])
-                                            && !gm.cardCurrentlyTargetingObj.isCardConditionSatisfied(gm.shipManager.ships[index]) &&
-                                            (gm.shipManager.ships[index] == null || !gm.shipManager.ships[index].gameObject.activeSelf))
+            while (index != startInd && (gm.shipManager.ships[index] == null || !gm.shipManager.ships[index].gameObject.activeSelf
+                                            || !gm.cardCurrentlyTargetingObj.canAffordHeat(gm.shipManager.ships[index])
+                                            || !gm.cardCurrentlyTargetingObj.isCardConditionSatisfied(gm.shipManager.ships[index])))
             {
                 index--;
                 if (index < 0)
