@@ -83,9 +83,6 @@ public class CardSelectionManager : MonoBehaviour
         cardSelected = card.parentInstance;
         cardTransComplete.SetActive(true);
         StartCoroutine(delayedHidePanel());
-
-
-        OnCardSelected?.Invoke(this, EventArgs.Empty);
     }
 
     private IEnumerator delayedHidePanel()
