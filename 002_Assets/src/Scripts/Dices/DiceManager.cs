@@ -231,6 +231,7 @@ public class DiceManager : MonoBehaviour, IDataPersistence
         var val = diceToDestroy.value;
 
         dices.Remove(diceToDestroy);
+        Destroy(diceToDestroy.gameObject);
         OnDiceChange?.Invoke(this, new DiceChangeArgs(previousCount, dices.Count, source));
         
         return val;
