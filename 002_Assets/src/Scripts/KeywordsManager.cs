@@ -92,7 +92,7 @@ public class KeywordsManager : MonoBehaviour
         var m = Regex.Matches(text, pattern);
         foreach (Match match in m)
         {
-            if (_keywordsDict.ContainsKey(match.Groups[1].Value.ToLower()))
+            if (_keywordsDict.ContainsKey(match.Groups[1].Value.ToLower()) && !addedKeywords.Contains(match.Groups[1].Value.ToLower()))
             {
                 addedKeywords.Add(match.Groups[1].Value.ToLower());
                 returnVal.Add(_keywordsDict[match.Groups[1].Value.ToLower()]);
