@@ -223,7 +223,7 @@ public class WarmholeManager : MonoBehaviour, IDataPersistence
 
     public void generateEncounterOptions()
     {
-        float threshold = (1 - playerManager.getShardsNum() / 6) * 100;
+        float threshold = (1 - playerManager.getShardsNum() / 6f) * 100;
         int norecoveryMultiplier = 0;
         if(threshold >= 35)
         {
