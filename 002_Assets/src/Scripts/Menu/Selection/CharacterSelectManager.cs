@@ -47,10 +47,14 @@ public class CharacterSelectManager : MonoBehaviour
 
     private void OnDisable()
     {
+        selectLeftAction.action.performed -= selectLeftActionPerformed;
+        selectRightAction.action.performed -= selectRightActionPerformed;
     }
     void OnEnable()
     {
         menuButtons.SetActive(false);
+        selectLeftAction.action.performed += selectLeftActionPerformed;
+        selectRightAction.action.performed += selectRightActionPerformed;
         selectLeftAction.action.Enable();
         selectRightAction.action.Enable();
 
