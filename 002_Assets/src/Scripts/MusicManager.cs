@@ -253,10 +253,13 @@ public class MusicManager : MonoBehaviour, IDataPersistence
                     }
                     break;
                 case Music.LastMoments:
-                    PostEvent("Stop_Last_Moments_Music");
+                case Music.LastBoss:
+                    if (!interactiveBossMusic.Contains(music))
+                    {
+                        PostEvent("Stop_Last_Moments_Music");
+                    }
                     break;
                 case Music.None:
-                case Music.LastBoss:
                 case Music.Combat_Victory:
                 case Music.Combat_Loss:
                     break;
