@@ -64,6 +64,7 @@ public class UnitEffectsManager : MonoBehaviour
         foreach (var effect in effects)
         {
             unit.unitEffects.Remove(effect);
+            Destroy(effect.gameObject);
         }
     }
 }
