@@ -21,7 +21,6 @@ public class ProximityMine : Card
     public override void cardAction()
     {
         SoundEffectManager.instance.clusterMinesSound();
-        gm.deductEnergy(energyCost);
 
         float dist = 100000000f;
         TbsFramework.Units.Unit unitChosen = new TbsFramework.Units.Unit();
