@@ -64,7 +64,7 @@ public class RitualCard : Card
     public override void addHeatCost()
     {
     }
-    public virtual int getHeatCost()
+    public override int getHeatCost()
     {
         return 0;
     }
