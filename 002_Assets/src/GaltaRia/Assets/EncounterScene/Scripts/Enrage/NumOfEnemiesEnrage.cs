@@ -9,7 +9,7 @@ public class NumOfEnemiesEnrage : EnrageBase
 
         cellGridManager.UnitAdded += onUnitAdded;
         cellGridManager.UnitDestroyed += onUnitDestroyed;
-        if (shouldEnrage())
+        if (!enraged && shouldEnrage())
         {
             enrage();
         }
@@ -50,7 +50,7 @@ public class NumOfEnemiesEnrage : EnrageBase
 
     public void potentialEnrage()
     {
-        if (shouldEnrage())
+        if (!enraged && shouldEnrage())
         {
             enrage();
         }

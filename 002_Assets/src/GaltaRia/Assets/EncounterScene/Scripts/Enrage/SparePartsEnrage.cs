@@ -53,7 +53,7 @@ public class SparePartsEnrage : EnrageBase
 
     public void potentialEnrage()
     {
-        if (shouldEnrage())
+        if (!enraged && shouldEnrage())
         {
             enrage();
         }

@@ -9,7 +9,7 @@ public class SquidEnrage : EnrageBase
 
         cellGridManager.UnitAdded += onUnitAdded;
         cellGridManager.UnitDestroyed += onUnitDestroyed;
-        if (shouldEnrage())
+        if (!enraged && shouldEnrage())
         {
             enrage();
         }
