@@ -489,6 +489,9 @@ public class ShipStoreManager : MonoBehaviour {
     public void shipSelectedForBuy(System.Object sender, EventArgs e) {
         SoundEffectManager.instance.uiButtonLightClicked();
         var selectedSender = (ShipContainerSelect)sender;
+        if (playerManager.getCredit() < selectedSender.shipDetails.finalPrice) {
+            return;
+        }
         showShipsInSelectSlot();
         selectedShipDetails.fillDetails(selectedSender.shipDetails.shipData, "UI");
         shipSelectSlotView.gameObject.SetActive(true);
