@@ -431,7 +431,7 @@ public class RandomEncounterManager : MonoBehaviour, IDataPersistence {
                     addDice(Mathf.Ceil(((float)bigDice.value) / 2));
                     diceManager.destroyDice(bigDice,DiceManager.RandomEvent);
                     if (bigDice2 != null) {
-                        if (diceManager.maxDice - diceManager.dices.Count >= 2) {
+                        if (diceManager.maxDice - diceManager.dices.Count >= 3) {
                             addDice(Mathf.Ceil(((float)bigDice2.value) / 2));
                             addDice(Mathf.Ceil(((float)bigDice2.value) / 2));
                             diceManager.destroyDice(bigDice2,DiceManager.RandomEvent);
