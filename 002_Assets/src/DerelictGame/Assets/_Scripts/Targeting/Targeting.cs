@@ -1170,7 +1170,7 @@ public class Targeting : MonoBehaviour
                 }
                 if (stat.Shield != 0)
                 {
-                    var defenseStats = targetedUnit.DefenseProjectionDryRun(stat.Shield, 0);
+                    var defenseStats = stat.Unit.DefenseProjectionDryRun(stat.Shield, 0);
                     stat.Unit.EnableProjectionOnUnit(null, defenseStats);
                 }
             }
