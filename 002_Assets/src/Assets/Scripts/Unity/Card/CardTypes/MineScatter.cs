@@ -26,7 +26,7 @@ public class MineScatter : Card
         if (availableCells.Count == 0)
             return;
 
-        for (int i = 0 ; i < effectTimes; i ++)  
+        for (int i = 0 ; i < effectTimes && availableCells.Count > 0; i ++)  
         {
             // Pick a random from the list, remove it to prevent multiple spawn
             TbsFramework.Cells.Cell randomCell = availableCells[RandomManager.instance.battleRandom.Next(0, availableCells.Count)];
