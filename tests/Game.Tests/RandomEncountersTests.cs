@@ -73,6 +73,15 @@ namespace Game.Tests {
             Choose(1);
             Assert.Equal(0, Save.Value<int>("credit"));
             Assert.Equal(9, Save["shipData"][0].Value<int>("currentArmor"));
+            Meet("encounter_salvage", s => {
+                s["credit"] = 40;
+                s["shipData"][0]["currentArmor"] = 4;
+                var mod = (JObject)s["battleMods"][0].DeepClone();  // the Cheapskate mod: no credit can be added
+                mod["name"] = "cheapskatebm";
+                ((JArray)s["battleMods"]).Add(mod);
+            });
+            Choose(1);
+            Assert.Equal(0, Save.Value<int>("credit"));  // the cost is paid all the same
         }
 
         [Fact]
@@ -136,6 +145,18 @@ namespace Game.Tests {
             Choose(0);
             Assert.Empty(Save["diceData"]);  // the die is used up
             Assert.Contains("coincidencebm", Save["battleMods"].Select(m => (string)m["name"]));  // the boon, not the curse
+        }
+
+        [Fact]
+        public void TheStormSplitsADieOnlyWhereBothHalvesFit() {
+            JArray Dice(params int[] values) => new JArray(values.Select(v => new JObject { ["value"] = v }));
+            int[] Saved() => Save["diceData"].Select(d => (int)d["value"]).OrderBy(v => v).ToArray();
+            Meet("encounter_storm", s => s["diceData"] = Dice(6, 1, 1, 1, 1, 1));  // the panel full (six dice)
+            Choose(2);  // split the biggest die in two
+            Assert.Equal(new[] { 1, 1, 1, 1, 1, 6 }, Saved());  // no room for its halves: kept whole
+            Meet("encounter_storm", s => s["diceData"] = Dice(6, 4, 1, 1, 1));  // one slot left after the first split
+            Choose(2);
+            Assert.Equal(new[] { 1, 1, 1, 3, 3, 4 }, Saved());  // the second die kept whole
         }
 
         [Fact]

@@ -73,6 +73,24 @@ namespace Game.Tests {
         }
 
         [Fact]
+        public void TheShipStoreRepairsAndSellsOnlyWhatTheCreditLeftPays() {
+            ContinueIn(NavigationManager.SceneEnums.ShipStore, s => {
+                s["credit"] = 50;  // built with every button payable: a repair 30, the first offer 30
+                s["shipData"][0]["currentArmor"] = 4;
+                s["shipData"][1]["currentArmor"] = 4;
+            });
+            Pick(Repair);
+            Assert.Equal(50 - 30, Credit);
+            Pick("Canvas/Repairs/Ships/shipContainerPrefab(Clone)[2]/shipContainerSelect");  // the second ship: no longer payable
+            Assert.Equal(20, Credit);
+            Assert.Equal(4, Refs.shipManager.shipData[1].currentArmor);
+            Pick("Canvas/Buy/Ships/shipContainerPrefab(Clone)/shipContainerSelect");  // nor is the first offer
+            Pick("Canvas/SelectSlot/Ships/shipContainerPrefab(Clone)/shipContainerSelect");
+            Assert.Equal(20, Credit);
+            Assert.Equal("sarge", Ship0.shipName);
+        }
+
+        [Fact]
         public void TheSilosShipStoreSellsAnUpgradeOfItsShip() {
             ContinueIn(NavigationManager.SceneEnums.ShipStore, s => { s["credit"] = 300; s["characterType"] = (int)PlayerManager.CharacterType.Silo; });
             var offer = Refs.siloUpgradesManager.listOfUpgrades[0];
