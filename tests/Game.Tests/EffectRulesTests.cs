@@ -99,6 +99,26 @@ namespace Game.Tests {
         }
 
         [Fact]
+        public void ChargeGeneratorGivesThreeChargesOnceAtTheTurnAfterTheShieldFalls() {
+            var battle = Battle();
+            var ship = battle.Unit("ship");
+            ship.currentShield = 2;
+            ship.currentArmor = 10;
+            Artifact<ChargeGenerator>(ship);
+            host.Step();
+            ship.DefendHandler(battle.Unit("enemy"), 3);
+            Assert.Equal(0, ship.currentShield);
+
+            // the next turn of the human's brings 3 charges; the one after brings none
+            for (int turns = 0; turns < 2; turns++) {
+                battle.Grid.EndTurn();
+                host.Wait(3);
+                Assert.Equal(0, battle.Grid.CurrentPlayerNumber);
+                Assert.Equal(3, ship.GetComponentInChildren<ChargeTick>().stack);
+            }
+        }
+
+        [Fact]
         public void ATickMadeByNameCountsDownAtTheEndOfItsUnitsTurnAndIsDestroyedAtZero() {
             var battle = Battle();
             var ship = battle.Unit("ship");

@@ -295,6 +295,40 @@ namespace Game.Tests {
             Assert.Equal(0, ship.currentShield);
         }
 
+        // A space rupture cast on the ship's cells crushes them as the human's turn ends, unless its caster has fallen.
+        [Fact]
+        public void ASpaceRuptureWhoseCasterIsDestroyedDoesNotCrushTheShipAtTheTurnsEnd() {
+            var battle = new EnemyBattle(host, 5, ("ship", 1, 2));
+            var rupture = host.Data.ClassPrefab(typeof(SpaceRuptureAbility));
+            var caster = battle.Spawn(rupture, 4, 1);
+            battle.Spawn(rupture, 4, 4);   // another enemy: the battle goes on
+            host.Step();
+            battle.Grid.StartGame();
+            host.Wait(1.5f);
+            var ship = battle.Ship("ship");
+            var ability = caster.GetComponent<SpaceRuptureAbility>();
+            ability.UnitToAttack = ship;
+            ability.fire();
+            Assert.Contains(ship.Cell, ability.targetCells);
+            // the caster falls before the human's turn ends: its rupture goes with it (no crush, no explosion)
+            UnityEngine.Object.Destroy(caster.gameObject);
+            host.Step();
+            battle.Grid.EndTurn();
+            Assert.Equal((10, 0), (ship.currentArmor, ship.currentShield));
+        }
+
+        // Through the host: a portal's missile on each ship, its damage less each ship's own defence (the sarge's
+        // evasion takes 2 off the portal's 2 on the sarge only).
+        [Fact]
+        public void APortalsMissileDamagesEachShipLessThatShipsOwnDefence() {
+            host.Start();
+            FirstWaveBattle(new[] { "@Portal_AOE_Ability" }, "laserfire", "laserfire", "laserfire", "laserfire", "laserfire");
+            Play("wait 3");
+            Refs.tickManager.addStatus(Unit("sarge"), "evasiontick").addStack(1);
+            EndTurn();
+            Assert.Equal((10, 8, 8), (Unit("sarge").currentArmor, Unit("lancer").currentArmor, Unit("warden").currentArmor));
+        }
+
         // Issue 34, through the host: with ForesightBMBoss in the run's mods (a level 2 battle, HOST_SEED=2), a wave's portal
         // shows the enemy it brings (its preview) and lets it through.
         [Fact]
