@@ -4,9 +4,10 @@ using Xunit;
 
 namespace Game.Tests {
     // The cards' parts of a battle driven through the host: the cards' values, cards that aim at a cell, ritual cards and
-    // cards that make cards, the ships' heat bars, turrets and mines, cards fired from a ship's muzzle, the payload ship's
-    // RecallAttack, the charge tick's missile, the Recoiler's ricochet and the Pusher's turret. The cards come from a saved
-    // run whose deck (and ritual deck, fleet) was changed, continued from the menu into its battle.
+    // cards that make cards, DeadlyFire's heat and the ShipRam, the ships' heat bars, turrets and mines, cards fired from a
+    // ship's muzzle, the payload ship's RecallAttack, the charge tick's missile, the Recoiler's ricochet and the Pusher's
+    // turret. The cards come from a saved run whose deck (and ritual deck, fleet) was changed, continued from the menu into
+    // its battle.
     public class BattleCardsTests : GameTests {
         public BattleCardsTests() {
             host.Start();
@@ -78,8 +79,9 @@ namespace Game.Tests {
         [Fact]
         public void TheRitualButtonSummonsARitualCardForTwoCardsOfTheHand() {
             BattleWith(Times(5, "laserfire"), "eldritchblast");
-            Play("click Canvas/RitualSeal/RitualButton", "wait 1");
+            Play("click Canvas/RitualSeal/RitualButton", "wait 1", "click Canvas/RitualSeal/RitualButton", "wait 3");  // the second press does nothing
             Assert.Equal(2, Cm.cardsInHand.Count(c => c.isMalfunction));
+            Assert.Single(Cm.cardsInHand, c => c.getInternalID() == "eldritchblast");
             Assert.Empty(Cm.ritualDeck);
             Assert.Contains("EldritchBlast]", output.ToString());
             PlayCard("EldritchBlast", "lancer");
@@ -102,11 +104,38 @@ namespace Game.Tests {
         }
 
         [Fact]
+        public void DeadlyFireHeatsItsShipOnceAndARamWithNoCellBesideTheEnemyStrikesAndReturns() {
+            BattleWith(new[] { "deadlyfire", "shipram", "laserfire", "laserfire", "laserfire" });
+            var sarge = Unit("sarge");
+            var starfish = Unit("starfish");
+            starfish.currentArmor = 30;  // enough to outlast both cards
+            MoveSarge();
+            PlayCard("DeadlyFire", "starfish");
+            Play("wait 2");
+            Assert.Equal(1, sarge.currentHeat);  // its heat cost, taken once
+            Assert.Equal(30 - 4, starfish.currentArmor);
+            var from = sarge.Cell;
+            var cell = starfish.Cell;
+            foreach (var c in cell.GetNeighbours(Refs.cellGrid.Cells)) c.IsTaken = true;  // no free cell to push the starfish into
+            PlayCard("ShipRam", "starfish");
+            Play("wait 3");
+            Assert.Equal(30 - 4 - 4 * 3, starfish.currentArmor);  // 4 for each of the 3 cells the sarge rammed across
+            Assert.Same(cell, starfish.Cell);
+            Assert.Same(from, sarge.Cell);
+            Assert.True(from.IsTaken);  // the sarge back on its cell
+            Assert.Equal(from.transform.position.x, sarge.transform.position.x, 3);
+            Assert.Equal(from.transform.position.y, sarge.transform.position.y, 3);
+            Assert.DoesNotContain("Exception", output.ToString());
+        }
+
+        [Fact]
         public void TurretsAndAMineAreDeployedOnTheAimedCellsAndTheTurretsActAsTheTurnEnds() {
             BattleWith(new[] { "attackturret", "defenseturret", "proximitymine", "laserfire", "laserfire" });
             AimAtCell("AttackTurret", "Hex_2_2");
             AimAtCell("DefenseTurret", "Hex_1_1");
+            int energy = Gm.playerCurrentEnergy;
             AimAtCell("ProximityMine", "Hex_3_3");
+            Assert.Equal(energy - 1, Gm.playerCurrentEnergy);  // its cost paid once
             Assert.Contains("; turrets: attack_turret at Hex_2_2 (3 turns), defense_turret at Hex_1_1 (3 turns); mines at Hex_3_3", output.ToString());
             Play("click Canvas/EndTurnButton");
             Assert.Equal(6 - 2, Unit("starfish").currentArmor);  // the attack turret's missile
