@@ -122,6 +122,27 @@ namespace Game.Tests {
         }
 
         [Fact]
+        public void OverflowWithTheHeatAboveTheCapacityDealsTheDoubleDamageItShows() {
+            Battle(("ship", 0, 0, 0), ("enemy", 1, 2, 0));
+            var enemy = battle.Unit("enemy");
+            enemy.currentShield = 0;
+            enemy.currentArmor = 30;
+            Ship.maxHeat = 4;
+            Ship.addHeat(4);
+            Ship.addOverHeat(1);
+            var overflow = InHand("overflow");
+            Gm.playerCurrentEnergy = 3;
+            overflow.targeting.actorUnit = Ship;
+            overflow.targeting.targetedUnit = enemy;
+            int shown = overflow.GetAttackDamageDryRun(Ship, enemy);
+            Assert.Equal(2 * overflow.attackDamage, shown);
+
+            overflow.cardAction();
+            host.Wait(2);
+            Assert.Equal(30 - shown, enemy.currentArmor);
+        }
+
+        [Fact]
         public void DamageAndShieldAreTheCardsUpgradedValuesWithTheModifiersOfTheActorsArtifacts() {
             Battle(("ship", 0, 0, 0), ("ship2", 0, 0, 2), ("near", 1, 2, 0), ("far", 1, 4, 0));
             var plain = NewCard("laserfire");
