@@ -35,10 +35,11 @@ namespace Game.Tests {
             Play("down " + slot, "up " + slot, "wait 2");  // held while its fill fills
             Assert.Equal("radiantshield", Ship0.artifacts.Single().artifcatName);
             Play("click Canvas/WinUI/Rewards/SkipButton", "wait 4");
-            Pick("Canvas/Sectors/Anchor1/sectorParametersViewPrefab(Clone)/containerSelect");  // its battle first
+            PickSector(WarmholeManager.MapPointType.Normal);
             Play("wait 7");
             Assert.IsType<RadiantShield>(((BaseShip)Unit("sarge")).artifactsInst.Single());
-            Play("click Units/sarge(Clone)", "click CellGrid/Cells/Hex_3_4");
+            Play("click Units/sarge(Clone)", "click CellGrid/Cells/Hex_2_3");  // the starfish out of range: the sarge closes in first
+            EndTurn();
             PlayCard("LaserFire", "starfish");
             EndTurn();
             Assert.Equal(0, Unit("sarge").currentHeat);
@@ -136,7 +137,7 @@ namespace Game.Tests {
         [Fact]
         public void TheMapShowsEachSectorsRewards() {
             ToMap();
-            Assert.Contains("host: sectors: Anchor0 Normal DOMINION, random encounter first, Credits; Anchor1 Normal CANNON_WARRIORS, repair", output.ToString());
+            Assert.Contains("host: sectors: Anchor0 Normal DOMINION, random encounter first, Credits; Anchor1 Normal CANNON_WARRIORS, rare", output.ToString());
             // the lists the rewards and stores draw from hold no base class itself (a plain card, artifact or battle mod)
             var ids = Refs.cardManager.cardPrefabs.Select(p => p.GetComponent<Card>().getInternalID())
                 .Concat(Refs.shipManager.artifactsPrefabs.Select(p => p.GetComponent<ArtifactBase>().getInternalID()))

@@ -84,16 +84,22 @@ namespace Game.Tests {
             Assert.Equal("RunUnlocks", Scene);
         }
 
+        // The run's battle won, a Cannon Warriors card (TurretOvercharge, of the sector's rare cards) taken into the deck; the run
+        // lost in its next battle, drawn one encounter further on (the seeded one's asteroids bar the sarge's way).
+        void LoseARunWithACannonWarriorsCard() => LoseTheRun(() => {
+            Win();
+            Play("click Canvas/WinUI/Rewards/Buttons/rewardScreenButtonCenteredPrefab(Clone)", "click Canvas/CardSelect/TurretOvercharge(Clone)",
+                 "click Canvas/WinUI/Rewards/SkipButton", "wait 4");
+            var save = Save;
+            DrawsOn(save, "encRandom", 1);
+            File.WriteAllText(SavePath, save.ToString());
+        });
+
         [Fact]
         public void AfterARunTheUnlocksScreenShowsTheItemsOfTheLevelsGained() {
             // earlier runs' insight, of the account and of the Cannon Warriors, a little short of their next levels
             SavedVariables("\"insight_accumulated\":350,\"cannon_warriors_insight\":290");
-            // the battle won, a Cannon Warriors card (MeltArmor) taken into the deck
-            LoseTheRun(() => {
-                Win();
-                Play("click Canvas/WinUI/Rewards/Buttons/rewardScreenButtonCenteredPrefab(Clone)", "click Canvas/CardSelect/MeltArmor(Clone)",
-                     "click Canvas/WinUI/Rewards/SkipButton", "wait 4");
-            });
+            LoseARunWithACannonWarriorsCard();
             Play("click Canvas/RewardsDefeat/NextButton", "wait 4");
             Assert.Contains("host: run unlocks: score 75, level 01, unlocked [TemporalDraw (Card), BoosterEngine (Artifact), faction_expeditionaries (Faction), GatlingGun (Card)]", output.ToString());
             Assert.NotNull(GameHost.Find("Canvas/UnlockPanel/cardAnchor/TemporalDraw(Clone)"));
@@ -106,6 +112,15 @@ namespace Game.Tests {
             Assert.Equal(1, DialogueLua.GetVariable("account_level").asInt);
             Assert.Equal(1, DialogueLua.GetVariable("CANNON_WARRIORS").asInt);
             Assert.Equal(0, DialogueLua.GetVariable("EXPEDITIONARIES").asInt);
+        }
+
+        [Fact]
+        public void AFactionGainsTheWholeScoreOfACombatThatCrossesAnAccountLevel() {
+            // the account 46 short of level 1 (at 396): the combat's 75 fills it and 29 go on into level 1; the Cannon Warriors
+            // far from their level 1 (at 297)
+            SavedVariables("\"insight_accumulated\":350,\"cannon_warriors_insight\":200");
+            LoseARunWithACannonWarriorsCard();
+            Assert.Equal(200 + 75, DialogueLua.GetVariable("cannon_warriors_insight").asInt);
         }
 
         [Fact]
