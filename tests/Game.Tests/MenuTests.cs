@@ -100,6 +100,10 @@ namespace Game.Tests {
             var cs = Object.FindObjectOfType<CharacterSelectManager>();
             Play("down Canvas/CharacterSelect/" + locked);
             Assert.Equal(PlayerManager.CharacterType.Lucid, cs.selectedButton.characterType);
+            Play("action selectRightAction");  // the gamepad's cycling through the unlocked ones
+            Assert.Equal(character, cs.selectedButton.characterType);
+            Play("action selectLeftAction");
+            Assert.Equal(PlayerManager.CharacterType.Lucid, cs.selectedButton.characterType);
             Play("down Canvas/CharacterSelect/" + character, "click Canvas/CharacterSelect/StartRunButton");
             Assert.Equal("ActScreen", Scene);
             Assert.Equal((int)character, (int)Save["characterType"]);
