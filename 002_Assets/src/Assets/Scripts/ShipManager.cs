@@ -757,17 +757,17 @@ public class ShipManager : MonoBehaviour, IDataPersistence
         int id = 0;
         foreach (var shipArtifact in requestedShip.artifacts)
         {
-            ArtifactDetails iiii = new ArtifactDetails();
+            ArtifactDetails artifactDetails = new ArtifactDetails();
             var artifactInfo = ObjectGeneration.findInList<ArtifactBase>(artifactsPrefabs, shipArtifact.artifcatName);
-            iiii = CopyArtifactDetails(artifactInfo.GetComponent<ArtifactBase>().artifactDetails);
-            iiii.internalName = artifactInfo.GetComponent<ArtifactBase>().getInternalID();
+            artifactDetails = CopyArtifactDetails(artifactInfo.GetComponent<ArtifactBase>().artifactDetails);
+            artifactDetails.internalName = artifactInfo.GetComponent<ArtifactBase>().getInternalID();
             if (ships.Any() && ships.Count > shipIndex)
             {
-                try { iiii.artifactBase = ships[shipIndex].artifactsInst[id]; }
+                try { artifactDetails.artifactBase = ships[shipIndex].artifactsInst[id]; }
                 catch (Exception) {
                     }
             }
-            details.artifacts.Add(iiii);
+            details.artifacts.Add(artifactDetails);
             id++;
         }
 
@@ -840,11 +840,11 @@ public class ShipManager : MonoBehaviour, IDataPersistence
 
         foreach (var shipArtifact in requestedShip.artifacts)
         {
-            ArtifactDetails iiii = new ArtifactDetails();
+            ArtifactDetails artifactDetails = new ArtifactDetails();
             var artifactInfo = ObjectGeneration.findInList<ArtifactBase>(artifactsPrefabs, shipArtifact.artifcatName);
-            iiii = artifactInfo.GetComponent<ArtifactBase>().artifactDetails;
-            iiii.internalName = artifactInfo.GetComponent<ArtifactBase>().getInternalID();
-            details.artifacts.Add(iiii);
+            artifactDetails = artifactInfo.GetComponent<ArtifactBase>().artifactDetails;
+            artifactDetails.internalName = artifactInfo.GetComponent<ArtifactBase>().getInternalID();
+            details.artifacts.Add(artifactDetails);
         }
         details.shipData = requestedShip;
         return details;

@@ -405,7 +405,7 @@ public class CardManager : MonoBehaviour, IDataPersistence
                 break;
         }
         
-        float encomon = -5 + (commonCardsRolled * 2) + commonPenalty;
+        float uncommonBonus = -5 + (commonCardsRolled * 2) + commonPenalty;
 
         int base_epnCap = 0;
         int max_epnCap = 0;
@@ -431,7 +431,7 @@ public class CardManager : MonoBehaviour, IDataPersistence
 
         float epnUnclamped = -5 + (rareCardsRolled * 1.5f) + commonPenalty;
         base_epChance = Mathf.Clamp(base_epnCap + epnUnclamped, 0, max_epnCap);
-        float[] chance = new float[3] {65, Mathf.Clamp(25 + encomon, 0, 40), base_epChance};
+        float[] chance = new float[3] {65, Mathf.Clamp(25 + uncommonBonus, 0, 40), base_epChance};
 
         // normalize probability from 0 to 1, basically dividing the value by the sum
         float chanceSum = chance[0] + chance[1] + chance[2];

@@ -127,9 +127,9 @@ public class ShipDestroyedStasisField : MonoBehaviour, Destroyable
         {
             foreach (var ship in ReferenceManager.instance.cellGrid.GetPlayerShipUnits())
             {
-                var sderthj = ship.gameObject.GetComponent<ShipDestroyedStasisField>();
-                if (sderthj != null)
-                    sderthj.isActive = false;
+                var shipStasisField = ship.gameObject.GetComponent<ShipDestroyedStasisField>();
+                if (shipStasisField != null)
+                    shipStasisField.isActive = false;
             }
             ReferenceManager.instance.battleModManager.removeMod("stasisfield");
         }

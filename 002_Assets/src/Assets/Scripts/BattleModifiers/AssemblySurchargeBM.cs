@@ -7,16 +7,16 @@ public class AssemblySurchargeBM : BattleModifierBase, ShipUpgradeModifier
     public override void Initialize()
     {
         var shipStoreManager = ReferenceManager.instance.shipStoreManager;
-        var siloShiuousManager = ReferenceManager.instance.siloUpgradesManager;
+        var siloUpgradesManager = ReferenceManager.instance.siloUpgradesManager;
         
         if (shipStoreManager != null)
         {
             shipStoreManager.ShipUpgraded += ShipUpgraded;
         }
 
-        if (siloShiuousManager != null)
+        if (siloUpgradesManager != null)
         {
-            siloShiuousManager.ShipUpgraded += ShipUpgraded;
+            siloUpgradesManager.ShipUpgraded += ShipUpgraded;
         }
     }
 

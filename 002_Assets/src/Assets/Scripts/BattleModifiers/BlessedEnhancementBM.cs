@@ -13,11 +13,11 @@ public class BlessedEnhancementBM : BattleModifierBase
             shipStoreManager.ShipUpgraded += OnShipUpgraded;
         }
 
-        var siloShiuousManager = ReferenceManager.instance.siloUpgradesManager;
+        var siloUpgradesManager = ReferenceManager.instance.siloUpgradesManager;
 
-        if (siloShiuousManager)
+        if (siloUpgradesManager)
         {
-            siloShiuousManager.ShipUpgraded += OnShipUpgraded;
+            siloUpgradesManager.ShipUpgraded += OnShipUpgraded;
         }
     }
 

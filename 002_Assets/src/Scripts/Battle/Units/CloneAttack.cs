@@ -98,9 +98,9 @@ namespace TbsFramework.Units.Abilities
 
         public override void fire()
         {
-            Unit csujed = target.GetComponent<Unit>();
-            int damage = getAttackDamage(csujed);
-            csujed.DefendHandler(unit, damage, AttackType.OTHER);
+            Unit targetUnit = target.GetComponent<Unit>();
+            int damage = getAttackDamage(targetUnit);
+            targetUnit.DefendHandler(unit, damage, AttackType.OTHER);
             unit.ActionPoints = 0;
         }
 

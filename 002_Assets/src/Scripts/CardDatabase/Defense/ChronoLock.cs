@@ -22,8 +22,8 @@ public class ChronoLock : Card
         targeting.actorUnit.gameObject.GetComponent<ShipDestroyedStasisField>().NoTimeToDie(targeting.actorUnit, true);
         foreach (BaseUnit other in gm.cellGridManager.GetPlayerEnemyUnitsExcludeTails())
         {
-            GameObject electricutie = Instantiate(electricityPrefab, new Vector3(0, 0, 0), Quaternion.identity);
-            LaserAnimation laser = electricutie.GetComponent<LaserAnimation>();
+            GameObject electricity = Instantiate(electricityPrefab, new Vector3(0, 0, 0), Quaternion.identity);
+            LaserAnimation laser = electricity.GetComponent<LaserAnimation>();
             laser.startObject = targeting.actorUnit.gameObject;
             laser.endObject = other.gameObject;
             laser.Fire(1);

@@ -67,17 +67,17 @@ namespace TbsFramework.Units.Abilities
             
             foreach (GameObject muzzle in ((BaseUnit)unit).muzzles)
             {
-                Canon willigan =
+                Canon shot =
                     Instantiate(projectilePrefab, muzzle.transform.position, muzzle.transform.rotation)
                         .GetComponent<Canon>();
-                willigan.target = target.gameObject.transform.position;
-                willigan.unit = unit;
-                willigan.name = unit.name;
-                willigan.canRicochet = false;
-                willigan.targetUnit = target.GetComponent<Unit>();
+                shot.target = target.gameObject.transform.position;
+                shot.unit = unit;
+                shot.name = unit.name;
+                shot.canRicochet = false;
+                shot.targetUnit = target.GetComponent<Unit>();
                 if (counter == 0)
                 {
-                    willigan.ProjectileHitTarget += applyDamage;
+                    shot.ProjectileHitTarget += applyDamage;
                 }
 
                 counter++;
