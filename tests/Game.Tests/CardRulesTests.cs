@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 namespace Game.Tests {
-    // The rules of issue 6: what a card costs and whether it can be played, its damage and shield with upgrades and
+    // The rules of the cards: what a card costs and whether it can be played, its damage and shield with upgrades and
     // modifiers, and its way through the deck, the hand, the discard and the depleted piles; the X Energy cards in a battle.
     public class CardRulesTests : GameTests {
         TestBattle battle;

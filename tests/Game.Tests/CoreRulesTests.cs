@@ -67,7 +67,7 @@ namespace Game.Tests {
         public BaseUnit Unit(string name) => units[name];
     }
 
-    // The rules of issue 5: damage through shield then armour, heat and energy limits, turn order, the hex grid's
+    // The rules of the core: damage through shield then armour, heat and energy limits, turn order, the hex grid's
     // distances and paths, save data written and read back.
     public class CoreRulesTests : GameTests {
         [Fact]

@@ -10,7 +10,7 @@ using UnityEngine;
 using Xunit;
 
 namespace Game.Tests {
-    // The rules of issue 9: the sector map's paths, unlocks by level, the run's score, undo, a saved run loaded back.
+    // The rules of the meta game: the sector map's paths, unlocks by level, the run's score, undo, a saved run loaded back.
     public class MetaRulesTests : GameTests {
         public MetaRulesTests() {
             DialogueLua.SetVariable("unlock_all", false);
