@@ -282,7 +282,7 @@ public class Snacke : BaseUnit
         {
             unitOrientation.transform.right = bezierPath.GetPointNorm(pathPercentage) - base.transform.position;
             base.transform.localPosition = bezierPath.GetPointNorm(pathPercentage);
-            pathPercentage += Time.deltaTime * (MovementAnimationSpeed / (float)gridPath.Count);
+            pathPercentage += Time.deltaTime * (MovementAnimationSpeed / gridPath.Count);
             
             if (pathPercentage >= 1f)
             {

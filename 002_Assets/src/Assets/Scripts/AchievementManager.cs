@@ -202,7 +202,7 @@ public class AchievementManager : MonoBehaviour, IDataPersistence
     public void RadioactiveCloudAdded()
     {
         var cellCount = ReferenceManager.instance.cellGrid.Cells.Count;
-        if ((float)ReferenceManager.instance.cellGrid.PoisonMist.Count / (float)cellCount >= 0.7f)
+        if (ReferenceManager.instance.cellGrid.PoisonMist.Count / (float)cellCount >= 0.7f)
         {
             UnlockAchievement(SafetyHazard);
         }

@@ -493,7 +493,7 @@ public class PlayerManager : MonoBehaviour, IDataPersistence
     public void deductCredit(int value)
     {
         int previousVal = credit;
-        credit = (int) Mathf.Clamp(credit - value, 0, 10000000);
+        credit = Mathf.Clamp(credit - value, 0, 10000000);
         onCreditChange?.Invoke(this, new CreditChangeArgs(previousVal, credit));
     }
 

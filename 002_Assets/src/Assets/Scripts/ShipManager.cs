@@ -103,7 +103,7 @@ public class ShipManager : MonoBehaviour, IDataPersistence
         {
             rewardPools = availableArtifactsPrefabs
             .Where(item => item.GetComponent<ArtifactBase>().artifactDetails.availableInCombat &&
-                         ((int)item.GetComponent<ArtifactBase>().GetArtifactFaction() == 0) &&
+                         (item.GetComponent<ArtifactBase>().GetArtifactFaction() == 0) &&
                         item.GetComponent<ArtifactBase>().getInternalID() != lastArtfiactReward)
             .ToList();
         }
@@ -210,7 +210,7 @@ public class ShipManager : MonoBehaviour, IDataPersistence
         }
         if (maxArmor != 0)
         {
-            this.percentageDamage = 1.0f - (float)currentArmor / (float)maxArmor;
+            this.percentageDamage = 1.0f - currentArmor / (float)maxArmor;
         }
         this.commonArtifactsRolled = data.commonArtifactsRolled;
         this.lastArtfiactReward = data.lastArtifact;

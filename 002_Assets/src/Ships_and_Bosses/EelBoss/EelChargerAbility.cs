@@ -57,7 +57,7 @@ namespace TbsFramework.Units.Abilities{
 			SoundEffectManager.instance.eelChargingUp();
 			
 
-			GameObject objectBeam = (GameObject)UnityEngine.Object.Instantiate(electricityPrefab, new Vector3(0, 0, 0), Quaternion.identity);
+			GameObject objectBeam = UnityEngine.Object.Instantiate(electricityPrefab, new Vector3(0, 0, 0), Quaternion.identity);
 			LaserAnimation beam = objectBeam.GetComponent<LaserAnimation>();
 
 			beam.startObject = this.gameObject;
@@ -98,7 +98,7 @@ namespace TbsFramework.Units.Abilities{
 		}
 
 		protected override void fireAttack(){
-			GameObject objectBeam = (GameObject)UnityEngine.Object.Instantiate(electricityPrefab, new Vector3(0, 0, 0), Quaternion.identity);
+			GameObject objectBeam = UnityEngine.Object.Instantiate(electricityPrefab, new Vector3(0, 0, 0), Quaternion.identity);
 			LaserAnimation beam = objectBeam.GetComponent<LaserAnimation>();
 			
 			beam.startObject = this.gameObject;

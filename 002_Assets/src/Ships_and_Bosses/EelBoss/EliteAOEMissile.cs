@@ -34,7 +34,7 @@ namespace TbsFramework.Units.Abilities{
 						GameObject toAttack = ((BaseUnit)unit).muzzles[i];
 					
 						GameObject objectMissile =
-							(GameObject) UnityEngine.Object.Instantiate(missilePrefab, toAttack.transform.position,
+							UnityEngine.Object.Instantiate(missilePrefab, toAttack.transform.position,
 							                                            toAttack.transform.rotation);
 						SoundEffectManager.instance.missileSound();
 						Missile missile = objectMissile.GetComponent<Missile>();

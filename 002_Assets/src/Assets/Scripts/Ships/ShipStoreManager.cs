@@ -72,7 +72,7 @@ public class ShipStoreManager : MonoBehaviour {
         }
         navigationManager = NavigationManager.instance;
         persistenceManager = DataPersistenceManager.instance;
-        creditText.DOCounter((int)playerManager.getCredit(), playerManager.getCredit(), 1);
+        creditText.DOCounter(playerManager.getCredit(), playerManager.getCredit(), 1);
         popupTextManager = ReferenceManager.instance.popupTextManager;
         playerManager.onCreditChange += onCreditChange;
         if (playerManager.characterType == PlayerManager.CharacterType.Silo) {
@@ -100,7 +100,7 @@ public class ShipStoreManager : MonoBehaviour {
         var textPos = creditText.gameObject.transform.position;
         textPos.y -= 0.04f;
         popupTextManager.ultimateTextDamageManager.Add(((e.increased) ? "+" : "") + e.delta.ToString(), textPos, (e.increased) ? "hudGreen" : "hudRed");
-        creditText.DOCounter((int)e.previousCreditVal, (int)playerManager.getCredit(), 2);
+        creditText.DOCounter(e.previousCreditVal, playerManager.getCredit(), 2);
     }
 
     public void addMyShipsForRepair() {

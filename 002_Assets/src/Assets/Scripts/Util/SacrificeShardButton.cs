@@ -50,7 +50,7 @@ public class SacrificeShardButton : MonoBehaviour
         if (pulseActivated) return;
         if (e.Defender.PlayerNumber != 0) return;
         if (e.Defender.currentArmor <= 0) return;
-        if ((float)e.Defender.currentArmor/ (float)e.Defender.maxArmor <= 0.25)
+        if (e.Defender.currentArmor/ (float)e.Defender.maxArmor <= 0.25)
         {
             activatePulse();
         }

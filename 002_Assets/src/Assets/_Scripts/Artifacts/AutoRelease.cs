@@ -12,7 +12,7 @@ public class AutoRelease : ArtifactBase
 
     private void OnDestroy()
     {
-        if ((UnityEngine.Object)this.unit != (UnityEngine.Object)null)
+        if (this.unit != null)
             ((BaseUnit)this.unit).UnitHeatGained -= this.UnitHeatGained;
     }
 
@@ -20,7 +20,7 @@ public class AutoRelease : ArtifactBase
     {
         if (!this.isActive())
             return;
-        if ((UnityEngine.Object)(Unit)sender != (UnityEngine.Object)this.unit)
+        if ((Unit)sender != this.unit)
             return;
         BaseUnit baseUnit = (BaseUnit)this.unit;
         if (baseUnit.getRemainingHeat() != 0)

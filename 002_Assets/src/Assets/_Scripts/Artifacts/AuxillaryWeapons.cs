@@ -15,15 +15,15 @@ public class AuxillaryWeapons : ArtifactBase
 
     private void OnDestroy()
     {
-        if ((UnityEngine.Object) this.gameManager != (UnityEngine.Object) null)
+        if (this.gameManager != null)
             this.gameManager.OnCardPlayed -= this.onCardPlayed;
     }
 
     public override bool CanTrigger(Targeting targeting)
     {
-        if ((UnityEngine.Object)targeting.actorUnit != (UnityEngine.Object)this.unit || !this.isActive())
+        if (targeting.actorUnit != this.unit || !this.isActive())
             return false;
-        if ((UnityEngine.Object)targeting.card != (UnityEngine.Object)null && targeting.card.getCardType() == Card.CardType.ATTACK && ((UnityEngine.Object)this.gameManager.unitSelected != (UnityEngine.Object)null))
+        if (targeting.card != null && targeting.card.getCardType() == Card.CardType.ATTACK && (this.gameManager.unitSelected != null))
             return true;
         return false;
     }
@@ -33,23 +33,23 @@ public class AuxillaryWeapons : ArtifactBase
         if (!this.isActive())
             return;
         CardPlayedArgs cardPlayedArgs = (CardPlayedArgs)e;
-        if (cardPlayedArgs.card.getCardType() != Card.CardType.ATTACK || !((UnityEngine.Object)cardPlayedArgs.actorUnit != (UnityEngine.Object)null) || !((UnityEngine.Object)cardPlayedArgs.actorUnit == (UnityEngine.Object)this.unit))
+        if (cardPlayedArgs.card.getCardType() != Card.CardType.ATTACK || !(cardPlayedArgs.actorUnit != null) || !(cardPlayedArgs.actorUnit == this.unit))
             return;
         this.StartCoroutine("fire");
     }
 
     public IEnumerator fire()
     {
-        yield return (object) new WaitForSeconds(0.5f);
+        yield return new WaitForSeconds(0.5f);
         BaseUnit baseUnit = (BaseUnit)this.gameManager.SelectRandomEnemy();
-        this.fireMissile((Unit) baseUnit);
+        this.fireMissile(baseUnit);
     }
 
     public override void applyDamage(object sender, EventArgs e)
     {
         this.popupName();
         Missile missile = (Missile) sender;
-        if ((UnityEngine.Object) missile.targetUnit == (UnityEngine.Object) null)
+        if (missile.targetUnit == null)
             return;
         missile.targetUnit.DefendHandler(this.unit,
             this.missileDamage + this.getDamageModifiers(this.unit, missile.targetUnit,

@@ -14,7 +14,7 @@ public class BoosterEngine : ArtifactBase
 
     private void OnDestroy()
     {
-        if ((UnityEngine.Object) this.gameManager != (UnityEngine.Object) null)
+        if (this.gameManager != null)
             this.gameManager.UnitDefended -= this.UnitOnUnitAttacked;
     }
 
@@ -22,9 +22,9 @@ public class BoosterEngine : ArtifactBase
     {
         if (!this.isActive() || used)
             return false;
-        if ((UnityEngine.Object)targeting.actorUnit != (UnityEngine.Object)this.unit)
+        if (targeting.actorUnit != this.unit)
             return false;
-        if ((UnityEngine.Object)targeting.card != (UnityEngine.Object)null && targeting.card.getCardType() == Card.CardType.ATTACK)
+        if (targeting.card != null && targeting.card.getCardType() == Card.CardType.ATTACK)
             return true;
         return false;
     }
@@ -35,10 +35,10 @@ public class BoosterEngine : ArtifactBase
             return;
         if (this.used)
             return;
-        if ((UnityEngine.Object)e.Attacker != (UnityEngine.Object)null && (UnityEngine.Object)e.Attacker == (UnityEngine.Object)this.unit && ((UnityEngine.Object)e.Defender != (UnityEngine.Object)null && (UnityEngine.Object)e.Defender != (UnityEngine.Object)this.unit))
+        if (e.Attacker != null && e.Attacker == this.unit && (e.Defender != null && e.Defender != this.unit))
         {
             EngineLockTick engineTick = e.Defender.gameObject.GetComponentInChildren<EngineLockTick>();
-            if ((UnityEngine.Object)engineTick == (UnityEngine.Object)null)
+            if (engineTick == null)
                 engineTick = (EngineLockTick)this.tickManager.addStatus(e.Defender, "enginelocktick");
             engineTick.addStack(1);
             this.used = true;

@@ -12,16 +12,16 @@ public class Calibrator : ArtifactBase, CardMultiplierInterface
 
     private void OnDestroy()
     {
-        if ((UnityEngine.Object) this.gameManager != (UnityEngine.Object) null)
+        if (this.gameManager != null)
             this.gameManager.OnCardPlayed -= this.onCardPlayed;
     }
 
     public override bool CanTrigger(Targeting targeting)
     {
-        if ((UnityEngine.Object)targeting.actorUnit != (UnityEngine.Object)this.unit || !this.isActive() || this.counter != 2)
+        if (targeting.actorUnit != this.unit || !this.isActive() || this.counter != 2)
             return false;
-        bool hasCannon = targeting.card != (UnityEngine.Object)null && targeting.card.keywordsUIManager.Keywords.Where(x => x.keyword=="Cannon").ToList().Count > 0;
-        if (targeting.card != (UnityEngine.Object)null && targeting.card.getCardType() == Card.CardType.ATTACK && hasCannon)
+        bool hasCannon = targeting.card != null && targeting.card.keywordsUIManager.Keywords.Where(x => x.keyword=="Cannon").ToList().Count > 0;
+        if (targeting.card != null && targeting.card.getCardType() == Card.CardType.ATTACK && hasCannon)
             return true;
         return false;
     }
@@ -30,7 +30,7 @@ public class Calibrator : ArtifactBase, CardMultiplierInterface
     {
         CardPlayedArgs cardPlayedArgs = (CardPlayedArgs) e;
         var hasCannon = cardPlayedArgs.card.keywordsUIManager.Keywords.Where(x => x.keyword=="Cannon").ToList().Count > 0;
-        if (cardPlayedArgs.card != (UnityEngine.Object) null && cardPlayedArgs.card.getCardType() == Card.CardType.ATTACK && hasCannon && (UnityEngine.Object) cardPlayedArgs.actorUnit == (UnityEngine.Object) this.unit)
+        if (cardPlayedArgs.card != null && cardPlayedArgs.card.getCardType() == Card.CardType.ATTACK && hasCannon && cardPlayedArgs.actorUnit == this.unit)
         {
             this.incrementCounter();
             if (this.counter <= 2)
@@ -43,7 +43,7 @@ public class Calibrator : ArtifactBase, CardMultiplierInterface
     {
         if (this.counter < 2)
             return 0;
-        if ((UnityEngine.Object) actorUnit != (UnityEngine.Object) this.unit)
+        if (actorUnit != this.unit)
             return 0;
         var hasCannon = card.keywordsUIManager.Keywords.Where(x => x.keyword=="Cannon").ToList().Count > 0;
         if (!hasCannon)

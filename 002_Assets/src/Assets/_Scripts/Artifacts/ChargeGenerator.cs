@@ -31,12 +31,12 @@ public class ChargeGenerator : ArtifactBase
     {
         if (!this.isActive())
             return;
-        if (this.unit == (UnityEngine.Object) null)
+        if (this.unit == null)
             return;
         if (this.applyEffect && this.isActive())
         {
-            ChargeTick chargeTick = (ChargeTick) this.unit.GetComponentInChildren<ChargeTick>();
-            if ((UnityEngine.Object) chargeTick == (UnityEngine.Object) null)
+            ChargeTick chargeTick = this.unit.GetComponentInChildren<ChargeTick>();
+            if (chargeTick == null)
                 chargeTick = (ChargeTick) this.tickManager.addStatus(this.unit, "chargetick");
             chargeTick.addStack(3);
             this.popupName();

@@ -8,9 +8,9 @@ public class CrossLink : ArtifactBase, CardDamageModifierInterface
     public int damageModifier(int damage, TbsFramework.Units.Unit actorUnit, TbsFramework.Units.Unit targetUnit, Card card)
     {
         if (!isActive()) return 0;
-        if ((UnityEngine.Object) actorUnit != (UnityEngine.Object) this.unit)
+        if (actorUnit != this.unit)
             return 0;
-        if ((bool) (UnityEngine.Object) this.unit)
+        if ((bool) this.unit)
         {
             var artifacts = ((BaseUnit) this.unit).shipDetails.artifacts.Count;
             logger.Info("Adding damage:" + (addedDamage * artifacts).ToString());

@@ -11,7 +11,7 @@ public class DefenseFormation : ArtifactBase
 
     private void OnDestroy()
     {
-        if ((UnityEngine.Object) this.unit != (UnityEngine.Object) null)
+        if (this.unit != null)
             this.unit.ArmorAttacked -= this.ArmorAttacked;
     }
 

@@ -14,10 +14,10 @@ public class DoubleTime : ArtifactBase
 
     private void OnDestroy()
     {
-        if ((UnityEngine.Object) this.gameManager != (UnityEngine.Object) null)
+        if (this.gameManager != null)
         {
             this.gameManager.OnCardPlayed -= this.GameManagerOnOnCardPlayed;
-            if ((UnityEngine.Object) this.gameManager.cellGridManager != (UnityEngine.Object) null)
+            if (this.gameManager.cellGridManager != null)
                 this.gameManager.cellGridManager.PlayerTurnEnded -= this.CellGridManagerOnPlayerTurnEnded;
         }
     }
@@ -34,7 +34,7 @@ public class DoubleTime : ArtifactBase
         if (!this.isActive() || this.applied)
             return;
         CardPlayedArgs cardPlayedArgs = (CardPlayedArgs) e;
-        if (cardPlayedArgs.card.getCardType() != Card.CardType.ATTACK || !((UnityEngine.Object)cardPlayedArgs.actorUnit != (UnityEngine.Object)null) || !((UnityEngine.Object)cardPlayedArgs.actorUnit == (UnityEngine.Object)this.unit))
+        if (cardPlayedArgs.card.getCardType() != Card.CardType.ATTACK || !(cardPlayedArgs.actorUnit != null) || !(cardPlayedArgs.actorUnit == this.unit))
             return;
         this.applied = true;
         this.unit.addMovementPoints(2);

@@ -11,7 +11,7 @@ public class EmergencyVent : ArtifactBase
 
     private void OnDestroy()
     {
-        if ((UnityEngine.Object) this.unit != (UnityEngine.Object) null)
+        if (this.unit != null)
             this.unit.UnitAttacked -= this.unitAttacked;
     }
 

@@ -12,7 +12,7 @@ public class EnergyReserve : ArtifactBase
     private void OnDestroy()
     {
         EndTurnManager endTurnManager = ReferenceManager.instance.endturnManager;
-        if ((UnityEngine.Object) endTurnManager != (UnityEngine.Object) null)
+        if (endTurnManager != null)
             endTurnManager.OnActivatePlayerEndOfTurnArtifactEffect -= this.turnEnded;
     }
 
@@ -21,7 +21,7 @@ public class EnergyReserve : ArtifactBase
         if (this.unit.attackedThisTurn || !this.isActive())
             return;
         this.logger.Info("Unit didn't attack, adding energy");
-        ((EnergyGainTick) this.tickManager.addStatus((TbsFramework.Units.Unit) null, "energygaintick")).energyGain = 1;
+        ((EnergyGainTick) this.tickManager.addStatus(null, "energygaintick")).energyGain = 1;
         this.popupName();
     }
 

@@ -8,7 +8,7 @@ public class EnhancedScope : ArtifactBase, CardDamageModifierInterface
     {
         if (!this.isActive())
             return false;
-        if ((UnityEngine.Object)targeting.actorUnit != (UnityEngine.Object)this.unit)
+        if (targeting.actorUnit != this.unit)
             return false;
         targeting.card.getCardType();
         return false;
@@ -23,9 +23,9 @@ public class EnhancedScope : ArtifactBase, CardDamageModifierInterface
     {
         if (!this.isActive())
             return 0;
-        if ((UnityEngine.Object) actorUnit != (UnityEngine.Object) this.unit ||
-            (UnityEngine.Object) actorUnit == (UnityEngine.Object) null ||
-            (UnityEngine.Object) targetUnit == (UnityEngine.Object) null)
+        if (actorUnit != this.unit ||
+            actorUnit == null ||
+            targetUnit == null)
             return 0;
         if (card.getCardType() != Card.CardType.ATTACK)
             return 0;

@@ -11,7 +11,7 @@ public class Equaliser : ArtifactBase
 
     private void OnDestroy()
     {
-        if ((UnityEngine.Object) this.unit != (UnityEngine.Object) null)
+        if (this.unit != null)
             this.unit.ArmorAttacked -= this.OnArmorAttacked;
     }
 
@@ -21,12 +21,12 @@ public class Equaliser : ArtifactBase
             return;
         this.logger.Info("Armor attacked, disabling attacker shield");
         AttackEventArgs attackEventArgs = (AttackEventArgs) e;
-        if ((UnityEngine.Object) attackEventArgs.Attacker == (UnityEngine.Object) null)
+        if (attackEventArgs.Attacker == null)
             return;
         ShieldDisabledTick shieldDisabledTick = attackEventArgs.Attacker.gameObject
             .GetComponentInChildren<ShieldDisabledTick>();
         SoundEffectManager.instance.disableShield();
-        if ((UnityEngine.Object) shieldDisabledTick == (UnityEngine.Object) null)
+        if (shieldDisabledTick == null)
             shieldDisabledTick =
                 (ShieldDisabledTick) this.tickManager.addStatus(attackEventArgs.Attacker, "shielddisabledtick");
         shieldDisabledTick.addStack(1);

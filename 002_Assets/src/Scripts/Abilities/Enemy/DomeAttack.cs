@@ -121,7 +121,7 @@ namespace TbsFramework.Units.Abilities{
 
 		public override void fire(){
 			foreach (var enemy in cellGridManager.GetEnemyAttackableUnits()) {
-				GameObject objectMissile = (GameObject)UnityEngine.Object.Instantiate(missilePrefab, this.transform.position, this.transform.rotation);
+				GameObject objectMissile = UnityEngine.Object.Instantiate(missilePrefab, this.transform.position, this.transform.rotation);
 				Missile missile = objectMissile.GetComponent<Missile>();
 				missile.target = enemy.transform;
 				missile.targetUnit = enemy;

@@ -97,7 +97,7 @@ namespace TbsFramework.Units.Abilities{
 			SoundEffectManager.instance.eldritchMagic();
 
 			foreach (var playerShipWithPayload in gm.cellGridManager.GetPlayerShipUnitsWithPayload()) {
-				GameObject objectBeam = (GameObject)UnityEngine.Object.Instantiate(electricityPrefab, new Vector3(0, 0, 0), Quaternion.identity);
+				GameObject objectBeam = UnityEngine.Object.Instantiate(electricityPrefab, new Vector3(0, 0, 0), Quaternion.identity);
 				LaserAnimation beam = objectBeam.GetComponent<LaserAnimation>();
 
 				beam.startObject = this.gameObject;

@@ -68,7 +68,7 @@ public class ShipSelectionManager : MonoBehaviour
         {
             return;
         }
-        if (((Unit)sender == (Unit)currentShip))
+        if (((Unit)sender == currentShip))
         {
             Unit newShip = null;
             foreach (var myUnit in gm.cellGridManager.GetPlayerShipUnits())

@@ -71,7 +71,7 @@ public class EyeAbility : AttackAbility
 
         UnitToAttack.DefendHandler(this.unit, attackValue, AttackType.OTHER);
         SoundEffectManager.instance.genericDamage();
-        GameObject currLaser = Instantiate(laserPrefab, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+        GameObject currLaser = Instantiate(laserPrefab, new Vector3(0, 0, 0), Quaternion.identity);
         var beem = currLaser.GetComponent<LaserAnimation>();
         beem.startObject = ((BaseUnit)this.unit).muzzles[0];
         beem.endObject = UnitToAttack.gameObject;
@@ -106,7 +106,7 @@ public class EyeAbility : AttackAbility
 
             currentTarget.DefendHandler(this.unit, attackValue, AttackType.OTHER);
 
-            GameObject currLaser2 = Instantiate(laserPrefab, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+            GameObject currLaser2 = Instantiate(laserPrefab, new Vector3(0, 0, 0), Quaternion.identity);
             var beem2 = currLaser2.GetComponent<LaserAnimation>();
             beem2.startObject = beem.endObject;
             beem2.endObject = currentTarget.gameObject;

@@ -32,7 +32,7 @@ public class AttackTurret : Card
         Turret turretUnit = Instantiate(turret, closestUnit.transform.position, closestUnit.transform.rotation).GetComponent<Turret>();
         turretUnit.gameObject.transform.parent = cellGrid.unitRoot.transform;
         turretUnit.moveToCell(targeting.targetedCell);
-        gm.cellGridManager.AddTurretUnit((Turret)turretUnit.GetComponent<Turret>());
+        gm.cellGridManager.AddTurretUnit(turretUnit.GetComponent<Turret>());
     }
     
     
