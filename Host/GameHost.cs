@@ -119,7 +119,7 @@ namespace Host {
         string lastStatus;
         // What the scene shows that the game does not log, when it changed since the last command.
         void PrintStatus() {
-            string status = null;
+            string status;
             try { status = Scenes.Status(); } catch (Exception e) { status = "status unreadable: " + e.Message; }
             if (status != null && status != lastStatus) output.WriteLine("host: " + status);
             lastStatus = status;

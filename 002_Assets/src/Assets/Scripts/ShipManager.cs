@@ -757,9 +757,8 @@ public class ShipManager : MonoBehaviour, IDataPersistence
         int id = 0;
         foreach (var shipArtifact in requestedShip.artifacts)
         {
-            ArtifactDetails artifactDetails = new ArtifactDetails();
             var artifactInfo = ObjectGeneration.findInList<ArtifactBase>(artifactsPrefabs, shipArtifact.artifcatName);
-            artifactDetails = CopyArtifactDetails(artifactInfo.GetComponent<ArtifactBase>().artifactDetails);
+            ArtifactDetails artifactDetails = CopyArtifactDetails(artifactInfo.GetComponent<ArtifactBase>().artifactDetails);
             artifactDetails.internalName = artifactInfo.GetComponent<ArtifactBase>().getInternalID();
             if (ships.Any() && ships.Count > shipIndex)
             {
@@ -840,9 +839,8 @@ public class ShipManager : MonoBehaviour, IDataPersistence
 
         foreach (var shipArtifact in requestedShip.artifacts)
         {
-            ArtifactDetails artifactDetails = new ArtifactDetails();
             var artifactInfo = ObjectGeneration.findInList<ArtifactBase>(artifactsPrefabs, shipArtifact.artifcatName);
-            artifactDetails = artifactInfo.GetComponent<ArtifactBase>().artifactDetails;
+            ArtifactDetails artifactDetails = artifactInfo.GetComponent<ArtifactBase>().artifactDetails;
             artifactDetails.internalName = artifactInfo.GetComponent<ArtifactBase>().getInternalID();
             details.artifacts.Add(artifactDetails);
         }
