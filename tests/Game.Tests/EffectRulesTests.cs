@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 
 namespace Game.Tests {
-    // The rules of issue 7: an artifact acts on its event only while active and in battle, a tick made by name counts
+    // The rules of the effects: an artifact acts on its event only while active and in battle, a tick made by name counts
     // down once per turn of its unit and goes at zero, a battle modifier of the saved run acts at the battle's start.
     public class EffectRulesTests : GameTests {
         // The test battle with the battle scene's managers that effects reach: keywords, end of turn, navigation, mods.
@@ -178,7 +178,7 @@ namespace Game.Tests {
             Assert.Null(battle.Unit("enemy").GetComponentInChildren<RegenerateShieldTick>());
         }
 
-        // Issue 34, through the host: a saved run continued into its battle, the sarge with Flanker, the lancer with
+        // Through the host: a saved run continued into its battle, the sarge with Flanker, the lancer with
         // MissileFabricator, the warden with PlasmaSniper.
         [Fact]
         public void FlankerStartsItsShipOnAFlankAndPlasmaSniperFiresItsMissileWhenAStatusComes() {

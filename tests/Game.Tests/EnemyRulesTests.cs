@@ -69,8 +69,8 @@ namespace Game.Tests {
         }
     }
 
-    // The rules of issue 8: an enemy's turn (its target, its range, its hit), enrage at its condition, waves of enemies; and
-    // of issue 25: the hermit's shell, the snake's segments, the combat director's mercy, a corpse's turns.
+    // The rules of the enemies: an enemy's turn (its target, its range, its hit), enrage at its condition, waves of enemies; and
+    // the hermit's shell, the snake's segments, the combat director's mercy, a corpse's turns.
     public class EnemyRulesTests : GameTests {
         static readonly Type[] Starfish = { typeof(StarfishAbility), typeof(EnemyAttackAnimation), typeof(AttackAIAction), typeof(Aggro),
                                             typeof(DeclareTargetIntent), typeof(UnitCombatPower) };
@@ -329,7 +329,7 @@ namespace Game.Tests {
             Assert.Equal((10, 8, 8), (Unit("sarge").currentArmor, Unit("lancer").currentArmor, Unit("warden").currentArmor));
         }
 
-        // Issue 34, through the host: with ForesightBMBoss in the run's mods (a level 2 battle, HOST_SEED=2), a wave's portal
+        // Through the host: with ForesightBMBoss in the run's mods (a level 2 battle, HOST_SEED=2), a wave's portal
         // shows the enemy it brings (its preview) and lets it through.
         [Fact]
         public void WithForesightAPortalShowsTheEnemyItBringsThenLetsItThrough() {
