@@ -135,7 +135,7 @@ namespace UnityEngine
             if (ma < kEpsilon || mb < kEpsilon) return LerpUnclamped(a, b, t);
             Vector3 na = a / ma, nb = b / mb;
             float ang = MathF.Acos(Mathf.Clamp(Dot(na, nb), -1f, 1f));
-            if (ang < 1e-5f) return LerpUnclamped(a, b, t);
+            if (ang < kEpsilon) return LerpUnclamped(a, b, t);
             Vector3 axis = Cross(na, nb);
             if (axis.sqrMagnitude < 1e-12f) axis = MathF.Abs(na.x) < 0.9f ? Cross(na, right) : Cross(na, up);
             Vector3 dir = Quaternion.AngleAxis(ang * t * Mathf.Rad2Deg, axis.normalized) * na;
