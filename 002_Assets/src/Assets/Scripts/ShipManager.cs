@@ -758,7 +758,7 @@ public class ShipManager : MonoBehaviour, IDataPersistence
         foreach (var shipArtifact in requestedShip.artifacts)
         {
             var artifactInfo = ObjectGeneration.findInList<ArtifactBase>(artifactsPrefabs, shipArtifact.artifcatName);
-            ArtifactDetails artifactDetails = CopyArtifactDetails(artifactInfo.GetComponent<ArtifactBase>().artifactDetails);
+            ArtifactDetails artifactDetails = artifactInfo.GetComponent<ArtifactBase>().artifactDetails.Copy();
             artifactDetails.internalName = artifactInfo.GetComponent<ArtifactBase>().getInternalID();
             if (ships.Any() && ships.Count > shipIndex)
             {
@@ -771,27 +771,6 @@ public class ShipManager : MonoBehaviour, IDataPersistence
         }
 
         return details;
-    }
-
-    private static ArtifactDetails CopyArtifactDetails(ArtifactDetails source)
-    {
-        return new ArtifactDetails
-        {
-            name = source.name,
-            internalName = source.internalName,
-            description = source.description,
-            sprite = source.sprite,
-            shipName = source.shipName,
-            destroyed = source.destroyed,
-            removed = source.removed,
-            consumed = source.consumed,
-            unremovable = source.unremovable,
-            invisible = source.invisible,
-            preEquipped = source.preEquipped,
-            artifactBase = source.artifactBase,
-            availableInStore = source.availableInStore,
-            availableInCombat = source.availableInCombat
-        };
     }
 
     public void changeShipnameByIndex(int index, string name)
@@ -1040,5 +1019,10 @@ public class ShipManager : MonoBehaviour, IDataPersistence
         [Header("Availability")]
         public bool availableInStore = true;
         public bool availableInCombat = true;
+
+        public ArtifactDetails Copy()
+        {
+            return (ArtifactDetails)MemberwiseClone();
+        }
     }
 }
