@@ -20,6 +20,11 @@ public class FuelSiphon : ArtifactBase
 
     void GameManagerOnOnUnitDestroyed(object sender, AttackEventArgs e)
     {
+        if (!isActive())
+        {
+            return;
+        }
+
         if (((Unit) sender).PlayerNumber != 1)
         {
             return;
