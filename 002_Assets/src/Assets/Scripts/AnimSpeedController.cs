@@ -1,3 +1,4 @@
+using UniversalSettings;
 using UnityEngine;
 
 public class AnimSpeedController : MonoBehaviour
@@ -13,6 +14,12 @@ public class AnimSpeedController : MonoBehaviour
             return;
         }
         originalAnimSpeed = animator.speed;
+        UniversalSettingsRunner.Instance.onApplySettings += InstanceOnonApplySettings;
+    }
+
+    private void OnDestroy()
+    {
+        UniversalSettingsRunner.Instance.onApplySettings -= InstanceOnonApplySettings;
     }
 
     private void InstanceOnonApplySettings()
