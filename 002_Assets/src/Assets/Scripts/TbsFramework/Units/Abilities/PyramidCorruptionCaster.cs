@@ -73,10 +73,10 @@ namespace TbsFramework.Units.Abilities
                   corruptionTick =  (CorruptionTick)tickManager.addStatus(playerUnit,"corruptiontick");
                }
                corruptionTick.addStack(addedCorruption);
-               corruptionStackMin = corruptionMinMadnessStacks;
-               corruptionStackMax = corruptionMadnessStacks;
             }
          }
+         corruptionStackMin = corruptionMinMadnessStacks;
+         corruptionStackMax = corruptionMadnessStacks;
       }
       
       public override string getAbilityText(Unit target)

@@ -63,10 +63,10 @@ namespace TbsFramework.Units.Abilities
             {
                var addedMadness = RandomManager.instance.battleRandom.Next(madnessStackMin, madnessStackMax);
                ReferenceManager.instance.tickManager.AddMadness(playerUnit, addedMadness);
-               madnessStackMin = defaultMinMadnessStacks;
-               madnessStackMax = defaultMaxMadnessStacks;
             }
          }
+         madnessStackMin = defaultMinMadnessStacks;
+         madnessStackMax = defaultMaxMadnessStacks;
       }
       
       public override string getAbilityText(Unit target)
