@@ -242,6 +242,9 @@ public class MusicManager : MonoBehaviour, IDataPersistence
                 case Music.Intro:
                     PostEvent("Stop_Intro");
                     break;
+                case Music.Credits:
+                    PostEvent("Stop_Dance_of_the_Dredged");
+                    break;
                 case Music.Menu:
                     PostEvent("Stop_Menu");
                     break;
@@ -268,6 +271,10 @@ public class MusicManager : MonoBehaviour, IDataPersistence
             // Play new music event
             switch (music)
             {
+                case Music.Credits:
+                    setInteractiveState(music);
+                    PostEvent("Play_Dance_of_the_Dredged");
+                    break;
                 case Music.LastMoments:
                 case Music.LastBoss:
                     if (interactiveBossMusic.Contains(currentlyPlaying))
