@@ -20,6 +20,10 @@ public class EnrageBase : MonoBehaviour
     public float healthBonusPerc;
     public bool enraged;
 
+    private float originalGlow;
+    private float originalHsvSaturation;
+    private float originalHsvShift;
+
     protected virtual void Start()
     {
         cellGridManager = ReferenceManager.instance.cellGrid;
@@ -61,9 +65,12 @@ public class EnrageBase : MonoBehaviour
 
         SoundEffectManager.instance.enemyEnrage();
 
+        originalGlow = unit.unitSprite.GetComponent<SpriteRenderer>().material.GetFloat("_Glow");
+        originalHsvSaturation = unit.unitSprite.GetComponent<SpriteRenderer>().material.GetFloat("_HsvSaturation");
+        originalHsvShift = unit.unitSprite.GetComponent<SpriteRenderer>().material.GetFloat("_HsvShift");
         unit.unitSprite.GetComponent<SpriteRenderer>().material.SetFloat("_Glow", 1.2f);
         unit.unitSprite.GetComponent<SpriteRenderer>().material.SetFloat("_HsvSaturation", 2f);
-        DOTween.To(() => unit.unitSprite.GetComponent<SpriteRenderer>().material.GetFloat("_HsvShift"), x => unit.unitSprite.GetComponent<SpriteRenderer>().material.SetFloat("_HsvShift", x), 360, 1).SetEase(Ease.InOutQuad).SetLoops(-1, LoopType.Yoyo);
+        DOTween.To(() => unit.unitSprite.GetComponent<SpriteRenderer>().material.GetFloat("_HsvShift"), x => unit.unitSprite.GetComponent<SpriteRenderer>().material.SetFloat("_HsvShift", x), 360, 1).SetEase(Ease.InOutQuad).SetLoops(-1, LoopType.Yoyo).SetTarget(this);
     }
 
 
@@ -78,6 +85,12 @@ public class EnrageBase : MonoBehaviour
         
         if(enrageEffect != null)
             enrageEffect.SetActive(false);
+
+        ReferenceManager.instance.effectsManager.RemoveEffect(unit, UnitEffectsManager.Enrage);
+        this.DOKill();
+        unit.unitSprite.GetComponent<SpriteRenderer>().material.SetFloat("_Glow", originalGlow);
+        unit.unitSprite.GetComponent<SpriteRenderer>().material.SetFloat("_HsvSaturation", originalHsvSaturation);
+        unit.unitSprite.GetComponent<SpriteRenderer>().material.SetFloat("_HsvShift", originalHsvShift);
         
         onEnrageDisabled?.Invoke(this, System.EventArgs.Empty);
     }
