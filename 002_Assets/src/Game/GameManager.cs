@@ -1827,6 +1827,10 @@ public class GameManager : MonoBehaviour, IDataPersistence
                 onCardDrawn(card);
                 setCardsPlayableState();
             }
+            foreach (var card in cardsThatCantBeAdded)
+            {
+                cardManager.discardCard(card);
+            }
             enableCardInteractability();
             cardDisplayController.resetShelf();
         }
