@@ -164,7 +164,7 @@ public class ShipStoreManager : MonoBehaviour {
             selectShip.GetComponent<ShipDetails>().shipContainerSelect.glowSprite = arrows[index - 1].GetComponent<Image>();
         }
         bool isBound = ReferenceManager.instance.playerManager.characterType == PlayerManager.CharacterType.Bound;
-        bool isBoundShipsFull = isBound && shipManager.getShipDetails(false).Count == 2;
+        bool isBoundShipsFull = isBound && index == 2;
         if (isBoundShipsFull) {
             // Bound Characters only start with 2 slots
             return;
