@@ -75,6 +75,12 @@ namespace Game.Tests {
             Assert.False(Find<Toggle>("Canvas/Settings/ReadableFont").interactable);
             Play("click Canvas/Settings/Crt");
             Assert.False(Find<Volume>("Global Volume").enabled);
+            // fast animations run the settings' animator a fifth faster, and at its own speed again once off
+            var animator = Find<Animator>("Canvas/Settings");
+            Play("click Canvas/Settings/FastAnimations");
+            Assert.Equal(1.2f, animator.speed);
+            Play("click Canvas/Settings/FastAnimations");
+            Assert.Equal(1f, animator.speed);
             Play("click Canvas/Settings/UnlockAll", "click Canvas/Settings/ExitButton");
             Assert.True(Shown("Canvas/MenuPanel/NewGameButton"));
             // unlock-all outlasts the next scene's load of the Save System's slot: the codex shows every faction open

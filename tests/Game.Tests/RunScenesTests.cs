@@ -58,12 +58,23 @@ namespace Game.Tests {
 
         [Fact]
         public void TheShipStoreRepairsAShipAndSellsOneIntoASlot() {
-            ContinueIn(NavigationManager.SceneEnums.ShipStore, s => { s["credit"] = 300; s["shipData"][0]["currentArmor"] = 4; });
+            // the Bound's run (two slots), its fleet one ship and the payload ship
+            ContinueIn(NavigationManager.SceneEnums.ShipStore, s => {
+                s["credit"] = 300;
+                s["characterType"] = (int)PlayerManager.CharacterType.Bound;
+                var payload = (JObject)s["shipData"][0].DeepClone();
+                payload["shipName"] = "payload";
+                s["shipData"] = new JArray(s["shipData"][0], payload);
+                s["shipData"][0]["currentArmor"] = 4;
+            });
             Pick(Repair);
             Assert.Equal(300 - 30, Credit);
             Assert.Equal(10, Ship0.currentArmor);
             var offer = Refs.shipStoreManager.listOfShipsToBuy[0];
             Pick("Canvas/Buy/Ships/shipContainerPrefab(Clone)/shipContainerSelect");
+            // the slots offered: the ship's, and the second one empty (the payload takes no slot)
+            var slots = Refs.shipStoreManager.shipSelectSlotView.contentContainer.transform.Cast<Transform>();
+            Assert.Equal(new[] { false, true }, slots.Select(t => t.GetComponent<ShipDetails>().emptySlot));
             Pick("Canvas/SelectSlot/Ships/shipContainerPrefab(Clone)/shipContainerSelect");  // in place of the first ship
             Assert.Equal(offer.shipData.internalName, Ship0.shipName);
             Assert.Equal(270 - offer.finalPrice, Credit);
