@@ -104,6 +104,21 @@ namespace Game.Tests {
         }
 
         [Fact]
+        public void ACardMadeForAFullHandGoesToTheDiscardPile() {
+            // ten cards dealt, the hand's limit; an upgraded TacticalDefense makes three defence turrets for the one place it leaves
+            BattleWith(Times(10, "tacticaldefense"), new string[0], s => {
+                s["numberOfCardsDraw"] = GameManager.MAX_HAND_SIZE;
+                foreach (var c in s["cardData"]) c["upgraded"] = true;
+            });
+            Assert.Equal(GameManager.MAX_HAND_SIZE, Cm.cardsInHand.Count);
+            PlayCard("TacticalDefense", "lancer");
+            Play("wait 3");
+            Assert.Equal(GameManager.MAX_HAND_SIZE, Cm.cardsInHand.Count);
+            Assert.Single(Cm.cardsInHand, c => c.getInternalID() == "defenseturret");
+            Assert.Equal(2, Cm.discardPile.Count(c => c.getInternalID() == "defenseturret"));
+        }
+
+        [Fact]
         public void DeadlyFireHeatsItsShipOnceAndARamWithNoCellBesideTheEnemyStrikesAndReturns() {
             BattleWith(new[] { "deadlyfire", "shipram", "laserfire", "laserfire", "laserfire" });
             var sarge = Unit("sarge");

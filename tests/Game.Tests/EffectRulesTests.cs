@@ -74,6 +74,17 @@ namespace Game.Tests {
             host.Step();
             ship.DefendHandler(enemy, 1);
             Assert.Equal(3, ship.currentHeat);
+
+            // the fuel siphon grants its ship its movement (3) again for an enemy it destroys (the event as a unit destroyed
+            // raises it), none once the siphon is destroyed
+            var siphon = Artifact<FuelSiphon>(ship);
+            host.Step();
+            float moves = ship.MovementPoints;
+            battle.Gm.unitDestroyed(enemy, new AttackEventArgs(ship, enemy, 1));
+            Assert.Equal(moves + 3, ship.MovementPoints);
+            siphon.setDestroyed(true);
+            battle.Gm.unitDestroyed(enemy, new AttackEventArgs(ship, enemy, 1));
+            Assert.Equal(moves + 3, ship.MovementPoints);
         }
 
         [Fact]
