@@ -127,6 +127,9 @@ namespace Game.Tests {
             battle.Grid.StartGame();
             host.Wait(1.5f);
             Assert.False(enrage.enraged);
+            var material = first.unitSprite.GetComponent<SpriteRenderer>().material;
+            (float, float, float) Look() => (material.GetFloat("_Glow"), material.GetFloat("_HsvSaturation"), material.GetFloat("_HsvShift"));
+            var calm = Look();
 
             second.DefendHandler(battle.Ship("ship"), 100);
             Assert.False(enrage.enraged);
@@ -139,9 +142,33 @@ namespace Game.Tests {
 
             battle.Spawn(prefab, 0, 4);
             Assert.False(enrage.enraged);
+            // calm, it no longer looks enraged: no enrage effect, its sprite's glow, saturation and hue as before (no hue
+            // tween left to change them)
+            Assert.DoesNotContain(first.unitEffects, fx => fx.internalName == UnitEffectsManager.Enrage);
+            Assert.Equal(calm, Look());
             host.Wait(1.5f);
+            Assert.Equal(calm, Look());
             EnemyTurn(host, battle);
             Assert.Equal(10 - 3 - StarfishAbility.DAMAGE_INCREASE_ENRAGE - 3, battle.Ship("ship").currentArmor);
+        }
+
+        // Three enemies on the board enrage the pyramids: each ship in range gets the enraged stacks (6 to 9 rather than 2 to 5).
+        [Fact]
+        public void EnragedPyramidsGiveEachShipInRangeTheirEnragedStacks() {
+            var battle = new EnemyBattle(host, 5, ("a", 1, 1), ("b", 1, 3));
+            var hex = battle.Spawn(host.Data.ClassPrefab(typeof(PyramidHexCaster)), 3, 1).GetComponent<PyramidHexCaster>();
+            var corruption = battle.Spawn(host.Data.ClassPrefab(typeof(PyramidCorruptionCaster)), 3, 3).GetComponent<PyramidCorruptionCaster>();
+            battle.Spawn(host.Data.ClassPrefab(typeof(StarfishAbility)), 4, 4);
+            host.Step();
+            battle.Grid.StartGame();
+            host.Wait(1.5f);
+            Assert.True(hex.enrage.enraged && corruption.enrage.enraged);
+            hex.fire();
+            corruption.fire();
+            foreach (var ship in new[] { battle.Ship("a"), battle.Ship("b") }) {
+                Assert.InRange(ship.GetComponentInChildren<MadnessTick>().stack, 6, 9);
+                Assert.InRange(ship.GetComponentInChildren<CorruptionTick>().stack, 6, 9);
+            }
         }
 
         [Fact]
